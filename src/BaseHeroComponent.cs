@@ -48,7 +48,7 @@ public class BaseHeroComponent : MonoBehaviour
 	/// Needs a UIButtonHoldController on the same object; hold goes through it, taps through
 	/// OnClickIcon.
 	/// </summary>
-	public virtual void Init( int idx, System.Action<int> click, System.Action<int> hold = null )
+	public virtual void Init( int idx, System.Action<int> click = null, System.Action<int> hold = null )
 	{
 
 		this._Index = idx;

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using StateFuncs = SimpleStateManager<int>;
 
 /// <summary> リザルトのminiiconパーツ </summary>
 public class BattleResultMiniIcon : BaseMiniIconController {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using StateFuncs = SimpleStateManager<int>;
 
 /// <summary> リザルトの経験値バー </summary>
 public class BattleResultRankExpBar : MonoBehaviour {

@@ -93,7 +93,7 @@ public class BattleResultRoulette : MonoBehaviour
 	/// <summary>
 	/// 初期化.ルーレットのパターンをランダムにつくる
 	/// </summary>
-	public void Initialize( int totalRate, bool elected, Action callback )
+	public void Initialize( int totalRate, bool elected, Action callback = null )
 	{
 		// Update calls GetCurrentStateName outside the null check, so Initialize must run before
 		// the first Update.

@@ -39,7 +39,7 @@ public class Bullet : MonoBehaviour
 
 	//生成の呼び出しはここからやってください
 	public static Bullet CreateBullet(BulletInfo info, UnitController parent, AttackDesc desc, UnitController unit, 
-		Vector3 pos, bool multi, ActiveSkillInfo skill, int combo) {
+		Vector3 pos, bool multi, ActiveSkillInfo skill = null, int combo = 0) {
 		//生成対象を元にオブジェクトを生成する
 
 		Transform pEffect = EffectManager.Get().Create3DEffect(new EffectDesc( "Effect/Prefabs/" + info.bullet_effect, true));

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Cutscene;
 
 /// <summary>
 /// Limited-time purchase popup; closing or tapping through restores the previous hardware back

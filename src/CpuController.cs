@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using EquipAwaken =GameWebAPI.RespDataCM_EquipItemInitial.EquipAwaken;
 
 /// <summary>
 /// Computer opponent: at random intervals places one hand unit on a free flag that fits its job,
@@ -202,7 +201,7 @@ public class CpuController
 		if( stUnit == null ){
 			return;
 		}
-		ActiveSkillInfo skill = DataManager.skill.GetActiveSkillBySetID((uint)stUnit.unit_info.activeskill_set_id, (uint)handInfo.skill_level);
+		ActiveSkillInfo skill = DataManager.skill.GetActiveSkillBySetID(stUnit.unit_info.activeskill_set_id, handInfo.skill_level);
 		if( skill == null )
 		{					
 			return;

@@ -29,6 +29,7 @@ public enum eDataType
 	BootDataBgn,				// 起動データ始まり.
 	// BootData配下.
 	Unit = BootDataBgn,			// ユニットマスター.
+	MstUnit = Unit,				// ユニットマスター(DataManager の読み込み枠の呼び名).
 	MstSkill,					// スキルマスター.
 	MstReaction,				// リアクションマスター.
 	MstField,					// フィールドマスター.
@@ -41,6 +42,13 @@ public enum eDataType
     MstSummonersRanking,        // サモナーズランキング.
     MstGuildActivity,           // ギルド活動実績.
     MstEmblem,                  // エンブレム.
+
+	// DataManager の読み込み枠: 起動データ(マスタ～FriendPlayer), ホーム, 戦闘データ(MapInfo～EnemyInfo).
+	UnitPlayer,					// ユーザー情報.
+	FriendPlayer,				// フレンド情報.
+	HomeInfo,					// ホーム情報.
+	MapInfo,					// マップデータ.
+	EnemyInfo,					// 敵セットデータ.
 };
 
 /// <summary>

@@ -21,7 +21,7 @@ public class DataManager
 	public static daLocalSave option = null;
 	
 	// データローディング状態
-	private static LoadData[] loading_data_list = new LoadData[19];
+	private static LoadData[] loading_data_list = new LoadData[(int)eDataType.EnemyInfo + 1];
 		
 	/// ログインデータ
 	public static daLogin login = new daLogin();

@@ -17,7 +17,7 @@ public class DesignPatternEvoEvent : MonoBehaviour
     
     for( int i = 0 ; mst_hero_ids.Length > i ; ++i )
     {
-      PlayerMstUnit  hero_info = DataManager.Instance().unit.GetPlayerUnit( mst_hero_ids[ i ] );
+      PlayerMstUnit  hero_info = DataManager.unit.GetPlayerUnit( mst_hero_ids[ i ] );
       // 立ち絵テクスチャを書き込む
       string sStandingFileName = hero_info.GetImageAllName();
 			// The load is synchronous, and a hero id the unit master doesn't know leaves hero_info

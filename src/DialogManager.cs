@@ -26,7 +26,7 @@ public class DialogDesc
 	public string			m_ok		= string.Empty;
 	public string			m_cancel	= null;
 	public GameObject		m_parent	= null;
-	public eDialogState		m_state		= eDialogState.Close;
+	public eDialogState		m_state		= eDialogState.None;
 	public Vector3			m_panel_scale		= new Vector3( 0, 0, 0);
 	public Vector3			m_panel_position	= new Vector3( 0, 0, 0);
 	public Vector3			m_ok_position		= new Vector3( 0, 0, 0);

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Collections.Generic;
-using WebAPI_Proto;
 
 /// <summary>
 /// Singleton that owns the drama UI tree and drives a state machine: idle -&gt; waitHttpScrptFile

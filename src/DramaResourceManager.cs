@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using WebAPI_Proto;
 
 /// <summary>
 /// Caches one asset-bundle load per character master ID and hands out its texture once it is ready.

@@ -137,7 +137,7 @@ public class EffectManager : MonoBehaviour {
 		GameObject newObject = Instantiate( effObj, desc.pos3d, Quaternion.identity ) as GameObject;
 		Transform transform = newObject.transform;
 		transform.localScale = new Vector3( desc.scale, desc.scale, desc.scale );
-		if( desc.dir == EffectDesc.eDir.LEFT ) {
+		if( desc.dir == eUnitDirection.Left ) {
 			transform.Rotate( 0f, 180f, 0f );
 		}
 		transform.parent = desc.parent;
@@ -155,7 +155,7 @@ public class EffectManager : MonoBehaviour {
 					desc.time = time;
 				}
 			}
-			if( desc.dir == EffectDesc.eDir.LEFT ) {
+			if( desc.dir == eUnitDirection.Left ) {
 				// Writing through .material makes a per-renderer material copy, so the flip does
 				// not affect other instances.
 				systems[i].GetComponent<Renderer>().material.SetTextureScale( "_MainTex", new Vector2( 1, -1 ) );

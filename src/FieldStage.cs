@@ -802,7 +802,7 @@ public class FieldStage : MonoBehaviour
 
 			if (!first_flg)
 			{
-				QuestBattleInfo qb = areaMst.GetFirstQuestInfo(d_mode);
+				QuestInfo qb = areaMst.GetFirstQuestInfo(d_mode);
 				if (qb.quest_mst_id == qi.quest_mst_id)
 				{
 					m_open_quest_list.Add(qi.quest_mst_id);

@@ -95,7 +95,7 @@ public static class FileUtil {
 	/// <summary>
 	/// ディレクトリを作成
 	/// </summary>
-	static public void CreateDirectory( string root, string[] dir_array ){
+	static public void CreateDirectory( string root, string[] dir_array = null ){
 		string path = root;
 		// Directory.CreateDirectory does nothing for existing folders. The root is created even
 		// when dir_array is null, then each level is added in order.

@@ -95,7 +95,7 @@ public class GoalController : MonoBehaviour
                 scrPos.y += 0.6f;
                 scrPos = CameraManager.Get().WorldToGUI( scrPos );
                 Vector3 pos = new Vector3( scrPos.x, scrPos.y, 0.0f );
-                m_StatusDir.UpdatePositionByGlobalPos( pos );
+                m_StatusDir.UpdatePositionByGlobalPos( pos, false );
             } else {
                 // Hidden markers are moved off screen rather than deactivated.
                 m_StatusDir.transform.position = new Vector3( 0, 0, -10000 );				// 画面外へ逃がしておく.

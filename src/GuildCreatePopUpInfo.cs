@@ -75,7 +75,7 @@ public class GuildCreatePopUpInfo : MonoBehaviour
 		bool b_ok = false;
 		// Accepts a length from 1 up to the input's maxChars, so an empty name keeps the button
 		// disabled.
-		if(InputUtil.CheckTextCode(m_input_name.text, 1, m_input_name.maxChars)==InputUtil.eInputState.OK)
+		if(InputUtil.CheckTextCode(m_input_name.text, 1, m_input_name.maxChars)==eInputStatus.OK)
 		{
 			b_ok=true;
 		}

@@ -1,8 +1,4 @@
 using ApePlugin;
-using ApplicationManagement;
-using ApplicationManagement.Net.HttpClientMain;
-using GameManagement;
-using Master;
 using UnityEngine;
 
 /// <summary>

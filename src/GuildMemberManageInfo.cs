@@ -1,8 +1,4 @@
 using ApePlugin;
-using ApplicationManagement;
-using ApplicationManagement.Net.HttpClientMain;
-using GameManagement;
-using Master;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -111,7 +111,7 @@ public class GuildScoutInfo : MonoBehaviour
 
         // The OK button is enabled only when the check returns Empty, which this code treats as
         // valid input. It is checked every frame.
-        if (InputUtil.CheckTextCode(m_input_uid.text, 9, m_input_uid.maxChars) == InputUtil.Text.Empty)
+        if (InputUtil.CheckTextCode(m_input_uid.text, 9, m_input_uid.maxChars) == eInputStatus.Ok)
         {
             //入力内容が適切であればボタン有効
             m_check_flag = true;

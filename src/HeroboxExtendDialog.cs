@@ -22,7 +22,7 @@ public class HeroboxExtendDialog
 	/// <param name="parent">親オブジェクト</param>
 	/// <param name="scene_id">シーンID(Home Gacha Shop FieldStage)</param>
 	/// <param name="close_callback">閉じる時のコールバック</param>
-	public static HeroboxExtendDialog Create(GameObject parent, string scene_id, Action<eHeroboxExtendStatus> close_callback)
+	public static HeroboxExtendDialog Create(GameObject parent, string scene_id, Action<eHeroboxExtendStatus> close_callback = null)
 	{
 		HeroboxExtendDialog ret = new HeroboxExtendDialog();
 		ret.m_close_callback = close_callback;

@@ -147,7 +147,7 @@ public class InputController : MonoBehaviour
 
 				// Slots with status None or InSlotWaiting cannot be dragged; the tap then falls
 				// through to the voice check.
-				if( dragSlot != null && dragSlot.GetStatus() != PanelSlotInfo.eStatus.None && dragSlot.GetStatus() != PanelSlotInfo.eStatus.InSlotWaiting ){
+				if( dragSlot != null && dragSlot.GetStatus() != PanelSlotInfo.eStatus.Empty && dragSlot.GetStatus() != PanelSlotInfo.eStatus.InSlotWaiting ){
 					SetMode(eMode.DragUnit);
 					GameObject objMarker = NGUITools.AddChild( InterfaceManager.Get().panelIndicator, Resources.Load("2D/Battle/Prefab/BattleDragMarker") as GameObject );
 					dragMarker = objMarker.GetComponent<DragMarker>();
@@ -558,7 +558,7 @@ public class InputController : MonoBehaviour
 	/// <summary>
 	/// Uses the real touch position when that touch index exists, otherwise the mouse position.
 	/// </summary>
-	public static Vector3 GetTouchPosition( int btnIdx ){
+	public static Vector3 GetTouchPosition( int btnIdx = 0 ){
 		return 	 (btnIdx < Input.touchCount ? 
 					(Vector3)Input.touches[btnIdx].position 
 				: 	 Input.mousePosition );

@@ -140,7 +140,7 @@ public class InterfaceManager :MonoBehaviour
 		UpdateWaitScreen();
 
 		// 序盤のシーケンスでは処理抜け
-		if(BattleManager.Get().GetSequence() <= BattleManager.eSeq.Finish){
+		if(BattleManager.Get().GetSequence() <= BattleManager.eSeq.StageView){
 			// Everything up to and including Finish counts as the early sequence, so voice, menu
 			// state and the timer are not updated until the sequence passes it.
 			return;
@@ -436,7 +436,7 @@ public class InterfaceManager :MonoBehaviour
 	 * オートコメントをだす
 	 */ 
 	float manaInfoCounter;
-	public void CreateAutoComment(eAutoComment type,long userid,UnitController unit,UnitController toUnit,int combo=0)
+	public void CreateAutoComment(eAutoComment type,long userid,UnitController unit = null,UnitController toUnit = null,int combo=0)
 	{
 		// ユーザー情報取得
 		var user = PlayerManager.Get().GetUserData(userid);

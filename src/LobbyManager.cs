@@ -329,7 +329,7 @@ public class LobbyManager : MonoBehaviour
             {
                 return;
             }
-            if (pl.GetLobbyStatus() == LobbyPlayer.eLobbyPlayerStatus.Empty)
+            if (pl.GetLobbyStatus() == LobbyPlayer.eLobbyPlayerStatus.NotEntry)
             {
                 return;
             }

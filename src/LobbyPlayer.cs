@@ -44,7 +44,7 @@ public class LobbyPlayer : MonoBehaviour
 	{
 		m_user_no = user_no;
 
-		m_ex_info = DataManager.Instance().GetExArea(DataManager.areaMstId);
+		m_ex_info = DataManager.field.GetExArea(DataManager.areaMstId);
 
 		PlayerDispDisable();
 

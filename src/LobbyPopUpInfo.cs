@@ -1,7 +1,6 @@
 using UnityEngine;
 
 public delegate void MakeIdLobbyCallback(int tPass);
-public delegate void SearchIdLobbyCallback();
 
 public class LobbyPopUpInfo : MonoBehaviour
 {

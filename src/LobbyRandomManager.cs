@@ -2,7 +2,6 @@ using UnityEngine;
 using ApePlugin;
 using System.Collections;
 using System.Collections.Generic;
-using PtoH.BattleLogic;
 
 
 
@@ -191,12 +190,12 @@ public class LobbyRandomManager : MonoBehaviour {
 		case eLobbyRandomMode.ReqPreStandby:
 			if( isHost ){
 				//Battle　enesetを要求
-				HttpBattleDrawEnesetReq request = new HttpBattleDrawEnesetReq();
-				request.room_data_id = DataManager.room.room_data_id;
+				HttpBattleDrawEnesetReq eneset_request = new HttpBattleDrawEnesetReq();
+				eneset_request.room_data_id = DataManager.room.room_data_id;
 				// The callback runs later. The line below parks the machine in WaitPreStandby so
 				// the request is not sent again each frame. The callback then moves it on to
 				// ReqStandby or Exit.
-				WebAPIRequest.Request<WebAPIResponseBase>( "battle/draw_eneset", request, delegate (WebAPIResponseBase response) {
+				WebAPIRequest.Request<WebAPIResponseBase>( "battle/draw_eneset", eneset_request, delegate (WebAPIResponseBase response) {
 					if (response == null || !response.IsOk())
 					{
 						WebAPIResultHandle.Handle(response, null);

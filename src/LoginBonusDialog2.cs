@@ -63,7 +63,7 @@ public class LoginBonusDialog2 : MonoBehaviour {
 
 		// 見える状態にしつつ、ウィンドウアニメーションをおこなう
 		m_WindowAnime.setOnFinished(gameObject, "");
-		m_WindowAnime.Play();
+		m_WindowAnime.Play(true);
 
 		m_Grid.gameObject.SetActive(true);
 		m_lblRound.gameObject.SetActive(true);

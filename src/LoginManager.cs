@@ -126,7 +126,7 @@ public class LoginManager : Singleton<LoginManager>
 		
 		mgr.ReleaseConnection();
 		
-		m_login_info_status = eLoginInfo.Success;
+		m_login_info_status = eLoginInfo.Ready;
 	}
 
 	/// <summary>
@@ -277,7 +277,7 @@ public class LoginManager : Singleton<LoginManager>
 
         mgr.ReleaseConnection();
 		
-		m_login_info_status = eLoginInfo.Success;
+		m_login_info_status = eLoginInfo.Ready;
 	}
 	
 	/// <summary>

@@ -95,7 +95,7 @@ public class MessageWindowController : MonoBehaviour
 			var y = 0f;
 			// Bordered and System modes use the taller 242-unit background with the next icon at y
 			// -120; System mode also hides the name plate.
-			if(value == DramaCommand.WindowMode.Bordered || value == DramaCommand.WindowMode.System)
+			if(value == DramaCommand.WindowMode.Large || value == DramaCommand.WindowMode.System)
 			{
 				height = 242;
 				y = -120;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using SelectUI;
 
 public class MissionSuccessPopup : MonoBehaviour {
 

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using TORSAVIK;
-using Human;
 
 //  プレイヤー管理クラス
 public class PlayerManager : MonoBehaviour {
@@ -121,7 +119,7 @@ public class PlayerManager : MonoBehaviour {
 	public void RemoveData( long room_user_data_id ) {
 		// Once results are showing, leaving players are no longer swapped for bots, so the
 		// reported participants stay as they were.
-		if ( BattleManager.Get().GetSequence() >= BattleManager.eSeq.BattleResult ) {
+		if ( BattleManager.Get().GetSequence() >= BattleManager.eSeq.Result ) {
 			return;
 		}
 		// The host is recomputed from the humans left, so if the host leaves, the next lowest room
@@ -161,7 +159,7 @@ public class PlayerManager : MonoBehaviour {
 	//===============================================================================================
 	public void UpdateData( PacketUserStatus[] statList ) {
 		// Same guard as RemoveData: status packets arriving after the result screen are ignored.
-		if ( BattleManager.Get().GetSequence() >= BattleManager.eSeq.BattleResult ) {
+		if ( BattleManager.Get().GetSequence() >= BattleManager.eSeq.Result ) {
 			return;
 		}
 		host_no = 4;
@@ -792,7 +790,7 @@ public class PlayerManager : MonoBehaviour {
 	public PanelSlotInfo GetSlotInfoByDataId( long dataid ) {
 		foreach ( PanelSlotInfo slot in slotList ) {
 			// Invalid slots are skipped; the first slot with a matching data id is returned.
-			if ( slot.GetStatus() != PanelSlotInfo.eStatus.Invalid ) {
+			if ( slot.GetStatus() != PanelSlotInfo.eStatus.Empty ) {
 				if ( slot.GetUnitDataInfo().unit_player_data_id == dataid ) {
 					return slot;
 				}

@@ -1,7 +1,6 @@
 using System.Collections;
 using UnityEngine;
 using System.Collections.Generic;
-using ApplicationDefine;
 using System;
 using ApePlugin;
 
@@ -100,7 +99,7 @@ public class PresentController : MonoBehaviour
 		m_Anim = m_Window.GetComponent<UIWindowAnimation>();
 		if(m_Anim) {
 			m_Anim.setOnFinished(gameObject, "OnFinishTweenScale");
-			m_Anim.Play();
+			m_Anim.Play(true);
 		}
 
 		//戻るボタン

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ApplicationDefine;
 using System;
 
 public delegate void PresentSelectCallback(int present_data_id);

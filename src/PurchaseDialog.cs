@@ -118,7 +118,7 @@ public class PurchaseDialog : MonoBehaviour {
     /// Loads the prefab, places it under the parent, starts the open animation and takes over the
     /// back button until Close.
     /// </summary>
-    static public PurchaseDialog Create( GameObject parent, bool disp_at_shop, System.Action close_callback )
+    static public PurchaseDialog Create( GameObject parent, bool disp_at_shop, System.Action close_callback = null )
     {
         GameObject prefab = Resources.Load( "2D/Prefab/Shop/ShopPurchaseDialog" ) as GameObject;
         prefab = NGUITools.AddChild( parent, prefab );

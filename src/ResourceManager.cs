@@ -154,7 +154,7 @@ void Awake()
 /// <param name="tag">タグ</param>
 /// <param name="b_use_cache">キャッシュを利用するか</param>
 /// <returns>リソースデータ</returns>
-public ResourceData LoadAssetbundle(string path, string object_name = null, eResourceTag tag = eResourceTag.None, bool b_use_cache = true)
+public ResourceData LoadAssetbundle(string path, string object_name = null, eResourceTag resource_tag = eResourceTag.None, bool b_use_cache = true)
 {
     // オブジェクト名に設定が無ければ、ファイル名を元に自動作成する.
     if (object_name == null)
@@ -171,11 +171,11 @@ public ResourceData LoadAssetbundle(string path, string object_name = null, eRes
         ResourceData data = GetMemoryCache(cache_key);
         if (data != null)
         {
-            if (tag != eResourceTag.None)
+            if (resource_tag != eResourceTag.None)
             {
                 // A cache hit with an explicit tag retags the shared entry, so every holder of it
                 // sees the new tag.
-                data.m_res_tag = tag;
+                data.m_res_tag = resource_tag;
             }
             return data;
         }
@@ -190,7 +190,7 @@ public ResourceData LoadAssetbundle(string path, string object_name = null, eRes
     CacheToMemory(new_data);
 
     // 読み込みプロセスを実行
-    LoadAssetbundleProcess(path, object_name, tag, null, b_use_cache);
+    LoadAssetbundleProcess(path, object_name, resource_tag, null, b_use_cache);
 
     // The returned data is not ready yet; callers must poll its load flag.
     return new_data;

@@ -41,6 +41,11 @@ public class Resources
 		return cache[path];
 	}
 	
+	public static ResourceRequest LoadAsync(string path)
+	{
+		return UnityEngine.Resources.LoadAsync(path);
+	}
+
 	public static Object[]FindObjectsOfTypeAll(System.Type type)
 	{
 		return UnityEngine.Resources.FindObjectsOfTypeAll(type);

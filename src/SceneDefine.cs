@@ -71,6 +71,14 @@ public static class SceneDefine
 
 	public const string InnerSceneMenuRoot = "InMenuObject";
 
+	// シーン名(タイトル表示用の呼び名)
+	public static class sceneTable
+	{
+		public const string UserPassword	= SceneUserPassword;
+		public const string ItemCatalog	= SceneItemCatalog;
+		public const string Option		= SceneOption;
+	}
+
 	/*
 	 * シーン名とタイトルのペア
 	 * */

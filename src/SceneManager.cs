@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using PUtil;
 
 // Scene管理
 public class SceneManager : Singleton<SceneManager>
@@ -307,7 +306,7 @@ public class SceneManager : Singleton<SceneManager>
 	}
 
 	// システム側のダイアログをリクエスト
-	public void RequestSystemDialog( DialogCallback callback, string title, string message, string ok, string cancel )
+	public void RequestSystemDialog( DialogCallback callback, string title, string message, string ok, string cancel = null )
 	{
 		DialogDesc dialog = new DialogDesc();
 

@@ -119,7 +119,7 @@ public class StateFuncs
         /// <summary>
         /// コンストラクタ
         /// </summary>
-        public Elem(string sz, Action run, Action init, Action end = null)
+        public Elem(string sz, Action run = null, Action init = null, Action end = null)
         {
             _stateName = sz;
             _funcRun = run;

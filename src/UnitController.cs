@@ -1143,7 +1143,7 @@ public partial class UnitController : MonoBehaviour
 						toEff.gameObject.GetComponent<OmniAutoParticle>().bZeroRotation = true;
 
 						//爆発
-						toEff = model.SetEffectEX("BtlEff_BosPartsCrash", target);
+						toEff = model.SetEffectEX("BtlEff_BosPartsCrash", target, false);
 						toEff.localPosition = new Vector3(0, 0, 0);
 						toEff.gameObject.AddComponent<OmniAutoParticle>();
 						toEff.gameObject.GetComponent<OmniAutoParticle>().bAutoDestroy = true;

@@ -125,7 +125,7 @@ public class UnitDeckIconController : BaseHeroComponent
         m_Party.cachedGameObject.SetActive(b);
     }
 
-    public override void Refresh(UnitDataInfo p, string sortName)
+    public override void Refresh(UnitDataInfo p = null, string sortName = null)
     {
         UpdateIcon(p);
 	}

@@ -6,7 +6,6 @@ using System.Text;
 using System.Linq;
 using UnityEngine;
 using RENLELIA.System.Extension;
-using GalneTo;
 
 /// <summary>
 /// ヒーロー詳細を表示するウインドウ

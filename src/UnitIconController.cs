@@ -130,7 +130,7 @@ public class UnitIconController : BaseMiniIconController
 	/*-------------------------------------------------------
 	 * コアコード
 	 *-----------------------------------------------------*/
-    public override void Refresh(UnitDataInfo gameHero, string sortName)
+    public override void Refresh(UnitDataInfo gameHero, string sortName = null)
     {
 		// A null unit clears the ID to -1 and shows the default Evo empty slot.
 		if ( gameHero == null )

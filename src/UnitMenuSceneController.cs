@@ -1,7 +1,5 @@
 using UnityEngine;
-using ApiNetworkSpace;
 using System;
-using RISK2;
 
 /// <summary>
 /// Unit menu hub. A state machine picks a tutorial flow or the idle menu, slides the buttons out on

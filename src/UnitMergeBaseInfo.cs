@@ -1,6 +1,4 @@
 using UnityEngine;
-using ApiNetworkSpace;
-using RISK2;
 
 // 強化画面の左上のデータを操作
 public class UnitMergeBaseInfo : MonoBehaviour {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using ApiNetworkSpace;
 
 /// <summary>
 /// Plays the upgrade result animation: the event animation, which pauses for the exp count-up, then

@@ -1490,7 +1490,7 @@ public class UnitParameter
 	//------------------
 	//  パッシブ情報を取得
 	//------------------
-	public List<PassiveSkillInfo>	GetPassiveSkill( eUnitPsvSkill type, UnitController own, UnitController target ) {
+	public List<PassiveSkillInfo>	GetPassiveSkill( eUnitPsvSkill type, UnitController own = null, UnitController target = null ) {
 		// Convenience overload for a single skill type.
 		return GetPassiveSkill( new eUnitPsvSkill[]{type}, own, target );
 	}
@@ -1850,12 +1850,12 @@ public class UnitParameter
 	//------------------
 	//  攻撃力を取得
 	//------------------
-	public float GetAttack( UnitController target ) {
+	public float GetAttack( UnitController target = null ) {
 		// Base attack times the combined rate. For example, 100 attack with a rate of 1.25 gives
 		// 125.0, not rounded here.
 		return attack * GetAttackRate( target );
 	}
-	public float GetAttackRate( UnitController target ) {
+	public float GetAttackRate( UnitController target = null ) {
 
 		float rate = 1;
 		if (type == eUnitType.Player) {
@@ -1900,7 +1900,7 @@ public class UnitParameter
 	//------------------
 	//  守備力を取得
 	//------------------
-	public float GetDefense( UnitController target, eAttackType atkType ) {
+	public float GetDefense( UnitController target = null, eAttackType atkType = eAttackType.Normal ) {
 		// The defence rate acts as a damage factor: below 1 reduces damage. Near or far status
 		// values are chosen by attack type, with Long and SpLong counting as far.
 		float rate = 1;

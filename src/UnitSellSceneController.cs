@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using ApePlugin;
-using Master;
 
 /// <summary>
 /// Sell screen: the player picks heroes, confirms in a dialog, then the sale is sent to the server.

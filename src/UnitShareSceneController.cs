@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using ApePlugin;
-using Master;
 
 /// <summary>
 /// Share screen: the player picks the main hero others see, confirms, and the choice is saved on

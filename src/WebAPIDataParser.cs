@@ -4,10 +4,8 @@ using System.IO;
 using MiniJSON;
 
 using UnityEngine;
-using Network;
 using System.Text;
 
-using MsgPack.Serialization;
 
 public class WebAPIDataParser
 {

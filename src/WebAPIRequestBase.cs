@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Text;
 
 using MiniJSON;
-using MsgPack.Serialization;
 
 /// <summary>
 /// WebAPIリクエスト基底クラス.

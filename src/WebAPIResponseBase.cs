@@ -1,7 +1,6 @@
 using UnityEngine;
 using MiniJSON;
 using System.IO;
-using MsgPack.Serialization;
 using System.Reflection;
 
 using MsgPack;

@@ -1,4 +1,3 @@
-using MsgPack.Serialization;
 using MiniJSON;
 
 /// <summary>他ユーザープロフィール取得API</summary>

@@ -1,4 +1,3 @@
-using MsgPack.Serialization;
 using MiniJSON;
 
 /// <summary>ユニット売却情報</summary>

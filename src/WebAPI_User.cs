@@ -1,4 +1,3 @@
-using MsgPack.Serialization;
 using MiniJSON;
 
 /// <summary>(旧)メインユニット設定API</summary>

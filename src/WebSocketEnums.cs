@@ -30,6 +30,12 @@ public enum eWebSocketCode
 	DebugClose = 4004,
 	ThreadStop = 4005,
 	BestHTTPStop = 4006,
+	// WebSocket.cs の呼び名
+	Code_Default = Ok,
+	Code_Error = Error,
+	Code_Receive_Null = RecieveDataError,
+	Code_4005 = ThreadStop,
+	Code_Response_Timeout = 4007,
 }
 
 /// <summary>

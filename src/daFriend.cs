@@ -3,6 +3,8 @@ using System;
 //ソート順
 public enum eFriendSortType
 {
+	/// 並べない(サーバーの順)
+	None = -1,
 	/// レべル降順
 	LevelDesc,
 	/// レべル昇順

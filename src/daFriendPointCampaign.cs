@@ -1,3 +1,5 @@
+using UnityEngine;
+
 public class daFriendPointCampaign : WebAPIResponseBase
 {
 	/// FriendPointCampaignInfo : キャンペーン情報リスト

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using RENLELIA.System.Data.Structure.Mission;
 
 /// <summary>
 /// ミッションデータ
@@ -181,7 +180,12 @@ public class daMission
 		/// <summary>
 		/// 超え値
 		/// </summary>
-		MAX = 36
+		MAX = 36,
+		// Names used by BattleManager / MissionCatalogInfo for the patterns above.
+		UnitGeneration = ClearByLaunchUnitType, JobTypes = ClearUnitTypeInPt, JobOnly = ClearQuestUnitTypeOnly, UnitCount = ClearByPtMembersNum,
+		Rarity = ClearByRareOrLess, Level = ClearByLevelOrLess, Combo = CountMaxCombo, HighlightUsage = CountSkillUse, Damage = CountDamage,
+		AttributeKill = CountKillEnemy, PoittoVoice = CountUseVoice, ManaCost = ClearByManaOrLess, CHARACTORS_COMPLETE = ApplicationReview,
+		SkillRound = 37, DestroyParts = 38
 	}
 	
 	/// <summary>

@@ -295,7 +295,7 @@ public class daUser : WebAPIResponseBase
                     int quest_mst_id = area_info[ i ].quest_info[ j ].quest_mst_id;
                     // A cleared quest that GetQuestInfoByWorld cannot resolve (null) is treated as
                     // not multi.
-                    QuestInfo questInfo = DataManager.Instance().GetQuestInfoByWorld( quest_mst_id );
+                    QuestInfo questInfo = DataManager.field.GetQuestInfoByWorld( quest_mst_id );
                     if ( questInfo != null && questInfo.is_multi == true )
                     {
                         return true;
@@ -704,7 +704,7 @@ public class daUser : WebAPIResponseBase
 		{
 			// This reads guild_info via the DataManager singleton's user, not this.guild_info. The
 			// outer null check covers it only when this object is that user.
-			if( DataManager.Instance().user.guild_info.IsMaster( DataManager.Instance().user.uid ) && this.join_request_list != null && this.join_request_list.Length > 0 )
+			if( DataManager.user.guild_info.IsMaster( DataManager.user.uid ) && this.join_request_list != null && this.join_request_list.Length > 0 )
 			{
 				return true;
 			}
@@ -718,7 +718,7 @@ public class daUser : WebAPIResponseBase
 	public bool IsCommingGuildInvitationRequest()
 	{
 		// Invitations count only while the singleton user belongs to no guild.
-		if( DataManager.Instance().user.guild_info == null  && this.invitation_guild_list != null && this.invitation_guild_list.Length > 0 )
+		if( DataManager.user.guild_info == null  && this.invitation_guild_list != null && this.invitation_guild_list.Length > 0 )
 		{
 			return true;
 		}

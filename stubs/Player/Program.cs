@@ -1,1 +1,188 @@
-public static class Program { public static void Main() {} }
+// The start: stands in for the host program (the Unity player). It starts the stand-in server unless
+// --server is given, points the game at it, registers the scene table, loads the first scene and runs
+// frames, reading typed commands from standard input in place of the touch screen.
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+
+public static class Program
+{
+	// Scene name -> root script, for the scenes of SceneDefine.
+	static readonly (string scene, string script)[] SceneTable =
+	{
+		(SceneDefine.SceneAppInit, "AppInit"),
+		(SceneDefine.SceneLogo, "Logo"),
+		(SceneDefine.SceneTitle, "Title"),
+		(SceneDefine.SceneDataTransition, "DataTransition"),
+		(SceneDefine.SceneOpening, "Opening"),
+		(SceneDefine.SceneMenu, "Menu"),
+		(SceneDefine.SceneHome, "HomeController"),
+		(SceneDefine.SceneUnitCatalog, "UnitCatalogSceneController"),
+		(SceneDefine.SceneUnitDeck, "UnitDeckSceneController"),
+		(SceneDefine.SceneUnitList, "UnitListSceneController"),
+		(SceneDefine.SceneUnitMenu, "UnitMenuSceneController"),
+		(SceneDefine.SceneUnitMerge, "UnitMergeSceneController"),
+		(SceneDefine.SceneUnitMergeEvent, "UnitMergeEventController"),
+		(SceneDefine.SceneUnitEvol, "UnitEvoSceneController"),
+		(SceneDefine.SceneUnitEvolEvent, "EvolEvent"),
+		(SceneDefine.SceneUnitShare, "UnitShareSceneController"),
+		(SceneDefine.SceneUnitSell, "UnitSellSceneController"),
+		(SceneDefine.SceneUnitExchange, "UnitExchangeSceneController"),
+		(SceneDefine.SceneUserPassword, "DataPassword"),
+		(SceneDefine.SceneFriend, "Friend"),
+		(SceneDefine.SceneOption, "Option"),
+		(SceneDefine.SceneShop, "Shop"),
+		(SceneDefine.SceneProfile, "Profile"),
+		(SceneDefine.SceneItemCatalog, "ItemCatalogScene"),
+		(SceneDefine.SceneGacha, "GachaSceneController"),
+		(SceneDefine.SceneGachaLot, "LotGachaEventScence"),
+		(SceneDefine.SceneGachaEvent2, "GachaEventScence"),
+		(SceneDefine.SceneGachaGetEvent2, "GetEventScence"),
+		(SceneDefine.SceneFieldTop, "FieldTop"),
+		(SceneDefine.SceneFieldSpArea, "FieldSpArea"),
+		(SceneDefine.SceneFieldStage, "FieldStage"),
+		(SceneDefine.SceneBattleLobby, "LobbyManager"),
+		(SceneDefine.SceneBattleRandomLobby, "LobbyRandomManager"),
+		(SceneDefine.SceneBattle, "BattleManager"),
+		(SceneDefine.SceneBattleResult, "BattleResult"),
+		(SceneDefine.SceneTreasureBoxEvent, "TreasureBoxEvent"),
+		(SceneDefine.SceneGuildTop, "GuildTop"),
+	};
+
+	public static int Main(string[] args)
+	{
+		string server = null;
+		for (int i = 0; i + 1 < args.Length; i++)
+		{
+			if (args[i] == "--server") server = args[i + 1];
+		}
+		StandInServer host = null;
+		if (server == null)
+		{
+			host = StandInServer.Start();
+			server = host.Url;
+		}
+		Boot(server);
+		Run(Console.In, Console.Out);
+		host?.Dispose();
+		return 0;
+	}
+
+	/// <summary>Points the game at the server, registers the scene table and loads the first scene.</summary>
+	public static void Boot(string server)
+	{
+		WebAPIConfig.ChangeWebAccess(server);
+		ResourceConfig.ChangeResourceAccess(server);
+		Assembly game = typeof(SceneDefine).Assembly;
+		foreach (var (scene, script) in SceneTable)
+		{
+			Type type = game.GetType(script);
+			if (type != null) Host.RegisterScene(scene, type);
+		}
+		Application.LoadLevel(SceneDefine.SceneAppInit);
+	}
+
+	/// <summary>Reads the typed commands one a line; prints the screen when the input ends.</summary>
+	public static void Run(TextReader input, TextWriter output)
+	{
+		Host.Output = line => output.WriteLine(line);
+		string line;
+		while ((line = input.ReadLine()) != null)
+		{
+			if (!Command(line.Trim(), output)) return;
+		}
+		output.Write(Screen());
+	}
+
+	/// <summary>Runs one command; false on quit.</summary>
+	public static bool Command(string line, TextWriter output)
+	{
+		string[] words = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+		if (words.Length == 0) return true;
+		switch (words[0])
+		{
+		case "quit":
+			return false;
+		case "frames":
+			for (int i = int.Parse(words[1]); i > 0; i--) Host.Frame();
+			break;
+		case "wait":
+			// Counted in frames of the fixed step, so that a paused game (timeScale 0) still comes back.
+			for (int i = (int)(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture) * 30); i > 0; i--) Host.Frame();
+			break;
+		case "click":
+			{
+				GameObject target = Find(words[1]);
+				if (target == null) { output.WriteLine("no active object " + words[1]); break; }
+				target.SendMessage(words.Length > 2 ? words[2] : "OnClick", SendMessageOptions.DontRequireReceiver);
+				Host.Frame();
+			}
+			break;
+		case "type":
+			{
+				GameObject target = Find(words[1]);
+				UIInput input = target != null ? target.GetComponent<UIInput>() : null;
+				if (input == null) { output.WriteLine("no input " + words[1]); break; }
+				input.text = words.Length > 2 ? words[2] : "";
+				Host.Frame();
+			}
+			break;
+		case "screen":
+			output.Write(Screen());
+			break;
+		default:
+			output.WriteLine("unknown command " + words[0]);
+			break;
+		}
+		return true;
+	}
+
+	/// <summary>The active object at PATH: a name, or Parent/Child.</summary>
+	public static GameObject Find(string path)
+	{
+		string[] parts = path.Split('/');
+		foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>())
+		{
+			if (!go.activeInHierarchy || go.name != parts[parts.Length - 1]) continue;
+			Transform t = go.transform;
+			int i = parts.Length - 2;
+			for (; i >= 0 && t.parent != null && t.parent.name == parts[i]; i--) t = t.parent;
+			if (i < 0) return go;
+		}
+		return null;
+	}
+
+	/// <summary>The scene name, the active labels' texts and the objects that take clicks.</summary>
+	public static string Screen()
+	{
+		var sb = new StringBuilder();
+		sb.AppendLine("scene " + Application.loadedLevelName);
+		foreach (UILabel label in UnityEngine.Object.FindObjectsOfType<UILabel>())
+		{
+			if (label.gameObject.activeInHierarchy && !string.IsNullOrEmpty(label.text))
+				sb.AppendLine("label " + Path(label.transform) + ": " + label.text);
+		}
+		foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>())
+		{
+			if (go.activeInHierarchy && TakesClicks(go)) sb.AppendLine("button " + Path(go.transform));
+		}
+		return sb.ToString();
+	}
+
+	static bool TakesClicks(GameObject go)
+	{
+		foreach (Component c in go.GetComponents<Component>())
+		{
+			if (c is UIButtonMessage) return true;
+			if (c.GetType().GetMethod("OnClick", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null) return true;
+		}
+		return false;
+	}
+
+	static string Path(Transform t)
+	{
+		string path = t.name;
+		for (t = t.parent; t != null; t = t.parent) path = t.name + "/" + path;
+		return path;
+	}
+}

@@ -62,7 +62,7 @@ namespace RENLELIA.Sequence.SummonersRanking
         private void playSound(bool isShow)
         {
             SoundManager soundManager = Singleton<SoundManager>.GetInstance();
-            eSound se = isShow ? eSound.WIPE_IN_01 : eSound.WIPE_OUT_01;
+            eSound se = isShow ? eSound.WINDOW_OPEN01 : eSound.WINDOW_CLOSE;
             soundManager.PlaySE(se);
         }
 

@@ -122,7 +122,7 @@ namespace RENLELIA.Sequence.SummonersRanking
         private void playSound(bool isShow)
         {
             var sound = Singleton<SoundManager>.GetInstance();
-            eSound se = isShow ? eSound.Open : eSound.Close;
+            eSound se = isShow ? eSound.WINDOW_OPEN01 : eSound.WINDOW_CLOSE;
             sound.PlaySE(se, null);
         }
 

@@ -77,7 +77,7 @@ namespace RENLELIA.Sequence.SummonersRanking
         /// </summary>
         public void SetupContent(RankingListTabType type)
         {
-            if (type != RankingListTabType.Non) {
+            if (type != RankingListTabType.None) {
                 foreach (TabSpriteController tab in TabController.TabList) {
                     bool isCheck = tab.TabType == (int)type;
                     tab.GetComponent<UICheckbox>().startsChecked = isCheck;

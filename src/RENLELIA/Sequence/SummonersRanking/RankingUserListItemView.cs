@@ -1,7 +1,7 @@
 namespace RENLELIA.Sequence.SummonersRanking
 {
-    using System.Collections;
-    using System.Linq;
+    using global::System.Collections;
+    using global::System.Linq;
     using UnityEngine;
     using WebAPI.API.SummonersRanking;
 

@@ -1,0 +1,2 @@
+// ギルドリストの項目を押した時
+public delegate void GuildCallback(GuildInfo guild_info);

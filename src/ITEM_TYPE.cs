@@ -1,0 +1,4 @@
+public enum ITEM_TYPE
+{
+	ITEM = (int)eItemType.UsedItem,
+}

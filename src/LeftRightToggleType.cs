@@ -1,0 +1,5 @@
+public enum LeftRightToggleType
+{
+	Left = 0,
+	Right = 1,
+}

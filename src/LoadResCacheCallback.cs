@@ -1,0 +1,4 @@
+/// <summary>
+/// リソースキャッシュ読み込み完了通知
+/// </summary>
+public delegate void LoadResCacheCallback( LoadResCache cache );

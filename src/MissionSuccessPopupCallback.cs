@@ -1,0 +1,2 @@
+// ミッション達成ポップアップを閉じた時
+public delegate void MissionSuccessPopupCallback(bool result);

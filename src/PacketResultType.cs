@@ -1,0 +1,4 @@
+public enum PacketResultType
+{
+	SUCCEED = 0,
+}

@@ -1,0 +1,2 @@
+// GUIポップアップを閉じた時
+public delegate void PopupCallback(int result);

@@ -1,0 +1,2 @@
+// タブが切り替わった時
+public delegate void TabControllerCallback();

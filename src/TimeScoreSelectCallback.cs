@@ -1,0 +1,2 @@
+// タイムスコアの項目を押した時: そのクエスト
+public delegate void TimeScoreSelectCallback(QuestInfo quest_info);

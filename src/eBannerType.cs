@@ -1,0 +1,5 @@
+public enum eBannerType
+{
+	Battle = 1,
+	Mission = 2,
+}

@@ -1,0 +1,4 @@
+public enum eBattleStart
+{
+	Yes = 1,
+}

@@ -1,0 +1,5 @@
+public enum eBattleUserStatus
+{
+	Init = 0,
+	Battle = 1,
+}

@@ -1,0 +1,21 @@
+public enum eBgType
+{
+	Common = 0,
+	AreaTop = 1,
+	Gacha = 2,
+	Home = 3,
+	Sky = 4,
+	Lobby = 5,
+	PowerUp = 6,
+	QuestSpecial = 7,
+	Shop = 8,
+	TutorialOpening1 = 9,
+	TutorialOpening2 = 10,
+	HeroBackground = 11,
+	EventLotGacha = 12,
+	EventTreasureBox = 13,
+	EventGacha = 14,
+	LoginBonus = 15,
+	Guild = 16,
+	GuildTitle = 17,
+}

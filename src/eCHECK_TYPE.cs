@@ -1,0 +1,5 @@
+public enum eCHECK_TYPE
+{
+	SKILL_MOT = 2,
+	SKILLID = 5,
+}

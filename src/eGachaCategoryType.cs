@@ -1,0 +1,8 @@
+public enum eGachaCategoryType
+{
+	Invalid = 0,
+	Rare = 1,
+	Kizuna = 2,
+	Orb = 3,
+	Ticket = 4,
+}

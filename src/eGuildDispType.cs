@@ -1,0 +1,5 @@
+public enum eGuildDispType
+{
+	MemberJoinEdit = 0,
+	Search = 1,
+}

@@ -1,0 +1,4 @@
+public enum ePlayerType
+{
+	NORMAL = 0,
+}

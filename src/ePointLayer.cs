@@ -1,0 +1,5 @@
+public enum ePointLayer
+{
+	Far = 0,
+	Front = 1,
+}

@@ -1,0 +1,7 @@
+public enum eQuestDifficultMode
+{
+	None = 0,
+	Normal = 1,
+	Hard = 2,
+	Hell = 3,
+}

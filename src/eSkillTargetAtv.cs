@@ -1,0 +1,5 @@
+public enum eSkillTargetAtv
+{
+	EnemyArea = 0,
+	PlayerArea = 1,
+}

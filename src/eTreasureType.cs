@@ -1,0 +1,4 @@
+public enum eTreasureType
+{
+	LIFE_RECOVERY = 1,
+}

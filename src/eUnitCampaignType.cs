@@ -1,0 +1,6 @@
+public enum eUnitCampaignType
+{
+	Evolution = 0,
+	Merge = 1,
+	Skillup = 2,
+}

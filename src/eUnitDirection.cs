@@ -1,0 +1,5 @@
+public enum eUnitDirection
+{
+	Left = 0,
+	Right = 1,
+}

@@ -1,0 +1,5 @@
+public enum eUnitParamRandom
+{
+	CRITICAL = 0,
+	GUARD = 1,
+}

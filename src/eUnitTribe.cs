@@ -1,0 +1,4 @@
+public enum eUnitTribe
+{
+	None = 0,
+}

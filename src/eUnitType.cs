@@ -1,0 +1,7 @@
+public enum eUnitType
+{
+	Player = 0,
+	Enemy = 1,
+	Boss = 2,
+	Max = 3,
+}

@@ -1,0 +1,6 @@
+public enum eUserColorType
+{
+	Default = 0,
+	Damage = 1,
+	Heal = 2,
+}

@@ -1,0 +1,6 @@
+public enum eUserPlayType
+{
+	Multi = 0,
+	RoomCreate = 1,
+	ReEnter = 2,
+}

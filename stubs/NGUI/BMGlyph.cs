@@ -1,0 +1,6 @@
+// Stand-in for NGUI: BMGlyph, one character of a bitmap font.
+[System.Serializable]
+public class BMGlyph
+{
+	public int index;
+}

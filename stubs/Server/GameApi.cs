@@ -1,0 +1,237 @@
+// Stand-in game server: the web API itself. Each request is a POST of the form field "value" (the request
+// object as JSON, encrypted with CryptUtil and Base64-encoded as the NetworkConfig flags say); each answer is
+// the game's own response class, filled here and sent back the same way the client parses it.
+using System.Text;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
+using MiniJSON;
+
+public class GameApi
+{
+	// セッションCOOKIEの名前 (login/register で渡し、以後のリクエストで誰かを知る)
+	const string SessionCookie = "sid";
+
+	// 引継ぎのIDかパスワードが違う時の result. クライアントにこの値専用の処理は無く、
+	// 0 でも -2/-4/-5/-100/22000～22999 でもない値は err_msg をそのままダイアログに出して入力に戻る.
+	public const int DataShiftFailed = 1;
+
+	// 引継ぎパスワードの有効期間 (発行から2週間)
+	const long DataShiftTerm = 14 * 24 * 60 * 60;
+
+	// true の間はすべてのAPIにメンテナンス (503) を返す
+	public bool Maintenance;
+
+	readonly object m_lock = new object();
+	GameData m_data;
+
+	public static GameApi Map(WebApplication app)
+	{
+		GameApi api = new GameApi();
+		api.m_data = GameData.Load(Path.Combine(AppContext.BaseDirectory, "Data"));
+		app.MapGet("/client/{**path}", (string path) => api.Resource(path));
+		app.MapPost("/{**path}", (HttpContext ctx, string path) => api.Handle(ctx, path));
+		return api;
+	}
+
+	async Task Handle(HttpContext ctx, string path)
+	{
+		if (Maintenance)
+		{
+			ctx.Response.StatusCode = StatusCodes.Status503ServiceUnavailable;
+			return;
+		}
+
+		string value = string.Empty;
+		if (ctx.Request.HasFormContentType)
+		{
+			IFormCollection form = await ctx.Request.ReadFormAsync();
+			value = form["value"].ToString();
+		}
+
+		string body;
+		lock (m_lock)
+		{
+			// login/register と引継ぎは端末に組み込まれたキー、それ以外はログインで渡したトークンで暗号化される
+			bool login_key = path == "login/register" || path == "data_shift/do_data_shift";
+			Account account = login_key ? null : m_data.FindSession(ctx.Request.Cookies[SessionCookie]);
+			string key = login_key ? ApePlugin.LoginInterface.HttpLoginToken : account?.token;
+
+			Dictionary<string, object> req = Decode(value, key);
+			WebAPIResponseBase res = Dispatch(ctx, path, req, account);
+
+			if (res.result == -9999)
+			{
+				res.result = 0;
+			}
+			res.app_version = GlobalDefine.GetAppVersion();
+			res.must_version = GlobalDefine.GetAppVersion();
+			res.mst_version = m_data.mst_version;
+			body = Encode(res, key);
+		}
+
+		ctx.Response.Headers["LAST-ACCESSTIME"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString();
+		ctx.Response.ContentType = "text/plain";
+		await ctx.Response.WriteAsync(body);
+	}
+
+	WebAPIResponseBase Dispatch(HttpContext ctx, string path, Dictionary<string, object> req, Account account)
+	{
+		switch (path)
+		{
+		case "login/register":
+			return Register(ctx, Req<HttpLoginReq>(req));
+		case "data_shift/do_data_shift":
+			return DoDataShift(Req<HttpDataMigrationReq>(req));
+		}
+
+		if (account == null)
+		{
+			// トークンが分からないので、クライアントには解析できない応答になる (result -2 扱い)
+			Console.Error.WriteLine("stand-in server: no session for " + path);
+			return new WebAPIResponseBase();
+		}
+
+		if (path.StartsWith("game_mst/"))
+		{
+			WebAPIResponseBase mst = m_data.GetMaster(path.Substring("game_mst/".Length));
+			if (mst != null)
+			{
+				return mst;
+			}
+		}
+
+		switch (path)
+		{
+		case "data_shift/regist_data_shift":
+			return RegistDataShift(account, Req<HttpUserPasswordReq>(req));
+		case "game_data/user":
+			return account.user;
+		case "game_data/friend":
+			return m_data.LoadData<daFriend>("friend.json");
+		case "home/info":
+			daHome home = m_data.LoadData<daHome>("home.json");
+			home.present_num = account.user.present_num;
+			return home;
+		case "login_bonus/give_login_bonus":
+			// ボーナスは無し (空のリストなら Home はそのまま先へ進む)
+			HttpLoginBonusProcessRes bonus = new HttpLoginBonusProcessRes();
+			bonus.last_login_bonus_date = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			bonus.login_bonus_list = new LoginBonusItem[0];
+			return bonus;
+		}
+
+		Console.Error.WriteLine("stand-in server: unknown endpoint " + path);
+		return new WebAPIResponseBase();
+	}
+
+	// 新しい端末IDなら新規ユーザーを作る. どちらもトークンを発行し、セッションCOOKIEを渡す.
+	WebAPIResponseBase Register(HttpContext ctx, HttpLoginReq req)
+	{
+		Account account = m_data.FindUuid(req.uuid) ?? m_data.NewAccount(req.uuid);
+		account.token = GameData.NewToken();
+
+		string session = GameData.NewToken();
+		m_data.sessions[session] = account;
+		ctx.Response.Cookies.Append(SessionCookie, session);
+
+		HttpLoginRes res = new HttpLoginRes();
+		res.token = account.token;
+		res.play_type = 0;
+		res.ex_id_encrypted = account.user.uid.ToString();
+		res.iv = GameData.NewToken();
+		return res;
+	}
+
+	// 引継ぎパスワードを発行する
+	WebAPIResponseBase RegistDataShift(Account account, HttpUserPasswordReq req)
+	{
+		account.password = req.password;
+		account.user.data_shift_limit_date = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + DataShiftTerm;
+
+		HttpUserPasswordRes res = new HttpUserPasswordRes();
+		res.limit_date = account.user.data_shift_limit_date;
+		res.ex_id_encrypted = account.user.uid.ToString();
+		res.iv = GameData.NewToken();
+		return res;
+	}
+
+	// ID とパスワードが合えば、そのアカウントをこの端末IDのものにする
+	WebAPIResponseBase DoDataShift(HttpDataMigrationReq req)
+	{
+		Account account = m_data.FindMyId(CommonUtil.ParseMyIdString(req.my_id ?? string.Empty));
+		if (account == null || string.IsNullOrEmpty(account.password) || account.password != req.password
+		|| account.user.data_shift_limit_date < DateTimeOffset.UtcNow.ToUnixTimeSeconds())
+		{
+			WebAPIResponseBase fail = new HttpUserDataTransitionRes();
+			fail.result = DataShiftFailed;
+			fail.err_msg = Message.GetMessageDesc(eMessageCode.FailToDataTransition).message;
+			return fail;
+		}
+
+		// この端末の今までのアカウントは端末から外れる
+		Account old = m_data.FindUuid(req.uuid);
+		if (old != null)
+		{
+			old.uuid = null;
+		}
+		account.uuid = req.uuid;
+		account.password = null;
+		account.user.data_shift_limit_date = 0;
+
+		HttpUserDataTransitionRes res = new HttpUserDataTransitionRes();
+		res.ex_id_encrypted = account.user.uid.ToString();
+		res.iv = GameData.NewToken();
+		return res;
+	}
+
+	// リソース: バージョンファイル flist.fbin は空のリスト (ダウンロードするものは無い)
+	IResult Resource(string path)
+	{
+		if (Path.GetFileName(path) == ResourceConfig.ResourceVersionFile)
+		{
+			return Results.Text("1.0," + m_data.mst_version.resource + "\n");
+		}
+		Console.Error.WriteLine("stand-in server: no resource " + path);
+		return Results.Bytes(new byte[0]);
+	}
+
+	static T Req<T>(Dictionary<string, object> req) where T : new()
+	{
+		T obj = new T();
+		Json.ToObject(obj, req);
+		return obj;
+	}
+
+	// WebAPIRequestBase.GetSendData の逆: Base64 → 復号 → JSON
+	static Dictionary<string, object> Decode(string value, string key)
+	{
+		try
+		{
+			byte[] bin = NetworkConfig.HttpBase64Encoding ? Convert.FromBase64String(value) : Encoding.UTF8.GetBytes(value);
+			if (NetworkConfig.HttpEncryption && !string.IsNullOrEmpty(key))
+			{
+				bin = new CryptUtil(key).Decode(bin);
+			}
+			return Json.Deserialize(Encoding.UTF8.GetString(bin)) as Dictionary<string, object> ?? new Dictionary<string, object>();
+		}
+		catch (Exception e)
+		{
+			Console.Error.WriteLine("stand-in server: unreadable request: " + e.Message);
+			return new Dictionary<string, object>();
+		}
+	}
+
+	// WebAPIDataParser.ExecParse の逆: JSON (か MessagePack) → 暗号化 → Base64
+	static string Encode(WebAPIResponseBase res, string key)
+	{
+		bool connection = NetworkConfig.HttpConnection;
+		byte[] bin = NetworkConfig.HttpUseMessagePack && connection
+			? new MsgPack.ObjectPacker().Pack(res)
+			: Encoding.UTF8.GetBytes(Json.Serialize(res));
+		if (NetworkConfig.HttpEncryption && connection && !string.IsNullOrEmpty(key))
+		{
+			bin = new CryptUtil(key).Encode(bin);
+		}
+		return NetworkConfig.HttpBase64Encoding ? Convert.ToBase64String(bin) : Encoding.UTF8.GetString(bin);
+	}
+}

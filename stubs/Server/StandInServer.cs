@@ -1,0 +1,44 @@
+// Stand-in for the game's web API server: a plain ASP.NET Core minimal API on 127.0.0.1 that answers the
+// endpoints the client calls, in the client's own wire format, from the small data set in Data/ and from
+// in-memory state per user. It computes what the client needs to go on, nothing more.
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Hosting.Server;
+using Microsoft.AspNetCore.Hosting.Server.Features;
+using Microsoft.Extensions.Logging;
+
+public sealed class StandInServer : IDisposable
+{
+	WebApplication m_app;
+	GameApi m_api;
+
+	public string Url { get; private set; }
+
+	/// <summary>While true every API call answers maintenance (HTTP 503, which the client reads as result -4).</summary>
+	public bool Maintenance
+	{
+		get { return m_api.Maintenance; }
+		set { m_api.Maintenance = value; }
+	}
+
+	/// <summary>Starts the server on a free loopback port (or the one given).</summary>
+	public static StandInServer Start(int port = 0)
+	{
+		var builder = WebApplication.CreateBuilder();
+		builder.Logging.ClearProviders();
+		builder.WebHost.UseUrls("http://127.0.0.1:" + port);
+		var server = new StandInServer { m_app = builder.Build() };
+		server.m_api = GameApi.Map(server.m_app);
+		server.m_app.StartAsync().GetAwaiter().GetResult();
+		server.Url = server.m_app.Services.GetService(typeof(IServer)) is IServer s
+			? s.Features.Get<IServerAddressesFeature>().Addresses.First()
+			: null;
+		return server;
+	}
+
+	public void Dispose()
+	{
+		m_app.StopAsync().GetAwaiter().GetResult();
+		((IDisposable)m_app).Dispose();
+	}
+}

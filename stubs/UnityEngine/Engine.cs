@@ -1,0 +1,369 @@
+// Stand-in for the Unity engine: the in-memory runtime behind the public classes (objects, components, messages, destruction).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	internal static partial class Engine
+	{
+		internal static readonly List<GameObject> s_objects = new List<GameObject>();
+		// while > 0, AddComponent leaves Awake/OnEnable for later (a scene or placeholder being filled)
+		internal static int s_holdAwake;
+
+		const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+		// --- hierarchy ---
+
+		// the object and all its descendants, parents first
+		internal static List<GameObject> Tree(GameObject root)
+		{
+			List<GameObject> list = new List<GameObject>();
+			AddTree(root.transform, list);
+			return list;
+		}
+
+		static void AddTree(Transform t, List<GameObject> list)
+		{
+			list.Add(t.gameObject);
+			foreach (Transform c in t.m_children) AddTree(c, list);
+		}
+
+		internal static bool[] ActiveStates(List<GameObject> tree)
+		{
+			bool[] states = new bool[tree.Count];
+			for (int i = 0; i < tree.Count; i++) states[i] = tree[i].activeInHierarchy;
+			return states;
+		}
+
+		// after an active flag or a parent changed: Awake/OnEnable for what became active, OnDisable for what went inactive
+		internal static void ApplyActiveChanges(List<GameObject> tree, bool[] before)
+		{
+			for (int i = 0; i < tree.Count; i++)
+			{
+				bool now = tree[i].activeInHierarchy;
+				if (now == before[i]) continue;
+				foreach (Component c in tree[i].m_components.ToArray())
+				{
+					if (c is MonoBehaviour mb && !mb.m_destroyed)
+					{
+						if (now) Wake(mb);
+						else Disable(mb);
+					}
+				}
+			}
+		}
+
+		// Awake once, then OnEnable if enabled; for a behaviour whose object is active
+		internal static void Wake(MonoBehaviour mb)
+		{
+			if (!mb.m_awoken)
+			{
+				mb.m_awoken = true;
+				Call(mb, "Awake", null);
+			}
+			if (mb.m_enabled && !mb.m_destroyed && mb.m_gameObject.activeInHierarchy) Call(mb, "OnEnable", null);
+		}
+
+		static void Disable(MonoBehaviour mb)
+		{
+			if (mb.m_awoken && mb.m_enabled) Call(mb, "OnDisable", null);
+			StopCoroutines(mb, c => true);
+		}
+
+		internal static void EnabledChanged(Behaviour b)
+		{
+			if (!(b is MonoBehaviour mb) || !mb.m_awoken || !mb.m_gameObject.activeInHierarchy) return;
+			Call(mb, mb.m_enabled ? "OnEnable" : "OnDisable", null);
+		}
+
+		// --- components ---
+
+		internal static Component AddComponent(GameObject go, Type type)
+		{
+			Component c = (Component)Activator.CreateInstance(type, true);
+			c.m_gameObject = go;
+			go.m_components.Add(c);
+			if (c is MonoBehaviour mb && s_holdAwake == 0 && go.activeInHierarchy) Wake(mb);
+			return c;
+		}
+
+		internal static T[] Cast<T>(Component[] components)
+		{
+			T[] result = new T[components.Length];
+			for (int i = 0; i < components.Length; i++) result[i] = (T)(object)components[i];
+			return result;
+		}
+
+		// every live component of the type (or GameObject), for FindObjectsOfType
+		internal static IEnumerable<Object> AllComponents(Type type, bool includeInactive)
+		{
+			foreach (GameObject go in s_objects.ToArray())
+			{
+				if (go.m_destroyed || (!includeInactive && !go.activeInHierarchy)) continue;
+				if (type.IsInstanceOfType(go)) yield return go;
+				foreach (Component c in go.m_components.ToArray())
+				{
+					if (type.IsInstanceOfType(c) && !c.m_destroyed) yield return c;
+				}
+			}
+		}
+
+		// --- placeholders: blank objects standing in for the scene's and the prefabs' missing contents ---
+
+		const int FillDepth = 3;
+
+		// GetComponent on a placeholder: add the asked script, its serialized fields filled with placeholders
+		internal static Component AddPlaceholderComponent(GameObject go, Type type)
+		{
+			if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type.IsInterface || type.ContainsGenericParameters) return null;
+			s_holdAwake++;
+			Component c;
+			try
+			{
+				c = AddComponent(go, type);
+				Fill(c, 1);
+			}
+			finally
+			{
+				s_holdAwake--;
+			}
+			WakeTree(go);
+			return c;
+		}
+
+		internal static GameObject CreateScene(string sceneName, Type rootScript)
+		{
+			s_holdAwake++;
+			GameObject go;
+			try
+			{
+				go = new GameObject(sceneName);
+				Fill(go.AddComponent(rootScript), 1);
+			}
+			finally
+			{
+				s_holdAwake--;
+			}
+			WakeTree(go);
+			return go;
+		}
+
+		// Awake/OnEnable for behaviours left asleep while a tree was being filled
+		internal static void WakeTree(GameObject root)
+		{
+			foreach (GameObject go in Tree(root))
+			{
+				if (!go.activeInHierarchy) continue;
+				foreach (Component c in go.m_components.ToArray())
+				{
+					if (c is MonoBehaviour mb && !mb.m_awoken && !mb.m_destroyed) Wake(mb);
+				}
+			}
+		}
+
+		// fill the unset serialized fields that hold a GameObject or a Component with blank children named
+		// after the field, themselves filled, down to FillDepth levels; an unset array or list gets one
+		// element, the empty slots of a sized one ("name[i]") are filled, an empty one is left empty
+		internal static void Fill(Component owner, int depth)
+		{
+			if (depth > FillDepth) return;
+			for (Type t = owner.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
+			{
+				foreach (FieldInfo f in t.GetFields(Members | BindingFlags.DeclaredOnly))
+				{
+					if (!IsSerialized(f)) continue;
+					Type ft = f.FieldType;
+					object value = f.GetValue(owner);
+					Type element = ft.IsArray && ft.GetArrayRank() == 1 ? ft.GetElementType()
+						: ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) ? ft.GetGenericArguments()[0] : null;
+					if (element != null && Fillable(element))
+					{
+						if (value == null)
+						{
+							value = ft.IsArray ? Array.CreateInstance(element, 1) : Activator.CreateInstance(ft);
+							if (!ft.IsArray) ((IList)value).Add(null);
+							f.SetValue(owner, value);
+						}
+						IList list = (IList)value;
+						for (int i = 0; i < list.Count; i++)
+						{
+							if (list[i] == null) list[i] = MakePart(owner, list.Count == 1 ? f.Name : f.Name + "[" + i + "]", element, depth);
+						}
+					}
+					else if (value == null && Fillable(ft))
+					{
+						f.SetValue(owner, MakePart(owner, f.Name, ft, depth));
+					}
+				}
+			}
+		}
+
+		internal static bool IsSerialized(FieldInfo f)
+		{
+			if (f.IsStatic || f.IsInitOnly || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute), false)) return false;
+			return f.IsPublic || f.IsDefined(typeof(SerializeField), false);
+		}
+
+		static bool Fillable(Type type)
+		{
+			if (type == typeof(GameObject)) return true;
+			return typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.ContainsGenericParameters;
+		}
+
+		static Object MakePart(Component owner, string fieldName, Type type, int depth)
+		{
+			GameObject go = new GameObject(fieldName, owner.gameObject.m_asset);
+			go.m_placeholder = true;
+			go.transform.SetParent(owner.transform, false);
+			if (type == typeof(GameObject)) return go;
+			if (type == typeof(Transform)) return go.transform;
+			Component c = go.AddComponent(type);
+			Fill(c, depth + 1);
+			return c;
+		}
+
+		// --- calling scripts by name ---
+
+		static readonly Dictionary<(Type, string), MethodInfo[]> s_methods = new Dictionary<(Type, string), MethodInfo[]>();
+
+		static MethodInfo[] Methods(Type type, string name)
+		{
+			if (s_methods.TryGetValue((type, name), out MethodInfo[] found)) return found;
+			List<MethodInfo> list = new List<MethodInfo>();
+			for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
+			{
+				foreach (MethodInfo m in t.GetMethods(Members | BindingFlags.DeclaredOnly))
+				{
+					if (m.Name == name && !m.IsGenericMethodDefinition && m.GetParameters().Length <= 1) list.Add(m);
+				}
+			}
+			return s_methods[(type, name)] = list.ToArray();
+		}
+
+		// call a method with no or one parameter by name; a thrown exception is logged, as the engine does;
+		// a method that gives an IEnumerator (an IEnumerator Start, a message) runs as a coroutine
+		internal static void Call(MonoBehaviour target, string name, object value)
+		{
+			if (Invoke(target, name, value, out object result) && result is IEnumerator routine) StartCoroutine(target, routine, name);
+		}
+
+		// the same, giving back what the method returned
+		internal static bool Invoke(object target, string name, object value, out object result)
+		{
+			result = null;
+			MethodInfo[] methods = Methods(target.GetType(), name);
+			if (methods.Length == 0) return false;
+			MethodInfo best = methods[0];
+			foreach (MethodInfo m in methods)
+			{
+				ParameterInfo[] ps = m.GetParameters();
+				bool fits = value == null ? ps.Length == 0 : ps.Length == 1 && ps[0].ParameterType.IsInstanceOfType(value);
+				if (fits)
+				{
+					best = m;
+					break;
+				}
+			}
+			object[] args = best.GetParameters().Length == 0 ? null : new object[] { value };
+			try
+			{
+				result = best.Invoke(target, args);
+			}
+			catch (TargetInvocationException e)
+			{
+				Debug.LogException(e.InnerException);
+			}
+			return true;
+		}
+
+		internal static bool SendMessage(GameObject go, string name, object value, SendMessageOptions options)
+		{
+			bool received = false;
+			if (go.activeInHierarchy)
+			{
+				foreach (Component c in go.m_components.ToArray())
+				{
+					if (c is MonoBehaviour mb && !c.m_destroyed && Methods(c.GetType(), name).Length > 0)
+					{
+						Call(mb, name, value);
+						received = true;
+					}
+				}
+			}
+			if (!received && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + name + " has no receiver!");
+			return received;
+		}
+
+		// --- destruction ---
+
+		struct PendingDestroy
+		{
+			public Object m_obj;
+			public float m_time;
+		}
+
+		static readonly List<PendingDestroy> s_pendingDestroy = new List<PendingDestroy>();
+
+		internal static void DestroyLater(Object obj, float delay)
+		{
+			if (obj == null) return;
+			s_pendingDestroy.Add(new PendingDestroy { m_obj = obj, m_time = Time.time + delay });
+		}
+
+		// at the end of a frame: the destroys that are due
+		internal static void RunPendingDestroys()
+		{
+			PendingDestroy[] all = s_pendingDestroy.ToArray();
+			s_pendingDestroy.Clear();
+			foreach (PendingDestroy p in all)
+			{
+				if (p.m_time <= Time.time) DestroyNow(p.m_obj);
+				else s_pendingDestroy.Add(p);
+			}
+		}
+
+		internal static void DestroyNow(Object obj)
+		{
+			if (obj == null) return;
+			if (obj is GameObject go)
+			{
+				List<GameObject> tree = Tree(go);
+				foreach (GameObject g in tree)
+				{
+					foreach (Component c in g.m_components.ToArray()) DestroyComponent(c, g.activeInHierarchy);
+				}
+				go.transform.m_parent?.m_children.Remove(go.transform);
+				go.transform.m_parent = null;
+				foreach (GameObject g in tree)
+				{
+					g.m_destroyed = true;
+					s_objects.Remove(g);
+				}
+			}
+			else if (obj is Component c)
+			{
+				if (c is Transform) return;
+				DestroyComponent(c, c.m_gameObject.activeInHierarchy);
+				c.m_gameObject.m_components.Remove(c);
+			}
+			else
+			{
+				obj.m_destroyed = true;
+			}
+		}
+
+		static void DestroyComponent(Component c, bool active)
+		{
+			if (c.m_destroyed) return;
+			if (c is MonoBehaviour mb)
+			{
+				if (active) Disable(mb);
+				if (mb.m_awoken) Call(mb, "OnDestroy", null);
+				s_invokes.RemoveAll(i => i.m_owner == mb);
+			}
+			c.m_destroyed = true;
+		}
+	}
+}

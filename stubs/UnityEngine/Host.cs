@@ -1,0 +1,40 @@
+// Stand-in for the Unity engine: Host, the stand-in's own entry points for the program that plays the engine's part (not a Unity class).
+using System;
+
+namespace UnityEngine
+{
+	public static class Host
+	{
+		// where Debug.Log lines and "scene: NAME" lines go
+		public static Action<string> Output = Console.WriteLine;
+
+		// the scene table: a scene name and the script that is the scene's root
+		public static void RegisterScene(string sceneName, Type rootScript)
+		{
+			Engine.s_scenes[sceneName] = rootScript;
+		}
+
+		// one frame: time, pending scene loads, Start, Update, Invoke, coroutines, animation, LateUpdate, end-of-frame coroutines, destroys
+		public static void Frame()
+		{
+			Engine.Frame();
+		}
+
+		// forget every object, the coroutines, PlayerPrefs, time and input; the scene table too unless kept
+		public static void Reset(bool keepScenes = true)
+		{
+			Engine.Reset(keepScenes);
+		}
+
+		// mouse button state as of the next frame (GetMouseButtonDown/Up fire in that frame)
+		public static void SetMouseButton(int button, bool down)
+		{
+			Input.s_next[button] = down;
+		}
+
+		public static Vector3 mousePosition
+		{
+			set { Input.s_mousePosition = value; }
+		}
+	}
+}
