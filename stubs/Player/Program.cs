@@ -49,6 +49,12 @@ public static class Program
 		(SceneDefine.SceneGuildTop, "GuildTop"),
 	};
 
+	// Prefab path -> the script it holds, where the code counts on the script without asking for it.
+	static readonly (string path, Type script)[] PrefabTable =
+	{
+		("2D/Prefab/PlayerStatusInfo", typeof(HeaderController)),
+	};
+
 	public static int Main(string[] args)
 	{
 		string server = null;
@@ -79,6 +85,7 @@ public static class Program
 			Type type = game.GetType(script);
 			if (type != null) Host.RegisterScene(scene, type);
 		}
+		foreach (var (path, script) in PrefabTable) Host.RegisterPrefab(path, script);
 		Application.LoadLevel(SceneDefine.SceneAppInit);
 	}
 
@@ -104,18 +111,18 @@ public static class Program
 		case "quit":
 			return false;
 		case "frames":
-			for (int i = int.Parse(words[1]); i > 0; i--) Host.Frame();
+			for (int i = int.Parse(words[1]); i > 0; i--) Frame();
 			break;
 		case "wait":
 			// Counted in frames of the fixed step, so that a paused game (timeScale 0) still comes back.
-			for (int i = (int)(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture) * 30); i > 0; i--) Host.Frame();
+			for (int i = (int)(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture) * 30); i > 0; i--) Frame();
 			break;
 		case "click":
 			{
 				GameObject target = Find(words[1]);
 				if (target == null) { output.WriteLine("no active object " + words[1]); break; }
 				target.SendMessage(words.Length > 2 ? words[2] : "OnClick", SendMessageOptions.DontRequireReceiver);
-				Host.Frame();
+				Frame();
 			}
 			break;
 		case "type":
@@ -124,7 +131,7 @@ public static class Program
 				UIInput input = target != null ? target.GetComponent<UIInput>() : null;
 				if (input == null) { output.WriteLine("no input " + words[1]); break; }
 				input.text = words.Length > 2 ? words[2] : "";
-				Host.Frame();
+				Frame();
 			}
 			break;
 		case "screen":
@@ -135,6 +142,42 @@ public static class Program
 			break;
 		}
 		return true;
+	}
+
+	/// <summary>One frame. Frames run faster than real time, but the server answers in real time: while a
+	/// web API request is on its way, a little real time passes with each frame, as on a device.</summary>
+	static void Frame()
+	{
+		WireTweens();
+		Host.Frame();
+		if (UnityEngine.Object.FindObjectsOfType<WebAPIRequest>().Length > 0) Thread.Sleep(10);
+	}
+
+	static readonly HashSet<MonoBehaviour> s_wired = new HashSet<MonoBehaviour>();
+
+	/// <summary>The tween wiring that the missing prefabs hold: a script with a TweenEventReceiver(UITweener)
+	/// handler is the receiver of the tweens in its own fields, as its prefab sets them.</summary>
+	static void WireTweens()
+	{
+		foreach (MonoBehaviour script in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
+		{
+			if (!s_wired.Add(script)) continue;
+			Type type = script.GetType();
+			const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+			if (type.GetMethod("TweenEventReceiver", All, null, new[] { typeof(UITweener) }, null) == null) continue;
+			for (; type != typeof(MonoBehaviour); type = type.BaseType)
+			{
+				foreach (FieldInfo field in type.GetFields(All | BindingFlags.DeclaredOnly))
+				{
+					if (field.GetValue(script) is UITweener tween && string.IsNullOrEmpty(tween.callWhenFinished))
+					{
+						tween.eventReceiver = script.gameObject;
+						tween.callWhenFinished = "TweenEventReceiver";
+					}
+				}
+			}
+		}
+		s_wired.RemoveWhere(script => script == null);
 	}
 
 	/// <summary>The active object at PATH: a name, or Parent/Child.</summary>
@@ -164,19 +207,28 @@ public static class Program
 		}
 		foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>())
 		{
-			if (go.activeInHierarchy && TakesClicks(go)) sb.AppendLine("button " + Path(go.transform));
+			if (!go.activeInHierarchy) continue;
+			foreach (string method in ClickMethods(go)) sb.AppendLine("click " + Path(go.transform) + " " + method);
 		}
 		return sb.ToString();
 	}
 
-	static bool TakesClicks(GameObject go)
+	/// <summary>The methods a button wired to this object would send: OnClick (a UIButtonMessage passes it on) and the OnClickX handlers.</summary>
+	static IEnumerable<string> ClickMethods(GameObject go)
 	{
+		var methods = new SortedSet<string>();
 		foreach (Component c in go.GetComponents<Component>())
 		{
-			if (c is UIButtonMessage) return true;
-			if (c.GetType().GetMethod("OnClick", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null) return true;
+			if (c is UIButtonMessage) methods.Add("OnClick");
+			for (Type type = c.GetType(); type != null && type.Assembly == typeof(SceneDefine).Assembly; type = type.BaseType)
+			{
+				foreach (MethodInfo m in type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (m.Name.StartsWith("OnClick") && m.GetParameters().Length == 0) methods.Add(m.Name);
+				}
+			}
 		}
-		return false;
+		return methods;
 	}
 
 	static string Path(Transform t)

@@ -69,7 +69,18 @@ namespace UnityEngine
 		readonly List<AnimationState> m_states = new List<AnimationState>();
 		readonly Queue<string> m_queue = new Queue<string>();
 
-		public AnimationClip clip { get; set; }
+		AnimationClip m_clip;
+
+		// on a placeholder (its scene or prefab, which held the clip, is not here) a blank clip named after the object
+		public AnimationClip clip
+		{
+			get
+			{
+				if (m_clip == null && gameObject != null && gameObject.m_placeholder) m_clip = new AnimationClip { name = gameObject.name };
+				return m_clip;
+			}
+			set { m_clip = value; }
+		}
 		public bool playAutomatically { get; set; } = true;
 		public WrapMode wrapMode { get; set; }
 		public AnimationCullingType cullingType { get; set; }

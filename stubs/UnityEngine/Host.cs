@@ -14,6 +14,12 @@ namespace UnityEngine
 			Engine.s_scenes[sceneName] = rootScript;
 		}
 
+		// the script a prefab holds, where the code instantiates the prefab and counts on its script without asking for it
+		public static void RegisterPrefab(string path, Type script)
+		{
+			Engine.s_prefabs[path] = script;
+		}
+
 		// one frame: time, pending scene loads, Start, Update, Invoke, coroutines, animation, LateUpdate, end-of-frame coroutines, destroys
 		public static void Frame()
 		{

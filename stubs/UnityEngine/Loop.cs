@@ -89,6 +89,7 @@ namespace UnityEngine
 		// --- scenes ---
 
 		internal static readonly Dictionary<string, Type> s_scenes = new Dictionary<string, Type>();
+		internal static readonly Dictionary<string, Type> s_prefabs = new Dictionary<string, Type>();
 
 		sealed class SceneLoad
 		{

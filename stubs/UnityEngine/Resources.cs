@@ -24,6 +24,7 @@ namespace UnityEngine
 			Type type = systemTypeInstance == typeof(Object) ? typeof(GameObject) : systemTypeInstance;
 			if (s_loaded.TryGetValue((path, type), out Object found) && found) return found;
 			Object asset = Placeholder(path.Substring(path.LastIndexOf('/') + 1), type);
+			if (asset is GameObject prefab && Engine.s_prefabs.TryGetValue(path, out Type script)) prefab.GetComponent(script);
 			s_loaded[(path, type)] = asset;
 			return asset;
 		}
