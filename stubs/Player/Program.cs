@@ -7,7 +7,7 @@ using UnityEngine;
 
 public static class Program
 {
-	// Scene name -> root script, for the scenes of SceneDefine.
+	// Scene name -> root script, then the scripts of the scene's other objects, for the scenes of SceneDefine.
 	static readonly (string scene, string script)[] SceneTable =
 	{
 		(SceneDefine.SceneAppInit, "AppInit"),
@@ -15,7 +15,7 @@ public static class Program
 		(SceneDefine.SceneTitle, "Title"),
 		(SceneDefine.SceneDataTransition, "DataTransition"),
 		(SceneDefine.SceneOpening, "Opening"),
-		(SceneDefine.SceneMenu, "Menu"),
+		(SceneDefine.SceneMenu, "Menu FooterController"),
 		(SceneDefine.SceneHome, "HomeController"),
 		(SceneDefine.SceneUnitCatalog, "UnitCatalogSceneController"),
 		(SceneDefine.SceneUnitDeck, "UnitDeckSceneController"),
@@ -80,10 +80,10 @@ public static class Program
 		WebAPIConfig.ChangeWebAccess(server);
 		ResourceConfig.ChangeResourceAccess(server);
 		Assembly game = typeof(SceneDefine).Assembly;
-		foreach (var (scene, script) in SceneTable)
+		foreach (var (scene, scripts) in SceneTable)
 		{
-			Type type = game.GetType(script);
-			if (type != null) Host.RegisterScene(scene, type);
+			Type[] types = scripts.Split(' ').Select(game.GetType).ToArray();
+			if (types[0] != null) Host.RegisterScene(scene, types[0], types.Skip(1).ToArray());
 		}
 		foreach (var (path, script) in PrefabTable) Host.RegisterPrefab(path, script);
 		Application.LoadLevel(SceneDefine.SceneAppInit);

@@ -133,21 +133,25 @@ namespace UnityEngine
 			return c;
 		}
 
-		internal static GameObject CreateScene(string sceneName, Type rootScript)
+		// the root object, named after the scene, holds scripts[0]; each further script has an object of its own
+		internal static void CreateScene(string sceneName, Type[] scripts)
 		{
 			s_holdAwake++;
-			GameObject go;
+			var roots = new List<GameObject>();
 			try
 			{
-				go = new GameObject(sceneName);
-				Fill(go.AddComponent(rootScript), 1);
+				for (int i = 0; i < scripts.Length; i++)
+				{
+					GameObject go = new GameObject(i == 0 ? sceneName : scripts[i].Name);
+					Fill(go.AddComponent(scripts[i]), 1);
+					roots.Add(go);
+				}
 			}
 			finally
 			{
 				s_holdAwake--;
 			}
-			WakeTree(go);
-			return go;
+			foreach (GameObject go in roots) WakeTree(go);
 		}
 
 		// Awake/OnEnable for behaviours left asleep while a tree was being filled

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: Host, the stand-in's own entry points for the program that plays the engine's part (not a Unity class).
 using System;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -9,9 +10,10 @@ namespace UnityEngine
 		public static Action<string> Output = Console.WriteLine;
 
 		// the scene table: a scene name and the script that is the scene's root
-		public static void RegisterScene(string sceneName, Type rootScript)
+		// the scene's root script, and the scripts of the scene's other objects that no field of it holds
+		public static void RegisterScene(string sceneName, Type rootScript, params Type[] sceneObjects)
 		{
-			Engine.s_scenes[sceneName] = rootScript;
+			Engine.s_scenes[sceneName] = new[] { rootScript }.Concat(sceneObjects).ToArray();
 		}
 
 		// the script a prefab holds, where the code instantiates the prefab and counts on its script without asking for it

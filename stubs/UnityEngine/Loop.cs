@@ -88,7 +88,7 @@ namespace UnityEngine
 
 		// --- scenes ---
 
-		internal static readonly Dictionary<string, Type> s_scenes = new Dictionary<string, Type>();
+		internal static readonly Dictionary<string, Type[]> s_scenes = new Dictionary<string, Type[]>();
 		internal static readonly Dictionary<string, Type> s_prefabs = new Dictionary<string, Type>();
 
 		sealed class SceneLoad
@@ -130,7 +130,7 @@ namespace UnityEngine
 
 		internal static void LoadScene(string name, bool additive)
 		{
-			if (!s_scenes.TryGetValue(name, out Type root))
+			if (!s_scenes.TryGetValue(name, out Type[] scripts))
 			{
 				Debug.LogError("Scene '" + name + "' couldn't be loaded: it is not in the scene table");
 				return;
@@ -144,7 +144,7 @@ namespace UnityEngine
 				Application.s_loadedLevelName = name;
 			}
 			Host.Output(additive ? "scene: " + name + " (additive)" : "scene: " + name);
-			CreateScene(name, root);
+			CreateScene(name, scripts);
 		}
 
 		// forget everything (for tests)

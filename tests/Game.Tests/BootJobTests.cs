@@ -3,6 +3,14 @@ using Xunit;
 /// <summary>The first job: the program starts, shows the title, logs in and opens Home.</summary>
 public class BootJobTests
 {
+	static readonly string[] TakeOverAccount =
+	{
+		"frames 100",
+		"click Title OnClickDataTransition",
+		"frames 60",
+		"type DataTransition/m_id 100000001",
+	};
+
 	[Fact]
 	public void StartShowsTheTitleWithItsVersion()
 	{
@@ -10,5 +18,72 @@ public class BootJobTests
 		string output = PlayerRun.Run(server, "frames 300", "screen", "quit");
 		Assert.Contains("scene: AppInit\nscene: Logo\nscene: Title\n", output.Replace("\r", ""));
 		Assert.Contains("label Title/m_text_version: ver " + GlobalDefine.GetAppVersion(), output);
+	}
+
+	[Fact]
+	public void TakenOverAccountLogsInToHomeWithItsName()
+	{
+		using var server = StandInServer.Start();
+		string output = PlayerRun.Run(server, [.. TakeOverAccount,
+			"type DataTransition/m_password transfer123",
+			"click DataTransition OnClickStart",
+			"frames 300",
+			"screen",
+			"click SystemDialog(Clone) OnClickOk",
+			"frames 100",
+			"click Title OnClickLogin",
+			"frames 1500",
+			"screen"]);
+		Assert.Contains("データの引継ぎに成功しました。", output);
+		Assert.Contains("scene: Home (additive)", output);
+		Assert.Contains("m_NameText: テストユーザー", output);
+	}
+
+	[Fact]
+	public void WrongTransferPasswordShowsItsMessageAndStays()
+	{
+		using var server = StandInServer.Start();
+		string output = PlayerRun.Run(server, [.. TakeOverAccount,
+			"type DataTransition/m_password wrongpass1",
+			"click DataTransition OnClickStart",
+			"frames 300",
+			"screen",
+			"click SystemDialog(Clone) OnClickOk",
+			"frames 100",
+			"click Title OnClickLogin",
+			"frames 300"]);
+		Assert.Contains(Message.GetMessageDesc(eMessageCode.FailToDataTransition).message, output);
+		// Still on the transfer screen: there is no title to log in from.
+		Assert.Contains("no active object Title", output);
+	}
+
+	[Fact]
+	public void NewUserAgreesToTheTermsAndStartsTheTutorial()
+	{
+		using var server = StandInServer.Start();
+		string output = PlayerRun.Run(server,
+			"frames 100",
+			"click Title OnClickLogin",
+			"frames 1500",
+			"screen",
+			"click AgreeDialog(Clone) OnClickOK",
+			"frames 300");
+		Assert.Contains("click Title/m_dialog_panel/AgreeDialog(Clone) OnClickOK", output);
+		Assert.Contains("scene: Opening", output);
+	}
+
+	[Fact]
+	public void MaintenanceStopsAtTheMaintenanceMessage()
+	{
+		using var server = StandInServer.Start();
+		server.Maintenance = true;
+		string output = PlayerRun.Run(server,
+			"frames 100",
+			"click Title OnClickLogin",
+			"frames 600",
+			"screen");
+		// The maintenance message is the server's page in a web view window over the title.
+		Assert.Contains("click Title/m_window_panel/WebViewDialog(Clone) OnClickClose", output);
+		Assert.DoesNotContain("scene: Menu", output);
 	}
 }
