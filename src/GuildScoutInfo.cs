@@ -109,8 +109,7 @@ public class GuildScoutInfo : MonoBehaviour
     {
         bool m_check_flag = false;
 
-        // The OK button is enabled only when the check returns Empty, which this code treats as
-        // valid input. It is checked every frame.
+        // The OK button is enabled only when the check passes. It is checked every frame.
         if (InputUtil.CheckTextCode(m_input_uid.text, 9, m_input_uid.maxChars) == eInputStatus.Ok)
         {
             //入力内容が適切であればボタン有効

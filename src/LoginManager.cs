@@ -73,7 +73,7 @@ public class LoginManager : Singleton<LoginManager>
 	
 	/// <summary>
 	/// Resets the status and DataManager first; callers poll GetLoginInfoStatus until it shows
-	/// Success or Fail.
+	/// Ready or Fail.
 	/// </summary>
 	public void SetupLoginInfo()
 	{

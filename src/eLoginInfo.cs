@@ -5,6 +5,5 @@ public enum eLoginInfo
 {
 	IsReady = 0,
 	Ready,
-	Success,
 	Fail,
 }

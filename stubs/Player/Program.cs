@@ -55,6 +55,13 @@ public static class Program
 		("2D/Prefab/PlayerStatusInfo", typeof(HeaderController)),
 	};
 
+	// Script field -> the size of the array that its prefab gives it, where the code counts on the size.
+	static readonly (Type script, string field, int size)[] ArrayTable =
+	{
+		// one collider per unit position of Home
+		(typeof(HomeMenuController), "m_CharacterColli", (int)HomeController.eUnit.Max),
+	};
+
 	public static int Main(string[] args)
 	{
 		string server = null;
@@ -86,6 +93,7 @@ public static class Program
 			if (types[0] != null) Host.RegisterScene(scene, types[0], types.Skip(1).ToArray());
 		}
 		foreach (var (path, script) in PrefabTable) Host.RegisterPrefab(path, script);
+		foreach (var (script, field, size) in ArrayTable) Host.RegisterArraySize(script, field, size);
 		Application.LoadLevel(SceneDefine.SceneAppInit);
 	}
 

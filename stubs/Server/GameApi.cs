@@ -112,12 +112,13 @@ public class GameApi
 			daHome home = m_data.LoadData<daHome>("home.json");
 			home.present_num = account.user.present_num;
 			return home;
+		case "tutorial/intro":
+			// 利用規約に同意: チュートリアルは導入から
+			HttpTutorialIntroRes intro = new HttpTutorialIntroRes();
+			account.user.tutorial_step = intro.tutorial_step = (int)TutorialManager.eStep.S001_Intro;
+			return intro;
 		case "login_bonus/give_login_bonus":
-			// ボーナスは無し (空のリストなら Home はそのまま先へ進む)
-			HttpLoginBonusProcessRes bonus = new HttpLoginBonusProcessRes();
-			bonus.last_login_bonus_date = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-			bonus.login_bonus_list = new LoginBonusItem[0];
-			return bonus;
+			return GiveLoginBonus(account);
 		}
 
 		Console.Error.WriteLine("stand-in server: unknown endpoint " + path);
@@ -184,7 +185,66 @@ public class GameApi
 		return res;
 	}
 
-	// リソース: バージョンファイル flist.fbin は空のリスト (ダウンロードするものは無い)
+	// その日最初の呼び出しならカレンダー (Data/login_bonus.json) の今日の分を渡す. 同じ日の2回目は空のリスト
+	// (空なら Home はそのまま先へ進む). 日付は日本時間で替わる.
+	WebAPIResponseBase GiveLoginBonus(Account account)
+	{
+		HttpLoginBonusProcessRes res = m_data.LoadData<HttpLoginBonusProcessRes>("login_bonus.json");
+		DateTimeOffset now = DateTimeOffset.UtcNow;
+		TimeSpan jst = TimeSpan.FromHours(9);
+		bool given = DateTimeOffset.FromUnixTimeSeconds(account.last_login_bonus_date).ToOffset(jst).Date == now.ToOffset(jst).Date;
+		res.login_bonus_list = res.total_login_bonus_list = res.campaign_bonus_list = new LoginBonusItem[0];
+		if (!given)
+		{
+			account.last_login_bonus_date = now.ToUnixTimeSeconds();
+			account.total_login_num++;
+			LoginBonusCalenderItem today = res.login_bonus_calender_list[(account.total_login_num - 1) % res.login_bonus_calender_list.Length];
+			res.login_bonus_list = today.daily_bonus;
+			res.total_login_bonus_list = today.total_bonus;
+			foreach (LoginBonusItem item in today.daily_bonus.Concat(today.total_bonus))
+			{
+				Grant(account.user, item.item_info);
+			}
+		}
+		res.last_login_bonus_date = account.last_login_bonus_date;
+		res.total_login_num = account.total_login_num;
+
+		// 次の累計ボーナス: 何日後か、そのクリスタル数
+		int days = res.login_bonus_calender_list.Length;
+		for (int i = 1; i <= days; i++)
+		{
+			LoginBonusItem[] total = res.login_bonus_calender_list[(account.total_login_num - 1 + i) % days].total_bonus;
+			if (total.Length > 0)
+			{
+				res.next_total_login_num = i;
+				res.next_crystal_num = total.Where(t => t.item_info.type == (int)eItemType.Crystal).Sum(t => t.item_info.num);
+				break;
+			}
+		}
+
+		// ミッションは無し
+		res.daily_missions = new MissionResponseSingle[0];
+		res.mission_reward_count = account.user.mission_reward_count;
+		res.present_num = account.user.present_num;
+		return res;
+	}
+
+	// ボーナスのアイテムをユーザーに付ける (game_data/user でクライアントが読む)
+	static void Grant(daUser user, ItemInfo item)
+	{
+		switch ((eItemType)item.type)
+		{
+		case eItemType.VirtualMoney:
+			user.virtual_money += item.num;
+			break;
+		case eItemType.Crystal:
+			user.crystal += item.num;
+			break;
+		}
+	}
+
+	// リソース: バージョンファイル flist.fbin は空のリスト (ダウンロードするものは無い).
+	// アセットバンドルは無いので、エンジンのスタンドインが空のアセット1つと読む "型 名前" を返す
 	IResult Resource(string path)
 	{
 		if (Path.GetFileName(path) == ResourceConfig.ResourceVersionFile)
@@ -192,7 +252,9 @@ public class GameApi
 			return Results.Text("1.0," + m_data.mst_version.resource + "\n");
 		}
 		Console.Error.WriteLine("stand-in server: no resource " + path);
-		return Results.Bytes(new byte[0]);
+		string folder = Path.GetFileName(Path.GetDirectoryName(path));
+		string type = folder == "Image" ? "Texture2D" : folder == "Motion" ? "AnimationClip" : folder == "Sound" || folder == "Voice" ? "AudioClip" : "GameObject";
+		return Results.Bytes(Encoding.UTF8.GetBytes(type + " " + Path.GetFileNameWithoutExtension(path)));
 	}
 
 	static T Req<T>(Dictionary<string, object> req) where T : new()

@@ -9,6 +9,9 @@ public class Account
 	public string token;
 	public string password;
 	public daUser user;
+	// ログインボーナス: 最後に受けた日時と受けた日数
+	public long last_login_bonus_date;
+	public int total_login_num;
 }
 
 public class GameData

@@ -169,7 +169,7 @@ namespace UnityEngine
 
 		// fill the unset serialized fields that hold a GameObject or a Component with blank children named
 		// after the field, themselves filled, down to FillDepth levels; an unset array or list gets one
-		// element, the empty slots of a sized one ("name[i]") are filled, an empty one is left empty
+		// element (or its registered size), the empty slots of a sized one ("name[i]") are filled, an empty one is left empty
 		internal static void Fill(Component owner, int depth)
 		{
 			if (depth > FillDepth) return;
@@ -186,8 +186,9 @@ namespace UnityEngine
 					{
 						if (value == null)
 						{
-							value = ft.IsArray ? Array.CreateInstance(element, 1) : Activator.CreateInstance(ft);
-							if (!ft.IsArray) ((IList)value).Add(null);
+							int size = s_arraySizes.TryGetValue((t, f.Name), out int n) ? n : 1;
+							value = ft.IsArray ? Array.CreateInstance(element, size) : Activator.CreateInstance(ft);
+							for (int i = 0; !ft.IsArray && i < size; i++) ((IList)value).Add(null);
 							f.SetValue(owner, value);
 						}
 						IList list = (IList)value;

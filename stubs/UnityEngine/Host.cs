@@ -22,6 +22,12 @@ namespace UnityEngine
 			Engine.s_prefabs[path] = script;
 		}
 
+		// the size of a script's serialized array (or list) field, where the code counts on the size that its prefab gives it
+		public static void RegisterArraySize(Type script, string field, int size)
+		{
+			Engine.s_arraySizes[(script, field)] = size;
+		}
+
 		// one frame: time, pending scene loads, Start, Update, Invoke, coroutines, animation, LateUpdate, end-of-frame coroutines, destroys
 		public static void Frame()
 		{

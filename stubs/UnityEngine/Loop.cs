@@ -90,6 +90,7 @@ namespace UnityEngine
 
 		internal static readonly Dictionary<string, Type[]> s_scenes = new Dictionary<string, Type[]>();
 		internal static readonly Dictionary<string, Type> s_prefabs = new Dictionary<string, Type>();
+		internal static readonly Dictionary<(Type, string), int> s_arraySizes = new Dictionary<(Type, string), int>();
 
 		sealed class SceneLoad
 		{

@@ -34,7 +34,7 @@ namespace UnityEngine
 			return (T)Load(path, typeof(T));
 		}
 
-		static Object Placeholder(string name, Type type)
+		internal static Object Placeholder(string name, Type type)
 		{
 			Object asset;
 			if (type == typeof(GameObject))
@@ -103,22 +103,29 @@ namespace UnityEngine
 		public byte[] bytes { get; internal set; } = new byte[0];
 	}
 
-	// the bundles' contents cannot be read here: a bundle holds no assets
+	// the bundles' contents cannot be read here: a stand-in bundle (the stand-in server's) is the text
+	// "Type name" of its one blank asset; any other bundle holds no assets
 	public class AssetBundle : Object
 	{
+		Object m_asset;
+
 		public static AssetBundleCreateRequest CreateFromMemory(byte[] binary)
 		{
-			return new AssetBundleCreateRequest { assetBundle = new AssetBundle(), isDone = true, progress = 1f };
+			return new AssetBundleCreateRequest { assetBundle = CreateFromMemoryImmediate(binary), isDone = true, progress = 1f };
 		}
 
 		public static AssetBundle CreateFromMemoryImmediate(byte[] binary)
 		{
-			return new AssetBundle();
+			AssetBundle bundle = new AssetBundle();
+			string[] words = System.Text.Encoding.UTF8.GetString(binary).Split(' ');
+			Type type = words.Length == 2 ? Type.GetType("UnityEngine." + words[0]) : null;
+			if (type != null) bundle.m_asset = Resources.Placeholder(words[1], type);
+			return bundle;
 		}
 
 		public Object[] LoadAllAssets()
 		{
-			return new Object[0];
+			return m_asset != null ? new[] { m_asset } : new Object[0];
 		}
 
 		public void Unload(bool unloadAllLoadedObjects)

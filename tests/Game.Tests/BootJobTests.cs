@@ -21,7 +21,7 @@ public class BootJobTests
 	}
 
 	[Fact]
-	public void TakenOverAccountLogsInToHomeWithItsName()
+	public void TakenOverAccountOpensHomeWithItsNameAndLevel()
 	{
 		using var server = StandInServer.Start();
 		string output = PlayerRun.Run(server, [.. TakeOverAccount,
@@ -33,10 +33,18 @@ public class BootJobTests
 			"frames 100",
 			"click Title OnClickLogin",
 			"frames 1500",
-			"screen"]);
+			"screen",
+			"click LoginBonusDialog2(Clone) OnClickClose",
+			"frames 100",
+			"click Menu/m_Header/PlayerStatusInfo(Clone) OnClickStatus",
+			"frames 60"]);
 		Assert.Contains("データの引継ぎに成功しました。", output);
 		Assert.Contains("scene: Home (additive)", output);
-		Assert.Contains("m_NameText: テストユーザー", output);
+		// The day's login bonus on opening Home (the first day of the calendar: 1000 gold); once it
+		// closes, the header comes in and its status panel shows the account.
+		Assert.Contains("LoginBonusDialog2(Clone)/m_lblText: [320f00]ログインボーナス\n[BA2222]1000ギル", output.Replace("\r", ""));
+		Assert.Contains("m_Status/m_RankText: 12", output);
+		Assert.Contains("m_Status/m_NameText: テストユーザー", output);
 	}
 
 	[Fact]
