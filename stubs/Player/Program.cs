@@ -86,6 +86,7 @@ public static class Program
 	{
 		WebAPIConfig.ChangeWebAccess(server);
 		ResourceConfig.ChangeResourceAccess(server);
+		WebAPIConfig.ChangeRedirectAccess(server);
 		Assembly game = typeof(SceneDefine).Assembly;
 		foreach (var (scene, scripts) in SceneTable)
 		{
