@@ -62,6 +62,13 @@ public static class Program
 		(typeof(HomeMenuController), "m_CharacterColli", (int)HomeController.eUnit.Max),
 	};
 
+	// Script field -> the names of its array's elements, where the code reads them.
+	static readonly (Type script, string field, string[] names)[] ArrayNamesTable =
+	{
+		// the footer's entries are named after the scenes they open, in TutorialFooterBtnController.FooterType's order
+		(typeof(FooterController), "m_FooterMenu", new[] { SceneDefine.SceneHome, SceneDefine.SceneFieldTop, SceneDefine.SceneUnitMenu, SceneDefine.SceneGacha, SceneDefine.SceneShop, SceneDefine.SceneUserMenu }),
+	};
+
 	public static int Main(string[] args)
 	{
 		string server = null;
@@ -95,6 +102,7 @@ public static class Program
 		}
 		foreach (var (path, script) in PrefabTable) Host.RegisterPrefab(path, script);
 		foreach (var (script, field, size) in ArrayTable) Host.RegisterArraySize(script, field, size);
+		foreach (var (script, field, names) in ArrayNamesTable) Host.RegisterArrayNames(script, field, names);
 		Application.LoadLevel(SceneDefine.SceneAppInit);
 	}
 
@@ -130,7 +138,7 @@ public static class Program
 			{
 				GameObject target = Find(words[1]);
 				if (target == null) { output.WriteLine("no active object " + words[1]); break; }
-				target.SendMessage(words.Length > 2 ? words[2] : "OnClick", SendMessageOptions.DontRequireReceiver);
+				Click(target, words.Length > 2 ? words[2] : "OnClick");
 				Frame();
 			}
 			break;
@@ -187,6 +195,20 @@ public static class Program
 			}
 		}
 		s_wired.RemoveWhere(script => script == null);
+	}
+
+	/// <summary>Sends METHOD to the clicked object; where none of its scripts has it, to the nearest parent
+	/// that does, with the clicked object, as a UIButtonMessage aimed at that parent sends it.</summary>
+	static void Click(GameObject target, string method)
+	{
+		const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+		for (Transform t = target.transform; t != null; t = t.parent)
+		{
+			if (!t.GetComponents<MonoBehaviour>().Any(c => c.GetType().GetMethod(method, All) != null)) continue;
+			if (t == target.transform) target.SendMessage(method, SendMessageOptions.DontRequireReceiver);
+			else t.gameObject.SendMessage(method, target, SendMessageOptions.DontRequireReceiver);
+			return;
+		}
 	}
 
 	/// <summary>The active object at PATH: a name, or Parent/Child.</summary>

@@ -169,7 +169,7 @@ namespace UnityEngine
 
 		// fill the unset serialized fields that hold a GameObject or a Component with blank children named
 		// after the field, themselves filled, down to FillDepth levels; an unset array or list gets one
-		// element (or its registered size), the empty slots of a sized one ("name[i]") are filled, an empty one is left empty
+		// element (or its registered size and names), the empty slots of a sized one ("name[i]") are filled, an empty one is left empty
 		internal static void Fill(Component owner, int depth)
 		{
 			if (depth > FillDepth) return;
@@ -192,9 +192,11 @@ namespace UnityEngine
 							f.SetValue(owner, value);
 						}
 						IList list = (IList)value;
+						s_arrayNames.TryGetValue((t, f.Name), out string[] names);
 						for (int i = 0; i < list.Count; i++)
 						{
-							if (list[i] == null) list[i] = MakePart(owner, list.Count == 1 ? f.Name : f.Name + "[" + i + "]", element, depth);
+							string name = names != null && i < names.Length ? names[i] : list.Count == 1 ? f.Name : f.Name + "[" + i + "]";
+							if (list[i] == null) list[i] = MakePart(owner, name, element, depth);
 						}
 					}
 					else if (value == null && Fillable(ft))

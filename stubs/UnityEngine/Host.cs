@@ -28,6 +28,13 @@ namespace UnityEngine
 			Engine.s_arraySizes[(script, field)] = size;
 		}
 
+		// the elements' names of a script's serialized array (or list) field, where the code reads them
+		public static void RegisterArrayNames(Type script, string field, params string[] names)
+		{
+			Engine.s_arraySizes[(script, field)] = names.Length;
+			Engine.s_arrayNames[(script, field)] = names;
+		}
+
 		// one frame: time, pending scene loads, Start, Update, Invoke, coroutines, animation, LateUpdate, end-of-frame coroutines, destroys
 		public static void Frame()
 		{

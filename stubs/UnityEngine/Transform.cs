@@ -84,7 +84,8 @@ namespace UnityEngine
 			return false;
 		}
 
-		// a child by name, or by a path "Child/Grandchild"; inactive ones too
+		// a child by name, or by a path "Child/Grandchild"; inactive ones too. A placeholder (its prefab,
+		// which held the children, is not here) gives a blank placeholder child for a name it lacks
 		public Transform Find(string name)
 		{
 			Transform t = this;
@@ -99,7 +100,14 @@ namespace UnityEngine
 						break;
 					}
 				}
-				if (found == null) return null;
+				if (found == null)
+				{
+					if (!t.gameObject.m_placeholder) return null;
+					GameObject blank = new GameObject(part, t.gameObject.m_asset);
+					blank.m_placeholder = true;
+					blank.transform.SetParent(t, false);
+					found = blank.transform;
+				}
 				t = found;
 			}
 			return t;
