@@ -166,7 +166,13 @@ public static class WidgetUtil
 			return t != null ? t.GetComponent<T>() : null;
 		}
 
+		// 子孫から探す. 無ければ直下から (プレハブの無い仮オブジェクトは空の子を返す)
 		private static UnityEngine.Transform Find( string name, UnityEngine.Transform parent )
+		{
+			return Search( name, parent ) ?? parent.Find( name );
+		}
+
+		private static UnityEngine.Transform Search( string name, UnityEngine.Transform parent )
 		{
 			foreach( UnityEngine.Transform child in parent )
 			{
@@ -174,7 +180,7 @@ public static class WidgetUtil
 				{
 					return child;
 				}
-				UnityEngine.Transform found = Find( name, child );
+				UnityEngine.Transform found = Search( name, child );
 				if( found != null )
 				{
 					return found;

@@ -98,7 +98,9 @@ public static class Program
 		foreach (var (scene, scripts) in SceneTable)
 		{
 			Type[] types = scripts.Split(' ').Select(game.GetType).ToArray();
-			if (types[0] != null) Host.RegisterScene(scene, types[0], types.Skip(1).ToArray());
+			// a scene that loads inside Menu has the root object that SceneLoader looks for to unload it
+			string root = SceneDefine.IsMenuScene(scene) ? SceneDefine.InnerSceneMenuRoot : scene;
+			if (types[0] != null) Host.RegisterScene(scene, root, types[0], types.Skip(1).ToArray());
 		}
 		foreach (var (path, script) in PrefabTable) Host.RegisterPrefab(path, script);
 		foreach (var (script, field, size) in ArrayTable) Host.RegisterArraySize(script, field, size);
@@ -136,9 +138,11 @@ public static class Program
 			break;
 		case "click":
 			{
-				GameObject target = Find(words[1]);
-				if (target == null) { output.WriteLine("no active object " + words[1]); break; }
-				Click(target, words.Length > 2 ? words[2] : "OnClick");
+				string method = words.Length > 2 ? words[2] : "OnClick";
+				GameObject[] targets = FindAll(words[1]);
+				if (targets.Length == 0) { output.WriteLine("no active object " + words[1]); break; }
+				// of objects of the same name, the one whose own script takes the click
+				Click(targets.FirstOrDefault(go => Handles(go, method)) ?? targets[0], method);
 				Frame();
 			}
 			break;
@@ -201,29 +205,38 @@ public static class Program
 	/// that does, with the clicked object, as a UIButtonMessage aimed at that parent sends it.</summary>
 	static void Click(GameObject target, string method)
 	{
-		const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 		for (Transform t = target.transform; t != null; t = t.parent)
 		{
-			if (!t.GetComponents<MonoBehaviour>().Any(c => c.GetType().GetMethod(method, All) != null)) continue;
+			if (!Handles(t.gameObject, method)) continue;
 			if (t == target.transform) target.SendMessage(method, SendMessageOptions.DontRequireReceiver);
 			else t.gameObject.SendMessage(method, target, SendMessageOptions.DontRequireReceiver);
 			return;
 		}
 	}
 
+	static bool Handles(GameObject go, string method)
+	{
+		const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+		return go.GetComponents<MonoBehaviour>().Any(c => c.GetType().GetMethod(method, All) != null);
+	}
+
 	/// <summary>The active object at PATH: a name, or Parent/Child.</summary>
 	public static GameObject Find(string path)
 	{
+		return FindAll(path).FirstOrDefault();
+	}
+
+	static GameObject[] FindAll(string path)
+	{
 		string[] parts = path.Split('/');
-		foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>())
+		return UnityEngine.Object.FindObjectsOfType<GameObject>().Where(go =>
 		{
-			if (!go.activeInHierarchy || go.name != parts[parts.Length - 1]) continue;
+			if (!go.activeInHierarchy || go.name != parts[parts.Length - 1]) return false;
 			Transform t = go.transform;
 			int i = parts.Length - 2;
 			for (; i >= 0 && t.parent != null && t.parent.name == parts[i]; i--) t = t.parent;
-			if (i < 0) return go;
-		}
-		return null;
+			return i < 0;
+		}).ToArray();
 	}
 
 	/// <summary>The scene name, the active labels' texts and the objects that take clicks.</summary>

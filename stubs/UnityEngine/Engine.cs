@@ -133,8 +133,9 @@ namespace UnityEngine
 			return c;
 		}
 
-		// the root object, named after the scene, holds scripts[0]; each further script has an object of its own
-		internal static void CreateScene(string sceneName, Type[] scripts)
+		// the root object holds scripts[0]; each further script has an object of its own. They stand for a
+		// scene that is not here, so they are placeholders too
+		internal static void CreateScene(string rootName, Type[] scripts)
 		{
 			s_holdAwake++;
 			var roots = new List<GameObject>();
@@ -142,7 +143,8 @@ namespace UnityEngine
 			{
 				for (int i = 0; i < scripts.Length; i++)
 				{
-					GameObject go = new GameObject(i == 0 ? sceneName : scripts[i].Name);
+					GameObject go = new GameObject(i == 0 ? rootName : scripts[i].Name);
+					go.m_placeholder = true;
 					Fill(go.AddComponent(scripts[i]), 1);
 					roots.Add(go);
 				}
@@ -201,7 +203,17 @@ namespace UnityEngine
 					}
 					else if (value == null && Fillable(ft))
 					{
-						f.SetValue(owner, MakePart(owner, f.Name, ft, depth));
+						f.SetValue(owner, Ancestor(owner, ft) ?? MakePart(owner, f.Name, ft, depth));
+					}
+					else if (value == null && ft == typeof(string))
+					{
+						// the engine's serializer gives a string field an empty string, never null
+						f.SetValue(owner, "");
+					}
+					else if (value == null && ft.IsClass && ft.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
+					{
+						// and a field of a serializable plain class an instance
+						f.SetValue(owner, Activator.CreateInstance(ft));
 					}
 				}
 			}
@@ -217,6 +229,21 @@ namespace UnityEngine
 		{
 			if (type == typeof(GameObject)) return true;
 			return typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.ContainsGenericParameters;
+		}
+
+		// a script field of the very type of a script that an ancestor of its owner holds refers back to it,
+		// as such a field does in the scene
+		static Object Ancestor(Component owner, Type type)
+		{
+			if (!typeof(MonoBehaviour).IsAssignableFrom(type)) return null;
+			for (Transform t = owner.transform.m_parent; t != null; t = t.m_parent)
+			{
+				foreach (Component c in t.m_gameObject.m_components)
+				{
+					if (c.GetType() == type) return c;
+				}
+			}
+			return null;
 		}
 
 		static Object MakePart(Component owner, string fieldName, Type type, int depth)

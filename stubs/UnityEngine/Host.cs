@@ -10,10 +10,18 @@ namespace UnityEngine
 		public static Action<string> Output = Console.WriteLine;
 
 		// the scene table: a scene name and the script that is the scene's root
-		// the scene's root script, and the scripts of the scene's other objects that no field of it holds
+		// the scene's root script, and the scripts of the scene's other objects that no field of it holds;
+		// the root object is named after the scene
 		public static void RegisterScene(string sceneName, Type rootScript, params Type[] sceneObjects)
 		{
+			RegisterScene(sceneName, sceneName, rootScript, sceneObjects);
+		}
+
+		// the same, with the root object's name
+		public static void RegisterScene(string sceneName, string rootName, Type rootScript, params Type[] sceneObjects)
+		{
 			Engine.s_scenes[sceneName] = new[] { rootScript }.Concat(sceneObjects).ToArray();
+			Engine.s_sceneRootNames[sceneName] = rootName;
 		}
 
 		// the script a prefab holds, where the code instantiates the prefab and counts on its script without asking for it

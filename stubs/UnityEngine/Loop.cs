@@ -89,6 +89,7 @@ namespace UnityEngine
 		// --- scenes ---
 
 		internal static readonly Dictionary<string, Type[]> s_scenes = new Dictionary<string, Type[]>();
+		internal static readonly Dictionary<string, string> s_sceneRootNames = new Dictionary<string, string>();
 		internal static readonly Dictionary<string, Type> s_prefabs = new Dictionary<string, Type>();
 		internal static readonly Dictionary<(Type, string), int> s_arraySizes = new Dictionary<(Type, string), int>();
 		internal static readonly Dictionary<(Type, string), string[]> s_arrayNames = new Dictionary<(Type, string), string[]>();
@@ -146,7 +147,7 @@ namespace UnityEngine
 				Application.s_loadedLevelName = name;
 			}
 			Host.Output(additive ? "scene: " + name + " (additive)" : "scene: " + name);
-			CreateScene(name, scripts);
+			CreateScene(s_sceneRootNames[name], scripts);
 		}
 
 		// forget everything (for tests)
