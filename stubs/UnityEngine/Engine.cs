@@ -184,7 +184,7 @@ namespace UnityEngine
 					object value = f.GetValue(owner);
 					Type element = ft.IsArray && ft.GetArrayRank() == 1 ? ft.GetElementType()
 						: ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) ? ft.GetGenericArguments()[0] : null;
-					if (element != null && Fillable(element))
+					if (element != null && Fillable(element) && !SceneScript(element))
 					{
 						if (value == null)
 						{
@@ -203,7 +203,8 @@ namespace UnityEngine
 					}
 					else if (value == null && Fillable(ft))
 					{
-						f.SetValue(owner, Ancestor(owner, ft) ?? MakePart(owner, f.Name, ft, depth));
+						// a scene's own script lives only in its scene: a field of that type refers to the one above, or stays unset
+						f.SetValue(owner, Ancestor(owner, ft) ?? (SceneScript(ft) ? null : MakePart(owner, f.Name, ft, depth)));
 					}
 					else if (value == null && ft == typeof(string))
 					{
@@ -244,6 +245,15 @@ namespace UnityEngine
 				}
 			}
 			return null;
+		}
+
+		static bool SceneScript(Type type)
+		{
+			foreach (Type[] scripts in s_scenes.Values)
+			{
+				if (Array.IndexOf(scripts, type) >= 0) return true;
+			}
+			return false;
 		}
 
 		static Object MakePart(Component owner, string fieldName, Type type, int depth)
