@@ -55,6 +55,16 @@ public static class Program
 		("2D/Prefab/PlayerStatusInfo", typeof(HeaderController)),
 	};
 
+	// Script -> an object that its prefab holds inside it (its path) and that object's script, where the code
+	// counts on them without a field naming them.
+	static readonly (Type script, string child, Type part)[] PartsTable =
+	{
+		// the hero strip's deck picture and its overlay: UnitDeckIconController.Awake takes them as
+		// GetComponentsInChildren<UITexture>(true)[0] and [1] (HeroResourceController loads DeckName and DeckBName)
+		(typeof(UnitDeckIconController), "Character/Deck", typeof(UITexture)),
+		(typeof(UnitDeckIconController), "Character/DeckB", typeof(UITexture)),
+	};
+
 	// Script field -> the size of the array that its prefab gives it, where the code counts on the size.
 	static readonly (Type script, string field, int size)[] ArrayTable =
 	{
@@ -103,6 +113,7 @@ public static class Program
 			if (types[0] != null) Host.RegisterScene(scene, root, types[0], types.Skip(1).ToArray());
 		}
 		foreach (var (path, script) in PrefabTable) Host.RegisterPrefab(path, script);
+		foreach (var (script, child, part) in PartsTable) Host.RegisterPart(script, child, part);
 		foreach (var (script, field, size) in ArrayTable) Host.RegisterArraySize(script, field, size);
 		foreach (var (script, field, names) in ArrayNamesTable) Host.RegisterArrayNames(script, field, names);
 		Application.LoadLevel(SceneDefine.SceneAppInit);
@@ -140,6 +151,9 @@ public static class Program
 			{
 				string method = words.Length > 2 ? words[2] : "OnClick";
 				GameObject[] targets = FindAll(words[1]);
+				// a scene's button that no script field names (UnitMenuSceneController.OnClickButton reads the
+				// sender's name): the placeholder standing for the scene gives it as a blank child
+				if (targets.Length == 0 && BlankChild(words[1]) is GameObject blank) targets = new[] { blank };
 				if (targets.Length == 0) { output.WriteLine("no active object " + words[1]); break; }
 				// of objects of the same name, the one whose own script takes the click
 				Click(targets.FirstOrDefault(go => Handles(go, method)) ?? targets[0], method);
@@ -224,6 +238,16 @@ public static class Program
 	public static GameObject Find(string path)
 	{
 		return FindAll(path).FirstOrDefault();
+	}
+
+	/// <summary>The child at PATH of an active placeholder (a missing scene or prefab), which gives a blank
+	/// child for a name it lacks, as Transform.Find does.</summary>
+	static GameObject BlankChild(string path)
+	{
+		int slash = path.LastIndexOf('/');
+		GameObject parent = slash > 0 ? Find(path.Substring(0, slash)) ?? BlankChild(path.Substring(0, slash)) : null;
+		Transform child = parent != null ? parent.transform.Find(path.Substring(slash + 1)) : null;
+		return child != null && child.gameObject.activeInHierarchy ? child.gameObject : null;
 	}
 
 	static GameObject[] FindAll(string path)

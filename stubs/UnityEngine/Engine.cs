@@ -174,6 +174,11 @@ namespace UnityEngine
 		// element (or its registered size and names), the empty slots of a sized one ("name[i]") are filled, an empty one is left empty
 		internal static void Fill(Component owner, int depth)
 		{
+			// the objects inside the missing prefab that the host registered for this script (Host.RegisterPart)
+			if (owner.gameObject.m_placeholder && s_parts.TryGetValue(owner.GetType(), out var parts))
+			{
+				foreach (var (child, part) in parts) owner.transform.Find(child).gameObject.AddComponent(part);
+			}
 			if (depth > FillDepth) return;
 			for (Type t = owner.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
 			{

@@ -43,6 +43,14 @@ namespace UnityEngine
 			Engine.s_arrayNames[(script, field)] = names;
 		}
 
+		// an object that a script's prefab holds inside it (a path below the script's object) with its script, where
+		// the code counts on it without a field naming it: a placeholder that gets the script gets it too
+		public static void RegisterPart(Type script, string child, Type part)
+		{
+			if (!Engine.s_parts.TryGetValue(script, out var parts)) Engine.s_parts[script] = parts = new System.Collections.Generic.List<(string, Type)>();
+			parts.Add((child, part));
+		}
+
 		// one frame: time, pending scene loads, Start, Update, Invoke, coroutines, animation, LateUpdate, end-of-frame coroutines, destroys
 		public static void Frame()
 		{
