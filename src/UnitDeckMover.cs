@@ -2,6 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// デッキ画面の出し入れ: PlayForward でパーティを退けてヒーロー一覧と並び替えを出し, PlayBack で戻す.
+/// パーティの Tween (UnitDeckInfo) は右から入る向きなので, 退ける時は逆再生.
 /// </summary>
 public class UnitDeckMover : BaseUnitMover
 {
@@ -36,7 +37,7 @@ public class UnitDeckMover : BaseUnitMover
 		m_bForward = true;
 		m_Desc.goNullList.SetActive( true );
 		m_Desc.beforeHeroStrip.SetActive( deckPos >= 0 );
-		PlayTween( m_Desc.tweenPosPartyArr, true );
+		PlayTween( m_Desc.tweenPosPartyArr, false );
 		PlayTween( m_TweenListArr, true );
 	}
 
@@ -45,7 +46,7 @@ public class UnitDeckMover : BaseUnitMover
 		m_bForward = false;
 		m_Desc.goNullParty.SetActive( true );
 		m_Desc.beforeHeroStrip.SetActive( false );
-		PlayTween( m_Desc.tweenPosPartyArr, false );
+		PlayTween( m_Desc.tweenPosPartyArr, true );
 		PlayTween( m_TweenListArr, false );
 	}
 
@@ -55,8 +56,8 @@ public class UnitDeckMover : BaseUnitMover
 			return true;
 		}
 		if( m_bForward ) {
-			return IsTweenEndForward( m_Desc.tweenPosPartyArr ) && IsTweenEndForward( m_TweenListArr );
+			return IsTweenEndBackward( m_Desc.tweenPosPartyArr ) && IsTweenEndForward( m_TweenListArr );
 		}
-		return IsTweenEndBackward( m_Desc.tweenPosPartyArr ) && IsTweenEndBackward( m_TweenListArr );
+		return IsTweenEndForward( m_Desc.tweenPosPartyArr ) && IsTweenEndBackward( m_TweenListArr );
 	}
 }

@@ -10,10 +10,17 @@ public class UnitDeckScrollList : HeroScrollList
 
 	protected override void RefreshRealElem( int iRealIdx, int iVirtualIdx )
 	{
-		base.RefreshRealElem( iRealIdx, iVirtualIdx );
-
 		RealElemInfo realElemInfo = m_realElemInfoList[iRealIdx];
 		long id = m_virtualElemInfoList[iVirtualIdx]._unitDataInfo.unit_player_data_id;
+
+		// 「外す」はユニットではない (マスタが無い): ラベルだけの行にして, 押すとその id が選ばれる
+		if( UnitSceneUtil.IsRemoveStrip( id ) ) {
+			UnloadAssetbundle();
+			realElemInfo._RealCtr._HeroID = id;
+			realElemInfo._RealCtr.RefreshRemove();
+		} else {
+			base.RefreshRealElem( iRealIdx, iVirtualIdx );
+		}
 
 		// 要素は使い回すので毎回両方の状態を設定する
 		bool bEnable = !UnitSceneUtil.IsDisActiveRemoveStrip( id );
