@@ -63,6 +63,15 @@ public static class Program
 		// GetComponentsInChildren<UITexture>(true)[0] and [1] (HeroResourceController loads DeckName and DeckBName)
 		(typeof(UnitDeckIconController), "Character/Deck", typeof(UITexture)),
 		(typeof(UnitDeckIconController), "Character/DeckB", typeof(UITexture)),
+		// the merge and evolve screens' sliding panels: their movers look them up by name among the scene's
+		// TweenPositions (UnitMergeMover.s_TweenPosNameArr, UnitEvoMover.s_TweenPosNameArr)
+		(typeof(UnitMergeMover), "null_Lv", typeof(TweenPosition)), (typeof(UnitMergeMover), "null_exp", typeof(TweenPosition)),
+		(typeof(UnitMergeMover), "null_ParamBase", typeof(TweenPosition)), (typeof(UnitMergeMover), "null_ParamOther", typeof(TweenPosition)),
+		(typeof(UnitMergeMover), "null_Skill", typeof(TweenPosition)), (typeof(UnitMergeMover), "null_character", typeof(TweenPosition)),
+		(typeof(UnitMergeMover), "null_Happiness", typeof(TweenPosition)), (typeof(UnitMergeMover), "null_other", typeof(TweenPosition)),
+		(typeof(UnitMergeMover), "null_heroItemOther", typeof(TweenPosition)), (typeof(UnitMergeMover), "null_arousal", typeof(TweenPosition)),
+		(typeof(UnitEvoMover), "null_stripBefore", typeof(TweenPosition)), (typeof(UnitEvoMover), "null_stripAfter", typeof(TweenPosition)),
+		(typeof(UnitEvoMover), "null_character", typeof(TweenPosition)), (typeof(UnitEvoMover), "null_other", typeof(TweenPosition)),
 	};
 
 	// Script field -> the size of the array that its prefab gives it, where the code counts on the size.
