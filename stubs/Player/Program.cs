@@ -53,6 +53,19 @@ public static class Program
 	static readonly (string path, Type script)[] PrefabTable =
 	{
 		("2D/Prefab/PlayerStatusInfo", typeof(HeaderController)),
+		// a gacha tab's entries: GachaUIView.AttachGachaUIContent asks for the abstract GachaUIContent
+		("2D/Prefab/Gacha/GachaUIContentRare", typeof(GachaUIContentRare)),
+		("2D/Prefab/Gacha/GachaUIContentKizuna", typeof(GachaUIContentKizuna)),
+	};
+
+	// Child name -> the script it holds, where the code finds the child by name and asks for a base class of it.
+	static readonly (string name, Type script)[] ChildTable =
+	{
+		// the gacha tabs, GachaUIMain.Start: Find("GachaUIViewContainer/GachaUIView_" + tab).GetComponent<GachaUIView>()
+		("GachaUIView_Rare", typeof(GachaUIViewRare)),
+		("GachaUIView_Kizuna", typeof(GachaUIViewKizuna)),
+		("GachaUIView_Orb", typeof(GachaUIViewOrb)),
+		("GachaUIView_Ticket", typeof(GachaUIViewTicket)),
 	};
 
 	// Script field -> the size of the array that its prefab gives it, where the code counts on the size.
@@ -60,6 +73,8 @@ public static class Program
 	{
 		// one collider per unit position of Home
 		(typeof(HomeMenuController), "m_CharacterColli", (int)HomeController.eUnit.Max),
+		// the magical gauge's three digits, MagicalMeter.ShowMagicalNumber (digit_count = 3)
+		(typeof(MagicalMeter), "numbers", 3),
 	};
 
 	// Script field -> the names of its array's elements, where the code reads them.
@@ -103,6 +118,7 @@ public static class Program
 			if (types[0] != null) Host.RegisterScene(scene, root, types[0], types.Skip(1).ToArray());
 		}
 		foreach (var (path, script) in PrefabTable) Host.RegisterPrefab(path, script);
+		foreach (var (name, script) in ChildTable) Host.RegisterChild(name, script);
 		foreach (var (script, field, size) in ArrayTable) Host.RegisterArraySize(script, field, size);
 		foreach (var (script, field, names) in ArrayNamesTable) Host.RegisterArrayNames(script, field, names);
 		Application.LoadLevel(SceneDefine.SceneAppInit);
@@ -217,7 +233,15 @@ public static class Program
 	static bool Handles(GameObject go, string method)
 	{
 		const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-		return go.GetComponents<MonoBehaviour>().Any(c => c.GetType().GetMethod(method, All) != null);
+		// a base class's private handler too, as SendMessage finds it
+		return go.GetComponents<MonoBehaviour>().Any(c =>
+		{
+			for (Type type = c.GetType(); type != null; type = type.BaseType)
+			{
+				if (type.GetMethod(method, All | BindingFlags.DeclaredOnly) != null) return true;
+			}
+			return false;
+		});
 	}
 
 	/// <summary>The active object at PATH: a name, or Parent/Child.</summary>

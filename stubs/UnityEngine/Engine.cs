@@ -112,7 +112,7 @@ namespace UnityEngine
 
 		// --- placeholders: blank objects standing in for the scene's and the prefabs' missing contents ---
 
-		const int FillDepth = 3;
+		const int FillDepth = 4;
 
 		// GetComponent on a placeholder: add the asked script, its serialized fields filled with placeholders
 		internal static Component AddPlaceholderComponent(GameObject go, Type type)

@@ -1,0 +1,97 @@
+// Stand-in game server: the gacha (gacha/gacha_info, gacha/process) from Data/gacha.json. A draw spends its
+// price (crystals or gacha points) and adds the drawn heroes to the user's units as new units.
+
+// Data/gacha.json: 1つのガチャと、その排出ユニット (unit.json の player_info, 等確率)
+public class GachaMst
+{
+	public GachaInfo gacha_info;
+	public int[] units;
+}
+
+public class GachaMstList
+{
+	public GachaMst[] gacha_list;
+}
+
+public partial class GameApi
+{
+	// 払えない時の result (クライアントは引く前に払えるか確かめるので、普通は来ない)
+	public const int GachaShortage = 1;
+
+	HttpGachaTopRes GachaTop()
+	{
+		HttpGachaTopRes res = new HttpGachaTopRes();
+		res.gacha_info = m_data.LoadData<GachaMstList>("gacha.json").gacha_list.Select(g => g.gacha_info).ToArray();
+		return res;
+	}
+
+	WebAPIResponseBase GachaProcess(Account account, HttpGachaProcessReq req)
+	{
+		GachaMstList list = m_data.LoadData<GachaMstList>("gacha.json");
+		GachaMst gacha = list.gacha_list.FirstOrDefault(g => g.gacha_info.gacha_mst_id == req.gacha_mst_id);
+		daUser user = account.user;
+		int price = gacha == null ? 0 : gacha.gacha_info.purchase_item.num * req.num;
+		bool point = gacha != null && gacha.gacha_info.purchase_item.type == (int)eItemType.GachaPoint;
+		if (gacha == null || req.num < 1 || req.num > gacha.gacha_info.successive_gacha_max || (point ? user.gacha_point : user.crystal) < price)
+		{
+			WebAPIResponseBase fail = new HttpGachaProcessRes();
+			fail.result = GachaShortage;
+			fail.err_msg = "ガチャを引けませんでした";
+			return fail;
+		}
+
+		if (point)
+		{
+			user.gacha_point -= price;
+		}
+		else
+		{
+			user.crystal -= price;
+		}
+
+		daUnit unit_mst = (daUnit)m_data.GetMaster("unit");
+		ResultOrbInfo[] result = new ResultOrbInfo[req.num];
+		for (int i = 0; i < req.num; i++)
+		{
+			int mst_id = gacha.units[Random.Shared.Next(gacha.units.Length)];
+			PlayerMstUnit mst = unit_mst.player_info.First(u => u.unit_player_mst_id == mst_id);
+
+			// 新しいユニット (レベル1、能力はマスタのまま)
+			UnitDataInfo info = new UnitDataInfo();
+			info.unit_player_data_id = user.unit_info.Length == 0 ? 1 : user.unit_info.Max(u => u.unit_player_data_id) + 1;
+			info.unit_player_mst_id = mst_id;
+			info.attack = mst.unit_info.attack;
+			info.hp = mst.unit_info.hp;
+			info.happiness = 0;
+			info.level = 1;
+			info.skill_level = 1;
+			info.exp = 0;
+			info.levelup_exp = 100;
+			info.price = 100;
+			info.plus_attack = 0;
+			info.plus_hp = 0;
+			info.protect = 0;
+			info.memory_stone_by_exchange = 0;
+			user.unit_info = user.unit_info.Append(info).ToArray();
+
+			// 図鑑に無かったユニットは新規入手
+			bool is_new = !user.catalog_info.Contains(mst_id);
+			if (is_new)
+			{
+				user.catalog_info = user.catalog_info.Append(mst_id).ToArray();
+			}
+
+			result[i] = new ResultOrbInfo();
+			result[i].unit_player_mst_id = mst_id;
+			result[i].unit_player_data_id = info.unit_player_data_id;
+			result[i].is_new = is_new;
+		}
+
+		HttpGachaProcessRes res = new HttpGachaProcessRes();
+		res.tab_category_id = gacha.gacha_info.tab_category_id;
+		res.result_orb_info = result;
+		res.gacha_info = list.gacha_list.Select(g => g.gacha_info).ToArray();
+		res.mission_reward_count = user.mission_reward_count;
+		return res;
+	}
+}
