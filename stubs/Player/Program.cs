@@ -49,6 +49,9 @@ public static class Program
 		(SceneDefine.SceneGuildTop, "GuildTop"),
 	};
 
+	// Scenes that the code loads itself with Application.LoadLevelAdditive over a menu scene, not through SceneLoader.
+	static readonly string[] EventScenes = { SceneDefine.SceneGachaLot, SceneDefine.SceneGachaEvent2, SceneDefine.SceneGachaGetEvent2 };
+
 	// Prefab path -> the script it holds, where the code counts on the script without asking for it.
 	static readonly (string path, Type script)[] PrefabTable =
 	{
@@ -75,6 +78,8 @@ public static class Program
 		(typeof(HomeMenuController), "m_CharacterColli", (int)HomeController.eUnit.Max),
 		// the magical gauge's three digits, MagicalMeter.ShowMagicalNumber (digit_count = 3)
 		(typeof(MagicalMeter), "numbers", 3),
+		// the common dialog's two parameter strips, CommonDialog.Initialize (m_param[0], m_param[1])
+		(typeof(CommonDialog), "m_param", 2),
 	};
 
 	// Script field -> the names of its array's elements, where the code reads them.
@@ -113,8 +118,10 @@ public static class Program
 		foreach (var (scene, scripts) in SceneTable)
 		{
 			Type[] types = scripts.Split(' ').Select(game.GetType).ToArray();
-			// a scene that loads inside Menu has the root object that SceneLoader looks for to unload it
-			string root = SceneDefine.IsMenuScene(scene) ? SceneDefine.InnerSceneMenuRoot : scene;
+			// a scene that loads inside Menu has the root object that SceneLoader looks for to unload it; the
+			// gacha's event scenes, which the code loads over it itself, are named after themselves
+			// (GachaSceneController.UpdateLotGachaEvent finds "LotGachaEvent", UpdateGetEvent "GetEvent2")
+			string root = SceneDefine.IsMenuScene(scene) && !EventScenes.Contains(scene) ? SceneDefine.InnerSceneMenuRoot : scene;
 			if (types[0] != null) Host.RegisterScene(scene, root, types[0], types.Skip(1).ToArray());
 		}
 		foreach (var (path, script) in PrefabTable) Host.RegisterPrefab(path, script);
@@ -201,7 +208,13 @@ public static class Program
 			if (!s_wired.Add(script)) continue;
 			Type type = script.GetType();
 			const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-			if (type.GetMethod("TweenEventReceiver", All, null, new[] { typeof(UITweener) }, null) == null) continue;
+			// a base class's private handler too (CommonDialog's is SystemDialog's)
+			bool receiver = false;
+			for (Type t = type; t != null && !receiver; t = t.BaseType)
+			{
+				receiver = t.GetMethod("TweenEventReceiver", All | BindingFlags.DeclaredOnly, null, new[] { typeof(UITweener) }, null) != null;
+			}
+			if (!receiver) continue;
 			for (; type != typeof(MonoBehaviour); type = type.BaseType)
 			{
 				foreach (FieldInfo field in type.GetFields(All | BindingFlags.DeclaredOnly))

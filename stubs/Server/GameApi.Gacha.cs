@@ -18,6 +18,14 @@ public partial class GameApi
 	// 払えない時の result (クライアントは引く前に払えるか確かめるので、普通は来ない)
 	public const int GachaShortage = 1;
 
+	public daUser User(int my_id)
+	{
+		lock (m_lock)
+		{
+			return m_data.FindMyId(my_id)?.user;
+		}
+	}
+
 	HttpGachaTopRes GachaTop()
 	{
 		HttpGachaTopRes res = new HttpGachaTopRes();

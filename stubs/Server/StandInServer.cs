@@ -21,6 +21,12 @@ public sealed class StandInServer : IDisposable
 		set { m_api.Maintenance = value; }
 	}
 
+	/// <summary>The user's state as the server keeps it, by the ID shown to the player (for tests).</summary>
+	public daUser User(int my_id)
+	{
+		return m_api.User(my_id);
+	}
+
 	/// <summary>Starts the server on a free loopback port (or the one given).</summary>
 	public static StandInServer Start(int port = 0)
 	{

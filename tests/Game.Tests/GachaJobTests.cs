@@ -1,0 +1,75 @@
+using Xunit;
+
+/// <summary>The gacha job: from Home's footer, the gachas the server offers, and a draw through its event scenes.</summary>
+public class GachaJobTests
+{
+	static readonly string[] ToHome =
+	{
+		"frames 100",
+		"click Title OnClickDataTransition",
+		"frames 60",
+		"type DataTransition/m_id 100000001",
+		"type DataTransition/m_password transfer123",
+		"click DataTransition OnClickStart",
+		"frames 300",
+		"click SystemDialog(Clone) OnClickOk",
+		"frames 100",
+		"click Title OnClickLogin",
+		"frames 1500",
+		"click LoginBonusDialog2(Clone) OnClickClose",
+		"frames 100",
+		"click WebViewDialog(Clone) OnClickClose",
+		"frames 100",
+	};
+
+	[Fact]
+	public void CrystalDrawAddsAHeroAndComesBackToTheGachas()
+	{
+		using var server = StandInServer.Start();
+		string output = PlayerRun.Run(server, [.. ToHome,
+			"click FooterController/Gacha OnClickFooter",
+			"frames 300",
+			"screen",
+			"click GachaUIContentRare(Clone) OnGachaButtonSingleClick",
+			"frames 100",
+			"screen",
+			"click CommonDialog(Clone) OnClickOk",
+			"frames 200",
+			// the player taps through the machine, the orb and the hero
+			"click LotGachaEvent OnClickScreen",
+			"frames 200",
+			"click GachaEvent2 OnClickScreen",
+			"frames 200",
+			"screen",
+			"click GetEvent2 OnClickScreen",
+			"frames 200",
+			"screen",
+			"click OrbResultScene(Clone) OnClickClose",
+			"frames 100"]);
+		output = output.Replace("\r", "");
+		const string Tab = "label InMenuObject/gachaUIMain/GachaUIViewContainer/GachaUIView_";
+		// the crystal gacha (5 a draw, 10 at most) and the friend-point gacha (200 a draw, the account's 200 points: one)
+		Assert.Contains(Tab + "Rare/Grid/GachaUIContentRare(Clone)/buttonSingleNecessaryQuantity: ×5\n", output);
+		Assert.Contains(Tab + "Rare/Grid/GachaUIContentRare(Clone)/buttonMultiButtonName: 10連ガチャ\n", output);
+		Assert.Contains(Tab + "Kizuna/Grid/GachaUIContentKizuna(Clone)/buttonSingleNecessaryQuantity: ×200\n", output);
+		Assert.Contains("CommonDialog(Clone)/labelMessage: クリスタルを[FFFF00]5個[-]使って\n[FFFF00]1回[-]ガチャを回します。", output);
+		Assert.Contains("scene: LotGachaEvent (additive)\n", output);
+		Assert.Contains("scene: GetEvent2 (additive)\n", output);
+		Assert.Contains("click OrbResultScene(Clone)/m_Root/0 OnClickIcon", output);
+		Assert.DoesNotContain("exception:", output.Substring(output.IndexOf("scene: Gacha (additive)")));
+
+		// the server spent 5 crystals and added the drawn hero, which the event showed by name
+		daUser user = server.User(100000001);
+		Assert.Equal(45, user.crystal);
+		Assert.Equal(4, user.unit_info.Length);
+		UnitDataInfo hero = user.unit_info[3];
+		string name = new Dictionary<int, string> { { 1001, "アルス" }, { 1002, "リーナ" }, { 1003, "ミルダ" } }[hero.unit_player_mst_id];
+		Assert.Contains("label GetEvent2/NameLabel: " + name + "\n", output);
+
+		// back on the gacha screen, with the header and the footer
+		string last = output.Substring(output.LastIndexOf("scene Menu\n"));
+		Assert.Contains(Tab + "Rare/Grid/GachaUIContentRare(Clone)/adverLabel: レアガチャ 英雄が仲間に！", last);
+		Assert.Contains("click FooterController OnClickItem", last);
+		Assert.DoesNotContain("OrbResultScene", last);
+	}
+}
