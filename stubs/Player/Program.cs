@@ -49,10 +49,26 @@ public static class Program
 		(SceneDefine.SceneGuildTop, "GuildTop"),
 	};
 
+	// Scenes that the code loads itself with Application.LoadLevelAdditive over a menu scene, not through SceneLoader.
+	static readonly string[] EventScenes = { SceneDefine.SceneGachaLot, SceneDefine.SceneGachaEvent2, SceneDefine.SceneGachaGetEvent2 };
+
 	// Prefab path -> the script it holds, where the code counts on the script without asking for it.
 	static readonly (string path, Type script)[] PrefabTable =
 	{
 		("2D/Prefab/PlayerStatusInfo", typeof(HeaderController)),
+		// a gacha tab's entries: GachaUIView.AttachGachaUIContent asks for the abstract GachaUIContent
+		("2D/Prefab/Gacha/GachaUIContentRare", typeof(GachaUIContentRare)),
+		("2D/Prefab/Gacha/GachaUIContentKizuna", typeof(GachaUIContentKizuna)),
+	};
+
+	// Child name -> the script it holds, where the code finds the child by name and asks for a base class of it.
+	static readonly (string name, Type script)[] ChildTable =
+	{
+		// the gacha tabs, GachaUIMain.Start: Find("GachaUIViewContainer/GachaUIView_" + tab).GetComponent<GachaUIView>()
+		("GachaUIView_Rare", typeof(GachaUIViewRare)),
+		("GachaUIView_Kizuna", typeof(GachaUIViewKizuna)),
+		("GachaUIView_Orb", typeof(GachaUIViewOrb)),
+		("GachaUIView_Ticket", typeof(GachaUIViewTicket)),
 	};
 
 	// Script -> an object that its prefab holds inside it (its path) and that object's script, where the code
@@ -79,6 +95,10 @@ public static class Program
 	{
 		// one collider per unit position of Home
 		(typeof(HomeMenuController), "m_CharacterColli", (int)HomeController.eUnit.Max),
+		// the magical gauge's three digits, MagicalMeter.ShowMagicalNumber (digit_count = 3)
+		(typeof(MagicalMeter), "numbers", 3),
+		// the common dialog's two parameter strips, CommonDialog.Initialize (m_param[0], m_param[1])
+		(typeof(CommonDialog), "m_param", 2),
 	};
 
 	// Script field -> the names of its array's elements, where the code reads them.
@@ -117,12 +137,15 @@ public static class Program
 		foreach (var (scene, scripts) in SceneTable)
 		{
 			Type[] types = scripts.Split(' ').Select(game.GetType).ToArray();
-			// a scene that loads inside Menu has the root object that SceneLoader looks for to unload it
-			string root = SceneDefine.IsMenuScene(scene) ? SceneDefine.InnerSceneMenuRoot : scene;
+			// a scene that loads inside Menu has the root object that SceneLoader looks for to unload it; the
+			// gacha's event scenes, which the code loads over it itself, are named after themselves
+			// (GachaSceneController.UpdateLotGachaEvent finds "LotGachaEvent", UpdateGetEvent "GetEvent2")
+			string root = SceneDefine.IsMenuScene(scene) && !EventScenes.Contains(scene) ? SceneDefine.InnerSceneMenuRoot : scene;
 			if (types[0] != null) Host.RegisterScene(scene, root, types[0], types.Skip(1).ToArray());
 		}
 		foreach (var (path, script) in PrefabTable) Host.RegisterPrefab(path, script);
 		foreach (var (script, child, part) in PartsTable) Host.RegisterPart(script, child, part);
+		foreach (var (name, script) in ChildTable) Host.RegisterChild(name, script);
 		foreach (var (script, field, size) in ArrayTable) Host.RegisterArraySize(script, field, size);
 		foreach (var (script, field, names) in ArrayNamesTable) Host.RegisterArrayNames(script, field, names);
 		Application.LoadLevel(SceneDefine.SceneAppInit);
@@ -208,7 +231,13 @@ public static class Program
 			if (!s_wired.Add(script)) continue;
 			Type type = script.GetType();
 			const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-			if (type.GetMethod("TweenEventReceiver", All, null, new[] { typeof(UITweener) }, null) == null) continue;
+			// a base class's private handler too (CommonDialog's is SystemDialog's)
+			bool receiver = false;
+			for (Type t = type; t != null && !receiver; t = t.BaseType)
+			{
+				receiver = t.GetMethod("TweenEventReceiver", All | BindingFlags.DeclaredOnly, null, new[] { typeof(UITweener) }, null) != null;
+			}
+			if (!receiver) continue;
 			for (; type != typeof(MonoBehaviour); type = type.BaseType)
 			{
 				foreach (FieldInfo field in type.GetFields(All | BindingFlags.DeclaredOnly))
@@ -240,7 +269,15 @@ public static class Program
 	static bool Handles(GameObject go, string method)
 	{
 		const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-		return go.GetComponents<MonoBehaviour>().Any(c => c.GetType().GetMethod(method, All) != null);
+		// a base class's private handler too, as SendMessage finds it
+		return go.GetComponents<MonoBehaviour>().Any(c =>
+		{
+			for (Type type = c.GetType(); type != null; type = type.BaseType)
+			{
+				if (type.GetMethod(method, All | BindingFlags.DeclaredOnly) != null) return true;
+			}
+			return false;
+		});
 	}
 
 	/// <summary>The active object at PATH: a name, or Parent/Child.</summary>

@@ -123,6 +123,10 @@ public partial class GameApi
 			return UpdateDeck(account, Req<HttpUpdateDeckReq>(req));
 		case "unit/sell":
 			return SellUnits(account, Req<HttpSellReq>(req));
+		case "gacha/gacha_info":
+			return GachaTop();
+		case "gacha/process":
+			return GachaProcess(account, Req<HttpGachaProcessReq>(req));
 		}
 
 		Console.Error.WriteLine("stand-in server: unknown endpoint " + path);
