@@ -28,6 +28,7 @@ public static class Program
 		(SceneDefine.SceneUnitShare, "UnitShareSceneController"),
 		(SceneDefine.SceneUnitSell, "UnitSellSceneController"),
 		(SceneDefine.SceneUnitExchange, "UnitExchangeSceneController"),
+		(SceneDefine.SceneUserMenu, "UnitMenu"),
 		(SceneDefine.SceneUserPassword, "DataPassword"),
 		(SceneDefine.SceneFriend, "Friend"),
 		(SceneDefine.SceneOption, "Option"),
@@ -53,6 +54,8 @@ public static class Program
 	static readonly (string path, Type script)[] PrefabTable =
 	{
 		("2D/Prefab/PlayerStatusInfo", typeof(HeaderController)),
+		// Option.Start adds the panel and leaves the work to its OptionInfo.Start
+		("2D/Prefab/UserMenu/OptionInfo", typeof(OptionInfo)),
 	};
 
 	// Script field -> the size of the array that its prefab gives it, where the code counts on the size.
@@ -67,6 +70,8 @@ public static class Program
 	{
 		// the footer's entries are named after the scenes they open, in TutorialFooterBtnController.FooterType's order
 		(typeof(FooterController), "m_FooterMenu", new[] { SceneDefine.SceneHome, SceneDefine.SceneFieldTop, SceneDefine.SceneUnitMenu, SceneDefine.SceneGacha, SceneDefine.SceneShop, SceneDefine.SceneUserMenu }),
+		// the user menu's buttons are named after the scenes they open (UnitMenu.OnClickButton changes to sender.name)
+		(typeof(UnitMenu), "m_Button", new[] { SceneDefine.SceneFriend, SceneDefine.SceneProfile, SceneDefine.SceneOption }),
 	};
 
 	public static int Main(string[] args)

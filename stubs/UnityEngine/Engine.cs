@@ -213,8 +213,17 @@ namespace UnityEngine
 					}
 					else if (value == null && ft.IsClass && ft.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
 					{
-						// and a field of a serializable plain class an instance
-						f.SetValue(owner, Activator.CreateInstance(ft));
+						// and a field of a serializable plain class an instance, its object fields referring to
+						// parts of the owner as well (blanks under a child named after the field)
+						object plain = Activator.CreateInstance(ft);
+						f.SetValue(owner, plain);
+						GameObject holder = null;
+						foreach (FieldInfo pf in ft.GetFields(Members))
+						{
+							if (!IsSerialized(pf) || pf.GetValue(plain) != null || !Fillable(pf.FieldType) || SceneScript(pf.FieldType)) continue;
+							holder ??= (GameObject)MakePart(owner, f.Name, typeof(GameObject), depth);
+							pf.SetValue(plain, MakePart(holder.transform, pf.Name, pf.FieldType, depth + 1));
+						}
 					}
 				}
 			}

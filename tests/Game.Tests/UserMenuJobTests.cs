@@ -1,0 +1,59 @@
+using Xunit;
+
+/// <summary>The user menu: the footer's UserMenu, its buttons to the friend list, the profile and the options.</summary>
+public class UserMenuJobTests
+{
+	static readonly string[] ToHome =
+	{
+		"frames 100",
+		"click Title OnClickDataTransition",
+		"frames 60",
+		"type DataTransition/m_id 100000001",
+		"type DataTransition/m_password transfer123",
+		"click DataTransition OnClickStart",
+		"frames 300",
+		"click SystemDialog(Clone) OnClickOk",
+		"frames 100",
+		"click Title OnClickLogin",
+		"frames 1500",
+		"click LoginBonusDialog2(Clone) OnClickClose",
+		"frames 100",
+		"click WebViewDialog(Clone) OnClickClose",
+		"frames 60",
+	};
+
+	[Fact]
+	public void UserMenuOpensTheFriendListTheProfileAndTheOptions()
+	{
+		using var server = StandInServer.Start();
+		string output = PlayerRun.Run(server, [.. ToHome,
+			"click FooterController/UserMenu OnClickFooter",
+			"frames 100",
+			"click InMenuObject/FriendList OnClickButton",
+			"frames 200",
+			"screen",
+			"click FooterController/UserMenu OnClickFooter",
+			"frames 100",
+			"click InMenuObject/Profile OnClickButton",
+			"frames 200",
+			"screen",
+			"click FooterController/UserMenu OnClickFooter",
+			"frames 100",
+			"click InMenuObject/Option OnClickButton",
+			"frames 200",
+			"screen"]);
+		Assert.Contains("scene: UserMenu (additive)\nscene: FriendList (additive)", output.Replace("\r", ""));
+		// the data set's friend, with the number of friends over the user's limit
+		Assert.Contains("label InMenuObject/m_friendNum: 1/20", output);
+		Assert.Contains("FriendListInfo(Clone)/m_name: フレンドユーザー", output);
+		Assert.Contains("FriendListInfo(Clone)/m_level: 15", output);
+		// the profile of the account itself
+		Assert.Contains("scene: Profile (additive)", output);
+		Assert.Contains("ProfileInfo(Clone)/m_name: テストユーザー", output);
+		Assert.Contains("ProfileInfo(Clone)/m_my_id: 100000001", output);
+		// the options' volume sliders show the sound manager's volumes
+		Assert.Contains("scene: Option (additive)", output);
+		Assert.Contains("OptionInfo(Clone)/m_sld_bgm/label: ", output);
+		Assert.DoesNotContain("at OptionInfo.", output);
+	}
+}
