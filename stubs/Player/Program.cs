@@ -74,6 +74,15 @@ public static class Program
 		(typeof(UnitMenu), "m_Button", new[] { SceneDefine.SceneFriend, SceneDefine.SceneProfile, SceneDefine.SceneOption }),
 	};
 
+	// Script -> its serialized fields that the scene leaves unset, where the code fills them at run time.
+	static readonly (Type script, string[] fields)[] UnsetFieldsTable =
+	{
+		// the guild screen's panels and popups: each one's Create sets its field of GuildTop, and GuildTop.InitSetting
+		// creates the top display only while m_guild_top_disp is unset
+		(typeof(GuildTop), new[] { "m_guild_top_disp", "m_profile", "m_initial_menu", "m_create_pop", "m_edit", "m_master_change", "m_member_manage",
+			"m_guild_menu", "m_member_list", "m_scout", "m_confirm_pop", "m_join_invitaion_edit", "m_member_join_invitaion_edit", "m_search", "m_search_result", "m_friend_profile" }),
+	};
+
 	public static int Main(string[] args)
 	{
 		string server = null;
@@ -110,6 +119,7 @@ public static class Program
 		foreach (var (path, script) in PrefabTable) Host.RegisterPrefab(path, script);
 		foreach (var (script, field, size) in ArrayTable) Host.RegisterArraySize(script, field, size);
 		foreach (var (script, field, names) in ArrayNamesTable) Host.RegisterArrayNames(script, field, names);
+		foreach (var (script, fields) in UnsetFieldsTable) Host.RegisterUnsetFields(script, fields);
 		Application.LoadLevel(SceneDefine.SceneAppInit);
 	}
 

@@ -6,7 +6,7 @@ using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
 using MiniJSON;
 
-public class GameApi
+public partial class GameApi
 {
 	// セッションCOOKIEの名前 (login/register で渡し、以後のリクエストで誰かを知る)
 	const string SessionCookie = "sid";
@@ -119,6 +119,12 @@ public class GameApi
 			return intro;
 		case "login_bonus/give_login_bonus":
 			return GiveLoginBonus(account);
+		case "guild/get_joined_guild_id":
+			return GetJoinedGuildId(Req<HttpGetJoinedGuildReq>(req));
+		case "guild/create":
+			return CreateGuild(account, Req<HttpCreateGuildReq>(req));
+		case "guild/guild_data":
+			return GuildData(Req<HttpGuildDataReq>(req));
 		}
 
 		Console.Error.WriteLine("stand-in server: unknown endpoint " + path);

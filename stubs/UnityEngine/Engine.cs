@@ -179,7 +179,7 @@ namespace UnityEngine
 			{
 				foreach (FieldInfo f in t.GetFields(Members | BindingFlags.DeclaredOnly))
 				{
-					if (!IsSerialized(f)) continue;
+					if (!IsSerialized(f) || s_unsetFields.Contains((t, f.Name))) continue;
 					Type ft = f.FieldType;
 					object value = f.GetValue(owner);
 					Type element = ft.IsArray && ft.GetArrayRank() == 1 ? ft.GetElementType()

@@ -43,6 +43,12 @@ namespace UnityEngine
 			Engine.s_arrayNames[(script, field)] = names;
 		}
 
+		// a script's serialized fields that its scene or prefab leaves unset, where the code sets them at run time and counts on their being unset
+		public static void RegisterUnsetFields(Type script, params string[] fields)
+		{
+			foreach (string field in fields) Engine.s_unsetFields.Add((script, field));
+		}
+
 		// one frame: time, pending scene loads, Start, Update, Invoke, coroutines, animation, LateUpdate, end-of-frame coroutines, destroys
 		public static void Frame()
 		{
