@@ -63,6 +63,8 @@ public static class Program
 	{
 		// one collider per unit position of Home
 		(typeof(HomeMenuController), "m_CharacterColli", (int)HomeController.eUnit.Max),
+		// a tab set: the summoners ranking list has its open and closed rankings' tabs (RankingListTabType)
+		(typeof(TabController), "TabList", 2),
 	};
 
 	// Script field -> the names of its array's elements, where the code reads them.
@@ -81,6 +83,14 @@ public static class Program
 		// creates the top display only while m_guild_top_disp is unset
 		(typeof(GuildTop), new[] { "m_guild_top_disp", "m_profile", "m_initial_menu", "m_create_pop", "m_edit", "m_master_change", "m_member_manage",
 			"m_guild_menu", "m_member_list", "m_scout", "m_confirm_pop", "m_join_invitaion_edit", "m_member_join_invitaion_edit", "m_search", "m_search_result", "m_friend_profile" }),
+	};
+
+	// Script field on the object at "Parent/Name" -> the value its prefab gives it, where the code counts on the value.
+	static readonly (Type script, string field, string path, object value)[] FieldValueTable =
+	{
+		// the summoners ranking list's tabs, in RankingListView's TabController: open rankings first, then the closed ones
+		(typeof(TabSpriteController), "TabType", "TabController/TabList[0]", (int)RENLELIA.Sequence.SummonersRanking.RankingListTabType.Open),
+		(typeof(TabSpriteController), "TabType", "TabController/TabList[1]", (int)RENLELIA.Sequence.SummonersRanking.RankingListTabType.Close),
 	};
 
 	public static int Main(string[] args)
@@ -120,6 +130,7 @@ public static class Program
 		foreach (var (script, field, size) in ArrayTable) Host.RegisterArraySize(script, field, size);
 		foreach (var (script, field, names) in ArrayNamesTable) Host.RegisterArrayNames(script, field, names);
 		foreach (var (script, fields) in UnsetFieldsTable) Host.RegisterUnsetFields(script, fields);
+		foreach (var (script, field, path, value) in FieldValueTable) Host.RegisterFieldValue(script, field, path, value);
 		Application.LoadLevel(SceneDefine.SceneAppInit);
 	}
 

@@ -125,6 +125,8 @@ public partial class GameApi
 			return CreateGuild(account, Req<HttpCreateGuildReq>(req));
 		case "guild/guild_data":
 			return GuildData(Req<HttpGuildDataReq>(req));
+		case "summoners_ranking/ranking_info":
+			return RankingInfo(account);
 		}
 
 		Console.Error.WriteLine("stand-in server: unknown endpoint " + path);

@@ -174,17 +174,21 @@ namespace UnityEngine
 		// element (or its registered size and names), the empty slots of a sized one ("name[i]") are filled, an empty one is left empty
 		internal static void Fill(Component owner, int depth)
 		{
-			if (depth > FillDepth) return;
+			// past FillDepth no more parts are made, but strings are still empty as the serializer gives them
+			bool parts = depth <= FillDepth;
+			Transform parent = owner.transform.m_parent;
+			string path = (parent != null ? parent.m_gameObject.name + "/" : "") + owner.gameObject.name;
 			for (Type t = owner.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
 			{
 				foreach (FieldInfo f in t.GetFields(Members | BindingFlags.DeclaredOnly))
 				{
 					if (!IsSerialized(f) || s_unsetFields.Contains((t, f.Name))) continue;
+					if (s_fieldValues.TryGetValue((t, f.Name, path), out object given)) { f.SetValue(owner, given); continue; }
 					Type ft = f.FieldType;
 					object value = f.GetValue(owner);
 					Type element = ft.IsArray && ft.GetArrayRank() == 1 ? ft.GetElementType()
 						: ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) ? ft.GetGenericArguments()[0] : null;
-					if (element != null && Fillable(element) && !SceneScript(element))
+					if (parts && element != null && Fillable(element) && !SceneScript(element))
 					{
 						if (value == null)
 						{
@@ -201,7 +205,7 @@ namespace UnityEngine
 							if (list[i] == null) list[i] = MakePart(owner, name, element, depth);
 						}
 					}
-					else if (value == null && Fillable(ft))
+					else if (parts && value == null && Fillable(ft))
 					{
 						// a scene's own script lives only in its scene: a field of that type refers to the one above, or stays unset
 						f.SetValue(owner, Ancestor(owner, ft) ?? (SceneScript(ft) ? null : MakePart(owner, f.Name, ft, depth)));
@@ -220,7 +224,7 @@ namespace UnityEngine
 						GameObject holder = null;
 						foreach (FieldInfo pf in ft.GetFields(Members))
 						{
-							if (!IsSerialized(pf) || pf.GetValue(plain) != null || !Fillable(pf.FieldType) || SceneScript(pf.FieldType)) continue;
+							if (!parts || !IsSerialized(pf) || pf.GetValue(plain) != null || !Fillable(pf.FieldType) || SceneScript(pf.FieldType)) continue;
 							holder ??= (GameObject)MakePart(owner, f.Name, typeof(GameObject), depth);
 							pf.SetValue(plain, MakePart(holder.transform, pf.Name, pf.FieldType, depth + 1));
 						}

@@ -194,7 +194,7 @@ namespace UnityEngine
 					if (type.IsInstanceOfType(c) && !c.m_destroyed) return c;
 				}
 			}
-			return null;
+			return m_placeholder ? Engine.AddPlaceholderComponent(this, type) : null;
 		}
 
 		public T GetComponentInParent<T>()

@@ -49,6 +49,12 @@ namespace UnityEngine
 			foreach (string field in fields) Engine.s_unsetFields.Add((script, field));
 		}
 
+		// the value of a script's serialized field on the object at "Parent/Name", where the code counts on the value its prefab gives it
+		public static void RegisterFieldValue(Type script, string field, string path, object value)
+		{
+			Engine.s_fieldValues[(script, field, path)] = value;
+		}
+
 		// one frame: time, pending scene loads, Start, Update, Invoke, coroutines, animation, LateUpdate, end-of-frame coroutines, destroys
 		public static void Frame()
 		{

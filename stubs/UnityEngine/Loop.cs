@@ -94,6 +94,7 @@ namespace UnityEngine
 		internal static readonly Dictionary<(Type, string), int> s_arraySizes = new Dictionary<(Type, string), int>();
 		internal static readonly Dictionary<(Type, string), string[]> s_arrayNames = new Dictionary<(Type, string), string[]>();
 		internal static readonly HashSet<(Type, string)> s_unsetFields = new HashSet<(Type, string)>();
+		internal static readonly Dictionary<(Type, string, string), object> s_fieldValues = new Dictionary<(Type, string, string), object>();
 
 		sealed class SceneLoad
 		{
