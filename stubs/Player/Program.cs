@@ -28,6 +28,7 @@ public static class Program
 		(SceneDefine.SceneUnitShare, "UnitShareSceneController"),
 		(SceneDefine.SceneUnitSell, "UnitSellSceneController"),
 		(SceneDefine.SceneUnitExchange, "UnitExchangeSceneController"),
+		(SceneDefine.SceneUserMenu, "UnitMenu"),
 		(SceneDefine.SceneUserPassword, "DataPassword"),
 		(SceneDefine.SceneFriend, "Friend"),
 		(SceneDefine.SceneOption, "Option"),
@@ -59,6 +60,8 @@ public static class Program
 		// a gacha tab's entries: GachaUIView.AttachGachaUIContent asks for the abstract GachaUIContent
 		("2D/Prefab/Gacha/GachaUIContentRare", typeof(GachaUIContentRare)),
 		("2D/Prefab/Gacha/GachaUIContentKizuna", typeof(GachaUIContentKizuna)),
+		// Option.Start adds the panel and leaves the work to its OptionInfo.Start
+		("2D/Prefab/UserMenu/OptionInfo", typeof(OptionInfo)),
 	};
 
 	// Child name -> the script it holds, where the code finds the child by name and asks for a base class of it.
@@ -99,6 +102,8 @@ public static class Program
 		(typeof(MagicalMeter), "numbers", 3),
 		// the common dialog's two parameter strips, CommonDialog.Initialize (m_param[0], m_param[1])
 		(typeof(CommonDialog), "m_param", 2),
+		// a tab set: the summoners ranking list has its open and closed rankings' tabs (RankingListTabType)
+		(typeof(TabController), "TabList", 2),
 	};
 
 	// Script field -> the names of its array's elements, where the code reads them.
@@ -106,6 +111,25 @@ public static class Program
 	{
 		// the footer's entries are named after the scenes they open, in TutorialFooterBtnController.FooterType's order
 		(typeof(FooterController), "m_FooterMenu", new[] { SceneDefine.SceneHome, SceneDefine.SceneFieldTop, SceneDefine.SceneUnitMenu, SceneDefine.SceneGacha, SceneDefine.SceneShop, SceneDefine.SceneUserMenu }),
+		// the user menu's buttons are named after the scenes they open (UnitMenu.OnClickButton changes to sender.name)
+		(typeof(UnitMenu), "m_Button", new[] { SceneDefine.SceneFriend, SceneDefine.SceneProfile, SceneDefine.SceneOption }),
+	};
+
+	// Script -> its serialized fields that the scene leaves unset, where the code fills them at run time.
+	static readonly (Type script, string[] fields)[] UnsetFieldsTable =
+	{
+		// the guild screen's panels and popups: each one's Create sets its field of GuildTop, and GuildTop.InitSetting
+		// creates the top display only while m_guild_top_disp is unset
+		(typeof(GuildTop), new[] { "m_guild_top_disp", "m_profile", "m_initial_menu", "m_create_pop", "m_edit", "m_master_change", "m_member_manage",
+			"m_guild_menu", "m_member_list", "m_scout", "m_confirm_pop", "m_join_invitaion_edit", "m_member_join_invitaion_edit", "m_search", "m_search_result", "m_friend_profile" }),
+	};
+
+	// Script field on the object at "Parent/Name" -> the value its prefab gives it, where the code counts on the value.
+	static readonly (Type script, string field, string path, object value)[] FieldValueTable =
+	{
+		// the summoners ranking list's tabs, in RankingListView's TabController: open rankings first, then the closed ones
+		(typeof(TabSpriteController), "TabType", "TabController/TabList[0]", (int)RENLELIA.Sequence.SummonersRanking.RankingListTabType.Open),
+		(typeof(TabSpriteController), "TabType", "TabController/TabList[1]", (int)RENLELIA.Sequence.SummonersRanking.RankingListTabType.Close),
 	};
 
 	public static int Main(string[] args)
@@ -148,6 +172,8 @@ public static class Program
 		foreach (var (name, script) in ChildTable) Host.RegisterChild(name, script);
 		foreach (var (script, field, size) in ArrayTable) Host.RegisterArraySize(script, field, size);
 		foreach (var (script, field, names) in ArrayNamesTable) Host.RegisterArrayNames(script, field, names);
+		foreach (var (script, fields) in UnsetFieldsTable) Host.RegisterUnsetFields(script, fields);
+		foreach (var (script, field, path, value) in FieldValueTable) Host.RegisterFieldValue(script, field, path, value);
 		Application.LoadLevel(SceneDefine.SceneAppInit);
 	}
 
@@ -212,12 +238,12 @@ public static class Program
 	}
 
 	/// <summary>One frame. Frames run faster than real time, but the server answers in real time: while a
-	/// web API request is on its way, a little real time passes with each frame, as on a device.</summary>
+	/// web API request or a download is on its way, a little real time passes with each frame, as on a device.</summary>
 	static void Frame()
 	{
 		WireTweens();
 		Host.Frame();
-		if (UnityEngine.Object.FindObjectsOfType<WebAPIRequest>().Length > 0) Thread.Sleep(10);
+		if (Host.Loading || UnityEngine.Object.FindObjectsOfType<WebAPIRequest>().Length > 0) Thread.Sleep(10);
 	}
 
 	static readonly HashSet<MonoBehaviour> s_wired = new HashSet<MonoBehaviour>();

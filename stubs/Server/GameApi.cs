@@ -127,6 +127,14 @@ public partial class GameApi
 			return GachaTop();
 		case "gacha/process":
 			return GachaProcess(account, Req<HttpGachaProcessReq>(req));
+		case "guild/get_joined_guild_id":
+			return GetJoinedGuildId(Req<HttpGetJoinedGuildReq>(req));
+		case "guild/create":
+			return CreateGuild(account, Req<HttpCreateGuildReq>(req));
+		case "guild/guild_data":
+			return GuildData(Req<HttpGuildDataReq>(req));
+		case "summoners_ranking/ranking_info":
+			return RankingInfo(account);
 		}
 
 		Console.Error.WriteLine("stand-in server: unknown endpoint " + path);

@@ -175,21 +175,25 @@ namespace UnityEngine
 		internal static void Fill(Component owner, int depth)
 		{
 			// the objects inside the missing prefab that the host registered for this script (Host.RegisterPart)
-			if (owner.gameObject.m_placeholder && s_parts.TryGetValue(owner.GetType(), out var parts))
+			if (owner.gameObject.m_placeholder && s_parts.TryGetValue(owner.GetType(), out var registered))
 			{
-				foreach (var (child, part) in parts) owner.transform.Find(child).gameObject.AddComponent(part);
+				foreach (var (child, part) in registered) owner.transform.Find(child).gameObject.AddComponent(part);
 			}
-			if (depth > FillDepth) return;
+			// past FillDepth no more parts are made, but strings are still empty as the serializer gives them
+			bool parts = depth <= FillDepth;
+			Transform parent = owner.transform.m_parent;
+			string path = (parent != null ? parent.m_gameObject.name + "/" : "") + owner.gameObject.name;
 			for (Type t = owner.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
 			{
 				foreach (FieldInfo f in t.GetFields(Members | BindingFlags.DeclaredOnly))
 				{
-					if (!IsSerialized(f)) continue;
+					if (!IsSerialized(f) || s_unsetFields.Contains((t, f.Name))) continue;
+					if (s_fieldValues.TryGetValue((t, f.Name, path), out object given)) { f.SetValue(owner, given); continue; }
 					Type ft = f.FieldType;
 					object value = f.GetValue(owner);
 					Type element = ft.IsArray && ft.GetArrayRank() == 1 ? ft.GetElementType()
 						: ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) ? ft.GetGenericArguments()[0] : null;
-					if (element != null && Fillable(element) && !SceneScript(element))
+					if (parts && element != null && Fillable(element) && !SceneScript(element))
 					{
 						if (value == null)
 						{
@@ -206,7 +210,7 @@ namespace UnityEngine
 							if (list[i] == null) list[i] = MakePart(owner, name, element, depth);
 						}
 					}
-					else if (value == null && Fillable(ft))
+					else if (parts && value == null && Fillable(ft))
 					{
 						// a scene's own script lives only in its scene: a field of that type refers to the one above, or stays unset
 						f.SetValue(owner, Ancestor(owner, ft) ?? (SceneScript(ft) ? null : MakePart(owner, f.Name, ft, depth)));
@@ -216,20 +220,21 @@ namespace UnityEngine
 						// the engine's serializer gives a string field an empty string, never null
 						f.SetValue(owner, "");
 					}
-					else if (value == null && Plain(ft))
+					else if (parts && value == null && Plain(ft))
 					{
 						// and a field of a serializable plain class an instance, its fields filled as the owner's
-						f.SetValue(owner, MakePlain(owner, ft, depth));
+						f.SetValue(owner, MakePlain(owner, f.Name, ft, depth));
 					}
-					else if (value == null && element != null && Plain(element))
+					else if (parts && value == null && element != null && Plain(element))
 					{
 						// an array or list of them its elements (one, or the registered size)
 						int size = s_arraySizes.TryGetValue((t, f.Name), out int n) ? n : 1;
 						IList list = ft.IsArray ? Array.CreateInstance(element, size) : (IList)Activator.CreateInstance(ft);
 						for (int i = 0; i < size; i++)
 						{
-							if (ft.IsArray) list[i] = MakePlain(owner, element, depth);
-							else list.Add(MakePlain(owner, element, depth));
+							string name = size == 1 ? f.Name : f.Name + "[" + i + "]";
+							if (ft.IsArray) list[i] = MakePlain(owner, name, element, depth);
+							else list.Add(MakePlain(owner, name, element, depth));
 						}
 						f.SetValue(owner, list);
 					}
@@ -242,14 +247,21 @@ namespace UnityEngine
 			return type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null;
 		}
 
-		// a serializable plain class's instance: its GameObject and Component fields blank children of the owner, its strings empty
-		static object MakePlain(Component owner, Type type, int depth)
+		// a serializable plain class's instance: its GameObject and Component fields blanks under a child of the
+		// owner named after the field that holds it, its strings empty
+		static object MakePlain(Component owner, string name, Type type, int depth)
 		{
 			object obj = Activator.CreateInstance(type);
+			GameObject holder = null;
 			foreach (FieldInfo f in type.GetFields(Members))
 			{
 				if (!IsSerialized(f) || f.GetValue(obj) != null) continue;
-				if (Fillable(f.FieldType) && !SceneScript(f.FieldType)) f.SetValue(obj, Ancestor(owner, f.FieldType) ?? MakePart(owner, f.Name, f.FieldType, depth));
+				if (Fillable(f.FieldType) && !SceneScript(f.FieldType))
+				{
+					Object above = Ancestor(owner, f.FieldType);
+					if (above == null) holder ??= (GameObject)MakePart(owner, name, typeof(GameObject), depth);
+					f.SetValue(obj, above ?? MakePart(holder.transform, f.Name, f.FieldType, depth + 1));
+				}
 				else if (f.FieldType == typeof(string)) f.SetValue(obj, "");
 			}
 			return obj;

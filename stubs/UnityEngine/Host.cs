@@ -58,6 +58,24 @@ namespace UnityEngine
 			parts.Add((child, part));
 		}
 
+		// a script's serialized fields that its scene or prefab leaves unset, where the code sets them at run time and counts on their being unset
+		public static void RegisterUnsetFields(Type script, params string[] fields)
+		{
+			foreach (string field in fields) Engine.s_unsetFields.Add((script, field));
+		}
+
+		// the value of a script's serialized field on the object at "Parent/Name", where the code counts on the value its prefab gives it
+		public static void RegisterFieldValue(Type script, string field, string path, object value)
+		{
+			Engine.s_fieldValues[(script, field, path)] = value;
+		}
+
+		// whether a WWW is on its way: frames run faster than real time, the network does not
+		public static bool Loading
+		{
+			get { return WWW.s_loading > 0; }
+		}
+
 		// one frame: time, pending scene loads, Start, Update, Invoke, coroutines, animation, LateUpdate, end-of-frame coroutines, destroys
 		public static void Frame()
 		{

@@ -22,8 +22,13 @@ namespace UnityEngine
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
 			this.url = url;
+			System.Threading.Interlocked.Increment(ref s_loading);
 			m_task = Fetch(url, postData, headers);
+			m_task.ContinueWith(_ => System.Threading.Interlocked.Decrement(ref s_loading));
 		}
+
+		// how many are on their way (Host.Loading)
+		internal static int s_loading;
 
 		static async Task<byte[]> Fetch(string url, byte[] postData, Dictionary<string, string> headers)
 		{
