@@ -112,7 +112,7 @@ namespace UnityEngine
 
 		// --- placeholders: blank objects standing in for the scene's and the prefabs' missing contents ---
 
-		const int FillDepth = 3;
+		const int FillDepth = 6;
 
 		// GetComponent on a placeholder: add the asked script, its serialized fields filled with placeholders
 		internal static Component AddPlaceholderComponent(GameObject go, Type type)
@@ -216,13 +216,43 @@ namespace UnityEngine
 						// the engine's serializer gives a string field an empty string, never null
 						f.SetValue(owner, "");
 					}
-					else if (value == null && ft.IsClass && ft.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
+					else if (value == null && Plain(ft))
 					{
-						// and a field of a serializable plain class an instance
-						f.SetValue(owner, Activator.CreateInstance(ft));
+						// and a field of a serializable plain class an instance, its fields filled as the owner's
+						f.SetValue(owner, MakePlain(owner, ft, depth));
+					}
+					else if (value == null && element != null && Plain(element))
+					{
+						// an array or list of them its elements (one, or the registered size)
+						int size = s_arraySizes.TryGetValue((t, f.Name), out int n) ? n : 1;
+						IList list = ft.IsArray ? Array.CreateInstance(element, size) : (IList)Activator.CreateInstance(ft);
+						for (int i = 0; i < size; i++)
+						{
+							if (ft.IsArray) list[i] = MakePlain(owner, element, depth);
+							else list.Add(MakePlain(owner, element, depth));
+						}
+						f.SetValue(owner, list);
 					}
 				}
 			}
+		}
+
+		static bool Plain(Type type)
+		{
+			return type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null;
+		}
+
+		// a serializable plain class's instance: its GameObject and Component fields blank children of the owner, its strings empty
+		static object MakePlain(Component owner, Type type, int depth)
+		{
+			object obj = Activator.CreateInstance(type);
+			foreach (FieldInfo f in type.GetFields(Members))
+			{
+				if (!IsSerialized(f) || f.GetValue(obj) != null) continue;
+				if (Fillable(f.FieldType) && !SceneScript(f.FieldType)) f.SetValue(obj, Ancestor(owner, f.FieldType) ?? MakePart(owner, f.Name, f.FieldType, depth));
+				else if (f.FieldType == typeof(string)) f.SetValue(obj, "");
+			}
+			return obj;
 		}
 
 		internal static bool IsSerialized(FieldInfo f)
