@@ -22,7 +22,7 @@ public static class Program
 		(SceneDefine.SceneUnitList, "UnitListSceneController"),
 		(SceneDefine.SceneUnitMenu, "UnitMenuSceneController"),
 		(SceneDefine.SceneUnitMerge, "UnitMergeSceneController"),
-		(SceneDefine.SceneUnitMergeEvent, "UnitMergeEventController"),
+		(SceneDefine.SceneUnitMergeEvent, "MergeEvent"),
 		(SceneDefine.SceneUnitEvol, "UnitEvoSceneController"),
 		(SceneDefine.SceneUnitEvolEvent, "EvolEvent"),
 		(SceneDefine.SceneUnitShare, "UnitShareSceneController"),
