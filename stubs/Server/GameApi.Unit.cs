@@ -1,4 +1,7 @@
-// Stand-in game server: the heroes' menu (deck/update, unit/sell), on the user's own unit_info and deck_info.
+// Stand-in game server: the heroes' menu (deck/update, unit/sell, unit_merg/confirm and merg), on the user's own
+// unit_info and deck_info.
+using MiniJSON;
+
 public partial class GameApi
 {
 	// デッキ編成: クライアントが送ったデッキと最終使用デッキをそのまま持つ
@@ -28,5 +31,76 @@ public partial class GameApi
 		res.sell_price = price;
 		res.used_item_info = account.user.used_item_info;
 		return res;
+	}
+
+	// 合成 (スタンドインの規則): 素材1体につき経験値 50×素材のレベル, 費用 10×ベースのレベル.
+	// 経験値が levelup_exp に届くごとにレベルが1上がり, HP と攻撃力がマスタの値の1割ずつ上がる (レアリティの上限まで).
+	// 結果はいつも通常の成功 (merg_result_id 0)
+	const int MergeExpPerLevel = 50;
+	const int MergeCostPerLevel = 10;
+
+	WebAPIResponseBase ConfirmMerge(Account account, HttpUnitMergeReq req)
+	{
+		HttpUnitMergeConfirmRes res = new HttpUnitMergeConfirmRes();
+		MergeResultInfo info;
+		res.merg_unit = MergedUnit(account, req.merg_info, out info, out res.merg_money);
+		res.up_exp = info.up_exp;
+		res.up_level = info.up_level;
+		res.up_hp = info.up_hp;
+		res.up_attack = info.up_attack;
+		res.up_happiness = 0;
+		res.virtual_money = account.user.virtual_money;
+		return res;
+	}
+
+	WebAPIResponseBase Merge(Account account, HttpUnitMergeReq req)
+	{
+		HttpUnitMergeResultRes res = new HttpUnitMergeResultRes();
+		int cost;
+		UnitDataInfo merged = MergedUnit(account, req.merg_info, out res.merg_info, out cost);
+		long[] materials = req.merg_info.material_unit_player_data_ids;
+		account.user.unit_info = account.user.unit_info
+			.Where(u => !materials.Contains(u.unit_player_data_id))
+			.Select(u => u.unit_player_data_id == merged.unit_player_data_id ? merged : u).ToArray();
+		account.user.virtual_money -= cost;
+
+		res.unit_info = account.user.unit_info;
+		res.deck_info = account.user.deck_info;
+		res.virtual_money = account.user.virtual_money;
+		res.mission_reward_count = account.user.mission_reward_count;
+		return res;
+	}
+
+	// ベースに素材を合成した後のユニット (ユーザーの持ち物はまだ変えない)
+	UnitDataInfo MergedUnit(Account account, MergeInfo merge, out MergeResultInfo info, out int cost)
+	{
+		UnitDataInfo base_unit = account.user.unit_info.First(u => u.unit_player_data_id == merge.base_unit_player_data_id);
+		UnitDataInfo[] materials = account.user.unit_info.Where(u => merge.material_unit_player_data_ids.Contains(u.unit_player_data_id)).ToArray();
+		daUnit mst = (daUnit)m_data.GetMaster("unit");
+		PlayerMstUnit base_mst = mst.player_info.First(p => p.unit_player_mst_id == base_unit.unit_player_mst_id);
+
+		UnitDataInfo unit = new UnitDataInfo();
+		Json.ToObject(unit, Json.Deserialize(Json.Serialize(base_unit)));
+		info = new MergeResultInfo();
+		info.material_unit_player_mst_id_list = materials.Select(u => u.unit_player_mst_id).ToArray();
+		info.unit_player_data_id = unit.unit_player_data_id;
+		info.up_exp = materials.Sum(u => u.level * MergeExpPerLevel);
+		unit.exp += info.up_exp;
+		while (unit.exp >= unit.levelup_exp && unit.level < base_mst.GetMaxLv())
+		{
+			unit.exp -= unit.levelup_exp;
+			unit.level++;
+			unit.hp += base_mst.unit_info.hp / 10;
+			unit.attack += base_mst.unit_info.attack / 10;
+		}
+		info.up_level = unit.level - base_unit.level;
+		info.up_hp = unit.hp - base_unit.hp;
+		info.up_attack = unit.attack - base_unit.attack;
+		info.up_plus_hp = 0;
+		info.up_plus_attack = 0;
+		info.merg_result_id = 0;
+		info.merg_result_ratio = 1.0f;
+		cost = MergeCostPerLevel * base_unit.level * materials.Length;
+		return unit;
 	}
 }

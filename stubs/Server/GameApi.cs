@@ -123,6 +123,10 @@ public partial class GameApi
 			return UpdateDeck(account, Req<HttpUpdateDeckReq>(req));
 		case "unit/sell":
 			return SellUnits(account, Req<HttpSellReq>(req));
+		case "unit_merg/confirm":
+			return ConfirmMerge(account, Req<HttpUnitMergeReq>(req));
+		case "unit_merg/merg":
+			return Merge(account, Req<HttpUnitMergeReq>(req));
 		}
 
 		Console.Error.WriteLine("stand-in server: unknown endpoint " + path);
