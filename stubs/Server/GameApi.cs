@@ -135,6 +135,10 @@ public partial class GameApi
 			return GuildData(Req<HttpGuildDataReq>(req));
 		case "summoners_ranking/ranking_info":
 			return RankingInfo(account);
+		case "unit_merg/confirm":
+			return ConfirmMerge(account, Req<HttpUnitMergeReq>(req));
+		case "unit_merg/merg":
+			return Merge(account, Req<HttpUnitMergeReq>(req));
 		}
 
 		Console.Error.WriteLine("stand-in server: unknown endpoint " + path);
