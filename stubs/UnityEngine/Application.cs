@@ -51,14 +51,17 @@ namespace UnityEngine
 
 		public static int targetFrameRate { get; set; } = -1;
 
-		// a folder of its own under the system temp folder
+		// a folder of its own under the system temp folder: each run is a new install (PlayerPrefs are in
+		// memory too), and the folder goes when the run ends
 		static string DataRoot
 		{
 			get
 			{
 				if (s_dataRoot == null)
 				{
-					s_dataRoot = Path.Combine(Path.GetTempPath(), "unity-standin-" + Environment.ProcessId);
+					string root = Path.Combine(Path.GetTempPath(), "unity-standin-" + Guid.NewGuid().ToString("N"));
+					AppDomain.CurrentDomain.ProcessExit += (sender, e) => { try { Directory.Delete(root, true); } catch (IOException) { } };
+					s_dataRoot = root;
 				}
 				return s_dataRoot;
 			}
