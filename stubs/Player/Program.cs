@@ -60,6 +60,8 @@ public static class Program
 	{
 		// one collider per unit position of Home
 		(typeof(HomeMenuController), "m_CharacterColli", (int)HomeController.eUnit.Max),
+		// one background per name of Opening.m_bg_name_list (Opening.cs:176..260 use indices 0..3)
+		(typeof(Opening), "m_bg_list", 4),
 	};
 
 	// Script field -> the names of its array's elements, where the code reads them.
@@ -67,6 +69,16 @@ public static class Program
 	{
 		// the footer's entries are named after the scenes they open, in TutorialFooterBtnController.FooterType's order
 		(typeof(FooterController), "m_FooterMenu", new[] { SceneDefine.SceneHome, SceneDefine.SceneFieldTop, SceneDefine.SceneUnitMenu, SceneDefine.SceneGacha, SceneDefine.SceneShop, SceneDefine.SceneUserMenu }),
+	};
+
+	// Animation clip -> its length in seconds, where the code waits for a scene's animation to end (the clips
+	// are not here; the lengths are the stand-in's own).
+	static readonly (string clip, float seconds)[] ClipTable =
+	{
+		// the opening's three parts (Opening.State_0..2 move on when each ends; a click skips the last two)
+		("Tutorial_Op1", 10f),
+		("Tutorial_Op2", 10f),
+		("Tutorial_Op3", 10f),
 	};
 
 	public static int Main(string[] args)
@@ -105,6 +117,7 @@ public static class Program
 		foreach (var (path, script) in PrefabTable) Host.RegisterPrefab(path, script);
 		foreach (var (script, field, size) in ArrayTable) Host.RegisterArraySize(script, field, size);
 		foreach (var (script, field, names) in ArrayNamesTable) Host.RegisterArrayNames(script, field, names);
+		foreach (var (clip, seconds) in ClipTable) Host.RegisterClipLength(clip, seconds);
 		Application.LoadLevel(SceneDefine.SceneAppInit);
 	}
 

@@ -97,7 +97,7 @@ namespace UnityEngine
 			{
 				if (s.name == name) return s;
 			}
-			AnimationClip c = clip != null && clip.name == name ? clip : new AnimationClip { name = name };
+			AnimationClip c = clip != null && clip.name == name ? clip : new AnimationClip { name = name, length = Engine.s_clipLengths.GetValueOrDefault(name) };
 			AnimationState state = new AnimationState { name = name, clip = c, wrapMode = c.wrapMode };
 			m_states.Add(state);
 			return state;

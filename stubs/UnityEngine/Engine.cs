@@ -206,6 +206,11 @@ namespace UnityEngine
 						// a scene's own script lives only in its scene: a field of that type refers to the one above, or stays unset
 						f.SetValue(owner, Ancestor(owner, ft) ?? (SceneScript(ft) ? null : MakePart(owner, f.Name, ft, depth)));
 					}
+					else if (value == null && ft.IsArray && ft.GetArrayRank() == 1 && (element.IsPrimitive || element.IsEnum || element == typeof(string)))
+					{
+						// an array of plain values is an empty array, never null
+						f.SetValue(owner, Array.CreateInstance(element, 0));
+					}
 					else if (value == null && ft == typeof(string))
 					{
 						// the engine's serializer gives a string field an empty string, never null

@@ -43,6 +43,12 @@ namespace UnityEngine
 			Engine.s_arrayNames[(script, field)] = names;
 		}
 
+		// the length of an animation clip of that name, where the code waits for a scene's animation to end
+		public static void RegisterClipLength(string clip, float seconds)
+		{
+			Engine.s_clipLengths[clip] = seconds;
+		}
+
 		// one frame: time, pending scene loads, Start, Update, Invoke, coroutines, animation, LateUpdate, end-of-frame coroutines, destroys
 		public static void Frame()
 		{

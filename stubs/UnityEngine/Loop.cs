@@ -93,6 +93,7 @@ namespace UnityEngine
 		internal static readonly Dictionary<string, Type> s_prefabs = new Dictionary<string, Type>();
 		internal static readonly Dictionary<(Type, string), int> s_arraySizes = new Dictionary<(Type, string), int>();
 		internal static readonly Dictionary<(Type, string), string[]> s_arrayNames = new Dictionary<(Type, string), string[]>();
+		internal static readonly Dictionary<string, float> s_clipLengths = new Dictionary<string, float>();
 
 		sealed class SceneLoad
 		{
