@@ -71,6 +71,13 @@ public static class Program
 		(typeof(FooterController), "m_FooterMenu", new[] { SceneDefine.SceneHome, SceneDefine.SceneFieldTop, SceneDefine.SceneUnitMenu, SceneDefine.SceneGacha, SceneDefine.SceneShop, SceneDefine.SceneUserMenu }),
 	};
 
+	// Script field -> the method of the script that its tween's OnFinished calls, as the prefab wires it.
+	static readonly (Type script, string field, string method)[] TweenTable =
+	{
+		// "Expected to be wired as the tweener's OnFinished" (MessageWindowController.OnTweenEnd)
+		(typeof(MessageWindowController), "m_uiTweener", "OnTweenEnd"),
+	};
+
 	// Animation clip -> its length in seconds, where the code waits for a scene's animation to end (the clips
 	// are not here; the lengths are the stand-in's own).
 	static readonly (string clip, float seconds)[] ClipTable =
@@ -198,6 +205,14 @@ public static class Program
 			if (!s_wired.Add(script)) continue;
 			Type type = script.GetType();
 			const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+			foreach (var (owner, name, method) in TweenTable)
+			{
+				if (owner == type && type.GetField(name, All).GetValue(script) is UITweener wired)
+				{
+					wired.eventReceiver = script.gameObject;
+					wired.callWhenFinished = method;
+				}
+			}
 			if (type.GetMethod("TweenEventReceiver", All, null, new[] { typeof(UITweener) }, null) == null) continue;
 			for (; type != typeof(MonoBehaviour); type = type.BaseType)
 			{

@@ -3,26 +3,46 @@ using Xunit;
 /// <summary>The tutorial job: a new user agrees to the terms, watches the opening and goes on to Home's tutorial.</summary>
 public class TutorialJobTests
 {
+	// the route of a new user to Home's first tutorial step
+	public static readonly string[] ToHomeTutorial =
+	{
+		"frames 100",
+		"click Title OnClickLogin",
+		"frames 1500",
+		"click AgreeDialog(Clone) OnClickOK",
+		"frames 300",
+		// the opening's first part plays to its end; a click skips each of the other two
+		"wait 11",
+		"click Opening OnClickScreen",
+		"frames 30",
+		"click Opening OnClickScreen",
+		"frames 300",
+	};
+
+	// a click shows the whole message, the next one goes on
+	public static readonly string[] NextMessage =
+	{
+		"click DramaMessageWindow(Clone) OnClick",
+		"frames 10",
+		"click DramaMessageWindow(Clone) OnClick",
+		"frames 60",
+	};
+
 	[Fact]
-	public void NewUserWatchesTheOpeningAndComesHomeToTheTutorial()
+	public void NewUserWatchesTheOpeningAndHomeSendsThemToTheTutorialBattle()
 	{
 		using var server = StandInServer.Start();
-		string output = PlayerRun.Run(server,
-			"frames 100",
-			"click Title OnClickLogin",
-			"frames 1500",
-			"click AgreeDialog(Clone) OnClickOK",
-			"frames 300",
-			// the opening's first part plays to its end; a click skips each of the other two
-			"wait 11",
-			"click Opening OnClickScreen",
-			"frames 30",
-			"click Opening OnClickScreen",
-			"frames 300");
+		string output = PlayerRun.Run(server, [.. ToHomeTutorial,
+			.. NextMessage, .. NextMessage, .. NextMessage,
+			"screen",
+			"click BtnFooter(Clone)",
+			"frames 100"]);
 		string text = output.Replace("\r", "");
 		Assert.Contains("scene: Opening\n", text);
 		Assert.Contains("scene: Menu\nscene: Home (additive)\n", text);
-		// Home's tutorial step (S001_Intro) plays its drama
+		// Home's step (S001_Intro) plays its drama, then points at the footer's battle button, which opens the battle
 		Assert.Contains("ドラマデータ取得成功 dramaID=" + DramaDefine.DramaID_S001_Home, text);
+		Assert.Contains("click Menu/m_nullTutorial/BtnFooter(Clone) OnClickBtn", text);
+		Assert.Contains("scene: Battle\n", text);
 	}
 }
