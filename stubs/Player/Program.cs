@@ -71,11 +71,14 @@ public static class Program
 		(typeof(FooterController), "m_FooterMenu", new[] { SceneDefine.SceneHome, SceneDefine.SceneFieldTop, SceneDefine.SceneUnitMenu, SceneDefine.SceneGacha, SceneDefine.SceneShop, SceneDefine.SceneUserMenu }),
 	};
 
-	// Script field -> the method of the script that its tween's OnFinished calls, as the prefab wires it.
+	// Script field (null: the tween on the script's own object) -> the method of the script that the tween's
+	// OnFinished calls, as the prefab wires it.
 	static readonly (Type script, string field, string method)[] TweenTable =
 	{
 		// "Expected to be wired as the tweener's OnFinished" (MessageWindowController.OnTweenEnd)
 		(typeof(MessageWindowController), "m_uiTweener", "OnTweenEnd"),
+		// "Expected to be wired as the TweenPosition finish callback" (PictureController.OnTweenPosEnd)
+		(typeof(PictureController), null, "OnTweenPosEnd"),
 	};
 
 	// Animation clip -> its length in seconds, where the code waits for a scene's animation to end (the clips
@@ -207,7 +210,7 @@ public static class Program
 			const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 			foreach (var (owner, name, method) in TweenTable)
 			{
-				if (owner == type && type.GetField(name, All).GetValue(script) is UITweener wired)
+				if (owner == type && (name == null ? script.GetComponent<UITweener>() : type.GetField(name, All).GetValue(script)) is UITweener wired)
 				{
 					wired.eventReceiver = script.gameObject;
 					wired.callWhenFinished = method;
