@@ -45,4 +45,36 @@ public class TutorialJobTests
 		Assert.Contains("click Menu/m_nullTutorial/BtnFooter(Clone) OnClickBtn", text);
 		Assert.Contains("scene: Battle\n", text);
 	}
+
+	[Fact]
+	public void TutorialGoesOnFromTheStepTheServerKeeps()
+	{
+		using var server = StandInServer.Start();
+		// the data set's account that stands at the hero step (S400_Hero) is taken over and logs in
+		string output = PlayerRun.Run(server, [
+			"frames 100",
+			"click Title OnClickDataTransition",
+			"frames 60",
+			"type DataTransition/m_id 100000002",
+			"type DataTransition/m_password hero400pass",
+			"click DataTransition OnClickStart",
+			"frames 300",
+			"click SystemDialog(Clone) OnClickOk",
+			"frames 100",
+			"click Title OnClickLogin",
+			"frames 1500",
+			.. NextMessage,
+			"click BtnFooter(Clone)",
+			"frames 300",
+			.. NextMessage,
+			"click BtnHeroMenuMerge(Clone)",
+			"frames 100"]);
+		string text = output.Replace("\r", "");
+		// Home's hero step plays its drama and points at the footer's hero button; the heroes' menu plays its
+		// own and points at the merge button, which opens the merge
+		Assert.Contains("ドラマデータ取得成功 dramaID=" + DramaDefine.DramaID_S400_Home, text);
+		Assert.Contains("scene: UnitMenu (additive)\n", text);
+		Assert.Contains("ドラマデータ取得成功 dramaID=" + DramaDefine.DramaID_S400_Hero, text);
+		Assert.Contains("scene: UnitMerge (additive)\n", text);
+	}
 }
