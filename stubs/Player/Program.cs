@@ -104,6 +104,8 @@ public static class Program
 		(typeof(CommonDialog), "m_param", 2),
 		// a tab set: the summoners ranking list has its open and closed rankings' tabs (RankingListTabType)
 		(typeof(TabController), "TabList", 2),
+		// one background per name of Opening.m_bg_name_list (Opening.cs:176..260 use indices 0..3)
+		(typeof(Opening), "m_bg_list", 4),
 	};
 
 	// Script field -> the names of its array's elements, where the code reads them.
@@ -130,6 +132,26 @@ public static class Program
 		// the summoners ranking list's tabs, in RankingListView's TabController: open rankings first, then the closed ones
 		(typeof(TabSpriteController), "TabType", "TabController/TabList[0]", (int)RENLELIA.Sequence.SummonersRanking.RankingListTabType.Open),
 		(typeof(TabSpriteController), "TabType", "TabController/TabList[1]", (int)RENLELIA.Sequence.SummonersRanking.RankingListTabType.Close),
+	};
+
+	// Script field (null: the tween on the script's own object) -> the method of the script that the tween's
+	// OnFinished calls, as the prefab wires it.
+	static readonly (Type script, string field, string method)[] TweenTable =
+	{
+		// "Expected to be wired as the tweener's OnFinished" (MessageWindowController.OnTweenEnd)
+		(typeof(MessageWindowController), "m_uiTweener", "OnTweenEnd"),
+		// "Expected to be wired as the TweenPosition finish callback" (PictureController.OnTweenPosEnd)
+		(typeof(PictureController), null, "OnTweenPosEnd"),
+	};
+
+	// Animation clip -> its length in seconds, where the code waits for a scene's animation to end (the clips
+	// are not here; the lengths are the stand-in's own).
+	static readonly (string clip, float seconds)[] ClipTable =
+	{
+		// the opening's three parts (Opening.State_0..2 move on when each ends; a click skips the last two)
+		("Tutorial_Op1", 10f),
+		("Tutorial_Op2", 10f),
+		("Tutorial_Op3", 10f),
 	};
 
 	public static int Main(string[] args)
@@ -174,6 +196,7 @@ public static class Program
 		foreach (var (script, field, names) in ArrayNamesTable) Host.RegisterArrayNames(script, field, names);
 		foreach (var (script, fields) in UnsetFieldsTable) Host.RegisterUnsetFields(script, fields);
 		foreach (var (script, field, path, value) in FieldValueTable) Host.RegisterFieldValue(script, field, path, value);
+		foreach (var (clip, seconds) in ClipTable) Host.RegisterClipLength(clip, seconds);
 		Application.LoadLevel(SceneDefine.SceneAppInit);
 	}
 
@@ -243,7 +266,8 @@ public static class Program
 	{
 		WireTweens();
 		Host.Frame();
-		if (Host.Loading || UnityEngine.Object.FindObjectsOfType<WebAPIRequest>().Length > 0) Thread.Sleep(10);
+		ResourceManager resources = UnityEngine.Object.FindObjectOfType<ResourceManager>();
+		if (Host.Loading || UnityEngine.Object.FindObjectsOfType<WebAPIRequest>().Length > 0 || (resources != null && resources.IsDataRequest())) Thread.Sleep(10);
 	}
 
 	static readonly HashSet<MonoBehaviour> s_wired = new HashSet<MonoBehaviour>();
@@ -257,6 +281,14 @@ public static class Program
 			if (!s_wired.Add(script)) continue;
 			Type type = script.GetType();
 			const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+			foreach (var (owner, name, method) in TweenTable)
+			{
+				if (owner == type && (name == null ? script.GetComponent<UITweener>() : type.GetField(name, All).GetValue(script)) is UITweener wired)
+				{
+					wired.eventReceiver = script.gameObject;
+					wired.callWhenFinished = method;
+				}
+			}
 			// a base class's private handler too (CommonDialog's is SystemDialog's)
 			bool receiver = false;
 			for (Type t = type; t != null && !receiver; t = t.BaseType)

@@ -139,6 +139,8 @@ public partial class GameApi
 			return ConfirmMerge(account, Req<HttpUnitMergeReq>(req));
 		case "unit_merg/merg":
 			return Merge(account, Req<HttpUnitMergeReq>(req));
+		case "game_data/drama":
+			return Drama(Req<HttpDramaReq>(req));
 		}
 
 		Console.Error.WriteLine("stand-in server: unknown endpoint " + path);

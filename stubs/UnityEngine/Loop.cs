@@ -97,6 +97,7 @@ namespace UnityEngine
 		internal static readonly Dictionary<Type, List<(string, Type)>> s_parts = new Dictionary<Type, List<(string, Type)>>();
 		internal static readonly HashSet<(Type, string)> s_unsetFields = new HashSet<(Type, string)>();
 		internal static readonly Dictionary<(Type, string, string), object> s_fieldValues = new Dictionary<(Type, string, string), object>();
+		internal static readonly Dictionary<string, float> s_clipLengths = new Dictionary<string, float>();
 
 		sealed class SceneLoad
 		{
