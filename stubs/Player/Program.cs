@@ -60,6 +60,10 @@ public static class Program
 	{
 		// one collider per unit position of Home
 		(typeof(HomeMenuController), "m_CharacterColli", (int)HomeController.eUnit.Max),
+		// the shop's three top buttons, in Shop.eTopButton's order (crystal, item, hero box)
+		(typeof(Shop), "m_top_buttons", 3),
+		// the dialog's two parameter rows (CommonDialog.Initialize sets m_param[0] and m_param[1])
+		(typeof(CommonDialog), "m_param", 2),
 	};
 
 	// Script field -> the names of its array's elements, where the code reads them.
@@ -67,6 +71,14 @@ public static class Program
 	{
 		// the footer's entries are named after the scenes they open, in TutorialFooterBtnController.FooterType's order
 		(typeof(FooterController), "m_FooterMenu", new[] { SceneDefine.SceneHome, SceneDefine.SceneFieldTop, SceneDefine.SceneUnitMenu, SceneDefine.SceneGacha, SceneDefine.SceneShop, SceneDefine.SceneUserMenu }),
+	};
+
+	// Script field -> the handler its tween calls when finished, where the prefab wires it to a handler
+	// other than TweenEventReceiver.
+	static readonly (Type script, string field, string method)[] TweenTable =
+	{
+		// "Expected to be wired as the tweener's OnFinished; it is what ends toOpen and toClose."
+		(typeof(MessageWindowController), "m_uiTweener", "OnTweenEnd"),
 	};
 
 	public static int Main(string[] args)
@@ -185,7 +197,18 @@ public static class Program
 			if (!s_wired.Add(script)) continue;
 			Type type = script.GetType();
 			const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-			if (type.GetMethod("TweenEventReceiver", All, null, new[] { typeof(UITweener) }, null) == null) continue;
+			foreach (var (_, field, method) in TweenTable.Where(row => row.script == type))
+			{
+				if (type.GetField(field, All).GetValue(script) is UITweener wired)
+				{
+					wired.eventReceiver = script.gameObject;
+					wired.callWhenFinished = method;
+				}
+			}
+			// (a private handler of a base class too: CommonDialog's is SystemDialog's)
+			Type handler = type;
+			while (handler != typeof(MonoBehaviour) && handler.GetMethod("TweenEventReceiver", All | BindingFlags.DeclaredOnly, null, new[] { typeof(UITweener) }, null) == null) handler = handler.BaseType;
+			if (handler == typeof(MonoBehaviour)) continue;
 			for (; type != typeof(MonoBehaviour); type = type.BaseType)
 			{
 				foreach (FieldInfo field in type.GetFields(All | BindingFlags.DeclaredOnly))
@@ -217,7 +240,13 @@ public static class Program
 	static bool Handles(GameObject go, string method)
 	{
 		const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-		return go.GetComponents<MonoBehaviour>().Any(c => c.GetType().GetMethod(method, All) != null);
+		// (a private method of a base class too, as SendMessage finds it)
+		return go.GetComponents<MonoBehaviour>().Any(c =>
+		{
+			for (Type t = c.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+				if (t.GetMethods(All | BindingFlags.DeclaredOnly).Any(m => m.Name == method)) return true;
+			return false;
+		});
 	}
 
 	/// <summary>The active object at PATH: a name, or Parent/Child.</summary>

@@ -6,7 +6,7 @@ using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
 using MiniJSON;
 
-public class GameApi
+public partial class GameApi
 {
 	// セッションCOOKIEの名前 (login/register で渡し、以後のリクエストで誰かを知る)
 	const string SessionCookie = "sid";
@@ -119,6 +119,16 @@ public class GameApi
 			return intro;
 		case "login_bonus/give_login_bonus":
 			return GiveLoginBonus(account);
+		case "game_data/shop":
+			return ShopData();
+		case "game_data/sale":
+			return SaleData();
+		case "shop/buy":
+			return ShopBuy(account, Req<HttpShopBuyReq>(req));
+		case "user/update_first_tutorial":
+			return UpdateFirstTutorial(account, Req<HttpUpdateFirstTutorialReq>(req));
+		case "game_data/drama":
+			return Drama(Req<HttpDramaReq>(req));
 		}
 
 		Console.Error.WriteLine("stand-in server: unknown endpoint " + path);

@@ -211,10 +211,22 @@ namespace UnityEngine
 						// the engine's serializer gives a string field an empty string, never null
 						f.SetValue(owner, "");
 					}
-					else if (value == null && ft.IsClass && ft.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
+					else if (value == null && Plain(ft))
 					{
 						// and a field of a serializable plain class an instance
-						f.SetValue(owner, Activator.CreateInstance(ft));
+						f.SetValue(owner, MakePlain(owner, f.Name, ft, depth));
+					}
+					else if (value == null && element != null && Plain(element))
+					{
+						// an array or list of them its registered size (or one) of instances
+						int size = s_arraySizes.TryGetValue((t, f.Name), out int n) ? n : 1;
+						IList list = ft.IsArray ? Array.CreateInstance(element, size) : (IList)Activator.CreateInstance(ft);
+						for (int i = 0; i < size; i++)
+						{
+							object item = MakePlain(owner, size == 1 ? f.Name : f.Name + "[" + i + "]", element, depth);
+							if (ft.IsArray) list[i] = item; else list.Add(item);
+						}
+						f.SetValue(owner, list);
 					}
 				}
 			}
@@ -254,6 +266,24 @@ namespace UnityEngine
 				if (Array.IndexOf(scripts, type) >= 0) return true;
 			}
 			return false;
+		}
+
+		static bool Plain(Type type)
+		{
+			return type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null;
+		}
+
+		// a serializable plain class's instance, its unset references filled as the owner's are ("name.field")
+		static object MakePlain(Component owner, string name, Type type, int depth)
+		{
+			object obj = Activator.CreateInstance(type);
+			foreach (FieldInfo f in type.GetFields(Members))
+			{
+				if (!IsSerialized(f) || f.GetValue(obj) != null) continue;
+				if (Fillable(f.FieldType)) f.SetValue(obj, MakePart(owner, name + "." + f.Name, f.FieldType, depth));
+				else if (f.FieldType == typeof(string)) f.SetValue(obj, "");
+			}
+			return obj;
 		}
 
 		static Object MakePart(Component owner, string fieldName, Type type, int depth)

@@ -1,0 +1,94 @@
+// Stand-in game server: the shop. The item shop's products and what each one gives come from Data/shop.json;
+// a purchase spends the user's crystals, gives the product's item and counts it in the user's shop history.
+using MiniJSON;
+
+public partial class GameApi
+{
+	// 商品が与えるアイテム (Data/shop.json の shop_item: サーバーだけが知る)
+	class ShopItem
+	{
+		public int shop_mst_id;
+		public ItemInfo item;
+	}
+
+	// ショップの商品一覧とクリスタルのセール情報
+	WebAPIResponseBase ShopData()
+	{
+		return m_data.LoadData<HttpShopDataRes>("shop.json");
+	}
+
+	// クリスタルのセール情報と課金モード (ショップ情報と同じもの)
+	WebAPIResponseBase SaleData()
+	{
+		return m_data.LoadData<HttpPurchaseSaleRes>("shop.json");
+	}
+
+	// クリスタルで商品を買う: buy_num 個分の価格を引き、アイテムを付け、購入回数を数える
+	WebAPIResponseBase ShopBuy(Account account, HttpShopBuyReq req)
+	{
+		daUser user = account.user;
+		ItemShopProductInfo product = ShopData() is HttpShopDataRes shop ? Array.Find(shop.shop_info, p => p.shop_mst_id == req.shop_mst_id) : null;
+		int price = product == null ? 0 : product.purchase_money * req.buy_num;
+		if (product == null || req.buy_num <= 0 || user.crystal < price)
+		{
+			WebAPIResponseBase fail = new HttpShopBuyRes();
+			fail.result = 1;
+			fail.err_msg = Message.GetMessageDesc(eMessageCode.ShopItemBuyConfirm_2).message;
+			return fail;
+		}
+
+		user.crystal -= price;
+		ShopItem given = ShopItems().Find(s => s.shop_mst_id == req.shop_mst_id);
+		for (int i = 0; given != null && i < req.buy_num; i++)
+		{
+			Give(user, given.item);
+		}
+		List<ShopInfo> history = new List<ShopInfo>(user.shop_info ?? new ShopInfo[0]);
+		ShopInfo bought = history.Find(h => h.shop_mst_id == req.shop_mst_id);
+		if (bought == null)
+		{
+			bought = new ShopInfo { shop_mst_id = req.shop_mst_id, buy_cnt = 0 };
+			history.Add(bought);
+		}
+		bought.buy_cnt += req.buy_num;
+		user.shop_info = history.ToArray();
+
+		HttpShopBuyRes res = new HttpShopBuyRes();
+		res.crystal = user.crystal;
+		res.shop_info = user.shop_info;
+		res.used_item_info = user.used_item_info ?? new ItemInfo[0];
+		return res;
+	}
+
+	// アイテムを付ける: 消費アイテムは所持数 (used_item_info) に足し、ほかは Grant と同じ
+	static void Give(daUser user, ItemInfo item)
+	{
+		if (item.type != (int)eItemType.UsedItem)
+		{
+			Grant(user, item);
+			return;
+		}
+		List<ItemInfo> items = new List<ItemInfo>(user.used_item_info ?? new ItemInfo[0]);
+		ItemInfo have = items.Find(i => i.type == item.type && i.value == item.value);
+		if (have == null)
+		{
+			have = new ItemInfo { type = item.type, value = item.value };
+			items.Add(have);
+		}
+		have.num += item.num;
+		user.used_item_info = items.ToArray();
+	}
+
+	List<ShopItem> ShopItems()
+	{
+		List<ShopItem> items = new List<ShopItem>();
+		Dictionary<string, object> data = (Dictionary<string, object>)Json.Deserialize(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", "shop.json")));
+		foreach (object o in (List<object>)data["shop_item"])
+		{
+			ShopItem item = new ShopItem();
+			Json.ToObject(item, o);
+			items.Add(item);
+		}
+		return items;
+	}
+}

@@ -1,0 +1,63 @@
+using Xunit;
+
+/// <summary>The shop job: the footer's Shop lists what the server sells; an item is bought with crystals.</summary>
+public class ShopJobTests
+{
+	// the route to Home of BootJobTests, then the information web view closed
+	static readonly string[] Home =
+	{
+		"frames 100",
+		"click Title OnClickDataTransition",
+		"frames 60",
+		"type DataTransition/m_id 100000001",
+		"type DataTransition/m_password transfer123",
+		"click DataTransition OnClickStart",
+		"frames 300",
+		"click SystemDialog(Clone) OnClickOk",
+		"frames 100",
+		"click Title OnClickLogin",
+		"frames 1500",
+		"click LoginBonusDialog2(Clone) OnClickClose",
+		"frames 100",
+		"click WebViewDialog(Clone) OnClickClose",
+		"frames 60",
+	};
+
+	[Fact]
+	public void ShopSellsAnItemForCrystalsButNoCrystals()
+	{
+		using var server = StandInServer.Start();
+		string output = PlayerRun.Run(server, [.. Home,
+			"click FooterController/Shop OnClickFooter",
+			"frames 300",
+			"screen",
+			// the first visit's guide (drama 1001) ends with a tap on its message
+			"click DramaMessageWindow(Clone) OnClick",
+			"frames 100",
+			"click InMenuObject OnClickShopItem",
+			"frames 100",
+			"screen",
+			"click ShopItemListInfo(Clone) OnClickPlusBtn",
+			"click ShopItemListInfo(Clone) ShopItemCallback",
+			"frames 60",
+			"screen",
+			"click CommonDialog(Clone) OnClickOk",
+			"frames 100",
+			"screen",
+			"click CommonDialog(Clone) OnClickOk",
+			"frames 60",
+			"click ShopItemDialog(Clone) OnClickClose",
+			"frames 60",
+			"click InMenuObject OnClickBuyCrystal",
+			"frames 200"]);
+		output = output.Replace("\r", "").Replace("\0", "");
+		Assert.Contains("m_labelMessage: ここはショップだにゃ！", output);
+		Assert.Contains("m_list_grid/ShopItemListInfo(Clone)/m_shop_item_name: スタミナの実", output);
+		// two at 5 crystals each: 50 -> 40, spent on the server, which answers the new balance
+		Assert.Contains("CommonDialog(Clone)/m_param[1].m_val: 50 → 40", output);
+		Assert.Contains("CommonDialog(Clone)/labelMessage: アイテムを購入しました。", output);
+		Assert.Contains("label InMenuObject/m_crystal_num: 40", output);
+		// crystals themselves: the store has nothing to sell here, so no purchase completes
+		Assert.Contains(Message.GetMessageDesc(eMessageCode.PurchaseListError).message, output);
+	}
+}
