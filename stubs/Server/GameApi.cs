@@ -125,6 +125,12 @@ public partial class GameApi
 			return SaleData();
 		case "shop/buy":
 			return ShopBuy(account, Req<HttpShopBuyReq>(req));
+		case "game_data/present":
+			return PresentList(account);
+		case "present/process":
+			return PresentAccept(account, Req<HttpPresentAcceptProcessReq>(req).present_data_id);
+		case "present/process_all":
+			return PresentAccept(account, -1);
 		case "user/update_first_tutorial":
 			return UpdateFirstTutorial(account, Req<HttpUpdateFirstTutorialReq>(req));
 		case "game_data/drama":

@@ -4,7 +4,7 @@ using Xunit;
 public class ShopJobTests
 {
 	// the route to Home of BootJobTests, then the information web view closed
-	static readonly string[] Home =
+	internal static readonly string[] Home =
 	{
 		"frames 100",
 		"click Title OnClickDataTransition",
