@@ -64,6 +64,8 @@ public static class Program
 		(typeof(Shop), "m_top_buttons", 3),
 		// the dialog's two parameter rows (CommonDialog.Initialize sets m_param[0] and m_param[1])
 		(typeof(CommonDialog), "m_param", 2),
+		// a tab bar's tabs: the mission dialog's two (MissionCatalogDialog.eMissionTab: Normal, Event)
+		(typeof(TabController), "TabList", 2),
 	};
 
 	// Script field -> the names of its array's elements, where the code reads them.

@@ -131,6 +131,10 @@ public partial class GameApi
 			return PresentAccept(account, Req<HttpPresentAcceptProcessReq>(req).present_data_id);
 		case "present/process_all":
 			return PresentAccept(account, -1);
+		case "mission/mission_list":
+			return MissionList(account, Req<HttpMissionProcessReq>(req));
+		case "mission/reward":
+			return MissionReward(account, Req<HttpMissionRewardProcessReq>(req));
 		case "user/update_first_tutorial":
 			return UpdateFirstTutorial(account, Req<HttpUpdateFirstTutorialReq>(req));
 		case "game_data/drama":

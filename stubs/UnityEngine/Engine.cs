@@ -174,7 +174,6 @@ namespace UnityEngine
 		// element (or its registered size and names), the empty slots of a sized one ("name[i]") are filled, an empty one is left empty
 		internal static void Fill(Component owner, int depth)
 		{
-			if (depth > FillDepth) return;
 			for (Type t = owner.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
 			{
 				foreach (FieldInfo f in t.GetFields(Members | BindingFlags.DeclaredOnly))
@@ -182,6 +181,12 @@ namespace UnityEngine
 					if (!IsSerialized(f)) continue;
 					Type ft = f.FieldType;
 					object value = f.GetValue(owner);
+					// below FillDepth only the strings (the serializer's "", at any depth)
+					if (depth > FillDepth)
+					{
+						if (value == null && ft == typeof(string)) f.SetValue(owner, "");
+						continue;
+					}
 					Type element = ft.IsArray && ft.GetArrayRank() == 1 ? ft.GetElementType()
 						: ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) ? ft.GetGenericArguments()[0] : null;
 					if (element != null && Fillable(element) && !SceneScript(element))
@@ -407,6 +412,11 @@ namespace UnityEngine
 				foreach (GameObject g in tree)
 				{
 					foreach (Component c in g.m_components.ToArray()) DestroyComponent(c, g.activeInHierarchy);
+				}
+				// a placeholder above no longer makes up the scripts that the code put under it and took away
+				for (Transform t = go.transform.m_parent; t != null; t = t.m_parent)
+				{
+					if (t.m_gameObject.m_placeholder) foreach (GameObject g in tree) foreach (Component c in g.m_components) t.m_gameObject.m_takenAway.Add(c.GetType());
 				}
 				go.transform.m_parent?.m_children.Remove(go.transform);
 				go.transform.m_parent = null;

@@ -11,6 +11,8 @@ namespace UnityEngine
 		internal bool m_keepOnLoad;
 		// a blank stand-in for missing art or an unset scene field: GetComponent adds what is asked of it
 		internal bool m_placeholder;
+		// the scripts that were under this placeholder and were destroyed: GetComponentInChildren makes them up no more
+		internal readonly HashSet<Type> m_takenAway = new HashSet<Type>();
 		internal bool m_asset;
 
 		public int layer { get; set; }
@@ -147,7 +149,7 @@ namespace UnityEngine
 					if (type.IsInstanceOfType(c) && !c.m_destroyed) return c;
 				}
 			}
-			return m_placeholder ? Engine.AddPlaceholderComponent(this, type) : null;
+			return m_placeholder && !m_takenAway.Contains(type) ? Engine.AddPlaceholderComponent(this, type) : null;
 		}
 
 		public T GetComponentInChildren<T>()

@@ -1,0 +1,81 @@
+// Stand-in game server: missions. Each user's missions come from Data/mission.json (by uid) the first time
+// they are asked for, then live in memory; the reward of a done mission goes to the user's present box.
+using MiniJSON;
+
+public partial class GameApi
+{
+	// ユーザー(uid) → ミッション
+	readonly Dictionary<int, List<MissionResponseSingle>> m_missions = new Dictionary<int, List<MissionResponseSingle>>();
+
+	// Data/mission.json の1件: 誰のものか (uid) とミッション
+	class MissionEntry
+	{
+		public int uid;
+		public MissionResponseSingle mission;
+	}
+
+	List<MissionResponseSingle> Missions(daUser user)
+	{
+		if (!m_missions.TryGetValue(user.uid, out List<MissionResponseSingle> list))
+		{
+			list = new List<MissionResponseSingle>();
+			Dictionary<string, object> data = (Dictionary<string, object>)Json.Deserialize(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", "mission.json")));
+			foreach (object o in (List<object>)data["missions"])
+			{
+				MissionEntry entry = new MissionEntry();
+				Json.ToObject(entry, o);
+				if (entry.uid == user.uid)
+				{
+					list.Add(entry.mission);
+				}
+			}
+			m_missions[user.uid] = list;
+		}
+		return list;
+	}
+
+	// ミッション一覧 (is_read なら既読にする)
+	WebAPIResponseBase MissionList(Account account, HttpMissionProcessReq req)
+	{
+		List<MissionResponseSingle> missions = Missions(account.user);
+		if (req.is_read)
+		{
+			missions.ForEach(m => m.is_read = true);
+			account.user.mission_unread_count = 0;
+		}
+		return MissionRes(missions, missions.ToArray());
+	}
+
+	// 達成したミッションの報酬を受け取る: 報酬はプレゼントボックスへ. 続きのミッションは無い
+	WebAPIResponseBase MissionReward(Account account, HttpMissionRewardProcessReq req)
+	{
+		daUser user = account.user;
+		List<MissionResponseSingle> missions = Missions(user);
+		MissionResponseSingle mission = missions.Find(m => m.user_mission_data_id == req.user_mission_data_id);
+		if (mission == null || !mission.is_complete || mission.is_reward_received)
+		{
+			WebAPIResponseBase fail = new HttpMissionProcessRes();
+			fail.result = 1;
+			fail.err_msg = "このミッションの報酬は受け取れません。";
+			return fail;
+		}
+
+		mission.is_reward_received = true;
+		List<PresentInfo> presents = Presents(user);
+		int id = presents.Concat(user.present_history ?? new PresentInfo[0]).Select(p => p.present_data_id).DefaultIfEmpty(0).Max() + 1;
+		presents.Add(new PresentInfo { present_data_id = id, item_info = mission.item_info, comment = mission.mission_name, date = DateTimeOffset.UtcNow.ToUnixTimeSeconds() });
+		user.present_num = presents.Count;
+		user.mission_reward_count = missions.Count(m => m.is_complete && !m.is_reward_received);
+		return MissionRes(missions, new MissionResponseSingle[0]);
+	}
+
+	static HttpMissionProcessRes MissionRes(List<MissionResponseSingle> missions, MissionResponseSingle[] array)
+	{
+		HttpMissionProcessRes res = new HttpMissionProcessRes();
+		res.mission_array = array;
+		List<MissionResponseSingle> normal = missions.FindAll(m => m.mission_type_mst_id == (int)daMission.eType.NormalMission);
+		res.complete_normal_mission = normal.Count(m => m.is_complete);
+		res.all_normal_mission = normal.Count;
+		return res;
+	}
+}
