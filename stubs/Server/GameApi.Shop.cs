@@ -29,7 +29,9 @@ public partial class GameApi
 		daUser user = account.user;
 		ItemShopProductInfo product = ShopData() is HttpShopDataRes shop ? Array.Find(shop.shop_info, p => p.shop_mst_id == req.shop_mst_id) : null;
 		int price = product == null ? 0 : product.purchase_money * req.buy_num;
-		if (product == null || req.buy_num <= 0 || user.crystal < price)
+		// 回数制限 (limit_type > 0) のある商品は limit_num 個まで
+		bool over = product != null && product.limit_type > 0 && user.GetNumBuyShopItem(product.shop_mst_id) + req.buy_num > product.limit_num;
+		if (product == null || req.buy_num <= 0 || user.crystal < price || over)
 		{
 			WebAPIResponseBase fail = new HttpShopBuyRes();
 			fail.result = 1;
