@@ -413,11 +413,9 @@ namespace UnityEngine
 				{
 					foreach (Component c in g.m_components.ToArray()) DestroyComponent(c, g.activeInHierarchy);
 				}
-				// a placeholder above no longer makes up the scripts that the code put under it and took away
-				for (Transform t = go.transform.m_parent; t != null; t = t.m_parent)
-				{
-					if (t.m_gameObject.m_placeholder) foreach (GameObject g in tree) foreach (Component c in g.m_components) t.m_gameObject.m_takenAway.Add(c.GetType());
-				}
+				// a placeholder parent no longer makes up the scripts that the code put under it and took away
+				GameObject parent = go.transform.m_parent?.m_gameObject;
+				if (parent != null && parent.m_placeholder) foreach (Component c in go.m_components) parent.m_takenAway.Add(c.GetType());
 				go.transform.m_parent?.m_children.Remove(go.transform);
 				go.transform.m_parent = null;
 				foreach (GameObject g in tree)

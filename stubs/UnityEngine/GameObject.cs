@@ -11,7 +11,7 @@ namespace UnityEngine
 		internal bool m_keepOnLoad;
 		// a blank stand-in for missing art or an unset scene field: GetComponent adds what is asked of it
 		internal bool m_placeholder;
-		// the scripts that were under this placeholder and were destroyed: GetComponentInChildren makes them up no more
+		// the scripts of children destroyed under this placeholder: GetComponentInChildren makes them up no more
 		internal readonly HashSet<Type> m_takenAway = new HashSet<Type>();
 		internal bool m_asset;
 
