@@ -106,6 +106,8 @@ public static class Program
 		(typeof(TabController), "TabList", 2),
 		// one background per name of Opening.m_bg_name_list (Opening.cs:176..260 use indices 0..3)
 		(typeof(Opening), "m_bg_list", 4),
+		// the shop's three top buttons, in Shop.eTopButton's order (crystal, item, hero box)
+		(typeof(Shop), "m_top_buttons", 3),
 	};
 
 	// Script field -> the names of its array's elements, where the code reads them.

@@ -139,6 +139,24 @@ public partial class GameApi
 			return ConfirmMerge(account, Req<HttpUnitMergeReq>(req));
 		case "unit_merg/merg":
 			return Merge(account, Req<HttpUnitMergeReq>(req));
+		case "game_data/shop":
+			return ShopData();
+		case "game_data/sale":
+			return SaleData();
+		case "shop/buy":
+			return ShopBuy(account, Req<HttpShopBuyReq>(req));
+		case "game_data/present":
+			return PresentList(account);
+		case "present/process":
+			return PresentAccept(account, Req<HttpPresentAcceptProcessReq>(req).present_data_id);
+		case "present/process_all":
+			return PresentAccept(account, -1);
+		case "mission/mission_list":
+			return MissionList(account, Req<HttpMissionProcessReq>(req));
+		case "mission/reward":
+			return MissionReward(account, Req<HttpMissionRewardProcessReq>(req));
+		case "user/update_first_tutorial":
+			return UpdateFirstTutorial(account, Req<HttpUpdateFirstTutorialReq>(req));
 		case "game_data/drama":
 			return Drama(Req<HttpDramaReq>(req));
 		}

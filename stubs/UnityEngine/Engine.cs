@@ -191,6 +191,12 @@ namespace UnityEngine
 					if (s_fieldValues.TryGetValue((t, f.Name, path), out object given)) { f.SetValue(owner, given); continue; }
 					Type ft = f.FieldType;
 					object value = f.GetValue(owner);
+					// below FillDepth only the strings (the serializer's "", at any depth)
+					if (depth > FillDepth)
+					{
+						if (value == null && ft == typeof(string)) f.SetValue(owner, "");
+						continue;
+					}
 					Type element = ft.IsArray && ft.GetArrayRank() == 1 ? ft.GetElementType()
 						: ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) ? ft.GetGenericArguments()[0] : null;
 					if (parts && element != null && Fillable(element) && !SceneScript(element))
@@ -430,6 +436,9 @@ namespace UnityEngine
 				{
 					foreach (Component c in g.m_components.ToArray()) DestroyComponent(c, g.activeInHierarchy);
 				}
+				// a placeholder parent no longer makes up the scripts that the code put under it and took away
+				GameObject parent = go.transform.m_parent?.m_gameObject;
+				if (parent != null && parent.m_placeholder) foreach (Component c in go.m_components) parent.m_takenAway.Add(c.GetType());
 				go.transform.m_parent?.m_children.Remove(go.transform);
 				go.transform.m_parent = null;
 				foreach (GameObject g in tree)
