@@ -64,16 +64,6 @@ public static class Program
 		("2D/Prefab/UserMenu/OptionInfo", typeof(OptionInfo)),
 	};
 
-	// Child name -> the script it holds, where the code finds the child by name and asks for a base class of it.
-	static readonly (string name, Type script)[] ChildTable =
-	{
-		// the gacha tabs, GachaUIMain.Start: Find("GachaUIViewContainer/GachaUIView_" + tab).GetComponent<GachaUIView>()
-		("GachaUIView_Rare", typeof(GachaUIViewRare)),
-		("GachaUIView_Kizuna", typeof(GachaUIViewKizuna)),
-		("GachaUIView_Orb", typeof(GachaUIViewOrb)),
-		("GachaUIView_Ticket", typeof(GachaUIViewTicket)),
-	};
-
 	// Script -> an object that its prefab holds inside it (its path) and that object's script, where the code
 	// counts on them without a field naming them.
 	static readonly (Type script, string child, Type part)[] PartsTable =
@@ -81,6 +71,11 @@ public static class Program
 		// the hero strip's deck picture and its overlay: UnitDeckIconController.Awake takes them as
 		// GetComponentsInChildren<UITexture>(true)[0] and [1] (HeroResourceController loads DeckName and DeckBName)
 		(typeof(UnitDeckIconController), "Character/Deck", typeof(UITexture)),
+		// the gacha tabs, GachaUIMain.Start: Find("GachaUIViewContainer/GachaUIView_" + tab).GetComponent<GachaUIView>()
+		(typeof(GachaUIMain), "GachaUIViewContainer/GachaUIView_Rare", typeof(GachaUIViewRare)),
+		(typeof(GachaUIMain), "GachaUIViewContainer/GachaUIView_Kizuna", typeof(GachaUIViewKizuna)),
+		(typeof(GachaUIMain), "GachaUIViewContainer/GachaUIView_Orb", typeof(GachaUIViewOrb)),
+		(typeof(GachaUIMain), "GachaUIViewContainer/GachaUIView_Ticket", typeof(GachaUIViewTicket)),
 		(typeof(UnitDeckIconController), "Character/DeckB", typeof(UITexture)),
 		// the merge and evolve screens' sliding panels: their movers look them up by name among the scene's
 		// TweenPositions (UnitMergeMover.s_TweenPosNameArr, UnitEvoMover.s_TweenPosNameArr)
@@ -193,7 +188,6 @@ public static class Program
 		}
 		foreach (var (path, script) in PrefabTable) Host.RegisterPrefab(path, script);
 		foreach (var (script, child, part) in PartsTable) Host.RegisterPart(script, child, part);
-		foreach (var (name, script) in ChildTable) Host.RegisterChild(name, script);
 		foreach (var (script, field, size) in ArrayTable) Host.RegisterArraySize(script, field, size);
 		foreach (var (script, field, names) in ArrayNamesTable) Host.RegisterArrayNames(script, field, names);
 		foreach (var (script, fields) in UnsetFieldsTable) Host.RegisterUnsetFields(script, fields);

@@ -177,7 +177,7 @@ namespace UnityEngine
 			// the objects inside the missing prefab that the host registered for this script (Host.RegisterPart)
 			if (owner.gameObject.m_placeholder && s_parts.TryGetValue(owner.GetType(), out var registered))
 			{
-				foreach (var (child, part) in registered) owner.transform.Find(child).gameObject.AddComponent(part);
+				foreach (var (child, part) in registered) owner.transform.Find(child).gameObject.GetComponent(part);
 			}
 			// past FillDepth no more parts are made, but strings are still empty as the serializer gives them
 			bool parts = depth <= FillDepth;

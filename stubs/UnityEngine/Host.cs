@@ -30,13 +30,6 @@ namespace UnityEngine
 			Engine.s_prefabs[path] = script;
 		}
 
-		// the script a prefab's or scene's child of this name holds, where the code finds the child by name
-		// and counts on its script without asking for it (a blank child made for that name gets it)
-		public static void RegisterChild(string name, Type script)
-		{
-			Engine.s_children[name] = script;
-		}
-
 		// the size of a script's serialized array (or list) field, where the code counts on the size that its prefab gives it
 		public static void RegisterArraySize(Type script, string field, int size)
 		{

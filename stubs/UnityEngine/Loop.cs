@@ -91,7 +91,6 @@ namespace UnityEngine
 		internal static readonly Dictionary<string, Type[]> s_scenes = new Dictionary<string, Type[]>();
 		internal static readonly Dictionary<string, string> s_sceneRootNames = new Dictionary<string, string>();
 		internal static readonly Dictionary<string, Type> s_prefabs = new Dictionary<string, Type>();
-		internal static readonly Dictionary<string, Type> s_children = new Dictionary<string, Type>();
 		internal static readonly Dictionary<(Type, string), int> s_arraySizes = new Dictionary<(Type, string), int>();
 		internal static readonly Dictionary<(Type, string), string[]> s_arrayNames = new Dictionary<(Type, string), string[]>();
 		internal static readonly Dictionary<Type, List<(string, Type)>> s_parts = new Dictionary<Type, List<(string, Type)>>();

@@ -85,8 +85,7 @@ namespace UnityEngine
 		}
 
 		// a child by name, or by a path "Child/Grandchild"; inactive ones too. A placeholder (its prefab,
-		// which held the children, is not here) gives a blank placeholder child for a name it lacks, holding
-		// the script registered for that name
+		// which held the children, is not here) gives a blank placeholder child for a name it lacks
 		public Transform Find(string name)
 		{
 			Transform t = this;
@@ -107,7 +106,6 @@ namespace UnityEngine
 					GameObject blank = new GameObject(part, t.gameObject.m_asset);
 					blank.m_placeholder = true;
 					blank.transform.SetParent(t, false);
-					if (Engine.s_children.TryGetValue(part, out System.Type script)) blank.GetComponent(script);
 					found = blank.transform;
 				}
 				t = found;
