@@ -39,6 +39,7 @@ public static class Program
 		(SceneDefine.SceneGachaEvent2, "GachaEventScence"),
 		(SceneDefine.SceneGachaGetEvent2, "GetEventScence"),
 		(SceneDefine.SceneFieldTop, "FieldTop"),
+		(SceneDefine.SceneFieldArea, "FieldArea"),
 		(SceneDefine.SceneFieldSpArea, "FieldSpArea"),
 		(SceneDefine.SceneFieldStage, "FieldStage"),
 		(SceneDefine.SceneBattleLobby, "LobbyManager"),
@@ -67,6 +68,8 @@ public static class Program
 	{
 		// the footer's entries are named after the scenes they open, in TutorialFooterBtnController.FooterType's order
 		(typeof(FooterController), "m_FooterMenu", new[] { SceneDefine.SceneHome, SceneDefine.SceneFieldTop, SceneDefine.SceneUnitMenu, SceneDefine.SceneGacha, SceneDefine.SceneShop, SceneDefine.SceneUserMenu }),
+		// the stage detail's start buttons, in StageDetailInfo.eButtonType's order: OnClickStart tells them by name
+		(typeof(StageDetailInfo), "m_buttons", new[] { "StartButtonSingle", "StartButtonMulti", "StartButtonRoomMake", "StartButtonIdLobbyEnter", "StartButtonChallengeRoomMake", "StartButtonChallengeRandom" }),
 	};
 
 	public static int Main(string[] args)

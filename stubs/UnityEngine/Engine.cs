@@ -233,16 +233,17 @@ namespace UnityEngine
 		}
 
 		// a script field of the very type of a script that an ancestor of its owner holds refers back to it,
-		// as such a field does in the scene
+		// as such a field does in the scene; a prefab's copy refers to nothing above its own top
 		static Object Ancestor(Component owner, Type type)
 		{
-			if (!typeof(MonoBehaviour).IsAssignableFrom(type)) return null;
+			if (!typeof(MonoBehaviour).IsAssignableFrom(type) || owner.gameObject.m_cloneRoot) return null;
 			for (Transform t = owner.transform.m_parent; t != null; t = t.m_parent)
 			{
 				foreach (Component c in t.m_gameObject.m_components)
 				{
 					if (c.GetType() == type) return c;
 				}
+				if (t.m_gameObject.m_cloneRoot) break;
 			}
 			return null;
 		}

@@ -12,6 +12,8 @@ namespace UnityEngine
 		// a blank stand-in for missing art or an unset scene field: GetComponent adds what is asked of it
 		internal bool m_placeholder;
 		internal bool m_asset;
+		// the top of an Instantiate copy: what the copy's serialized fields refer to lies inside it
+		internal bool m_cloneRoot;
 
 		public int layer { get; set; }
 		public string tag { get; set; } = "Untagged";

@@ -1,0 +1,56 @@
+using Xunit;
+
+/// <summary>The quests job: from Home, the field top, the normal area, an area's stage list and a quest's detail.</summary>
+public class QuestsJobTests
+{
+	// The data set's account, taken over and at Home with the day's login bonus closed.
+	static readonly string[] ToHome =
+	{
+		"frames 100",
+		"click Title OnClickDataTransition",
+		"frames 60",
+		"type DataTransition/m_id 100000001",
+		"type DataTransition/m_password transfer123",
+		"click DataTransition OnClickStart",
+		"frames 300",
+		"click SystemDialog(Clone) OnClickOk",
+		"frames 100",
+		"click Title OnClickLogin",
+		"frames 1500",
+		"click LoginBonusDialog2(Clone) OnClickClose",
+		"frames 100",
+	};
+
+	static readonly string[] ToStageList =
+	[
+		.. ToHome,
+		"click FooterController/FieldTop OnClickFooter",
+		"frames 300",
+		"click InMenuObject OnClickNormalArea",
+		"frames 300",
+		"screen",
+		"click AreaBtn(Clone)",
+		"frames 300",
+		"screen",
+	];
+
+	[Fact]
+	public void TheAreaOpensItsStageListAndAQuestsDetail()
+	{
+		using var server = StandInServer.Start();
+		string output = PlayerRun.Run(server, [.. ToStageList,
+			"click m_scroll_grid/QuestBattleInfo_new(Clone)",
+			"frames 200",
+			"screen"]).Replace("\r", "");
+		Assert.Contains("scene: FieldArea (additive)", output);
+		// the data set's one normal area, whose quests are on in the schedule
+		Assert.Contains("FieldAreaDispInfo(Clone)/AreaBtn(Clone): はじまりの草原", output);
+		Assert.Contains("scene: FieldStage (additive)", output);
+		// its normal-mode quest (100011; 100012 is a hard one) with the complete reward of 2000 gold
+		Assert.Contains("m_scroll_grid/QuestBattleInfo_new(Clone)/m_quest_name: 草原の入口", output);
+		Assert.Contains("m_reward_controller/m_lbCompRewardValue: ×2000", output);
+		// the quest's detail with the deck to go with
+		Assert.Contains("StageDetailPopup(Clone)/QuestBattleInfo_new(Clone)/m_quest_name: 草原の入口", output);
+		Assert.Contains("StageDetailPopup(Clone)/m_select_deck/m_deck_list/0/m_Level: Lv.10", output);
+	}
+}
