@@ -44,7 +44,7 @@ public static class Program
 		(SceneDefine.SceneFieldStage, "FieldStage"),
 		(SceneDefine.SceneBattleLobby, "LobbyManager"),
 		(SceneDefine.SceneBattleRandomLobby, "LobbyRandomManager"),
-		(SceneDefine.SceneBattle, "BattleManager"),
+		(SceneDefine.SceneBattle, "BattleManager InterfaceManager PlayerManager EnemyManager CpuManager StageManager BattlePacketManager EffectManager CameraManager"),
 		(SceneDefine.SceneBattleResult, "BattleResult"),
 		(SceneDefine.SceneTreasureBoxEvent, "TreasureBoxEvent"),
 		(SceneDefine.SceneGuildTop, "GuildTop"),

@@ -6,7 +6,7 @@ using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
 using MiniJSON;
 
-public class GameApi
+public partial class GameApi
 {
 	// セッションCOOKIEの名前 (login/register で渡し、以後のリクエストで誰かを知る)
 	const string SessionCookie = "sid";
@@ -119,6 +119,12 @@ public class GameApi
 			return intro;
 		case "login_bonus/give_login_bonus":
 			return GiveLoginBonus(account);
+		case "battle/solo_battle":
+			return SoloBattle(account, Req<HttpSoloBattleReq>(req));
+		case "battle/quest_unit":
+			return QuestUnit(account, Req<HttpBattleInfoReq>(req));
+		case "mission/mission_list":
+			return NoMissions();
 		}
 
 		Console.Error.WriteLine("stand-in server: unknown endpoint " + path);

@@ -1,6 +1,7 @@
 using Xunit;
 
-/// <summary>The quests job: from Home, the field top, the normal area, an area's stage list and a quest's detail.</summary>
+/// <summary>The quests job: from Home, the field top, the normal area, an area's stage list, a quest's detail
+/// and its solo start, into the Battle scene.</summary>
 public class QuestsJobTests
 {
 	// The data set's account, taken over and at Home with the day's login bonus closed.
@@ -35,13 +36,15 @@ public class QuestsJobTests
 	];
 
 	[Fact]
-	public void TheAreaOpensItsStageListAndAQuestsDetail()
+	public void AQuestOfTheStageListStartsASoloBattle()
 	{
 		using var server = StandInServer.Start();
 		string output = PlayerRun.Run(server, [.. ToStageList,
 			"click m_scroll_grid/QuestBattleInfo_new(Clone)",
 			"frames 200",
-			"screen"]).Replace("\r", "");
+			"screen",
+			"click StageDetailPopup(Clone)/StartButtonSingle OnClickStart",
+			"frames 200"]).Replace("\r", "");
 		Assert.Contains("scene: FieldArea (additive)", output);
 		// the data set's one normal area, whose quests are on in the schedule
 		Assert.Contains("FieldAreaDispInfo(Clone)/AreaBtn(Clone): はじまりの草原", output);
@@ -52,5 +55,7 @@ public class QuestsJobTests
 		// the quest's detail with the deck to go with
 		Assert.Contains("StageDetailPopup(Clone)/QuestBattleInfo_new(Clone)/m_quest_name: 草原の入口", output);
 		Assert.Contains("StageDetailPopup(Clone)/m_select_deck/m_deck_list/0/m_Level: Lv.10", output);
+		// the solo start: the room, its units, then the battle
+		Assert.Contains("scene: Battle\n", output);
 	}
 }
