@@ -54,6 +54,8 @@ public static class Program
 	static readonly (string path, Type script)[] PrefabTable =
 	{
 		("2D/Prefab/PlayerStatusInfo", typeof(HeaderController)),
+		// the stage-clear cut-in, added with no script asked of it; it ends the battle when shown (BattleManager.InitResult)
+		("2D/Battle/Prefab/BattleStageClear", typeof(PanelStageClear)),
 	};
 
 	// Script field -> the size of the array that its prefab gives it, where the code counts on the size.
@@ -61,6 +63,17 @@ public static class Program
 	{
 		// one collider per unit position of Home
 		(typeof(HomeMenuController), "m_CharacterColli", (int)HomeController.eUnit.Max),
+		// the battle's three treasure icons (PanelBattleInfo.Awake)
+		(typeof(PanelBattleInfo), "objTreasure", 3),
+		// a direction marker's three icons: unit, boss, goal (StatusDirection.Initialize)
+		(typeof(StatusDirection), "objPositionIcon", 3),
+		(typeof(StatusDirection), "transPositionDir", 3),
+		// the three set voice messages (InterfaceManager.RefreshVoiceList)
+		(typeof(InterfaceManager), "transVoiceList", 3),
+		// a unit cut-in's two texts: the comment and the player's name (CutInUnit.setInfoType)
+		(typeof(CutInUnit), "lbText", 2),
+		// the stage clear's two rankings: attack and support (PanelSectionResult.eResultType)
+		(typeof(PanelStageClear), "resultData", 2),
 	};
 
 	// Script field -> the names of its array's elements, where the code reads them.

@@ -11,6 +11,22 @@ public partial class GameApi
 		public int deck_data_id;
 	}
 
+	// Data/battle.json
+	class BattleData
+	{
+		public string[] tips_list;
+		public int tips_chara;
+		public int goal_hp;
+		public string[] effect_bundles;
+		public daStageInfo[] battle_map_list;
+		public QuestEneset[] eneset_list;
+	}
+
+	class QuestEneset : daEneset
+	{
+		public int quest_mst_id;
+	}
+
 	readonly Dictionary<Account, SoloRoom> m_rooms = new Dictionary<Account, SoloRoom>();
 	long m_next_room_data_id;
 
@@ -62,8 +78,9 @@ public partial class GameApi
 		res.schedule_no = req.schedule_no;
 		res.last_deck_data_id = deck.deck_data_id;
 		res.master_uid = user.uid;
-		res.tips_list = new string[0];
-		res.tips_chara = 0;
+		BattleData data = m_data.LoadData<BattleData>("battle.json");
+		res.tips_list = data.tips_list;
+		res.tips_chara = data.tips_chara;
 		return res;
 	}
 
@@ -90,7 +107,7 @@ public partial class GameApi
 		me.deck_info = deck.deck_unit_list.Select(u => user.unit_info.FirstOrDefault(unit => unit.unit_player_data_id == u.unit_player_data_id)).ToArray();
 
 		res.hint = "";
-		res.goal_hp = 0;
+		res.goal_hp = m_data.LoadData<BattleData>("battle.json").goal_hp;
 		res.initial_mana = room.quest.initial_mana;
 		res.stamina = user.stamina;
 		res.stamina_updated = user.stamina_updated;
@@ -101,6 +118,138 @@ public partial class GameApi
 		res.battle_cpu_info = new BattleUserInfo[0];
 		res.area_info = AreaClear(user, room.quest.area_mst_id);
 		return res;
+	}
+
+	// 部屋のクエストのマップ
+	WebAPIResponseBase BattleMap(Account account)
+	{
+		SoloRoom room;
+		daStageInfo map = null;
+		if (m_rooms.TryGetValue(account, out room))
+		{
+			map = m_data.LoadData<BattleData>("battle.json").battle_map_list.FirstOrDefault(m => m.battle_map_mst_id == room.quest.detail.battle_map_mst_id);
+		}
+		if (map == null)
+		{
+			map = new daStageInfo();
+			map.result = BattleRefused;
+			map.err_msg = "マップがありません。";
+		}
+		return map;
+	}
+
+	// 部屋のクエストの敵セット
+	WebAPIResponseBase Eneset(Account account)
+	{
+		SoloRoom room;
+		QuestEneset set = null;
+		if (m_rooms.TryGetValue(account, out room))
+		{
+			set = m_data.LoadData<BattleData>("battle.json").eneset_list.FirstOrDefault(e => e.quest_mst_id == room.quest.quest_mst_id);
+		}
+		daEneset res = new daEneset();
+		if (set == null)
+		{
+			res.result = BattleRefused;
+			res.err_msg = "敵の情報がありません。";
+			return res;
+		}
+		res.section_list = set.section_list;
+		res.enemy_type_list = set.enemy_type_list;
+		res.hp_rate = set.hp_rate;
+		res.atk_rate = set.atk_rate;
+		return res;
+	}
+
+	// バトル結果: 部屋を閉じ、クエストのクリアを記録して報酬 (クエストの報酬箱すべて) を渡す
+	WebAPIResponseBase BattleResult(Account account, HttpBattleResultReq req)
+	{
+		HttpBattleResultRes res = new HttpBattleResultRes();
+		SoloRoom room;
+		if (!m_rooms.TryGetValue(account, out room) || room.room_data_id != req.room_data_id)
+		{
+			res.result = BattleRefused;
+			res.err_msg = "バトルの情報がありません。";
+			return res;
+		}
+		m_rooms.Remove(account);
+		daUser user = account.user;
+		QuestInfo quest = room.quest;
+
+		// クリア情報: 回数を数え、報酬箱を取った印を付ける
+		AreaClearInfo area = AreaClear(user, quest.area_mst_id);
+		QuestClearInfo clear = area.quest_info.FirstOrDefault(q => q.quest_mst_id == quest.quest_mst_id && q.schedule_no == quest.schedule_no);
+		if (clear == null)
+		{
+			clear = new QuestClearInfo();
+			clear.quest_mst_id = quest.quest_mst_id;
+			clear.schedule_no = quest.schedule_no;
+			clear.play_count = 0;
+			clear.clear_count = 0;
+			clear.is_get_reward = new bool[quest.reward_list.Length];
+			area.quest_info = area.quest_info.Append(clear).ToArray();
+		}
+		clear.play_count++;
+		clear.clear_count++;
+		List<ResultBonusItem> rewards = new List<ResultBonusItem>();
+		for (int i = 0; i < quest.reward_list.Length; i++)
+		{
+			clear.is_get_reward[i] = true;
+			Grant(user, quest.reward_list[i].item);
+			ResultBonusItem item = new ResultBonusItem();
+			item.item = quest.reward_list[i].item;
+			item.box_type = quest.reward_list[i].box_type;
+			item.unit_player_data_id = 0;
+			rewards.Add(item);
+		}
+
+		res.virtual_money = user.virtual_money;
+		res.stamina = user.stamina;
+		res.stamina_max = user.stamina_max;
+		res.stamina_updated = user.stamina_updated;
+		res.exp = user.exp;
+		res.levelup_exp = user.levelup_exp;
+		res.level = user.level;
+		res.max_friend_num = user.max_friend_num;
+		res.gacha_point = user.gacha_point;
+		res.crystal = user.crystal;
+		res.present_num = user.present_num;
+		res.extension_bit_flg = user.extension_bit_flg;
+		res.unit_info = user.unit_info;
+		res.used_item_info = user.used_item_info ?? new ItemInfo[0];
+		res.catalog_info = user.catalog_info ?? new int[0];
+		res.catalog_bonus_info = user.catalog_bonus_info ?? new CatalogBonusUserInfo[0];
+		res.summoners_ranking_get_point = 0;
+		res.summoners_ranking_reward_count = user.summoners_ranking_reward_count;
+		res.summoners_ranking_next_reward_point = user.summoners_ranking_next_reward_point;
+		res.area_info = area;
+		res.is_record_time = false;
+		res.old_record_time = 0;
+		res.goal_life_damage = 0;
+		res.mission_reward_count = user.mission_reward_count;
+		res.first_battle_bonus = new FirstBattleBonus[0];
+		res.bonus_rate = new int[0];
+		res.multi_bonus_info = new MultiBonusInfo[0];
+		res.ex_reward_info = new ExRewardInfo[0];
+		res.reward_item = rewards.ToArray();
+		res.special_reward_item = new ResultBonusItem[0];
+		res.friend_list = new FriendInfo[0];
+		res.add_friend_point_list = new AddFriendPoint[0];
+		res.req_friend_list = new FriendInfo[0];
+		return res;
+	}
+
+	// バトルのエフェクトのアセットバンドル: リソースリストに載せると、タイトルでダウンロードされて端末の
+	// キャッシュに入る (バトルはキャッシュからしか読まない). 中身は Resource() が返すものと同じ.
+	string BattleEffectList()
+	{
+		System.Text.StringBuilder list = new System.Text.StringBuilder();
+		foreach (string name in m_data.LoadData<BattleData>("battle.json").effect_bundles)
+		{
+			byte[] bundle = System.Text.Encoding.UTF8.GetBytes("GameObject " + name);
+			list.Append("Effect," + name + ".bin," + CacheDataUtil.GetHash(bundle) + "\n");
+		}
+		return list.ToString();
 	}
 
 	// エリアのクリア情報 (無ければ作る)

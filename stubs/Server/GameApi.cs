@@ -123,6 +123,12 @@ public partial class GameApi
 			return SoloBattle(account, Req<HttpSoloBattleReq>(req));
 		case "battle/quest_unit":
 			return QuestUnit(account, Req<HttpBattleInfoReq>(req));
+		case "battle/battle_map":
+			return BattleMap(account);
+		case "battle/eneset":
+			return Eneset(account);
+		case "battle_result/execute":
+			return BattleResult(account, Req<HttpBattleResultReq>(req));
 		case "mission/mission_list":
 			return NoMissions();
 		}
@@ -255,7 +261,7 @@ public partial class GameApi
 	{
 		if (Path.GetFileName(path) == ResourceConfig.ResourceVersionFile)
 		{
-			return Results.Text("1.0," + m_data.mst_version.resource + "\n");
+			return Results.Text("1.0," + m_data.mst_version.resource + "\n" + BattleEffectList());
 		}
 		Console.Error.WriteLine("stand-in server: no resource " + path);
 		string folder = Path.GetFileName(Path.GetDirectoryName(path));

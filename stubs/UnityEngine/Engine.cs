@@ -175,13 +175,19 @@ namespace UnityEngine
 		internal static void Fill(Component owner, int depth)
 		{
 			if (depth > FillDepth) return;
-			for (Type t = owner.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
+			FillFields(owner, owner, owner.GetType(), depth);
+		}
+
+		// the fields of target (the component itself, or a serializable plain class inside it); its parts hang under owner
+		static void FillFields(Component owner, object target, Type type, int depth)
+		{
+			for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Component) && t != typeof(object); t = t.BaseType)
 			{
 				foreach (FieldInfo f in t.GetFields(Members | BindingFlags.DeclaredOnly))
 				{
 					if (!IsSerialized(f)) continue;
 					Type ft = f.FieldType;
-					object value = f.GetValue(owner);
+					object value = f.GetValue(target);
 					Type element = ft.IsArray && ft.GetArrayRank() == 1 ? ft.GetElementType()
 						: ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) ? ft.GetGenericArguments()[0] : null;
 					if (element != null && Fillable(element) && !SceneScript(element))
@@ -191,7 +197,7 @@ namespace UnityEngine
 							int size = s_arraySizes.TryGetValue((t, f.Name), out int n) ? n : 1;
 							value = ft.IsArray ? Array.CreateInstance(element, size) : Activator.CreateInstance(ft);
 							for (int i = 0; !ft.IsArray && i < size; i++) ((IList)value).Add(null);
-							f.SetValue(owner, value);
+							f.SetValue(target, value);
 						}
 						IList list = (IList)value;
 						s_arrayNames.TryGetValue((t, f.Name), out string[] names);
@@ -204,20 +210,39 @@ namespace UnityEngine
 					else if (value == null && Fillable(ft))
 					{
 						// a scene's own script lives only in its scene: a field of that type refers to the one above, or stays unset
-						f.SetValue(owner, Ancestor(owner, ft) ?? (SceneScript(ft) ? null : MakePart(owner, f.Name, ft, depth)));
+						f.SetValue(target, Ancestor(owner, ft) ?? (SceneScript(ft) ? null : MakePart(owner, f.Name, ft, depth)));
 					}
 					else if (value == null && ft == typeof(string))
 					{
 						// the engine's serializer gives a string field an empty string, never null
-						f.SetValue(owner, "");
+						f.SetValue(target, "");
 					}
-					else if (value == null && ft.IsClass && ft.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
+					else if (value == null && PlainClass(ft))
 					{
 						// and a field of a serializable plain class an instance
-						f.SetValue(owner, Activator.CreateInstance(ft));
+						f.SetValue(target, Activator.CreateInstance(ft));
+					}
+					else if (value == null && element != null && PlainClass(element))
+					{
+						// an array or list of serializable plain classes: its registered size of instances, their own
+						// fields filled as the serializer fills them
+						int size = s_arraySizes.TryGetValue((t, f.Name), out int n) ? n : 1;
+						IList list = ft.IsArray ? Array.CreateInstance(element, size) : (IList)Activator.CreateInstance(ft);
+						for (int i = 0; i < size; i++)
+						{
+							object item = Activator.CreateInstance(element);
+							FillFields(owner, item, element, depth + 1);
+							if (ft.IsArray) list[i] = item; else list.Add(item);
+						}
+						f.SetValue(target, list);
 					}
 				}
 			}
+		}
+
+		static bool PlainClass(Type ft)
+		{
+			return ft.IsClass && ft.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null;
 		}
 
 		internal static bool IsSerialized(FieldInfo f)
