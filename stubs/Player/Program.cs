@@ -182,12 +182,13 @@ public static class Program
 	}
 
 	/// <summary>One frame. Frames run faster than real time, but the server answers in real time: while a
-	/// web API request is on its way, a little real time passes with each frame, as on a device.</summary>
+	/// web API request or an asset bundle load (its download and the cache it writes on a worker thread)
+	/// is on its way, a little real time passes with each frame, as on a device.</summary>
 	static void Frame()
 	{
 		WireTweens();
 		Host.Frame();
-		if (UnityEngine.Object.FindObjectsOfType<WebAPIRequest>().Length > 0) Thread.Sleep(10);
+		if (UnityEngine.Object.FindObjectsOfType<WebAPIRequest>().Length > 0 || UnityEngine.Object.FindObjectsOfType<ResourceLoader>().Length > 0) Thread.Sleep(10);
 	}
 
 	static readonly HashSet<MonoBehaviour> s_wired = new HashSet<MonoBehaviour>();

@@ -5,7 +5,7 @@ using Xunit;
 public class QuestsJobTests
 {
 	// The data set's account, taken over and at Home with the day's login bonus closed.
-	static readonly string[] ToHome =
+	internal static readonly string[] ToHome =
 	{
 		"frames 100",
 		"click Title OnClickDataTransition",
@@ -22,7 +22,7 @@ public class QuestsJobTests
 		"frames 100",
 	};
 
-	static readonly string[] ToStageList =
+	internal static readonly string[] ToStageList =
 	[
 		.. ToHome,
 		"click FooterController/FieldTop OnClickFooter",
