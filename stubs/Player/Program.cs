@@ -65,6 +65,8 @@ public static class Program
 		(typeof(HomeMenuController), "m_CharacterColli", (int)HomeController.eUnit.Max),
 		// the battle's three treasure icons (PanelBattleInfo.Awake)
 		(typeof(PanelBattleInfo), "objTreasure", 3),
+		// the battle's mana icons, one to eight (PanelBattleInfo.GetManaPosition)
+		(typeof(PanelBattleInfo), "transManaNull", 8),
 		// a direction marker's three icons: unit, boss, goal (StatusDirection.Initialize)
 		(typeof(StatusDirection), "objPositionIcon", 3),
 		(typeof(StatusDirection), "transPositionDir", 3),
@@ -83,6 +85,20 @@ public static class Program
 		(typeof(FooterController), "m_FooterMenu", new[] { SceneDefine.SceneHome, SceneDefine.SceneFieldTop, SceneDefine.SceneUnitMenu, SceneDefine.SceneGacha, SceneDefine.SceneShop, SceneDefine.SceneUserMenu }),
 		// the stage detail's start buttons, in StageDetailInfo.eButtonType's order: OnClickStart tells them by name
 		(typeof(StageDetailInfo), "m_buttons", new[] { "StartButtonSingle", "StartButtonMulti", "StartButtonRoomMake", "StartButtonIdLobbyEnter", "StartButtonChallengeRoomMake", "StartButtonChallengeRandom" }),
+	};
+
+	// Script fields that their prefab leaves empty, where the code sets them at run time and a blank one would act.
+	static readonly (Type script, string field)[] UnsetTable =
+	{
+		// a unit's slot, gauges and the units it heals, targets and throws: set by PlayerManager, UnitController.Initialize and its states
+		(typeof(UnitController), "mySlot"),
+		(typeof(UnitController), "healUnit"),
+		(typeof(UnitController), "targetUnit"),
+		(typeof(UnitController), "throwingUnit"),
+		(typeof(UnitController), "gauge"),
+		(typeof(UnitController), "gaugeSlot"),
+		// the unit set on a flag (FlagController.Initialize clears it; PlayerManager sets it)
+		(typeof(FlagController), "controller"),
 	};
 
 	public static int Main(string[] args)
@@ -119,6 +135,7 @@ public static class Program
 			if (types[0] != null) Host.RegisterScene(scene, root, types[0], types.Skip(1).ToArray());
 		}
 		foreach (var (path, script) in PrefabTable) Host.RegisterPrefab(path, script);
+		foreach (var (script, field) in UnsetTable) Host.RegisterUnsetField(script, field);
 		foreach (var (script, field, size) in ArrayTable) Host.RegisterArraySize(script, field, size);
 		foreach (var (script, field, names) in ArrayNamesTable) Host.RegisterArrayNames(script, field, names);
 		Application.LoadLevel(SceneDefine.SceneAppInit);

@@ -185,7 +185,7 @@ namespace UnityEngine
 			{
 				foreach (FieldInfo f in t.GetFields(Members | BindingFlags.DeclaredOnly))
 				{
-					if (!IsSerialized(f)) continue;
+					if (!IsSerialized(f) || s_unset.Contains((t, f.Name))) continue;
 					Type ft = f.FieldType;
 					object value = f.GetValue(target);
 					Type element = ft.IsArray && ft.GetArrayRank() == 1 ? ft.GetElementType()

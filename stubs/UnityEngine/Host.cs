@@ -30,6 +30,12 @@ namespace UnityEngine
 			Engine.s_prefabs[path] = script;
 		}
 
+		// a script's serialized field that its prefab leaves empty: the code sets it at run time
+		public static void RegisterUnsetField(Type script, string field)
+		{
+			Engine.s_unset.Add((script, field));
+		}
+
 		// the size of a script's serialized array (or list) field, where the code counts on the size that its prefab gives it
 		public static void RegisterArraySize(Type script, string field, int size)
 		{

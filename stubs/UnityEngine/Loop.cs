@@ -92,6 +92,7 @@ namespace UnityEngine
 		internal static readonly Dictionary<string, string> s_sceneRootNames = new Dictionary<string, string>();
 		internal static readonly Dictionary<string, Type> s_prefabs = new Dictionary<string, Type>();
 		internal static readonly Dictionary<(Type, string), int> s_arraySizes = new Dictionary<(Type, string), int>();
+		internal static readonly HashSet<(Type, string)> s_unset = new HashSet<(Type, string)>();
 		internal static readonly Dictionary<(Type, string), string[]> s_arrayNames = new Dictionary<(Type, string), string[]>();
 
 		sealed class SceneLoad
