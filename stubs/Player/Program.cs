@@ -40,11 +40,12 @@ public static class Program
 		(SceneDefine.SceneGachaEvent2, "GachaEventScence"),
 		(SceneDefine.SceneGachaGetEvent2, "GetEventScence"),
 		(SceneDefine.SceneFieldTop, "FieldTop"),
+		(SceneDefine.SceneFieldArea, "FieldArea"),
 		(SceneDefine.SceneFieldSpArea, "FieldSpArea"),
 		(SceneDefine.SceneFieldStage, "FieldStage"),
 		(SceneDefine.SceneBattleLobby, "LobbyManager"),
 		(SceneDefine.SceneBattleRandomLobby, "LobbyRandomManager"),
-		(SceneDefine.SceneBattle, "BattleManager"),
+		(SceneDefine.SceneBattle, "BattleManager InterfaceManager PlayerManager EnemyManager CpuManager StageManager BattlePacketManager EffectManager CameraManager"),
 		(SceneDefine.SceneBattleResult, "BattleResult"),
 		(SceneDefine.SceneTreasureBoxEvent, "TreasureBoxEvent"),
 		(SceneDefine.SceneGuildTop, "GuildTop"),
@@ -62,6 +63,8 @@ public static class Program
 		("2D/Prefab/Gacha/GachaUIContentKizuna", typeof(GachaUIContentKizuna)),
 		// Option.Start adds the panel and leaves the work to its OptionInfo.Start
 		("2D/Prefab/UserMenu/OptionInfo", typeof(OptionInfo)),
+		// the stage-clear cut-in, added with no script asked of it; it ends the battle when shown (BattleManager.InitResult)
+		("2D/Battle/Prefab/BattleStageClear", typeof(PanelStageClear)),
 	};
 
 	// Script -> an object that its prefab holds inside it (its path) and that object's script, where the code
@@ -71,12 +74,12 @@ public static class Program
 		// the hero strip's deck picture and its overlay: UnitDeckIconController.Awake takes them as
 		// GetComponentsInChildren<UITexture>(true)[0] and [1] (HeroResourceController loads DeckName and DeckBName)
 		(typeof(UnitDeckIconController), "Character/Deck", typeof(UITexture)),
+		(typeof(UnitDeckIconController), "Character/DeckB", typeof(UITexture)),
 		// the gacha tabs, GachaUIMain.Start: Find("GachaUIViewContainer/GachaUIView_" + tab).GetComponent<GachaUIView>()
 		(typeof(GachaUIMain), "GachaUIViewContainer/GachaUIView_Rare", typeof(GachaUIViewRare)),
 		(typeof(GachaUIMain), "GachaUIViewContainer/GachaUIView_Kizuna", typeof(GachaUIViewKizuna)),
 		(typeof(GachaUIMain), "GachaUIViewContainer/GachaUIView_Orb", typeof(GachaUIViewOrb)),
 		(typeof(GachaUIMain), "GachaUIViewContainer/GachaUIView_Ticket", typeof(GachaUIViewTicket)),
-		(typeof(UnitDeckIconController), "Character/DeckB", typeof(UITexture)),
 		// the merge and evolve screens' sliding panels: their movers look them up by name among the scene's
 		// TweenPositions (UnitMergeMover.s_TweenPosNameArr, UnitEvoMover.s_TweenPosNameArr)
 		(typeof(UnitMergeMover), "null_Lv", typeof(TweenPosition)), (typeof(UnitMergeMover), "null_exp", typeof(TweenPosition)),
@@ -103,6 +106,19 @@ public static class Program
 		(typeof(Opening), "m_bg_list", 4),
 		// the shop's three top buttons, in Shop.eTopButton's order (crystal, item, hero box)
 		(typeof(Shop), "m_top_buttons", 3),
+		// the battle's three treasure icons (PanelBattleInfo.Awake)
+		(typeof(PanelBattleInfo), "objTreasure", 3),
+		// the battle's mana icons, one to eight (PanelBattleInfo.GetManaPosition)
+		(typeof(PanelBattleInfo), "transManaNull", 8),
+		// a direction marker's three icons: unit, boss, goal (StatusDirection.Initialize)
+		(typeof(StatusDirection), "objPositionIcon", 3),
+		(typeof(StatusDirection), "transPositionDir", 3),
+		// the three set voice messages (InterfaceManager.RefreshVoiceList)
+		(typeof(InterfaceManager), "transVoiceList", 3),
+		// a unit cut-in's two texts: the comment and the player's name (CutInUnit.setInfoType)
+		(typeof(CutInUnit), "lbText", 2),
+		// the stage clear's two rankings: attack and support (PanelSectionResult.eResultType)
+		(typeof(PanelStageClear), "resultData", 2),
 	};
 
 	// Script field -> the names of its array's elements, where the code reads them.
@@ -112,6 +128,8 @@ public static class Program
 		(typeof(FooterController), "m_FooterMenu", new[] { SceneDefine.SceneHome, SceneDefine.SceneFieldTop, SceneDefine.SceneUnitMenu, SceneDefine.SceneGacha, SceneDefine.SceneShop, SceneDefine.SceneUserMenu }),
 		// the user menu's buttons are named after the scenes they open (UnitMenu.OnClickButton changes to sender.name)
 		(typeof(UnitMenu), "m_Button", new[] { SceneDefine.SceneFriend, SceneDefine.SceneProfile, SceneDefine.SceneOption }),
+		// the stage detail's start buttons, in StageDetailInfo.eButtonType's order: OnClickStart tells them by name
+		(typeof(StageDetailInfo), "m_buttons", new[] { "StartButtonSingle", "StartButtonMulti", "StartButtonRoomMake", "StartButtonIdLobbyEnter", "StartButtonChallengeRoomMake", "StartButtonChallengeRandom" }),
 	};
 
 	// Script -> its serialized fields that the scene leaves unset, where the code fills them at run time.
@@ -121,6 +139,10 @@ public static class Program
 		// creates the top display only while m_guild_top_disp is unset
 		(typeof(GuildTop), new[] { "m_guild_top_disp", "m_profile", "m_initial_menu", "m_create_pop", "m_edit", "m_master_change", "m_member_manage",
 			"m_guild_menu", "m_member_list", "m_scout", "m_confirm_pop", "m_join_invitaion_edit", "m_member_join_invitaion_edit", "m_search", "m_search_result", "m_friend_profile" }),
+		// a unit's slot, gauges and the units it heals, targets and throws: set by PlayerManager, UnitController.Initialize and its states
+		(typeof(UnitController), new[] { "mySlot", "healUnit", "targetUnit", "throwingUnit", "gauge", "gaugeSlot" }),
+		// the unit set on a flag (FlagController.Initialize clears it; PlayerManager sets it)
+		(typeof(FlagController), new[] { "controller" }),
 	};
 
 	// Script field on the object at "Parent/Name" -> the value its prefab gives it, where the code counts on the value.
@@ -257,13 +279,15 @@ public static class Program
 	}
 
 	/// <summary>One frame. Frames run faster than real time, but the server answers in real time: while a
-	/// web API request or a download is on its way, a little real time passes with each frame, as on a device.</summary>
+	/// web API request, a download or an asset bundle load (with the cache it writes on a worker thread) is on
+	/// its way, a little real time passes with each frame, as on a device.</summary>
 	static void Frame()
 	{
 		WireTweens();
 		Host.Frame();
 		ResourceManager resources = UnityEngine.Object.FindObjectOfType<ResourceManager>();
-		if (Host.Loading || UnityEngine.Object.FindObjectsOfType<WebAPIRequest>().Length > 0 || (resources != null && resources.IsDataRequest())) Thread.Sleep(10);
+		if (Host.Loading || UnityEngine.Object.FindObjectsOfType<WebAPIRequest>().Length > 0 || UnityEngine.Object.FindObjectsOfType<ResourceLoader>().Length > 0
+			|| (resources != null && resources.IsDataRequest())) Thread.Sleep(10);
 	}
 
 	static readonly HashSet<MonoBehaviour> s_wired = new HashSet<MonoBehaviour>();

@@ -294,13 +294,15 @@ namespace UnityEngine
 		// as such a field does in the scene
 		static Object Ancestor(Component owner, Type type)
 		{
-			if (!typeof(MonoBehaviour).IsAssignableFrom(type)) return null;
+			if (!typeof(MonoBehaviour).IsAssignableFrom(type) || owner.gameObject.m_cloneRoot) return null;
 			for (Transform t = owner.transform.m_parent; t != null; t = t.m_parent)
 			{
 				foreach (Component c in t.m_gameObject.m_components)
 				{
 					if (c.GetType() == type) return c;
 				}
+				// a copy's fields refer to what lies inside it
+				if (t.m_gameObject.m_cloneRoot) break;
 			}
 			return null;
 		}

@@ -14,6 +14,8 @@ namespace UnityEngine
 		// the scripts of children destroyed under this placeholder: GetComponentInChildren makes them up no more
 		internal readonly HashSet<Type> m_takenAway = new HashSet<Type>();
 		internal bool m_asset;
+		// the top of an Instantiate copy: what the copy's serialized fields refer to lies inside it
+		internal bool m_cloneRoot;
 
 		public int layer { get; set; }
 		public string tag { get; set; } = "Untagged";

@@ -1,0 +1,271 @@
+// Stand-in game server: the solo battle. battle/solo_battle opens a room for a quest (the stamina is
+// spent), battle/quest_unit gives the room's units, battle/battle_map and battle/eneset the quest's map
+// and enemies (Data/battle.json), and battle_result/execute closes the room with the quest's clear.
+public partial class GameApi
+{
+	// ソロバトルの部屋: アカウント → 今の部屋 (battle_map / eneset / 結果はパラメータ無しでこれを読む)
+	class SoloRoom
+	{
+		public long room_data_id;
+		public QuestInfo quest;
+		public int deck_data_id;
+	}
+
+	// Data/battle.json
+	class BattleData
+	{
+		public string[] tips_list;
+		public int tips_chara;
+		public int goal_hp;
+		public string[] effect_bundles;
+		public daStageInfo[] battle_map_list;
+		public QuestEneset[] eneset_list;
+	}
+
+	class QuestEneset : daEneset
+	{
+		public int quest_mst_id;
+	}
+
+	readonly Dictionary<Account, SoloRoom> m_rooms = new Dictionary<Account, SoloRoom>();
+	long m_next_room_data_id;
+
+	// クエストを探す (Data/field.json)
+	QuestInfo FindQuest(int quest_mst_id)
+	{
+		daField field = (daField)m_data.GetMaster("field");
+		return field.field_quest_list.FirstOrDefault(q => q.quest_mst_id == quest_mst_id);
+	}
+
+	// 部屋を作ってスタミナを使う
+	WebAPIResponseBase SoloBattle(Account account, HttpSoloBattleReq req)
+	{
+		QuestInfo quest = FindQuest(req.quest_mst_id);
+		daUser user = account.user;
+		DeckDataInfo deck = user.deck_info?.FirstOrDefault(d => d.deck_data_id == req.deck_data_id);
+		daRoomInfo res = new daRoomInfo();
+		if (quest == null || deck == null)
+		{
+			res.result = BattleRefused;
+			res.err_msg = "クエストを開始できません。";
+			return res;
+		}
+
+		// スタミナ: 今の値 (時間で回復した分を含む) から使う
+		long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		int stamina = daUser.GetStaminaInfo(user.stamina, user.stamina_max, user.stamina_updated).m_stamina;
+		if (stamina < quest.stamina)
+		{
+			res.result = BattleRefused;
+			res.err_msg = "スタミナが足りません。";
+			return res;
+		}
+		user.stamina = stamina - quest.stamina;
+		user.stamina_updated = now;
+		user.last_deck_data_id = deck.deck_data_id;
+
+		SoloRoom room = new SoloRoom();
+		room.room_data_id = ++m_next_room_data_id;
+		room.quest = quest;
+		room.deck_data_id = deck.deck_data_id;
+		m_rooms[account] = room;
+
+		res.room_data_id = room.room_data_id;
+		res.room_user_data_id = room.room_data_id;
+		res.room_user_data_no = 1;
+		res.area_mst_id = quest.area_mst_id;
+		res.quest_mst_id = quest.quest_mst_id;
+		res.schedule_no = req.schedule_no;
+		res.last_deck_data_id = deck.deck_data_id;
+		res.master_uid = user.uid;
+		BattleData data = m_data.LoadData<BattleData>("battle.json");
+		res.tips_list = data.tips_list;
+		res.tips_chara = data.tips_chara;
+		return res;
+	}
+
+	// 部屋のユニット: 自分のデッキ (CPU 無し) とスタミナ、エリアのクリア情報
+	WebAPIResponseBase QuestUnit(Account account, HttpBattleInfoReq req)
+	{
+		daBattleInfo res = new daBattleInfo();
+		SoloRoom room;
+		if (!m_rooms.TryGetValue(account, out room) || room.room_data_id != req.room_data_id)
+		{
+			res.result = BattleRefused;
+			res.err_msg = "バトルの情報がありません。";
+			return res;
+		}
+		daUser user = account.user;
+		DeckDataInfo deck = user.deck_info.First(d => d.deck_data_id == room.deck_data_id);
+
+		BattleUserInfo me = new BattleUserInfo();
+		me.uid = user.uid;
+		me.name = user.name;
+		me.used_item_effect_info = user.used_item_effect_info ?? new ItemEffectInfo[0];
+		me.room_user_data_id = (int)room.room_data_id;
+		me.room_user_data_no = 1;
+		me.deck_info = deck.deck_unit_list.Select(u => user.unit_info.FirstOrDefault(unit => unit.unit_player_data_id == u.unit_player_data_id)).ToArray();
+
+		res.hint = "";
+		res.goal_hp = m_data.LoadData<BattleData>("battle.json").goal_hp;
+		res.initial_mana = room.quest.initial_mana;
+		res.stamina = user.stamina;
+		res.stamina_updated = user.stamina_updated;
+		res.ex_ticket = user.ex_ticket;
+		res.ex_ticket_updated = user.ex_ticket_updated;
+		res.gacha_point = user.gacha_point;
+		res.battle_user_info = new[] { me };
+		res.battle_cpu_info = new BattleUserInfo[0];
+		res.area_info = AreaClear(user, room.quest.area_mst_id);
+		return res;
+	}
+
+	// 部屋のクエストのマップ
+	WebAPIResponseBase BattleMap(Account account)
+	{
+		SoloRoom room;
+		daStageInfo map = null;
+		if (m_rooms.TryGetValue(account, out room))
+		{
+			map = m_data.LoadData<BattleData>("battle.json").battle_map_list.FirstOrDefault(m => m.battle_map_mst_id == room.quest.detail.battle_map_mst_id);
+		}
+		if (map == null)
+		{
+			map = new daStageInfo();
+			map.result = BattleRefused;
+			map.err_msg = "マップがありません。";
+		}
+		return map;
+	}
+
+	// 部屋のクエストの敵セット
+	WebAPIResponseBase Eneset(Account account)
+	{
+		SoloRoom room;
+		QuestEneset set = null;
+		if (m_rooms.TryGetValue(account, out room))
+		{
+			set = m_data.LoadData<BattleData>("battle.json").eneset_list.FirstOrDefault(e => e.quest_mst_id == room.quest.quest_mst_id);
+		}
+		daEneset res = new daEneset();
+		if (set == null)
+		{
+			res.result = BattleRefused;
+			res.err_msg = "敵の情報がありません。";
+			return res;
+		}
+		res.section_list = set.section_list;
+		res.enemy_type_list = set.enemy_type_list;
+		res.hp_rate = set.hp_rate;
+		res.atk_rate = set.atk_rate;
+		return res;
+	}
+
+	// バトル結果: 部屋を閉じ、クエストのクリアを記録して報酬 (クエストの報酬箱すべて) を渡す
+	WebAPIResponseBase BattleResult(Account account, HttpBattleResultReq req)
+	{
+		HttpBattleResultRes res = new HttpBattleResultRes();
+		SoloRoom room;
+		if (!m_rooms.TryGetValue(account, out room) || room.room_data_id != req.room_data_id)
+		{
+			res.result = BattleRefused;
+			res.err_msg = "バトルの情報がありません。";
+			return res;
+		}
+		m_rooms.Remove(account);
+		daUser user = account.user;
+		QuestInfo quest = room.quest;
+
+		// クリア情報: 回数を数え、報酬箱を取った印を付ける
+		AreaClearInfo area = AreaClear(user, quest.area_mst_id);
+		QuestClearInfo clear = area.quest_info.FirstOrDefault(q => q.quest_mst_id == quest.quest_mst_id && q.schedule_no == quest.schedule_no);
+		if (clear == null)
+		{
+			clear = new QuestClearInfo();
+			clear.quest_mst_id = quest.quest_mst_id;
+			clear.schedule_no = quest.schedule_no;
+			clear.play_count = 0;
+			clear.clear_count = 0;
+			clear.is_get_reward = new bool[quest.reward_list.Length];
+			area.quest_info = area.quest_info.Append(clear).ToArray();
+		}
+		clear.play_count++;
+		clear.clear_count++;
+		List<ResultBonusItem> rewards = new List<ResultBonusItem>();
+		for (int i = 0; i < quest.reward_list.Length; i++)
+		{
+			clear.is_get_reward[i] = true;
+			Grant(user, quest.reward_list[i].item);
+			ResultBonusItem item = new ResultBonusItem();
+			item.item = quest.reward_list[i].item;
+			item.box_type = quest.reward_list[i].box_type;
+			item.unit_player_data_id = 0;
+			rewards.Add(item);
+		}
+
+		res.virtual_money = user.virtual_money;
+		res.stamina = user.stamina;
+		res.stamina_max = user.stamina_max;
+		res.stamina_updated = user.stamina_updated;
+		res.exp = user.exp;
+		res.levelup_exp = user.levelup_exp;
+		res.level = user.level;
+		res.max_friend_num = user.max_friend_num;
+		res.gacha_point = user.gacha_point;
+		res.crystal = user.crystal;
+		res.present_num = user.present_num;
+		res.extension_bit_flg = user.extension_bit_flg;
+		res.unit_info = user.unit_info;
+		res.used_item_info = user.used_item_info ?? new ItemInfo[0];
+		res.catalog_info = user.catalog_info ?? new int[0];
+		res.catalog_bonus_info = user.catalog_bonus_info ?? new CatalogBonusUserInfo[0];
+		res.summoners_ranking_get_point = 0;
+		res.summoners_ranking_reward_count = user.summoners_ranking_reward_count;
+		res.summoners_ranking_next_reward_point = user.summoners_ranking_next_reward_point;
+		res.area_info = area;
+		res.is_record_time = false;
+		res.old_record_time = 0;
+		res.goal_life_damage = 0;
+		res.mission_reward_count = user.mission_reward_count;
+		res.first_battle_bonus = new FirstBattleBonus[0];
+		res.bonus_rate = new int[0];
+		res.multi_bonus_info = new MultiBonusInfo[0];
+		res.ex_reward_info = new ExRewardInfo[0];
+		res.reward_item = rewards.ToArray();
+		res.special_reward_item = new ResultBonusItem[0];
+		res.friend_list = new FriendInfo[0];
+		res.add_friend_point_list = new AddFriendPoint[0];
+		res.req_friend_list = new FriendInfo[0];
+		return res;
+	}
+
+	// バトルのエフェクトのアセットバンドル: リソースリストに載せると、タイトルでダウンロードされて端末の
+	// キャッシュに入る (バトルはキャッシュからしか読まない). 中身は Resource() が返すものと同じ.
+	string BattleEffectList()
+	{
+		System.Text.StringBuilder list = new System.Text.StringBuilder();
+		foreach (string name in m_data.LoadData<BattleData>("battle.json").effect_bundles)
+		{
+			byte[] bundle = System.Text.Encoding.UTF8.GetBytes("GameObject " + name);
+			list.Append("Effect," + name + ".bin," + CacheDataUtil.GetHash(bundle) + "\n");
+		}
+		return list.ToString();
+	}
+
+	// エリアのクリア情報 (無ければ作る)
+	static AreaClearInfo AreaClear(daUser user, int area_mst_id)
+	{
+		AreaClearInfo area = user.area_info?.FirstOrDefault(a => a.area_mst_id == area_mst_id);
+		if (area == null)
+		{
+			area = new AreaClearInfo();
+			area.area_mst_id = area_mst_id;
+			area.quest_info = new QuestClearInfo[0];
+			user.area_info = (user.area_info ?? new AreaClearInfo[0]).Append(area).ToArray();
+		}
+		return area;
+	}
+
+	// バトルを始められない時の result (クライアントは err_msg をダイアログに出す)
+	const int BattleRefused = 1;
+}
