@@ -119,6 +119,19 @@ public static class Program
 		(typeof(CutInUnit), "lbText", 2),
 		// the stage clear's two rankings: attack and support (PanelSectionResult.eResultType)
 		(typeof(PanelStageClear), "resultData", 2),
+		// the evolution's pictures, before and after: UnitEvolutionInfo.Refresh and RefreshAfterHero use [1], the after one
+		(typeof(UnitEvolutionInfo), "m_BaseIcon", 2),
+		(typeof(UnitEvolutionInfo), "m_BaseIconRoot", 2),
+		// the evolution event's picture and its two model places (EvolEvent.Awake: m_Texture[0], setUnitModel(0) and (1))
+		(typeof(EvolEvent), "m_Texture", 1),
+		(typeof(EvolEvent), "m_CharacterRoot", 2),
+		(typeof(EvolEvent), "m_CharacterAnim", 2),
+		// the hero detail's lock buttons and their roots, one per UnitDetailWindowController.eRootType (CharOnly, CharDetail)
+		(typeof(UnitDetailWindowController), "m_LockButton", 2),
+		(typeof(UnitDetailWindowController), "m_LockButtonRoot", 2),
+		// its pictures' two places, the detail's and the event's (UnitDetailWindowController.InitResources), a picture each
+		(typeof(UnitDetailWindowController), "m_UnitTextureRoot", 2),
+		(typeof(UnitDetailWindowController), "m_UnitTexture", 2),
 	};
 
 	// Script field -> the names of its array's elements, where the code reads them.

@@ -139,6 +139,8 @@ public partial class GameApi
 			return ConfirmMerge(account, Req<HttpUnitMergeReq>(req));
 		case "unit_merg/merg":
 			return Merge(account, Req<HttpUnitMergeReq>(req));
+		case "unit_evol/evol":
+			return Evolve(account, Req<HttpUnitEvolReq>(req));
 		case "game_data/shop":
 			return ShopData();
 		case "game_data/sale":

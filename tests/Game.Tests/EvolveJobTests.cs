@@ -1,0 +1,67 @@
+using Xunit;
+
+/// <summary>The heroes' evolution from the heroes' menu: the data set's evolving account (ノエル Lv20 into 聖騎士ノエル,
+/// a リーナ as material), unit_evol/evol, the EvolEvent and GetEvent2 scenes, the evolved hero's detail and back.</summary>
+public class EvolveJobTests
+{
+	[Fact]
+	public void AHeroEvolvesWithItsMaterial()
+	{
+		const string List = "InMenuObject/null_HeroList/UnitHeroSelectController(Clone)/m_goNullScrollListRoot/HeroList(Clone)/";
+		using var server = StandInServer.Start();
+		string output = PlayerRun.Run(server, [
+			"frames 100",
+			"click Title OnClickDataTransition",
+			"frames 60",
+			"type DataTransition/m_id 100000003",
+			"type DataTransition/m_password evol500pass",
+			"click DataTransition OnClickStart",
+			"frames 300",
+			"click SystemDialog(Clone) OnClickOk",
+			"frames 100",
+			"click Title OnClickLogin",
+			"frames 1500",
+			"click LoginBonusDialog2(Clone) OnClickClose",
+			"frames 100",
+			"click WebViewDialog(Clone) OnClickClose",
+			"frames 60",
+			"click FooterController/UnitMenu OnClickFooter",
+			"frames 200",
+			"click InMenuObject/null_evol/UnitEvol OnClickButton",
+			"frames 200",
+			// the one hero that can evolve, then its evolution with the material it needs
+			"click " + List + "MiniIconCtr_000 OnClickIcon",
+			"frames 100",
+			"screen",
+			"click InMenuObject/m_UnitMergeEvolutionInfo OnClickEvo",
+			"frames 60",
+			"screen",
+			"click HeroConfirm(Clone) OnClickYes",
+			"frames 300",
+			"click InMenuObject OnClickSkip",
+			"frames 100",
+			"screen",
+			"click GetEvent2 OnClickScreen",
+			"frames 200",
+			"screen",
+			"click InMenuObject/m_goDetailRoot/HeroDetailWindow(Clone)/m_HeaderCtr OnClickBack",
+			"frames 200",
+			"screen",
+			// the merge screen shows the gold left
+			"click InMenuObject/null_UnitHeader/TitleBarHero(Clone) OnClickReturn",
+			"frames 200",
+			"click InMenuObject/null_merge/UnitMerge OnClickButton",
+			"frames 200"]).Replace("\r", "");
+		Assert.Contains("m_AfterUnitStripCtr/m_CharacterName: 聖騎士ノエル", output);
+		Assert.Contains("m_MoneyCtr/m_labelAddMoney: －2400", output);
+		Assert.Contains("m_labelMessage: ノエルを進化させます\nリーナ", output);
+		Assert.Contains("scene: EvolEvent (additive)", output);
+		Assert.Contains("GetEvent2/NameLabel: 聖騎士ノエル", output);
+		Assert.Contains("HeroDetailWindow(Clone)/m_HeaderCtr/m_labelName: 聖騎士ノエル", output);
+		Assert.Contains("HeroDetailWindow(Clone)/m_DetailLv/m_Lv/m_labelValue: 1", output);
+		// back on the base list: the material is gone; the cost is paid (the account's 3000, the day's
+		// login bonus of 1000, less 2400)
+		Assert.Contains("m_labelTotal: 3/50", output);
+		Assert.Contains("m_UnitMoneyCtr/m_labelOwnMoney: 1600", output);
+	}
+}
