@@ -249,7 +249,9 @@ public static class Program
 		case "click":
 			{
 				string method = words.Length > 2 ? words[2] : "OnClick";
-				GameObject[] targets = FindAll(words[1]);
+				// PATH#N: the Nth of the objects at PATH (a list's entries share one name), in the order they were made
+				int hash = words[1].LastIndexOf('#');
+				GameObject[] targets = hash > 0 ? FindAll(words[1].Substring(0, hash)).Skip(int.Parse(words[1].Substring(hash + 1)) - 1).Take(1).ToArray() : FindAll(words[1]);
 				// a scene's button that no script field names (UnitMenuSceneController.OnClickButton reads the
 				// sender's name): the placeholder standing for the scene gives it as a blank child
 				if (targets.Length == 0 && BlankChild(words[1]) is GameObject blank) targets = new[] { blank };
@@ -280,14 +282,16 @@ public static class Program
 
 	/// <summary>One frame. Frames run faster than real time, but the server answers in real time: while a
 	/// web API request, a download or an asset bundle load (with the cache it writes on a worker thread) is on
-	/// its way, a little real time passes with each frame, as on a device.</summary>
+	/// its way, or while the battle socket is open (its packets are parsed on a worker thread), a little real time
+	/// passes with each frame, as on a device.</summary>
 	static void Frame()
 	{
 		WireTweens();
 		Host.Frame();
 		ResourceManager resources = UnityEngine.Object.FindObjectOfType<ResourceManager>();
+		NetworkManager network = UnityEngine.Object.FindObjectOfType<NetworkManager>();
 		if (Host.Loading || UnityEngine.Object.FindObjectsOfType<WebAPIRequest>().Length > 0 || UnityEngine.Object.FindObjectsOfType<ResourceLoader>().Length > 0
-			|| (resources != null && resources.IsDataRequest())) Thread.Sleep(10);
+			|| (resources != null && resources.IsDataRequest()) || (network != null && network.IsOpenSocket())) Thread.Sleep(10);
 	}
 
 	static readonly HashSet<MonoBehaviour> s_wired = new HashSet<MonoBehaviour>();

@@ -29,6 +29,9 @@ public partial class GameApi
 		GameApi api = new GameApi();
 		api.m_data = GameData.Load(Path.Combine(AppContext.BaseDirectory, "Data"));
 		app.MapGet("/client/{**path}", (string path) => api.Resource(path));
+		// バトル (ロビー) のWebSocket
+		app.UseWebSockets();
+		app.MapGet("/", (HttpContext ctx) => api.LobbySocket(ctx));
 		app.MapPost("/{**path}", (HttpContext ctx, string path) => api.Handle(ctx, path));
 		return api;
 	}
@@ -167,6 +170,14 @@ public partial class GameApi
 			return BattleMap(account);
 		case "battle/eneset":
 			return Eneset(account);
+		case "battle/make_id_lobby":
+			HttpMakeIdLobbyReq make = Req<HttpMakeIdLobbyReq>(req);
+			return MakeLobby(ctx, account, make.quest_mst_id, make.schedule_no, make.deck_data_id, make.pass);
+		case "battle/random_matching":
+			HttpRandomMatchReq match = Req<HttpRandomMatchReq>(req);
+			return MakeLobby(ctx, account, match.quest_mst_id, match.schedule_no, match.deck_data_id, 0);
+		case "battle/draw_eneset":
+			return DrawEneset(account, Req<HttpBattleDrawEnesetReq>(req));
 		case "battle_result/execute":
 			return BattleResult(account, Req<HttpBattleResultReq>(req));
 		}
