@@ -1,4 +1,4 @@
-// Stand-in game server: the multiplayer lobby. battle/make_id_lobby and battle/random_matching open a room for
+// Stand-in game server: the multiplayer lobby and the start of its battle. battle/make_id_lobby and battle/random_matching open a room for
 // a quest as battle/solo_battle does (the stamina is spent) and answer where its WebSocket is: this server, on
 // the same port (GET / with room_user_data_id and token). On the socket each text message is a packet as the
 // client's PacketDataParser writes it (JSON or MessagePack per NetworkConfig.SocketUseMessagePack, encrypted
@@ -172,6 +172,26 @@ public partial class GameApi
 		case "battleStandbyReq":
 			// 全員 (一人) そろったのでバトル開始
 			return new BattleStandbyRetPacket();
+		// バトル: 部屋の一人がそろったので開始 / 各自の状態 (送ってきたもの) を返す
+		case "battleStartReq":
+			BattleStartRetPacket start = new BattleStartRetPacket();
+			start.result = 0;
+			PacketUserData player = new PacketUserData();
+			player.room_user_data_id = lobby.room.room_data_id;
+			player.room_user_no = 1;
+			player.uid = lobby.account.user.uid;
+			player.name = lobby.account.user.name;
+			player.level = lobby.account.user.level;
+			start.user_data = new[] { player };
+			return start;
+		case "pingReq":
+			PingPacket state = (PingPacket)PacketDataParser.Parse(typeof(PingPacket), packet.m_data);
+			PingRetPacket users = new PingRetPacket();
+			users.u = new[] { new PacketUserStatus() };
+			users.u[0].id = lobby.room.room_data_id;
+			users.u[0].no = 1;
+			users.u[0].s = state.s;
+			return users;
 		}
 		return null;
 	}
