@@ -21,8 +21,11 @@ public partial class GameApi
 
 	readonly Dictionary<long, Lobby> m_lobbies = new Dictionary<long, Lobby>();
 
+	// ランダムマッチの部屋が4人を待つ秒数 (そろわなければクライアントが解散する)
+	const int RandomMatchLimitSec = 30;
+
 	// ロビーを作る (合言葉付き) / ランダムマッチ (相手はいないので自分だけの部屋)
-	WebAPIResponseBase MakeLobby(HttpContext ctx, Account account, int quest_mst_id, int schedule_no, int deck_data_id, int pass)
+	WebAPIResponseBase MakeLobby(HttpContext ctx, Account account, int quest_mst_id, int schedule_no, int deck_data_id, int pass, int limit_sec)
 	{
 		HttpSoloBattleReq solo = new HttpSoloBattleReq();
 		solo.quest_mst_id = quest_mst_id;
@@ -43,7 +46,7 @@ public partial class GameApi
 
 		res.my_id = account.user.my_id;
 		res.pass = pass;
-		res.limit_sec = 0;
+		res.limit_sec = limit_sec;
 		res.timeout_msec = 0;
 		res.ws_uri = "ws://" + ctx.Request.Host.Host;
 		res.ws_port = ctx.Request.Host.Port ?? 80;
