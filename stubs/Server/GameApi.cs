@@ -169,6 +169,10 @@ public partial class GameApi
 			return Eneset(account);
 		case "battle_result/execute":
 			return BattleResult(account, Req<HttpBattleResultReq>(req));
+		case "tutorial/battle1_result":
+			return TutorialBattleResult(account, TutorialManager.eStep.S001_Intro);
+		case "tutorial/battle2_result":
+			return TutorialBattleResult(account, TutorialManager.eStep.S500_Hermes);
 		}
 
 		Console.Error.WriteLine("stand-in server: unknown endpoint " + path);

@@ -29,14 +29,19 @@ public class TutorialJobTests
 	};
 
 	[Fact]
-	public void NewUserWatchesTheOpeningAndHomeSendsThemToTheTutorialBattle()
+	public void NewUserWatchesTheOpeningAndWinsTheTutorialBattle()
 	{
 		using var server = StandInServer.Start();
 		string output = PlayerRun.Run(server, [.. ToHomeTutorial,
 			.. NextMessage, .. NextMessage, .. NextMessage,
 			"screen",
 			"click BtnFooter(Clone)",
-			"frames 100"]);
+			"frames 600",
+			// the battle's drama: its message, then the battle until the enemy is through, then its last message
+			.. NextMessage,
+			"frames 2000",
+			.. NextMessage,
+			"frames 600"]);
 		string text = output.Replace("\r", "");
 		Assert.Contains("scene: Opening\n", text);
 		Assert.Contains("scene: Menu\nscene: Home (additive)\n", text);
@@ -44,6 +49,13 @@ public class TutorialJobTests
 		Assert.Contains("ドラマデータ取得成功 dramaID=" + DramaDefine.DramaID_S001_Home, text);
 		Assert.Contains("click Menu/m_nullTutorial/BtnFooter(Clone) OnClickBtn", text);
 		Assert.Contains("scene: Battle\n", text);
+		// the tutorial battle (quest 1001) plays drama 30, which starts the battle (callback 100); at its end
+		// tutorial/battle1_result gives the heroes and the hero step, and Home plays that step's drama
+		Assert.Contains("ドラマデータ取得成功 dramaID=30\n", text);
+		Assert.Contains("*****Callback id=100\n", text);
+		string afterBattle = text.Substring(text.IndexOf("scene: Battle\n"));
+		Assert.Contains("scene: Menu\nscene: Home (additive)\n", afterBattle);
+		Assert.Contains("ドラマデータ取得成功 dramaID=" + DramaDefine.DramaID_S400_Home, afterBattle);
 	}
 
 	[Fact]
