@@ -1,6 +1,7 @@
 // Stand-in game server: the tutorial's battles. tutorial/battle1_result (and battle2_result) close the
 // tutorial battle's room (battle/solo_battle opened it), give what the step gives (Data/tutorial.json: the
-// first battle the heroes the later steps use, in the deck, and crystals) and keep the next step.
+// first battle two more heroes and crystals) and keep the next step; tutorial/unit_merg is the hero step's
+// merge (as unit_merg/merg), which keeps the next step too.
 using System.Linq;
 
 public partial class GameApi
@@ -25,17 +26,32 @@ public partial class GameApi
 		}
 		if (step == TutorialManager.eStep.S001_Intro)
 		{
-			// 最初のバトルでヒーローを仲間にする (デッキにも入れる)
+			// 最初のバトルでヒーローが仲間になる
 			TutorialData data = m_data.LoadData<TutorialData>("tutorial.json");
 			user.unit_info = user.unit_info.Concat(data.battle1_unit_info).ToArray();
 			user.crystal += data.battle1_crystal;
-			DeckDataInfo deck = user.deck_info.First(d => d.deck_data_id == user.last_deck_data_id);
-			deck.deck_unit_list = data.battle1_unit_info.Select((u, i) => new DeckUnitInfo { deck_unit_data_id = i + 1, unit_player_data_id = u.unit_player_data_id }).ToArray();
-			user.main_unit_player_data_id = data.battle1_unit_info[0].unit_player_data_id;
 		}
 		user.tutorial_step = (int)TutorialManager.step_info.First(i => i.curStep == step).nextStep;
 		res.unit_info = user.unit_info;
 		res.crystal = user.crystal;
+		return res;
+	}
+
+	// チュートリアルの合成: ふつうの合成をして次のステップへ
+	WebAPIResponseBase TutorialUnitMerge(Account account, HttpUnitMergeReq req)
+	{
+		HttpTutorialUnitMergeResultRes res = new HttpTutorialUnitMergeResultRes();
+		if (account.user.tutorial_step != (int)TutorialManager.eStep.S400_Hero)
+		{
+			res.result = BattleRefused;
+			res.err_msg = "合成できません。";
+			return res;
+		}
+		HttpUnitMergeResultRes merged = (HttpUnitMergeResultRes)Merge(account, req);
+		account.user.tutorial_step = (int)TutorialManager.eStep.S500_Hermes;
+		res.merg_info = merged.merg_info;
+		res.unit_info = merged.unit_info;
+		res.virtual_money = merged.virtual_money;
 		return res;
 	}
 }

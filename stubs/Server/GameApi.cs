@@ -173,6 +173,8 @@ public partial class GameApi
 			return TutorialBattleResult(account, TutorialManager.eStep.S001_Intro);
 		case "tutorial/battle2_result":
 			return TutorialBattleResult(account, TutorialManager.eStep.S500_Hermes);
+		case "tutorial/unit_merg":
+			return TutorialUnitMerge(account, Req<HttpUnitMergeReq>(req));
 		}
 
 		Console.Error.WriteLine("stand-in server: unknown endpoint " + path);

@@ -80,7 +80,24 @@ public class TutorialJobTests
 			"frames 300",
 			.. NextMessage,
 			"click BtnHeroMenuMerge(Clone)",
-			"frames 100"]);
+			"frames 300",
+			// the merge's drama points at its merge button; the merge event is skipped, then the drama
+			// points at the battle button
+			.. NextMessage,
+			"click BtnHeroMerge(Clone)",
+			"frames 600",
+			"click InMenuObject OnClickSkip",
+			"frames 30",
+			"click InMenuObject OnClickSkip",
+			"frames 300",
+			.. NextMessage,
+			"click BtnFooter(Clone)",
+			"frames 600",
+			// the second tutorial battle, as the first
+			.. NextMessage,
+			"frames 2000",
+			.. NextMessage,
+			"frames 600"]);
 		string text = output.Replace("\r", "");
 		// Home's hero step plays its drama and points at the footer's hero button; the heroes' menu plays its
 		// own and points at the merge button, which opens the merge
@@ -88,5 +105,16 @@ public class TutorialJobTests
 		Assert.Contains("scene: UnitMenu (additive)\n", text);
 		Assert.Contains("ドラマデータ取得成功 dramaID=" + DramaDefine.DramaID_S400_Hero, text);
 		Assert.Contains("scene: UnitMerge (additive)\n", text);
+		// the merge (tutorial/unit_merg, the Hermes step kept) plays its event; its battle button opens the
+		// second tutorial battle (quest 1002, drama 500), whose end (tutorial/battle2_result) leads to Home's
+		// next step (S600_Hermes2) and its drama
+		Assert.Contains("ドラマデータ取得成功 dramaID=410\n", text);
+		Assert.Contains("scene: MergeEvent (additive)\n", text);
+		string afterMerge = text.Substring(text.IndexOf("scene: MergeEvent (additive)\n"));
+		Assert.Contains("scene: Battle\n", afterMerge);
+		Assert.Contains("ドラマデータ取得成功 dramaID=500\n", afterMerge);
+		string afterBattle = afterMerge.Substring(afterMerge.IndexOf("scene: Battle\n"));
+		Assert.Contains("scene: Menu\nscene: Home (additive)\n", afterBattle);
+		Assert.Contains("ドラマデータ取得成功 dramaID=" + DramaDefine.DramaID_S600_Home + "\n", afterBattle);
 	}
 }
