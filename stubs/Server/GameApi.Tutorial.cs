@@ -1,4 +1,4 @@
-// Stand-in game server: the tutorial's battles. tutorial/battle1_result (and battle2_result) close the
+// Stand-in game server: the tutorial's battles. tutorial/battle1_result (and battle2_result, battle3_result) close the
 // tutorial battle's room (battle/solo_battle opened it), give what the step gives (Data/tutorial.json: the
 // first battle two more heroes and crystals) and keep the next step; tutorial/unit_merg is the hero step's
 // merge (as unit_merg/merg), which keeps the next step too.

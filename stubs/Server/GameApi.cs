@@ -173,6 +173,8 @@ public partial class GameApi
 			return TutorialBattleResult(account, TutorialManager.eStep.S001_Intro);
 		case "tutorial/battle2_result":
 			return TutorialBattleResult(account, TutorialManager.eStep.S500_Hermes);
+		case "tutorial/battle3_result":
+			return TutorialBattleResult(account, TutorialManager.eStep.S600_Hermes2);
 		case "tutorial/unit_merg":
 			return TutorialUnitMerge(account, Req<HttpUnitMergeReq>(req));
 		}

@@ -97,6 +97,27 @@ public class TutorialJobTests
 			.. NextMessage,
 			"frames 2000",
 			.. NextMessage,
+			"frames 600",
+			// Home's next step sends the user to the adventure: its area, its stage, the stage's start
+			.. NextMessage,
+			"click BtnFooter(Clone)",
+			"frames 300",
+			.. NextMessage,
+			"click TutorialAreaEnterButton(Clone)",
+			"frames 300",
+			.. NextMessage,
+			"click TutorialAreaButton(Clone)",
+			"frames 300",
+			.. NextMessage,
+			"click m_scroll_grid/QuestBattleInfo_new(Clone)",
+			"frames 100",
+			.. NextMessage,
+			"click TutorialStartButton(Clone)",
+			"frames 600",
+			// the third tutorial battle
+			.. NextMessage,
+			"frames 2000",
+			.. NextMessage,
 			"frames 600"]);
 		string text = output.Replace("\r", "");
 		// Home's hero step plays its drama and points at the footer's hero button; the heroes' menu plays its
@@ -116,5 +137,15 @@ public class TutorialJobTests
 		string afterBattle = afterMerge.Substring(afterMerge.IndexOf("scene: Battle\n"));
 		Assert.Contains("scene: Menu\nscene: Home (additive)\n", afterBattle);
 		Assert.Contains("ドラマデータ取得成功 dramaID=" + DramaDefine.DramaID_S600_Home + "\n", afterBattle);
+		// the adventure's tutorial (its top, the tutorial area, its stage list) starts quest 1003 from the stage's
+		// detail; the third battle (drama 620, tutorial/battle3_result) leads to Home's gacha step (S700_Gacha)
+		Assert.Contains("scene: FieldTop (additive)\n", afterBattle);
+		Assert.Contains("ドラマデータ取得成功 dramaID=" + DramaDefine.DramaID_S600_Field + "\n", afterBattle);
+		Assert.Contains("ドラマデータ取得成功 dramaID=" + DramaDefine.DramaID_S600_Stage + "\n", afterBattle);
+		string thirdBattle = afterBattle.Substring(afterBattle.IndexOf("scene: FieldStage (additive)\n"));
+		Assert.Contains("scene: Battle\n", thirdBattle);
+		Assert.Contains("ドラマデータ取得成功 dramaID=" + DramaDefine.DramaID_S600_Battle + "\n", thirdBattle);
+		Assert.Contains("scene: Menu\nscene: Home (additive)\n", thirdBattle);
+		Assert.Contains("ドラマデータ取得成功 dramaID=" + DramaDefine.DramaID_S700_Home + "\n", thirdBattle);
 	}
 }
