@@ -61,6 +61,7 @@ public static class Program
 		// a gacha tab's entries: GachaUIView.AttachGachaUIContent asks for the abstract GachaUIContent
 		("2D/Prefab/Gacha/GachaUIContentRare", typeof(GachaUIContentRare)),
 		("2D/Prefab/Gacha/GachaUIContentKizuna", typeof(GachaUIContentKizuna)),
+		("2D/Prefab/Gacha/GachaUIContentOrb", typeof(GachaUIContentOrb)),	// the tutorial gacha's third offer (GachaTutorial.GetTutorialGachaInfo)
 		// Option.Start adds the panel and leaves the work to its OptionInfo.Start
 		("2D/Prefab/UserMenu/OptionInfo", typeof(OptionInfo)),
 		// the stage-clear cut-in, added with no script asked of it; it ends the battle when shown (BattleManager.InitResult)

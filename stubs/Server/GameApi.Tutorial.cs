@@ -1,7 +1,8 @@
 // Stand-in game server: the tutorial's battles. tutorial/battle1_result (and battle2_result, battle3_result) close the
 // tutorial battle's room (battle/solo_battle opened it), give what the step gives (Data/tutorial.json: the
 // first battle two more heroes and crystals) and keep the next step; tutorial/unit_merg is the hero step's
-// merge (as unit_merg/merg), which keeps the next step too.
+// merge (as unit_merg/merg) and tutorial/gacha the gacha step's draw (one draw of the data set's crystal
+// gacha, as gacha/process), which keep the next step too.
 using System.Linq;
 
 public partial class GameApi
@@ -52,6 +53,27 @@ public partial class GameApi
 		res.merg_info = merged.merg_info;
 		res.unit_info = merged.unit_info;
 		res.virtual_money = merged.virtual_money;
+		return res;
+	}
+
+	// チュートリアルのガチャ: 魔石のガチャを1回引いて次のステップへ
+	WebAPIResponseBase TutorialGacha(Account account)
+	{
+		if (account.user.tutorial_step != (int)TutorialManager.eStep.S700_Gacha)
+		{
+			WebAPIResponseBase fail = new HttpGachaProcessRes();
+			fail.result = GachaShortage;
+			fail.err_msg = "ガチャを引けませんでした";
+			return fail;
+		}
+		HttpGachaProcessReq req = new HttpGachaProcessReq();
+		req.gacha_mst_id = m_data.LoadData<GachaMstList>("gacha.json").gacha_list.First(g => g.gacha_info.purchase_item.type == (int)eItemType.Crystal).gacha_info.gacha_mst_id;
+		req.num = 1;
+		WebAPIResponseBase res = GachaProcess(account, req);
+		if (res.IsOk())
+		{
+			account.user.tutorial_step = (int)TutorialManager.eStep.S800_Hero;
+		}
 		return res;
 	}
 }

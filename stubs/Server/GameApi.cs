@@ -177,6 +177,8 @@ public partial class GameApi
 			return TutorialBattleResult(account, TutorialManager.eStep.S600_Hermes2);
 		case "tutorial/unit_merg":
 			return TutorialUnitMerge(account, Req<HttpUnitMergeReq>(req));
+		case "tutorial/gacha":
+			return TutorialGacha(account);
 		}
 
 		Console.Error.WriteLine("stand-in server: unknown endpoint " + path);

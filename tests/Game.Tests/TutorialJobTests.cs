@@ -118,7 +118,27 @@ public class TutorialJobTests
 			.. NextMessage,
 			"frames 2000",
 			.. NextMessage,
-			"frames 600"]);
+			"frames 600",
+			// Home's gacha step: the gacha's draw button, the confirmation's yes, the draw's events, the hero button
+			.. NextMessage,
+			"click BtnFooter(Clone)",
+			"frames 300",
+			.. NextMessage,
+			"click BtnGachaSingle(Clone)",
+			"frames 100",
+			"screen",
+			"click BtnHeroConfirmYes(Clone)",
+			"frames 300",
+			"click LotGachaEvent OnClickScreen",
+			"frames 300",
+			"click GachaEvent2 OnClickScreen",
+			"frames 300",
+			"click GetEvent2 OnClickScreen",
+			"frames 300",
+			"click OrbResultScene(Clone) OnClickClose",
+			"frames 300",
+			"click BtnFooter(Clone)",
+			"frames 300"]);
 		string text = output.Replace("\r", "");
 		// Home's hero step plays its drama and points at the footer's hero button; the heroes' menu plays its
 		// own and points at the merge button, which opens the merge
@@ -147,5 +167,13 @@ public class TutorialJobTests
 		Assert.Contains("ドラマデータ取得成功 dramaID=" + DramaDefine.DramaID_S600_Battle + "\n", thirdBattle);
 		Assert.Contains("scene: Menu\nscene: Home (additive)\n", thirdBattle);
 		Assert.Contains("ドラマデータ取得成功 dramaID=" + DramaDefine.DramaID_S700_Home + "\n", thirdBattle);
+		// the gacha's tutorial draws once (tutorial/gacha: 5 of the account's 50 crystals, the deck step kept)
+		// and its hero button opens the heroes' menu at the deck step (S800_Hero)
+		string gacha = thirdBattle.Substring(thirdBattle.IndexOf("scene: Gacha (additive)\n"));
+		Assert.Contains("ドラマデータ取得成功 dramaID=" + DramaDefine.DramaID_S700_Gacha + "\n", gacha);
+		Assert.Contains("label InMenuObject/m_Dialog/CommonDialog(Clone)/m_param[1]/m_val: 50 → 45", gacha);
+		Assert.Contains("scene: GetEvent2 (additive)\n", gacha);
+		Assert.Contains("scene: UnitMenu (additive)\n", gacha);
+		Assert.Contains("ドラマデータ取得成功 dramaID=" + DramaDefine.DramaID_S800_Hero + "\n", gacha);
 	}
 }
