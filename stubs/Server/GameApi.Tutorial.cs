@@ -1,8 +1,9 @@
 // Stand-in game server: the tutorial's battles. tutorial/battle1_result (and battle2_result, battle3_result) close the
 // tutorial battle's room (battle/solo_battle opened it), give what the step gives (Data/tutorial.json: the
-// first battle two more heroes and crystals) and keep the next step; tutorial/unit_merg is the hero step's
+// first battle three more heroes and crystals) and keep the next step; tutorial/unit_merg is the hero step's
 // merge (as unit_merg/merg) and tutorial/gacha the gacha step's draw (one draw of the data set's crystal
-// gacha, as gacha/process), which keep the next step too.
+// gacha, as gacha/process) and tutorial/update_deck the deck step's (as deck/update), which keep the next
+// step too.
 using System.Linq;
 
 public partial class GameApi
@@ -70,10 +71,25 @@ public partial class GameApi
 		req.gacha_mst_id = m_data.LoadData<GachaMstList>("gacha.json").gacha_list.First(g => g.gacha_info.purchase_item.type == (int)eItemType.Crystal).gacha_info.gacha_mst_id;
 		req.num = 1;
 		WebAPIResponseBase res = GachaProcess(account, req);
-		if (res.IsOk())
+		if (res.result != GachaShortage)
 		{
 			account.user.tutorial_step = (int)TutorialManager.eStep.S800_Hero;
 		}
+		return res;
+	}
+
+	// チュートリアルの編成: ふつうの編成をして次のステップへ
+	WebAPIResponseBase TutorialUpdateDeck(Account account, HttpUpdateDeckReq req)
+	{
+		if (account.user.tutorial_step != (int)TutorialManager.eStep.S800_Hero)
+		{
+			HttpUpdateDeckRes fail = new HttpUpdateDeckRes();
+			fail.result = BattleRefused;
+			fail.err_msg = "編成できません。";
+			return fail;
+		}
+		WebAPIResponseBase res = UpdateDeck(account, req);
+		account.user.tutorial_step = (int)TutorialManager.eStep.S900_Field;
 		return res;
 	}
 }

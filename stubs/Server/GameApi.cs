@@ -179,6 +179,8 @@ public partial class GameApi
 			return TutorialUnitMerge(account, Req<HttpUnitMergeReq>(req));
 		case "tutorial/gacha":
 			return TutorialGacha(account);
+		case "tutorial/update_deck":
+			return TutorialUpdateDeck(account, Req<HttpUpdateDeckReq>(req));
 		}
 
 		Console.Error.WriteLine("stand-in server: unknown endpoint " + path);

@@ -138,6 +138,19 @@ public class TutorialJobTests
 			"click OrbResultScene(Clone) OnClickClose",
 			"frames 300",
 			"click BtnFooter(Clone)",
+			"frames 300",
+			// the deck step: the heroes' menu's deck button, the deck's empty slot, the hero, the battle button
+			.. NextMessage,
+			"click BtnHeroMenuDeck(Clone)",
+			"frames 300",
+			.. NextMessage,
+			"click m_NullTutorial/UnitHeroStrip(Clone) OnClickIcon",
+			"frames 300",
+			.. NextMessage,
+			"click m_NullTutorial/UnitHeroStrip(Clone) OnClickIcon",
+			"frames 300",
+			.. NextMessage,
+			"click BtnFooter(Clone)",
 			"frames 300"]);
 		string text = output.Replace("\r", "");
 		// Home's hero step plays its drama and points at the footer's hero button; the heroes' menu plays its
@@ -175,5 +188,12 @@ public class TutorialJobTests
 		Assert.Contains("scene: GetEvent2 (additive)\n", gacha);
 		Assert.Contains("scene: UnitMenu (additive)\n", gacha);
 		Assert.Contains("ドラマデータ取得成功 dramaID=" + DramaDefine.DramaID_S800_Hero + "\n", gacha);
+		// the deck's tutorial puts a hero in the empty fifth slot (tutorial/update_deck, the field step kept) and
+		// its battle button opens the adventure at the field step (S900_Field)
+		string deck = gacha.Substring(gacha.IndexOf("scene: UnitDeck (additive)\n"));
+		Assert.Contains("ドラマデータ取得成功 dramaID=" + DramaDefine.DramaID_S800_HeroDeck + "\n", deck);
+		Assert.Contains("----- TutorialupdateUserDeck OK -----\n", deck);
+		Assert.Contains("scene: FieldTop (additive)\n", deck);
+		Assert.Contains("ドラマデータ取得成功 dramaID=" + DramaDefine.DramaID_S900_Field + "\n", deck);
 	}
 }
