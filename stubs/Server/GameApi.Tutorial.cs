@@ -3,7 +3,7 @@
 // first battle three more heroes and crystals) and keep the next step; tutorial/unit_merg is the hero step's
 // merge (as unit_merg/merg) and tutorial/gacha the gacha step's draw (one draw of the data set's crystal
 // gacha, as gacha/process) and tutorial/update_deck the deck step's (as deck/update), which keep the next
-// step too.
+// step too; tutorial/set_player_name names the user at the field step, the tutorial's last, and ends it.
 using System.Linq;
 
 public partial class GameApi
@@ -90,6 +90,27 @@ public partial class GameApi
 		}
 		WebAPIResponseBase res = UpdateDeck(account, req);
 		account.user.tutorial_step = (int)TutorialManager.eStep.S900_Field;
+		return res;
+	}
+
+	// チュートリアルの名前登録: 名前を持ってチュートリアルを終える
+	WebAPIResponseBase TutorialNameEntry(Account account, HttpTutorialNameEntryReq req)
+	{
+		daUser user = account.user;
+		HttpTutorialNameEntryRes res = new HttpTutorialNameEntryRes();
+		if (user.tutorial_step != (int)TutorialManager.eStep.S900_Field || string.IsNullOrEmpty(req.name))
+		{
+			res.result = BattleRefused;
+			res.err_msg = "名前を登録できません。";
+			return res;
+		}
+		user.name = req.name;
+		user.tutorial_step = (int)TutorialManager.eStep.None;
+		res.name = user.name;
+		res.play_time_1 = user.play_time_1;
+		res.play_time_2 = user.play_time_2;
+		res.play_time_3 = user.play_time_3;
+		res.comment = user.comment;
 		return res;
 	}
 }

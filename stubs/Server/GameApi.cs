@@ -181,6 +181,8 @@ public partial class GameApi
 			return TutorialGacha(account);
 		case "tutorial/update_deck":
 			return TutorialUpdateDeck(account, Req<HttpUpdateDeckReq>(req));
+		case "tutorial/set_player_name":
+			return TutorialNameEntry(account, Req<HttpTutorialNameEntryReq>(req));
 		}
 
 		Console.Error.WriteLine("stand-in server: unknown endpoint " + path);

@@ -151,7 +151,22 @@ public class TutorialJobTests
 			"frames 300",
 			.. NextMessage,
 			"click BtnFooter(Clone)",
-			"frames 300"]);
+			"frames 300",
+			// the field step: the multiplayer button, the solo button, the tutorial's end notice, the name entry
+			.. NextMessage,
+			"click TutorialAreaEnterButton(Clone)",
+			"frames 300",
+			.. NextMessage,
+			"click TutorialSoloAreaEnterButton(Clone)",
+			"frames 300",
+			.. NextMessage,
+			.. NextMessage,
+			"frames 100",
+			.. NextMessage,
+			"frames 100",
+			"type TutorialNameEntryPopUp(Clone)/m_input ゆうしゃ",
+			"click TutorialNameEntryPopUp(Clone) OnClickOk",
+			"frames 600"]);
 		string text = output.Replace("\r", "");
 		// Home's hero step plays its drama and points at the footer's hero button; the heroes' menu plays its
 		// own and points at the merge button, which opens the merge
@@ -195,5 +210,16 @@ public class TutorialJobTests
 		Assert.Contains("----- TutorialupdateUserDeck OK -----\n", deck);
 		Assert.Contains("scene: FieldTop (additive)\n", deck);
 		Assert.Contains("ドラマデータ取得成功 dramaID=" + DramaDefine.DramaID_S900_Field + "\n", deck);
+		// the multiplayer areas, then the solo areas with the end notice and the name entry
+		// (tutorial/set_player_name): the tutorial ends and the areas come up as outside it
+		Assert.Contains("scene: FieldSpArea (additive)\n", deck);
+		Assert.Contains("ドラマデータ取得成功 dramaID=" + DramaDefine.DramaID_S900_SpField + "\n", deck);
+		Assert.Contains("ドラマデータ取得成功 dramaID=" + DramaDefine.DramaID_S900_SoloField + "\n", deck);
+		string end = deck.Substring(deck.IndexOf("ドラマデータ取得成功 dramaID=" + DramaDefine.DramaID_S900_SoloField + "\n"));
+		Assert.Contains("scene: FieldArea (additive)\n", end);
+		Assert.Contains("click InMenuObject/AreaRoot/FieldAreaDispInfo(Clone)/AreaBtn(Clone) OnClick", end);
+		daUser user = server.User(100000002);
+		Assert.Equal("ゆうしゃ", user.name);
+		Assert.Equal((int)TutorialManager.eStep.None, user.tutorial_step);
 	}
 }
