@@ -182,6 +182,20 @@ public partial class GameApi
 			return DrawEneset(account, Req<HttpBattleDrawEnesetReq>(req));
 		case "battle_result/execute":
 			return BattleResult(account, Req<HttpBattleResultReq>(req));
+		case "tutorial/battle1_result":
+			return TutorialBattleResult(account, TutorialManager.eStep.S001_Intro);
+		case "tutorial/battle2_result":
+			return TutorialBattleResult(account, TutorialManager.eStep.S500_Hermes);
+		case "tutorial/battle3_result":
+			return TutorialBattleResult(account, TutorialManager.eStep.S600_Hermes2);
+		case "tutorial/unit_merg":
+			return TutorialUnitMerge(account, Req<HttpUnitMergeReq>(req));
+		case "tutorial/gacha":
+			return TutorialGacha(account);
+		case "tutorial/update_deck":
+			return TutorialUpdateDeck(account, Req<HttpUpdateDeckReq>(req));
+		case "tutorial/set_player_name":
+			return TutorialNameEntry(account, Req<HttpTutorialNameEntryReq>(req));
 		}
 
 		Console.Error.WriteLine("stand-in server: unknown endpoint " + path);
