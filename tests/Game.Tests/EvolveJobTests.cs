@@ -9,22 +9,7 @@ public class EvolveJobTests
 	{
 		const string List = "InMenuObject/null_HeroList/UnitHeroSelectController(Clone)/m_goNullScrollListRoot/HeroList(Clone)/";
 		using var server = StandInServer.Start();
-		string output = PlayerRun.Run(server, [
-			"frames 100",
-			"click Title OnClickDataTransition",
-			"frames 60",
-			"type DataTransition/m_id 100000003",
-			"type DataTransition/m_password evol500pass",
-			"click DataTransition OnClickStart",
-			"frames 300",
-			"click SystemDialog(Clone) OnClickOk",
-			"frames 100",
-			"click Title OnClickLogin",
-			"frames 1500",
-			"click LoginBonusDialog2(Clone) OnClickClose",
-			"frames 100",
-			"click WebViewDialog(Clone) OnClickClose",
-			"frames 60",
+		string output = PlayerRun.Run(server, [.. PlayerRun.ToHome("100000003", "evol500pass"),
 			"click FooterController/UnitMenu OnClickFooter",
 			"frames 200",
 			"click InMenuObject/null_evol/UnitEvol OnClickButton",

@@ -3,24 +3,7 @@ using Xunit;
 /// <summary>The guild: the header's guild button opens GuildTop; a user with no guild creates one and sees it.</summary>
 public class GuildJobTests
 {
-	static readonly string[] ToHome =
-	{
-		"frames 100",
-		"click Title OnClickDataTransition",
-		"frames 60",
-		"type DataTransition/m_id 100000001",
-		"type DataTransition/m_password transfer123",
-		"click DataTransition OnClickStart",
-		"frames 300",
-		"click SystemDialog(Clone) OnClickOk",
-		"frames 100",
-		"click Title OnClickLogin",
-		"frames 1500",
-		"click LoginBonusDialog2(Clone) OnClickClose",
-		"frames 100",
-		"click WebViewDialog(Clone) OnClickClose",
-		"frames 60",
-	};
+	static readonly string[] ToHome = PlayerRun.ToHome();
 
 	[Fact]
 	public void UserWithNoGuildCreatesOneAndSeesIt()

@@ -9,25 +9,11 @@ public class HeroesJobTests
 
 	// from the start to Home (the data set's account), then the footer's heroes' menu
 	static readonly string[] ToHeroesMenu =
-	{
-		"frames 100",
-		"click Title OnClickDataTransition",
-		"frames 60",
-		"type DataTransition/m_id 100000001",
-		"type DataTransition/m_password transfer123",
-		"click DataTransition OnClickStart",
-		"frames 300",
-		"click SystemDialog(Clone) OnClickOk",
-		"frames 100",
-		"click Title OnClickLogin",
-		"frames 1500",
-		"click LoginBonusDialog2(Clone) OnClickClose",
-		"frames 100",
-		"click WebViewDialog(Clone) OnClickClose",
-		"frames 60",
+	[
+		.. PlayerRun.ToHome(),
 		"click FooterController/UnitMenu OnClickFooter",
 		"frames 200",
-	};
+	];
 
 	[Fact]
 	public void HeroesAreListedADeckMemberIsChangedAndTwoHeroesAreSold()

@@ -4,23 +4,8 @@ using Xunit;
 /// and its solo start, into the Battle scene.</summary>
 public class QuestsJobTests
 {
-	// The data set's account, taken over and at Home with the day's login bonus closed.
-	internal static readonly string[] ToHome =
-	{
-		"frames 100",
-		"click Title OnClickDataTransition",
-		"frames 60",
-		"type DataTransition/m_id 100000001",
-		"type DataTransition/m_password transfer123",
-		"click DataTransition OnClickStart",
-		"frames 300",
-		"click SystemDialog(Clone) OnClickOk",
-		"frames 100",
-		"click Title OnClickLogin",
-		"frames 1500",
-		"click LoginBonusDialog2(Clone) OnClickClose",
-		"frames 100",
-	};
+	// The data set's account, taken over and at Home.
+	internal static readonly string[] ToHome = PlayerRun.ToHome();
 
 	internal static readonly string[] ToStageList =
 	[

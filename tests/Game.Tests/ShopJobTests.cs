@@ -4,24 +4,7 @@ using Xunit;
 public class ShopJobTests
 {
 	// the route to Home of BootJobTests, then the information web view closed
-	internal static readonly string[] Home =
-	{
-		"frames 100",
-		"click Title OnClickDataTransition",
-		"frames 60",
-		"type DataTransition/m_id 100000001",
-		"type DataTransition/m_password transfer123",
-		"click DataTransition OnClickStart",
-		"frames 300",
-		"click SystemDialog(Clone) OnClickOk",
-		"frames 100",
-		"click Title OnClickLogin",
-		"frames 1500",
-		"click LoginBonusDialog2(Clone) OnClickClose",
-		"frames 100",
-		"click WebViewDialog(Clone) OnClickClose",
-		"frames 60",
-	};
+	internal static readonly string[] Home = PlayerRun.ToHome();
 
 	[Fact]
 	public void ShopSellsAnItemForCrystalsButNoCrystals()
