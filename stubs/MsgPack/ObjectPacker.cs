@@ -222,11 +222,8 @@ namespace MsgPack
 			case TypePrefixes.False:
 				return false;
 			case TypePrefixes.Float:
-				return reader.ValueFloat;
 			case TypePrefixes.Double:
-				return reader.ValueDouble;
 			case TypePrefixes.UInt64:
-				return reader.ValueUnsigned64;
 			case TypePrefixes.PositiveFixNum:
 			case TypePrefixes.NegativeFixNum:
 			case TypePrefixes.UInt8:
@@ -236,7 +233,7 @@ namespace MsgPack
 			case TypePrefixes.Int16:
 			case TypePrefixes.Int32:
 			case TypePrefixes.Int64:
-				return reader.ValueSigned64;
+				return ReadNumber( reader );
 			case TypePrefixes.FixRaw:
 			case TypePrefixes.Str8:
 			case TypePrefixes.Raw16:

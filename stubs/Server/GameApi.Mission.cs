@@ -1,37 +1,14 @@
 // Stand-in game server: missions. Each user's missions come from Data/mission.json (by uid) the first time
 // they are asked for, then live in memory; the reward of a done mission goes to the user's present box.
-using MiniJSON;
 
 public partial class GameApi
 {
 	// ユーザー(uid) → ミッション
 	readonly Dictionary<int, List<MissionResponseSingle>> m_missions = new Dictionary<int, List<MissionResponseSingle>>();
 
-	// Data/mission.json の1件: 誰のものか (uid) とミッション
-	class MissionEntry
-	{
-		public int uid;
-		public MissionResponseSingle mission;
-	}
-
 	List<MissionResponseSingle> Missions(daUser user)
 	{
-		if (!m_missions.TryGetValue(user.uid, out List<MissionResponseSingle> list))
-		{
-			list = new List<MissionResponseSingle>();
-			Dictionary<string, object> data = (Dictionary<string, object>)Json.Deserialize(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", "mission.json")));
-			foreach (object o in (List<object>)data["missions"])
-			{
-				MissionEntry entry = new MissionEntry();
-				Json.ToObject(entry, o);
-				if (entry.uid == user.uid)
-				{
-					list.Add(entry.mission);
-				}
-			}
-			m_missions[user.uid] = list;
-		}
-		return list;
+		return PerUser(m_missions, user, "mission.json", "missions", "mission");
 	}
 
 	// ミッション一覧 (is_read なら既読にする)

@@ -8,29 +8,26 @@ public partial class GameApi
 	// ユーザー(uid) → 受け取っていないプレゼント
 	readonly Dictionary<int, List<PresentInfo>> m_presents = new Dictionary<int, List<PresentInfo>>();
 
-	// Data/present.json の1件: 誰宛てか (uid) とプレゼント
-	class PresentEntry
-	{
-		public int uid;
-		public PresentInfo present;
-	}
-
 	List<PresentInfo> Presents(daUser user)
 	{
-		if (!m_presents.TryGetValue(user.uid, out List<PresentInfo> list))
+		return PerUser(m_presents, user, "present.json", "presents", "present");
+	}
+
+	// ユーザーごとの一覧: 初回はデータファイルの項目 ({"uid": ..., item: {...}}) のうちそのユーザーの物, 以後はメモリ上の物
+	static List<T> PerUser<T>(Dictionary<int, List<T>> cache, daUser user, string file, string list_key, string item_key) where T : new()
+	{
+		if (!cache.TryGetValue(user.uid, out List<T> list))
 		{
-			list = new List<PresentInfo>();
-			Dictionary<string, object> data = (Dictionary<string, object>)Json.Deserialize(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", "present.json")));
-			foreach (object o in (List<object>)data["presents"])
+			list = new List<T>();
+			Dictionary<string, object> data = (Dictionary<string, object>)Json.Deserialize(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", file)));
+			foreach (Dictionary<string, object> entry in (List<object>)data[list_key])
 			{
-				PresentEntry entry = new PresentEntry();
-				Json.ToObject(entry, o);
-				if (entry.uid == user.uid)
-				{
-					list.Add(entry.present);
-				}
+				if (Convert.ToInt32(entry["uid"]) != user.uid) continue;
+				T item = new T();
+				Json.ToObject(item, entry[item_key]);
+				list.Add(item);
 			}
-			m_presents[user.uid] = list;
+			cache[user.uid] = list;
 		}
 		return list;
 	}
