@@ -2,7 +2,8 @@ using System;
 
 /// <summary>
 /// フレンド関連のWebAPI呼び出し. 応答は成否にかかわらずそのままコールバックへ渡す
-/// (呼び出し側が IsOk() や検索結果を見て処理を分ける).
+/// (呼び出し側が IsOk() や検索結果を見て処理を分ける). 成功した操作の応答は新しいフレンドデータで、
+/// 呼び出し側はそれ (DataManager.friend) で一覧を作り直す.
 /// </summary>
 public static class FriendComm
 {
@@ -45,6 +46,9 @@ public static class FriendComm
 		HttpFriendReq req = new HttpFriendReq();
 		req.friend_uid = friend_uid;
 		WebAPIRequest.Request<daFriend>(url, req, (response) => {
+			if (response.IsOk()) {
+				DataManager.friend = response as daFriend;
+			}
 			callback(response as daFriend);
 		});
 	}

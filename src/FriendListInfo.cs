@@ -72,7 +72,8 @@ public class FriendListInfo : MonoBehaviour
 
 		UserEmblemInfo.Create(m_emblem_root, friend_info.current_emblem_mst_id);
 
-		if (type == eFriendListType.FriendPoint)
+		// フレンドの行とフレンドポイントの行はポイントを出す (Friend.SettingFriendList が読む)
+		if (type == eFriendListType.Friend || type == eFriendListType.FriendPoint)
 		{
 			m_point_info = FriendPointInfo.Create(friend_info, m_point_root);
 		}

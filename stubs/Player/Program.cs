@@ -35,6 +35,9 @@ public static class Program
 		(SceneDefine.SceneShop, "Shop"),
 		(SceneDefine.SceneProfile, "Profile"),
 		(SceneDefine.SceneItemCatalog, "ItemCatalogScene"),
+		(SceneDefine.SceneHelp, "WebviewScene"),
+		(SceneDefine.SceneCredit, "WebviewScene"),
+		(SceneDefine.SceneSupport, "WebviewScene"),
 		(SceneDefine.SceneGacha, "GachaSceneController"),
 		(SceneDefine.SceneGachaLot, "LotGachaEventScence"),
 		(SceneDefine.SceneGachaEvent2, "GachaEventScence"),
@@ -101,6 +104,8 @@ public static class Program
 		(typeof(MagicalMeter), "numbers", 3),
 		// the common dialog's two parameter strips, CommonDialog.Initialize (m_param[0], m_param[1])
 		(typeof(CommonDialog), "m_param", 2),
+		// the friend list's three tabs, in Friend.eTabType's order (Friend.OnClickActivateTab)
+		(typeof(Friend), "m_tab_list", 3),
 		// a tab set: the summoners ranking list has its open and closed rankings' tabs (RankingListTabType)
 		(typeof(TabController), "TabList", 2),
 		// one background per name of Opening.m_bg_name_list (Opening.cs:176..260 use indices 0..3)
@@ -141,7 +146,8 @@ public static class Program
 		// the footer's entries are named after the scenes they open, in TutorialFooterBtnController.FooterType's order
 		(typeof(FooterController), "m_FooterMenu", new[] { SceneDefine.SceneHome, SceneDefine.SceneFieldTop, SceneDefine.SceneUnitMenu, SceneDefine.SceneGacha, SceneDefine.SceneShop, SceneDefine.SceneUserMenu }),
 		// the user menu's buttons are named after the scenes they open (UnitMenu.OnClickButton changes to sender.name)
-		(typeof(UnitMenu), "m_Button", new[] { SceneDefine.SceneFriend, SceneDefine.SceneProfile, SceneDefine.SceneOption }),
+		(typeof(UnitMenu), "m_Button", new[] { SceneDefine.SceneFriend, SceneDefine.SceneProfile, SceneDefine.SceneOption,
+			SceneDefine.SceneItemCatalog, SceneDefine.SceneUserPassword, SceneDefine.SceneHelp, SceneDefine.SceneCredit, SceneDefine.SceneSupport }),
 		// the stage detail's start buttons, in StageDetailInfo.eButtonType's order: OnClickStart tells them by name
 		(typeof(StageDetailInfo), "m_buttons", new[] { "StartButtonSingle", "StartButtonMulti", "StartButtonRoomMake", "StartButtonIdLobbyEnter", "StartButtonChallengeRoomMake", "StartButtonChallengeRandom" }),
 	};
@@ -161,11 +167,20 @@ public static class Program
 
 	// Script field on the object at "Parent/Name" -> the value its prefab gives it, where the code counts on the value.
 	static readonly (Type script, string field, string path, object value)[] FieldValueTable =
-	{
+	[
 		// the summoners ranking list's tabs, in RankingListView's TabController: open rankings first, then the closed ones
 		(typeof(TabSpriteController), "TabType", "TabController/TabList[0]", (int)RENLELIA.Sequence.SummonersRanking.RankingListTabType.Open),
 		(typeof(TabSpriteController), "TabType", "TabController/TabList[1]", (int)RENLELIA.Sequence.SummonersRanking.RankingListTabType.Close),
-	};
+		// the friend list's tabs (Friend.m_tab_list: the list, the applications, the search) are a radio group that
+		// tells Friend.OnClickActivateTab of a change; the list's starts checked
+		.. new[] { 0, 1, 2 }.SelectMany(i => new (Type, string, string, object)[] {
+			(typeof(UICheckbox), "radioButtonRoot", "InMenuObject/m_tab_list[" + i + "]", (Func<Component, object>)(c => c.transform.parent)),
+			(typeof(UICheckbox), "eventReceiver", "InMenuObject/m_tab_list[" + i + "]", (Func<Component, object>)(c => c.transform.parent.gameObject)),
+			(typeof(UICheckbox), "functionName", "InMenuObject/m_tab_list[" + i + "]", "OnClickActivateTab"),
+			(typeof(UICheckbox), "startsChecked", "InMenuObject/m_tab_list[" + i + "]", i == 0) }),
+		// a player ID has nine digits: Friend.checkNumber enables the search only at maxChars
+		(typeof(UIInput), "maxChars", "InMenuObject/SearchInput", 9),
+	];
 
 	// Script field (null: the tween on the script's own object) -> the method of the script that the tween's
 	// OnFinished calls, as the prefab wires it.

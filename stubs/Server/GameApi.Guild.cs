@@ -54,6 +54,9 @@ public partial class GameApi
 		member.name = user.name;
 		member.level = user.level;
 		member.comment = user.comment;
+		member.play_time_1 = user.play_time_1;
+		member.play_time_2 = user.play_time_2;
+		member.play_time_3 = user.play_time_3;
 		member.last_play = 0;
 		member.share_unit = user.unit_info?.FirstOrDefault(u => u.unit_player_data_id == user.main_unit_player_data_id);
 		member.current_emblem_mst_id = user.current_emblem_mst_id;

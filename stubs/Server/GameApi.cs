@@ -110,7 +110,19 @@ public partial class GameApi
 		case "game_data/user":
 			return account.user;
 		case "game_data/friend":
-			return m_data.LoadData<daFriend>("friend.json");
+			return FriendData(account);
+		case "friend/search_by_id":
+			return SearchFriend(account, Req<HttpFriendSearchReq>(req));
+		case "friend/apply":
+			return ApplyFriend(account, Req<HttpFriendReq>(req));
+		case "friend/accept":
+			return AcceptFriend(account, Req<HttpFriendReq>(req));
+		case "friend/reject":
+			return RemoveFriend(account, m_applications.Remove((Req<HttpFriendReq>(req).friend_uid, account.user.uid)));
+		case "friend/cancel":
+			return RemoveFriend(account, m_applications.Remove((account.user.uid, Req<HttpFriendReq>(req).friend_uid)));
+		case "friend/dissolve":
+			return RemoveFriend(account, Friendships().Remove(Pair(account.user.uid, Req<HttpFriendReq>(req).friend_uid)));
 		case "home/info":
 			daHome home = m_data.LoadData<daHome>("home.json");
 			home.present_num = account.user.present_num;

@@ -104,6 +104,11 @@ public class GameData
 		return string.IsNullOrEmpty(uuid) ? null : m_accounts.Find(a => a.uuid == uuid);
 	}
 
+	public Account FindUid(int uid)
+	{
+		return m_accounts.Find(a => a.user.uid == uid);
+	}
+
 	public Account FindMyId(int my_id)
 	{
 		return m_accounts.Find(a => a.user.my_id == my_id);

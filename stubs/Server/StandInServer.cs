@@ -27,6 +27,12 @@ public sealed class StandInServer : IDisposable
 		return m_api.User(my_id);
 	}
 
+	/// <summary>The user's friends and the applications to it, as the server keeps them (for tests).</summary>
+	public daFriend Friends(int my_id)
+	{
+		return m_api.Friends(my_id);
+	}
+
 	/// <summary>Starts the server on a free loopback port (or the one given).</summary>
 	public static StandInServer Start(int port = 0)
 	{

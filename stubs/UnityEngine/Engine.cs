@@ -188,7 +188,8 @@ namespace UnityEngine
 				foreach (FieldInfo f in t.GetFields(Members | BindingFlags.DeclaredOnly))
 				{
 					if (!IsSerialized(f) || s_unsetFields.Contains((t, f.Name))) continue;
-					if (s_fieldValues.TryGetValue((t, f.Name, path), out object given)) { f.SetValue(owner, given); continue; }
+					// (a function gives a value from the owner: an object of the prefab that it refers to)
+					if (s_fieldValues.TryGetValue((t, f.Name, path), out object given)) { f.SetValue(owner, given is Func<Component, object> of ? of(owner) : given); continue; }
 					Type ft = f.FieldType;
 					object value = f.GetValue(owner);
 					// below FillDepth only the strings (the serializer's "", at any depth)

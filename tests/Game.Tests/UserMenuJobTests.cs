@@ -1,19 +1,28 @@
 using Xunit;
 
-/// <summary>The user menu: the footer's UserMenu, its buttons to the friend list, the profile and the options.</summary>
+/// <summary>The user menu: the footer's UserMenu, its buttons to the friend list, the profile, the options, the
+/// items and the help pages.</summary>
 public class UserMenuJobTests
 {
 	static readonly string[] ToHome = PlayerRun.ToHome();
+
+	static readonly string[] ToFriends = ["click FooterController/UserMenu OnClickFooter", "frames 100", "click InMenuObject/FriendList OnClickButton", "frames 200"];
+
+	// the friend list's search tab: a player ID searched, its result's application sent and its message closed
+	static string[] Apply(string id) => ["click InMenuObject/m_tab_list[2]", "frames 60", "type InMenuObject/SearchInput " + id,
+		"click InMenuObject OnClickSearchExecute", "frames 90", "click InMenuObject/m_NodeInfoSearch/FriendListInfo(Clone) OnClick", "frames 30",
+		"click SystemDialog(Clone) OnClickOk", "frames 90", "screen", "click SystemDialog(Clone) OnClickOk", "frames 90"];
+
+	// the user menu's transfer password, for the account's next run on another device
+	static readonly string[] NewPassword = ["click FooterController/UserMenu OnClickFooter", "frames 100", "click InMenuObject/UserPassword OnClickButton",
+		"frames 200", "type InMenuObject/m_password1 again123", "type InMenuObject/m_password2 again123", "click InMenuObject OnClickSetPassword", "frames 90"];
 
 	[Fact]
 	public void UserMenuOpensTheFriendListTheProfileAndTheOptions()
 	{
 		using var server = StandInServer.Start();
 		string output = PlayerRun.Run(server, [.. ToHome,
-			"click FooterController/UserMenu OnClickFooter",
-			"frames 100",
-			"click InMenuObject/FriendList OnClickButton",
-			"frames 200",
+			.. ToFriends,
 			"screen",
 			"click FooterController/UserMenu OnClickFooter",
 			"frames 100",
@@ -28,8 +37,8 @@ public class UserMenuJobTests
 		Assert.Contains("scene: UserMenu (additive)\nscene: FriendList (additive)", output.Replace("\r", ""));
 		// the data set's friend, with the number of friends over the user's limit
 		Assert.Contains("label InMenuObject/m_friendNum: 1/20", output);
-		Assert.Contains("FriendListInfo(Clone)/m_name: フレンドユーザー", output);
-		Assert.Contains("FriendListInfo(Clone)/m_level: 15", output);
+		Assert.Contains("FriendListInfo(Clone)/m_name: チュートリアル中", output);
+		Assert.Contains("FriendListInfo(Clone)/m_level: 2", output);
 		// the profile of the account itself
 		Assert.Contains("scene: Profile (additive)", output);
 		Assert.Contains("ProfileInfo(Clone)/m_name: テストユーザー", output);
@@ -38,5 +47,55 @@ public class UserMenuJobTests
 		Assert.Contains("scene: Option (additive)", output);
 		Assert.Contains("OptionInfo(Clone)/m_sld_bgm/label: ", output);
 		Assert.DoesNotContain("at OptionInfo.", output);
+	}
+
+	[Fact]
+	public void AFriendIsFoundAppliedToAcceptedAndDissolved()
+	{
+		using var server = StandInServer.Start();
+		// the first account: an unknown ID, then the third account's, applied to
+		string first = PlayerRun.Run(server, [.. ToHome, .. ToFriends,
+			"click InMenuObject/m_tab_list[2]", "frames 60", "type InMenuObject/SearchInput 100000009", "click InMenuObject OnClickSearchExecute", "frames 90",
+			"screen", "click SystemDialog(Clone) OnClickOk", "frames 30",
+			.. Apply("100000003"), .. NewPassword]);
+		Assert.Contains("SystemDialog(Clone)/labelMessage: 該当するプレイヤーが見つかりませんでした。", first);
+		Assert.Contains("m_NodeInfoSearch/FriendListInfo(Clone)/m_name: 進化ユーザー", first);
+		Assert.Contains("SystemDialog(Clone)/labelMessage: フレンド申請をしました。", first);
+
+		// the third account sees the application on its second tab and accepts it
+		string third = PlayerRun.Run(server, [.. PlayerRun.ToHome("100000003", "evol500pass"), .. ToFriends,
+			"click InMenuObject/m_tab_list[1]", "frames 90", "screen",
+			"click InMenuObject/m_Grid/FriendListInfo(Clone) OnClickAccept", "frames 30", "click SystemDialog(Clone) OnClickOk", "frames 90",
+			"click SystemDialog(Clone) OnClickOk", "frames 90", "click InMenuObject/m_tab_list[0]", "frames 90", "screen"]);
+		Assert.Contains("m_Grid/FriendListInfo(Clone)/m_name: テストユーザー", third);
+		Assert.Contains("label InMenuObject/m_friendNum: 1/20", third);
+
+		// the first account, on another device, has both friends and dissolves the new one
+		string again = PlayerRun.Run(server, [.. PlayerRun.ToHome("100000001", "again123"), .. ToFriends, "screen",
+			"click InMenuObject/m_Grid/FriendListInfo(Clone)#2 OnClick", "frames 30", "click SystemDialog(Clone) OnClickOk", "frames 90",
+			"click SystemDialog(Clone) OnClickOk", "frames 90", "screen"]);
+		Assert.Contains("label InMenuObject/m_friendNum: 2/20", again);
+		Assert.Contains("m_Grid/FriendListInfo(Clone)/m_name: 進化ユーザー", again);
+		Assert.Contains("label InMenuObject/m_friendNum: 1/20", again.Substring(again.LastIndexOf("scene Menu")));
+		Assert.DoesNotContain("進化ユーザー", again.Substring(again.LastIndexOf("scene Menu")));
+		Assert.Empty(server.Friends(100000003).friend_list);
+	}
+
+	[Fact]
+	public void OwnIdIsRefusedAndApplicationsBothWaysMakeFriends()
+	{
+		using var server = StandInServer.Start();
+		string first = PlayerRun.Run(server, [.. ToHome, .. ToFriends,
+			"click InMenuObject/m_tab_list[2]", "frames 60", "type InMenuObject/SearchInput 100000001", "click InMenuObject OnClickSearchExecute", "frames 90",
+			"screen", "click SystemDialog(Clone) OnClickOk", "frames 30", .. Apply("100000003")]);
+		Assert.Contains("SystemDialog(Clone)/labelMessage: " + Message.GetMessageDesc(eMessageCode.InputMyIDError).message, first);
+		Assert.Single(server.Friends(100000003).friend_applied_list);
+
+		// the third account applies back instead of accepting: both are friends, no application is left
+		string third = PlayerRun.Run(server, [.. PlayerRun.ToHome("100000003", "evol500pass"), .. ToFriends, .. Apply("100000001"), .. ToFriends, "screen"]);
+		Assert.Contains("label InMenuObject/m_friendNum: 1/20", third.Substring(third.LastIndexOf("scene Menu")));
+		Assert.Equal("進化ユーザー", Assert.Single(server.Friends(100000001).friend_list, f => f.uid == 3).name);
+		Assert.Empty(server.Friends(100000001).friend_applied_list);
+		Assert.Empty(server.Friends(100000003).friend_applied_list);
 	}
 }
