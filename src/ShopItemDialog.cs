@@ -227,7 +227,7 @@ public class ShopItemDialog : MonoBehaviour
 
 			MessageExDesc desc = new MessageExDesc();
 			MessageHandle.Handle(eMessageCode.ShopItemBuySuccess,delegate(bool result){
-				RefreshList();
+				Close(eShopItemState.BuyItem);
 			},desc,m_dialog_node);
 		});
 	}

@@ -160,6 +160,8 @@ public partial class GameApi
 			return ShopData();
 		case "game_data/sale":
 			return SaleData();
+		case "user/use_item":
+			return UseItem(account, Req<HttpUseItemReq>(req));
 		case "shop/buy":
 			return ShopBuy(account, Req<HttpShopBuyReq>(req));
 		case "game_data/present":

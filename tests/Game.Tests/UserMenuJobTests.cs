@@ -98,4 +98,24 @@ public class UserMenuJobTests
 		Assert.Empty(server.Friends(100000001).friend_applied_list);
 		Assert.Empty(server.Friends(100000003).friend_applied_list);
 	}
+
+	[Fact]
+	public void AStaminaItemIsUsedAndOneMoreBoughtFromTheItemList()
+	{
+		using var server = StandInServer.Start();
+		string output = PlayerRun.Run(server, [.. ToHome,
+			"click FooterController/UserMenu OnClickFooter", "frames 100", "click InMenuObject/ItemCatalog OnClickButton", "frames 200",
+			"click ItemListInfo(Clone)/m_useButton OnClickUse", "frames 60", "click CommonDialog(Clone) OnClickOk", "frames 90", "screen",
+			"click CommonDialog(Clone) OnClickOk", "frames 60",
+			// the list's shop dialog: one bought, the dialog closes and the list shows the new count
+			"click ItemCatalog(Clone) OnClickBuyItem", "frames 100", "click ShopItemListInfo(Clone) ShopItemCallback", "frames 60",
+			"click CommonDialog(Clone) OnClickOk", "frames 100", "click CommonDialog(Clone) OnClickOk", "frames 100", "screen",
+			"click FooterController/Home OnClickFooter", "frames 200"]);
+		string[] screens = output.Split("scene Menu");
+		// two スタミナの実: one used (a full bar on top of the full stamina), one bought back
+		Assert.Contains("ItemListInfo(Clone)/m_item_num: 1", screens[1]);
+		Assert.Contains("ItemListInfo(Clone)/m_item_num: 2", screens[2]);
+		Assert.Contains("PlayerStatusInfo(Clone)/m_StpText:   40", screens[3]);
+		Assert.Equal(2, server.User(100000001).used_item_info[0].num);
+	}
 }
