@@ -4,7 +4,7 @@ using UnityEngine;
 namespace ApePlugin
 {
 	/// <summary>
-	/// ローカル通知ネイティブプラグイン(端末側). この環境には通知が無いので、登録内容を持っておくだけ.
+	/// ローカル通知ネイティブプラグイン(端末側). この環境には通知が無いので、登録内容を持っておき、ログに出すだけ.
 	/// </summary>
 	public class NotificationInterface : MonoBehaviour
 	{
@@ -14,6 +14,7 @@ namespace ApePlugin
 		public void SetNotification( string data )
 		{
 			m_notification_list.Add( data );
+			Debug.Log( "local notification: " + data );
 		}
 
 		public void RemoveAllLocalNotifications()

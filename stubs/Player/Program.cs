@@ -165,6 +165,16 @@ public static class Program
 		// the summoners ranking list's tabs, in RankingListView's TabController: open rankings first, then the closed ones
 		(typeof(TabSpriteController), "TabType", "TabController/TabList[0]", (int)RENLELIA.Sequence.SummonersRanking.RankingListTabType.Open),
 		(typeof(TabSpriteController), "TabType", "TabController/TabList[1]", (int)RENLELIA.Sequence.SummonersRanking.RankingListTabType.Close),
+		// the length limits of the inputs whose checks read maxChars: a player ID has 9 digits (DataTransition.checkNumber,
+		// Friend.checkNumber, GuildScoutInfo, LobbyPopUpInfo.checkNumber), a lobby pass 3 (InputUtil.SupplyNumberLength(.., 3)),
+		// a guild name up to 10 characters (GuildCreatePopUpInfo.CheckText; the stand-in's own number)
+		(typeof(UIInput), "maxChars", "DataTransition/m_id", 9),
+		(typeof(UIInput), "maxChars", "InMenuObject/SearchInput", 9),
+		(typeof(UIInput), "maxChars", "GuildScoutInfo(Clone)/m_input_uid", 9),
+		(typeof(UIInput), "maxChars", "LobbyPopup(Clone)/m_join_lobby_myid", 9),
+		(typeof(UIInput), "maxChars", "LobbyPopup(Clone)/m_join_lobby_pass", 3),
+		(typeof(UIInput), "maxChars", "LobbyPopup(Clone)/m_make_lobby_pass", 3),
+		(typeof(UIInput), "maxChars", "GuildCreatePopUpInfo(Clone)/m_input_name", 10),
 	};
 
 	// Script field (null: the tween on the script's own object) -> the method of the script that the tween's
@@ -175,6 +185,28 @@ public static class Program
 		(typeof(MessageWindowController), "m_uiTweener", "OnTweenEnd"),
 		// "Expected to be wired as the TweenPosition finish callback" (PictureController.OnTweenPosEnd)
 		(typeof(PictureController), null, "OnTweenPosEnd"),
+	};
+
+	// Script field (a plain class's member after a dot; null: the script's own object) -> the message that the
+	// prefab has its UISlider send to the script when the value changes, or its UIButtonMessage send on a press.
+	static readonly (Type script, string field, string method)[] MessageTable =
+	{
+		// the options' volume and push sliders (OptionInfo.OnReleaseBgm .. OnSlidePushStamina have no caller in the code)
+		(typeof(OptionInfo), "m_sld_bgm.slider", "OnReleaseBgm"),
+		(typeof(OptionInfo), "m_sld_se.slider", "OnReleaseSe"),
+		(typeof(OptionInfo), "m_sld_cv.slider", "OnReleaseCv"),
+		(typeof(OptionInfo), "m_sld_push_info", "OnSlidePushInfo"),
+		(typeof(OptionInfo), "m_sld_push_stamina", "OnSlidePushStamina"),
+		// a hero icon's press starts its hold (UIButtonHoldController.OnPressIcon has no caller in the code)
+		(typeof(UIButtonHoldController), null, "OnPressIcon"),
+	};
+
+	// Script field -> the member of the object in it that the prefab points at another field's object.
+	static readonly (Type script, string field, string member, string source)[] LinkTable =
+	{
+		// the lobby ID popup's inputs show their text on the labels that LobbyPopUpInfo.checkNumber and SearchIdLobbyCallback read
+		(typeof(LobbyPopUpInfo), "m_join_lobby_myid", "label", "m_join_enter_my_id"),
+		(typeof(LobbyPopUpInfo), "m_join_lobby_pass", "label", "m_join_enter_pass"),
 	};
 
 	// Animation clip -> its length in seconds, where the code waits for a scene's animation to end (the clips
@@ -271,7 +303,9 @@ public static class Program
 				if (targets.Length == 0 && BlankChild(words[1]) is GameObject blank) targets = new[] { blank };
 				if (targets.Length == 0) { output.WriteLine("no active object " + words[1]); break; }
 				// of objects of the same name, the one whose own script takes the click
-				Click(targets.FirstOrDefault(go => Handles(go, method)) ?? targets[0], method);
+				GameObject target = targets.FirstOrDefault(go => Handles(go, method)) ?? targets[0];
+				if (Disabled(target, words[1], output)) break;
+				Click(target, method);
 				Frame();
 			}
 			break;
@@ -280,9 +314,42 @@ public static class Program
 				GameObject target = Find(words[1]);
 				UIInput input = target != null ? target.GetComponent<UIInput>() : null;
 				if (input == null) { output.WriteLine("no input " + words[1]); break; }
-				input.text = words.Length > 2 ? words[2] : "";
+				// as a finger types: the input selected, what it holds deleted and the text typed (its length limit
+				// applies, its label shows it), a frame with the input selected, then Enter, which submits and deselects
+				target.SendMessage("OnSelect", true, SendMessageOptions.DontRequireReceiver);
+				target.SendMessage("OnInput", new string('\b', input.text.Length) + (words.Length > 2 ? words[2] : ""), SendMessageOptions.DontRequireReceiver);
+				Frame();
+				target.SendMessage("OnInput", "\n", SendMessageOptions.DontRequireReceiver);
 				Frame();
 			}
+			break;
+		case "press":
+			{
+				GameObject target = Find(words[1]);
+				if (target == null) { output.WriteLine("no active object " + words[1]); break; }
+				if (Disabled(target, words[1], output)) break;
+				// a long press: the finger on the object, held for S seconds of game time, then lifted
+				UICamera.hoveredObject = target;
+				target.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+				for (int i = (int)(float.Parse(words[2], System.Globalization.CultureInfo.InvariantCulture) * 30); i > 0; i--) Frame();
+				target.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+				UICamera.hoveredObject = null;
+				Frame();
+			}
+			break;
+		case "slide":
+			{
+				GameObject target = Find(words[1]);
+				UISlider slider = target != null ? target.GetComponent<UISlider>() : null;
+				if (slider == null) { output.WriteLine("no slider " + words[1]); break; }
+				slider.sliderValue = float.Parse(words[2], System.Globalization.CultureInfo.InvariantCulture);
+				Frame();
+			}
+			break;
+		case "pause":
+		case "resume":
+			Host.Pause(words[0] == "pause");
+			Frame();
 			break;
 		case "screen":
 			output.Write(Screen());
@@ -300,7 +367,7 @@ public static class Program
 	/// passes with each frame, as on a device.</summary>
 	static void Frame()
 	{
-		WireTweens();
+		Wire();
 		Host.Frame();
 		ResourceManager resources = UnityEngine.Object.FindObjectOfType<ResourceManager>();
 		NetworkManager network = UnityEngine.Object.FindObjectOfType<NetworkManager>();
@@ -310,9 +377,9 @@ public static class Program
 
 	static readonly HashSet<MonoBehaviour> s_wired = new HashSet<MonoBehaviour>();
 
-	/// <summary>The tween wiring that the missing prefabs hold: a script with a TweenEventReceiver(UITweener)
-	/// handler is the receiver of the tweens in its own fields, as its prefab sets them.</summary>
-	static void WireTweens()
+	/// <summary>The wiring that the missing prefabs hold: the tables' messages and links, and a script with a
+	/// TweenEventReceiver(UITweener) handler is the receiver of the tweens in its own fields, as its prefab sets them.</summary>
+	static void Wire()
 	{
 		foreach (MonoBehaviour script in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
 		{
@@ -326,6 +393,29 @@ public static class Program
 					wired.eventReceiver = script.gameObject;
 					wired.callWhenFinished = method;
 				}
+			}
+			foreach (var (owner, name, method) in MessageTable)
+			{
+				if (owner != type) continue;
+				object part = script;
+				foreach (string member in (name ?? "").Split('.', StringSplitOptions.RemoveEmptyEntries)) part = part.GetType().GetField(member, All).GetValue(part);
+				if (part is UISlider slider)
+				{
+					slider.eventReceiver = script.gameObject;
+					slider.functionName = method;
+				}
+				else
+				{
+					UIButtonMessage message = script.gameObject.AddComponent<UIButtonMessage>();
+					message.trigger = UIButtonMessage.Trigger.OnPress;
+					message.functionName = method;
+				}
+			}
+			foreach (var (owner, name, member, source) in LinkTable)
+			{
+				if (owner != type) continue;
+				object part = type.GetField(name, All).GetValue(script);
+				part.GetType().GetField(member, All).SetValue(part, type.GetField(source, All).GetValue(script));
 			}
 			// a base class's private handler too (CommonDialog's is SystemDialog's)
 			bool receiver = false;
@@ -360,6 +450,14 @@ public static class Program
 			else t.gameObject.SendMessage(method, target, SendMessageOptions.DontRequireReceiver);
 			return;
 		}
+	}
+
+	/// <summary>A disabled button or collider takes no touch: says so.</summary>
+	static bool Disabled(GameObject target, string path, TextWriter output)
+	{
+		bool disabled = target.GetComponents<UIButton>().Any(b => !b.isEnabled) || target.GetComponents<Collider>().Any(c => !c.enabled);
+		if (disabled) output.WriteLine("disabled " + path);
+		return disabled;
 	}
 
 	static bool Handles(GameObject go, string method)

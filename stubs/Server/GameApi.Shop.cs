@@ -35,7 +35,7 @@ public partial class GameApi
 		{
 			WebAPIResponseBase fail = new HttpShopBuyRes();
 			fail.result = 1;
-			fail.err_msg = Message.GetMessageDesc(eMessageCode.ShopItemBuyConfirm_2).message;
+			fail.err_msg = over ? "購入回数の上限に達しています。" : "この商品は購入できません。";
 			return fail;
 		}
 

@@ -61,6 +61,13 @@ public partial class GameApi
 
 			Dictionary<string, object> req = Decode(value, key);
 			WebAPIResponseBase res = Dispatch(ctx, path, req, account);
+			if (res == null)
+			{
+				// 無いAPIは無いパスと同じ 404 (クライアントは通信エラーとして扱う)
+				Console.Error.WriteLine("stand-in server: unknown endpoint " + path + " " + Json.Serialize(req));
+				ctx.Response.StatusCode = StatusCodes.Status404NotFound;
+				return;
+			}
 
 			if (res.result == -9999)
 			{
@@ -198,8 +205,7 @@ public partial class GameApi
 			return TutorialNameEntry(account, Req<HttpTutorialNameEntryReq>(req));
 		}
 
-		Console.Error.WriteLine("stand-in server: unknown endpoint " + path);
-		return new WebAPIResponseBase();
+		return null;
 	}
 
 	// 新しい端末IDなら新規ユーザーを作る. どちらもトークンを発行し、セッションCOOKIEを渡す.

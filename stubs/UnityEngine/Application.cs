@@ -36,7 +36,8 @@ namespace UnityEngine
 
 		public static RuntimePlatform platform
 		{
-			get { return RuntimePlatform.OSXPlayer; }
+			// the device the code is built for, so that its device paths run into their stand-ins
+			get { return RuntimePlatform.Android; }
 		}
 
 		public static bool isEditor

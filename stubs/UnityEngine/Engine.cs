@@ -379,6 +379,11 @@ namespace UnityEngine
 			{
 				Debug.LogException(e.InnerException);
 			}
+			catch (ArgumentException)
+			{
+				// a value that the method's parameter does not take: reported, and the game goes on
+				Debug.LogError("Failed to call function " + name + " of class " + target.GetType().Name + ": the value does not fit its parameter");
+			}
 			return true;
 		}
 

@@ -87,6 +87,9 @@ namespace UnityEngine
 		public static void RotateAroundPivot(float angle, Vector2 pivotPoint)
 		{
 		}
+
+		// the device's clipboard (an internal property of the engine's, found by reflection)
+		internal static string systemCopyBuffer { get; set; } = "";
 	}
 
 	// Game Center is not here: signing in fails

@@ -81,6 +81,12 @@ namespace UnityEngine
 			Engine.Frame();
 		}
 
+		// the app goes to the background (true) or comes back (false): OnApplicationPause to every script, as the device sends it
+		public static void Pause(bool paused)
+		{
+			foreach (Object mb in Engine.AllComponents(typeof(MonoBehaviour), false)) Engine.Call((MonoBehaviour)mb, "OnApplicationPause", paused);
+		}
+
 		// forget every object, the coroutines, PlayerPrefs, time and input; the scene table too unless kept
 		public static void Reset(bool keepScenes = true)
 		{

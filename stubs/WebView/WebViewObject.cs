@@ -1,5 +1,5 @@
 // Stand-in for unity-webview (WebViewObject): there is no web view here; nothing is shown or loaded and nothing
-// is called back.
+// is called back. Each URL that it is asked to load is printed.
 using System;
 using UnityEngine;
 
@@ -23,6 +23,7 @@ public class WebViewObject : MonoBehaviour
 
 	public void LoadURL( string url )
 	{
+		Debug.Log( "web view: " + url );
 	}
 
 	public void Reload()

@@ -15,9 +15,11 @@ public class BootJobTests
 	public void StartShowsTheTitleWithItsVersion()
 	{
 		using var server = StandInServer.Start();
-		string output = PlayerRun.Run(server, "frames 300", "screen", "quit");
+		string output = PlayerRun.Run(server, "frames 300", "screen", "click Title OnClickServiceTerms", "frames 30", "quit");
 		Assert.Contains("scene: AppInit\nscene: Logo\nscene: Title\n", output.Replace("\r", ""));
 		Assert.Contains("label Title/m_text_version: ver " + GlobalDefine.GetAppVersion(), output);
+		// the terms page of the device the game runs on
+		Assert.Contains("web view: " + server.Url + "/legal_document/apptermsjpand", output);
 	}
 
 	[Fact]
@@ -37,7 +39,10 @@ public class BootJobTests
 			"click LoginBonusDialog2(Clone) OnClickClose",
 			"frames 100",
 			"click Menu/m_Header/PlayerStatusInfo(Clone) OnClickStatus",
-			"frames 60"]);
+			"frames 60",
+			// the app to the background and back: the local notifications are set, then taken away
+			"pause",
+			"resume"]);
 		Assert.Contains("データの引継ぎに成功しました。", output);
 		Assert.Contains("scene: Home (additive)", output);
 		// The day's login bonus on opening Home (the first day of the calendar: 1000 gold); once it
@@ -45,6 +50,8 @@ public class BootJobTests
 		Assert.Contains("LoginBonusDialog2(Clone)/m_lblText: [320f00]ログインボーナス\n[BA2222]1000ギル", output.Replace("\r", ""));
 		Assert.Contains("m_Status/m_RankText: 12", output);
 		Assert.Contains("m_Status/m_NameText: テストユーザー", output);
+		// the account has 2 of its 3 EX tickets: the reminder of their recovery
+		Assert.Matches("local notification: .*\"body\":\"" + Message.GetMessageDesc(eMessageCode.RecoveryExTicket).message, output);
 	}
 
 	[Fact]

@@ -15,8 +15,10 @@ public class GuildJobTests
 			"screen",
 			"click GuildInitialMenuInfo(Clone) OnClickGuildCreate",
 			"frames 100",
+			// the create button takes no touch while the name is empty
+			"click GuildCreatePopUpInfo(Clone)/m_btn_create OnClickSendGuildCreate",
 			"type GuildCreatePopUpInfo(Clone)/m_input_name テストギルド",
-			"click GuildCreatePopUpInfo(Clone) OnClickSendGuildCreate",
+			"click GuildCreatePopUpInfo(Clone)/m_btn_create OnClickSendGuildCreate",
 			"frames 100",
 			"screen",
 			"click SystemDialog(Clone) OnClickOk",
@@ -25,6 +27,7 @@ public class GuildJobTests
 		// no guild yet (guild/get_joined_guild_id answers 0): the initial menu
 		Assert.Contains("scene: GuildTop (additive)", output);
 		Assert.Contains("click InMenuObject/DispRoot/GuildTopDispInfo(Clone)/PanelMain/GuildInitialMenuInfo(Clone) OnClickGuildCreate", output);
+		Assert.Contains("disabled GuildCreatePopUpInfo(Clone)/m_btn_create", output);
 		Assert.Contains("labelMessage: " + Message.GetMessageDesc(eMessageCode.GuildCreateOK).message, output);
 		// the new guild's profile, its creator its master and only member
 		Assert.Contains("GuildProfileInfo(Clone)/m_guild_name: テストギルド", output);

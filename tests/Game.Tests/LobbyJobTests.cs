@@ -16,6 +16,7 @@ public class LobbyJobTests
 			"screen",
 			"click StageDetailPopup(Clone)/StartButtonRoomMake OnClickStart",
 			"frames 100",
+			"type LobbyPopup(Clone)/m_make_lobby_pass 123",
 			"click LobbyPopup(Clone) MakeIdLobbyCallback",
 			"frames 300",
 			"screen",
@@ -27,10 +28,33 @@ public class LobbyJobTests
 		// the room's quest, its ID (the host's) and pass
 		Assert.Contains("label BattleLobby/m_stage_name: 草原の広場", lobby);
 		Assert.Contains("label BattleLobby/m_lobby_id: 100,000,001", lobby);
-		Assert.Contains("label BattleLobby/m_lobby_pass: 000", lobby);
+		Assert.Contains("label BattleLobby/m_lobby_pass: 123", lobby);
 		// the server's lobbyPingRes puts the player in the room's first place
 		Assert.Contains("m_lbPlayerName: 1P: テストユーザー", lobby);
 		// battleStandbyRes: the room's units (battle/quest_unit), then the battle
 		Assert.Contains("scene: Battle\n", lobby);
+	}
+
+	[Fact]
+	public void TheIdSearchSendsTheTypedIdAndPass()
+	{
+		// the player's own server, whose log shows what the search sent
+		string output = PlayerRun.Run(null, [.. PlayerRun.ToHome(),
+			"click FooterController/FieldTop OnClickFooter",
+			"frames 100",
+			"click InMenuObject OnClickJoinIdLobby",
+			"frames 60",
+			"type LobbyPopup(Clone)/m_join_lobby_myid 100000003",
+			"type LobbyPopup(Clone)/m_join_lobby_pass 45",
+			"click LobbyPopup(Clone)/BtnJoinIdLobbyExecute SearchIdLobbyCallback",
+			"type LobbyPopup(Clone)/m_join_lobby_pass 045",
+			"click LobbyPopup(Clone)/BtnJoinIdLobbyExecute SearchIdLobbyCallback",
+			"frames 100",
+			"screen"]);
+		// a pass of two digits leaves the search button off
+		Assert.Contains("disabled LobbyPopup(Clone)/BtnJoinIdLobbyExecute", output);
+		// the server does not serve the search (404): the client's own communication error
+		Assert.Contains("unknown endpoint battle/search_by_lobby_id {\"my_id\":100000003,\"pass\":45,", output);
+		Assert.Contains("SystemDialog(Clone)/labelMessage: 通信エラーが発生しました。", output);
 	}
 }

@@ -26,10 +26,11 @@ public static class PlayerRun
 		"frames 60",
 	];
 
+	/// <summary>Runs the player against the server; without one, against the player's own, whose log is in the output.</summary>
 	public static string Run(StandInServer server, params string[] commands)
 	{
 		string dll = Path.Combine(AppContext.BaseDirectory, "Player.dll");
-		var info = new ProcessStartInfo("dotnet", $"\"{dll}\" --server {server.Url}")
+		var info = new ProcessStartInfo("dotnet", $"\"{dll}\"" + (server != null ? " --server " + server.Url : ""))
 		{
 			RedirectStandardInput = true,
 			RedirectStandardOutput = true,
