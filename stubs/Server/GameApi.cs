@@ -167,6 +167,14 @@ public partial class GameApi
 			return ShopData();
 		case "game_data/sale":
 			return SaleData();
+		case "emblem/get":
+			return UserEmblems(account.user);
+		case "user/set_profile":
+			return SetProfile(account, Req<HttpUserProfileRequest>(req));
+		case "user/set_main_unit":
+			return SetMainUnit(account, Req<HttpUserMainUnitRequest>(req));
+		case "setting/update_push":
+			return UpdatePush(account, Req<HttpUserSettingRequest>(req));
 		case "user/use_item":
 			return UseItem(account, Req<HttpUseItemReq>(req));
 		case "shop/buy":

@@ -126,4 +126,29 @@ public class UserMenuJobTests
 		Assert.Contains("PlayerStatusInfo(Clone)/m_StpText:   40", screens[3]);
 		Assert.Equal(2, server.User(100000001).used_item_info[0].num);
 	}
+
+	[Fact]
+	public void AProfileCommentAndEmblemAreSavedAndShownToAnotherAccount()
+	{
+		using var server = StandInServer.Start();
+		string[] toProfile = ["click FooterController/UserMenu OnClickFooter", "frames 100", "click InMenuObject/Profile OnClickButton", "frames 200"];
+		string first = PlayerRun.Run(server, [.. ToHome, .. toProfile,
+			"type ProfileInfo(Clone)/m_input_comment よろしく！", "click ProfileInfo(Clone)/m_play_time_2 OnClickPlayTime",
+			"click ProfileInfo(Clone) OnClickEmblem", "frames 30", "screen",
+			"click ProfileInfo(Clone)/m_emblem_list/2 OnClick", "frames 5", "click ProfileInfo(Clone) OnClickSave", "frames 30",
+			.. toProfile, "screen", .. ToFriends, .. Apply("100000003")]);
+		// the emblems that the account has: the first one and フレンドの輪
+		Assert.Contains("ProfileInfo(Clone)/m_emblem_list/1/m_emblem_name: 駆け出し召喚士", first);
+		Assert.Contains("ProfileInfo(Clone)/m_emblem_list/2/m_emblem_name: フレンドの輪", first);
+		string again = first.Substring(first.LastIndexOf("scene: Profile"));
+		Assert.Contains("ProfileInfo(Clone)/m_comment: よろしく！", again);
+		Assert.Contains("ProfileInfo(Clone)/m_emblem_root/UserEmblem(Clone)/m_emblem_name: フレンドの輪", again);
+		daUser user = server.User(100000001);
+		Assert.Equal((false, true, false), (user.play_time_1, user.play_time_2, user.play_time_3));
+
+		// the third account sees them on the application's row
+		string third = PlayerRun.Run(server, [.. PlayerRun.ToHome("100000003", "evol500pass"), .. ToFriends, "click InMenuObject/m_tab_list[1]", "frames 90", "screen"]);
+		Assert.Contains("m_Grid/FriendListInfo(Clone)/m_comment: よろしく！", third);
+		Assert.Contains("m_Grid/FriendListInfo(Clone)/m_emblem_root/UserEmblem(Clone)/m_emblem_name: フレンドの輪", third);
+	}
 }
