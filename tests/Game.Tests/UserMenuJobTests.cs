@@ -151,4 +151,19 @@ public class UserMenuJobTests
 		Assert.Contains("m_Grid/FriendListInfo(Clone)/m_comment: よろしく！", third);
 		Assert.Contains("m_Grid/FriendListInfo(Clone)/m_emblem_root/UserEmblem(Clone)/m_emblem_name: フレンドの輪", third);
 	}
+
+	[Fact]
+	public void OptionsKeepTheBgmVolumeAndSendThePushSettingAndHelpShowsItsPage()
+	{
+		using var server = StandInServer.Start();
+		string[] toOptions = ["click FooterController/UserMenu OnClickFooter", "frames 100", "click InMenuObject/Option OnClickButton", "frames 200"];
+		string output = PlayerRun.Run(server, [.. ToHome, .. toOptions,
+			"slide OptionInfo(Clone)/m_sld_bgm/slider 0", "slide OptionInfo(Clone)/m_sld_push_info 0", "frames 10",
+			.. toOptions, "screen",
+			"click FooterController/UserMenu OnClickFooter", "frames 100", "click InMenuObject/Help OnClickButton", "frames 100"]);
+		Assert.Contains("OptionInfo(Clone)/m_sld_bgm/label: 0", output.Substring(output.LastIndexOf("scene: Option")));
+		Assert.False(server.User(100000001).user_setting.is_push_info);
+		Assert.True(server.User(100000001).user_setting.is_push_stamina);
+		Assert.Contains("scene: Help (additive)\nweb view: " + server.Url + "/" + GlobalDefine.WebviewHelpURL, output.Replace("\r", ""));
+	}
 }
