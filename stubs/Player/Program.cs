@@ -84,6 +84,8 @@ public static class Program
 		(typeof(GachaUIMain), "GachaUIViewContainer/GachaUIView_Kizuna", typeof(GachaUIViewKizuna)),
 		(typeof(GachaUIMain), "GachaUIViewContainer/GachaUIView_Orb", typeof(GachaUIViewOrb)),
 		(typeof(GachaUIMain), "GachaUIViewContainer/GachaUIView_Ticket", typeof(GachaUIViewTicket)),
+		// the catalog bonus's two tabs, UnitCatalogBonusController.Awake: GetComponentsInChildren<UICheckbox>, in its Mode's order
+		(typeof(UnitCatalogBonusController), "Tab/Bonus", typeof(UICheckbox)), (typeof(UnitCatalogBonusController), "Tab/Log", typeof(UICheckbox)),
 		// the merge and evolve screens' sliding panels: their movers look them up by name among the scene's
 		// TweenPositions (UnitMergeMover.s_TweenPosNameArr, UnitEvoMover.s_TweenPosNameArr)
 		(typeof(UnitMergeMover), "null_Lv", typeof(TweenPosition)), (typeof(UnitMergeMover), "null_exp", typeof(TweenPosition)),
@@ -178,6 +180,12 @@ public static class Program
 			(typeof(UICheckbox), "eventReceiver", "InMenuObject/m_tab_list[" + i + "]", (Func<Component, object>)(c => c.transform.parent.gameObject)),
 			(typeof(UICheckbox), "functionName", "InMenuObject/m_tab_list[" + i + "]", "OnClickActivateTab"),
 			(typeof(UICheckbox), "startsChecked", "InMenuObject/m_tab_list[" + i + "]", i == 0) }),
+		// the catalog bonus's tabs are a radio group that tells UnitCatalogBonusController.OnClickActivateBonusTab of a change
+		.. new[] { "Tab/Bonus", "Tab/Log" }.SelectMany(path => new (Type, string, string, object)[] {
+			(typeof(UICheckbox), "radioButtonRoot", path, (Func<Component, object>)(c => c.transform.parent)),
+			(typeof(UICheckbox), "eventReceiver", path, (Func<Component, object>)(c => c.transform.parent.parent.gameObject)),
+			(typeof(UICheckbox), "functionName", path, "OnClickActivateBonusTab"),
+			(typeof(UICheckbox), "startsChecked", path, path == "Tab/Bonus") }),
 		// the length limits of the inputs whose checks read maxChars: a player ID has 9 digits (DataTransition.checkNumber,
 		// Friend.checkNumber, GuildScoutInfo, LobbyPopUpInfo.checkNumber), a lobby pass 3 (InputUtil.SupplyNumberLength(.., 3)),
 		// a guild name up to 10 characters (GuildCreatePopUpInfo.CheckText; the stand-in's own number)

@@ -175,6 +175,8 @@ public partial class GameApi
 			return SetMainUnit(account, Req<HttpUserMainUnitRequest>(req));
 		case "setting/update_push":
 			return UpdatePush(account, Req<HttpUserSettingRequest>(req));
+		case "catalog_bonus/receive":
+			return ReceiveCatalogBonus(account, Req<HttpCatalogBonusProcessReq>(req));
 		case "user/use_item":
 			return UseItem(account, Req<HttpUseItemReq>(req));
 		case "shop/buy":

@@ -166,4 +166,25 @@ public class UserMenuJobTests
 		Assert.True(server.User(100000001).user_setting.is_push_stamina);
 		Assert.Contains("scene: Help (additive)\nweb view: " + server.Url + "/" + GlobalDefine.WebviewHelpURL, output.Replace("\r", ""));
 	}
+
+	[Fact]
+	public void TheCatalogBonusIsReceivedOnce()
+	{
+		using var server = StandInServer.Start();
+		string output = PlayerRun.Run(server, [.. ToHome,
+			"click FooterController/UnitMenu OnClickFooter", "frames 100", "click InMenuObject/null_list/UnitCatalog OnClickButton", "frames 200",
+			"click InMenuObject OnClickChangeCatalog", "frames 60", "screen",
+			"click InMenuObject/m_UnitCatalogBonusCtr/m_PresentStripScrollList/m_uiGrid/PresentCtr_000/OKButton OnClickGet", "frames 60",
+			"click CommonDialog(Clone) OnClickOk", "frames 90", "screen", "click InMenuObject/m_UnitCatalogBonusCtr/Tab/Log", "frames 30", "screen"]);
+		string[] screens = output.Split("scene Menu");
+		// the data set's two rewards: three heroes (earned, 10 crystals), ten heroes (not yet)
+		Assert.Contains("m_PresentStripScrollList/m_uiGrid/PresentCtr_000/m_item_name: 3体収集報酬", screens[1]);
+		Assert.Contains("m_PresentStripScrollList/m_uiGrid/PresentCtr_001/m_item_name: 10体収集報酬", screens[1]);
+		Assert.Contains("m_PresentStripScrollList/m_uiGrid/PresentCtr_000/m_item_name: 10体収集報酬", screens[2]);
+		Assert.DoesNotContain("3体収集報酬", screens[2]);
+		Assert.Contains("m_HistoryStripScrollList/m_uiGrid/PresentCtr_000/m_item_name: 3体収集報酬", screens[3]);
+		daUser user = server.User(100000001);
+		Assert.Equal(60, user.crystal);
+		Assert.Empty(user.catalog_bonus_info);
+	}
 }
