@@ -150,6 +150,8 @@ public partial class GameApi
 			return SaleData();
 		case "shop/buy":
 			return ShopBuy(account, Req<HttpShopBuyReq>(req));
+		case "user/use_item":
+			return UseItem(account, Req<HttpUseItemReq>(req));
 		case "game_data/present":
 			return PresentList(account);
 		case "present/process":
