@@ -27,6 +27,11 @@ public class UICheckbox : MonoBehaviour
 	public bool optionCanBeNone = false;
 
 	/// <summary>
+	/// The older form of a radio button, still in prefabs: its parent becomes the radioButtonRoot.
+	/// </summary>
+	[HideInInspector][SerializeField] bool option = false;
+
+	/// <summary>
 	/// Receives functionName with the new state (this object when unset).
 	/// </summary>
 	public GameObject eventReceiver;
@@ -48,6 +53,11 @@ public class UICheckbox : MonoBehaviour
 	void Awake()
 	{
 		if (checkSprite != null) checkSprite.alpha = startsChecked ? 1f : 0f;
+		if (option)
+		{
+			option = false;
+			if (radioButtonRoot == null) radioButtonRoot = transform.parent;
+		}
 	}
 
 	void Start()

@@ -135,6 +135,25 @@ public static class Program
 		(typeof(UnitDetailWindowController), "m_UnitTexture", 2),
 	};
 
+	// Script field on the object at "Parent/Name" -> the size of its array there, where that prefab's size is not the script's usual one.
+	static readonly (Type script, string field, string path, int size)[] PathArrayTable =
+	{
+		// the summoners ranking detail's three tabs (RankingDetailView, PopupTabType)
+		(typeof(TabController), "TabList", "RankingDetailPopup(Clone)/tabController", 3),
+	};
+
+	// the summoners ranking list's two tabs (RankingListView.TabController) and its detail's three (RankingDetailView.tabController; the
+	// hero detail's two tabs are named alike)
+	static readonly string[] RankingTabs = ["TabController/TabList[0]", "TabController/TabList[1]", .. Enumerable.Range(0, 3).Select(i => "tabController/TabList[" + i + "]")];
+
+	// Script -> the object at "Parent/Name" that does not hold it, where the code asks for it to tell which kind of object it is.
+	static readonly (Type script, string path)[] AbsentTable =
+	[
+		// the summoners ranking list's and detail's tabs are UICheckbox tabs (TabController.Reset, SetEnableTab, RankingListView.SetupContent),
+		// not the hero lists' UIApeCheckbox ones that TabSpriteController.Awake also looks for
+		.. RankingTabs.Select(tab => (typeof(UIApeCheckbox), tab)),
+	];
+
 	// Script field -> the names of its array's elements, where the code reads them.
 	static readonly (Type script, string field, string[] names)[] ArrayNamesTable =
 	{
@@ -161,10 +180,16 @@ public static class Program
 
 	// Script field on the object at "Parent/Name" -> the value its prefab gives it, where the code counts on the value.
 	static readonly (Type script, string field, string path, object value)[] FieldValueTable =
-	{
+	[
 		// the summoners ranking list's tabs, in RankingListView's TabController: open rankings first, then the closed ones
 		(typeof(TabSpriteController), "TabType", "TabController/TabList[0]", (int)RENLELIA.Sequence.SummonersRanking.RankingListTabType.Open),
 		(typeof(TabSpriteController), "TabType", "TabController/TabList[1]", (int)RENLELIA.Sequence.SummonersRanking.RankingListTabType.Close),
+		// the ranking detail's tabs, in PopupTabType's order, the users' tab checked first (RankingDetailController.setup opens it)
+		.. Enumerable.Range(0, 3).SelectMany(i => new (Type, string, string, object)[] {
+			(typeof(TabSpriteController), "TabType", "tabController/TabList[" + i + "]", i),
+			(typeof(UICheckbox), "startsChecked", "tabController/TabList[" + i + "]", i == (int)RENLELIA.Sequence.SummonersRanking.PopupTabType.User) }),
+		// the ranking tabs are radio buttons under their tab controller, whose FixedUpdate follows the checked one (the views read its ActiveTab)
+		.. RankingTabs.SelectMany(tab => new (Type, string, string, object)[] { (typeof(UICheckbox), "option", tab, true), (typeof(UICheckbox), "radioButtonRoot", tab, null) }),
 		// the length limits of the inputs whose checks read maxChars: a player ID has 9 digits (DataTransition.checkNumber,
 		// Friend.checkNumber, GuildScoutInfo, LobbyPopUpInfo.checkNumber), a lobby pass 3 (InputUtil.SupplyNumberLength(.., 3)),
 		// a guild name up to 10 characters (GuildCreatePopUpInfo.CheckText; the stand-in's own number)
@@ -175,7 +200,7 @@ public static class Program
 		(typeof(UIInput), "maxChars", "LobbyPopup(Clone)/m_join_lobby_pass", 3),
 		(typeof(UIInput), "maxChars", "LobbyPopup(Clone)/m_make_lobby_pass", 3),
 		(typeof(UIInput), "maxChars", "GuildCreatePopUpInfo(Clone)/m_input_name", 10),
-	};
+	];
 
 	// Script field (null: the tween on the script's own object) -> the method of the script that the tween's
 	// OnFinished calls, as the prefab wires it.
@@ -257,6 +282,8 @@ public static class Program
 		foreach (var (path, script) in PrefabTable) Host.RegisterPrefab(path, script);
 		foreach (var (script, child, part) in PartsTable) Host.RegisterPart(script, child, part);
 		foreach (var (script, field, size) in ArrayTable) Host.RegisterArraySize(script, field, size);
+		foreach (var (script, field, path, size) in PathArrayTable) Host.RegisterArraySize(script, field, size, path);
+		foreach (var (script, path) in AbsentTable) Host.RegisterAbsent(script, path);
 		foreach (var (script, field, names) in ArrayNamesTable) Host.RegisterArrayNames(script, field, names);
 		foreach (var (script, fields) in UnsetFieldsTable) Host.RegisterUnsetFields(script, fields);
 		foreach (var (script, field, path, value) in FieldValueTable) Host.RegisterFieldValue(script, field, path, value);

@@ -117,7 +117,7 @@ namespace UnityEngine
 		// GetComponent on a placeholder: add the asked script, its serialized fields filled with placeholders
 		internal static Component AddPlaceholderComponent(GameObject go, Type type)
 		{
-			if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type.IsInterface || type.ContainsGenericParameters) return null;
+			if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type.IsInterface || type.ContainsGenericParameters || s_absent.Contains((type, PathOf(go)))) return null;
 			s_holdAwake++;
 			Component c;
 			try
@@ -169,6 +169,19 @@ namespace UnityEngine
 			}
 		}
 
+		// "Parent/Name": where the host's tables name an object
+		static string PathOf(GameObject go)
+		{
+			Transform parent = go.transform.m_parent;
+			return (parent != null ? parent.m_gameObject.name + "/" : "") + go.name;
+		}
+
+		// the size of a script's array field that its prefab gives it: the one registered for the object at path, else the script's
+		static int ArraySize(Type t, string field, string path)
+		{
+			return s_arraySizes.TryGetValue((t, field, path), out int n) || s_arraySizes.TryGetValue((t, field, null), out n) ? n : 1;
+		}
+
 		// fill the unset serialized fields that hold a GameObject or a Component with blank children named
 		// after the field, themselves filled, down to FillDepth levels; an unset array or list gets one
 		// element (or its registered size and names), the empty slots of a sized one ("name[i]") are filled, an empty one is left empty
@@ -181,8 +194,7 @@ namespace UnityEngine
 			}
 			// past FillDepth no more parts are made, but strings are still empty as the serializer gives them
 			bool parts = depth <= FillDepth;
-			Transform parent = owner.transform.m_parent;
-			string path = (parent != null ? parent.m_gameObject.name + "/" : "") + owner.gameObject.name;
+			string path = PathOf(owner.gameObject);
 			for (Type t = owner.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
 			{
 				foreach (FieldInfo f in t.GetFields(Members | BindingFlags.DeclaredOnly))
@@ -203,7 +215,7 @@ namespace UnityEngine
 					{
 						if (value == null)
 						{
-							int size = s_arraySizes.TryGetValue((t, f.Name), out int n) ? n : 1;
+							int size = ArraySize(t, f.Name, path);
 							value = ft.IsArray ? Array.CreateInstance(element, size) : Activator.CreateInstance(ft);
 							for (int i = 0; !ft.IsArray && i < size; i++) ((IList)value).Add(null);
 							f.SetValue(owner, value);
@@ -239,7 +251,7 @@ namespace UnityEngine
 					else if (parts && value == null && element != null && Plain(element))
 					{
 						// an array or list of them its elements (one, or the registered size)
-						int size = s_arraySizes.TryGetValue((t, f.Name), out int n) ? n : 1;
+						int size = ArraySize(t, f.Name, path);
 						IList list = ft.IsArray ? Array.CreateInstance(element, size) : (IList)Activator.CreateInstance(ft);
 						for (int i = 0; i < size; i++)
 						{

@@ -31,15 +31,16 @@ namespace UnityEngine
 		}
 
 		// the size of a script's serialized array (or list) field, where the code counts on the size that its prefab gives it
-		public static void RegisterArraySize(Type script, string field, int size)
+		// (on the object at "Parent/Name" only, where a path is given)
+		public static void RegisterArraySize(Type script, string field, int size, string path = null)
 		{
-			Engine.s_arraySizes[(script, field)] = size;
+			Engine.s_arraySizes[(script, field, path)] = size;
 		}
 
 		// the elements' names of a script's serialized array (or list) field, where the code reads them
 		public static void RegisterArrayNames(Type script, string field, params string[] names)
 		{
-			Engine.s_arraySizes[(script, field)] = names.Length;
+			Engine.s_arraySizes[(script, field, null)] = names.Length;
 			Engine.s_arrayNames[(script, field)] = names;
 		}
 
@@ -55,6 +56,13 @@ namespace UnityEngine
 		public static void RegisterUnsetFields(Type script, params string[] fields)
 		{
 			foreach (string field in fields) Engine.s_unsetFields.Add((script, field));
+		}
+
+		// a script that the object at "Parent/Name" does not hold, where the code asks for it to tell which kind of object
+		// it is: a placeholder there makes none up
+		public static void RegisterAbsent(Type script, string path)
+		{
+			Engine.s_absent.Add((script, path));
 		}
 
 		// the value of a script's serialized field on the object at "Parent/Name", where the code counts on the value its prefab gives it
@@ -75,7 +83,7 @@ namespace UnityEngine
 			Engine.s_clipLengths[clip] = seconds;
 		}
 
-		// one frame: time, pending scene loads, Start, Update, Invoke, coroutines, animation, LateUpdate, end-of-frame coroutines, destroys
+		// one frame: time, pending scene loads, Start, FixedUpdate, Update, Invoke, coroutines, animation, LateUpdate, end-of-frame coroutines, destroys
 		public static void Frame()
 		{
 			Engine.Frame();

@@ -64,6 +64,11 @@ namespace UnityEngine
 				mb.m_started = true;
 				Call(mb, "Start", null);
 			}
+			// one fixed step a frame (the fixed step is the frame's); a WaitForFixedUpdate resumes in the coroutine pass after it
+			foreach (MonoBehaviour mb in Running())
+			{
+				if (mb.m_started && Runs(mb)) Call(mb, "FixedUpdate", null);
+			}
 			foreach (MonoBehaviour mb in Running())
 			{
 				if (mb.m_started && Runs(mb)) Call(mb, "Update", null);
@@ -91,10 +96,11 @@ namespace UnityEngine
 		internal static readonly Dictionary<string, Type[]> s_scenes = new Dictionary<string, Type[]>();
 		internal static readonly Dictionary<string, string> s_sceneRootNames = new Dictionary<string, string>();
 		internal static readonly Dictionary<string, Type> s_prefabs = new Dictionary<string, Type>();
-		internal static readonly Dictionary<(Type, string), int> s_arraySizes = new Dictionary<(Type, string), int>();
+		internal static readonly Dictionary<(Type, string, string), int> s_arraySizes = new Dictionary<(Type, string, string), int>();
 		internal static readonly Dictionary<(Type, string), string[]> s_arrayNames = new Dictionary<(Type, string), string[]>();
 		internal static readonly Dictionary<Type, List<(string, Type)>> s_parts = new Dictionary<Type, List<(string, Type)>>();
 		internal static readonly HashSet<(Type, string)> s_unsetFields = new HashSet<(Type, string)>();
+		internal static readonly HashSet<(Type, string)> s_absent = new HashSet<(Type, string)>();
 		internal static readonly Dictionary<(Type, string, string), object> s_fieldValues = new Dictionary<(Type, string, string), object>();
 		internal static readonly Dictionary<string, float> s_clipLengths = new Dictionary<string, float>();
 
