@@ -38,10 +38,7 @@ public partial class GameApi
 		}
 
 		mission.is_reward_received = true;
-		List<PresentInfo> presents = Presents(user);
-		int id = presents.Concat(user.present_history ?? new PresentInfo[0]).Select(p => p.present_data_id).DefaultIfEmpty(0).Max() + 1;
-		presents.Add(new PresentInfo { present_data_id = id, item_info = mission.item_info, comment = mission.mission_name, date = DateTimeOffset.UtcNow.ToUnixTimeSeconds() });
-		user.present_num = presents.Count;
+		AddPresent(user, mission.item_info, mission.mission_name);
 		user.mission_reward_count = missions.Count(m => m.is_complete && !m.is_reward_received);
 		return MissionRes(missions, new MissionResponseSingle[0]);
 	}

@@ -32,6 +32,15 @@ public partial class GameApi
 		return list;
 	}
 
+	// プレゼントボックスに入れる (ID は今までのプレゼントの続き)
+	void AddPresent(daUser user, ItemInfo item, string comment)
+	{
+		List<PresentInfo> presents = Presents(user);
+		int id = presents.Concat(user.present_history ?? new PresentInfo[0]).Select(p => p.present_data_id).DefaultIfEmpty(0).Max() + 1;
+		presents.Add(new PresentInfo { present_data_id = id, item_info = item, comment = comment, date = DateTimeOffset.UtcNow.ToUnixTimeSeconds() });
+		user.present_num = presents.Count;
+	}
+
 	// プレゼント一覧
 	WebAPIResponseBase PresentList(Account account)
 	{

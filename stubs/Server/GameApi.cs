@@ -144,7 +144,11 @@ public partial class GameApi
 		case "guild/guild_data":
 			return GuildData(Req<HttpGuildDataReq>(req));
 		case "summoners_ranking/ranking_info":
-			return RankingInfo(account);
+			return RankingInfo(account, true);
+		case "summoners_ranking/point_reward":
+			return PointReward(account, req, false);
+		case "summoners_ranking/point_reward_all":
+			return PointReward(account, req, true);
 		case "unit_merg/confirm":
 			return ConfirmMerge(account, Req<HttpUnitMergeReq>(req));
 		case "unit_merg/merg":

@@ -28,4 +28,81 @@ public class SummonersRankingJobTests
 			+ "label InMenuObject/PanelPopup/RankingDetailPopup(Clone)/listPanel/RankingUserListItem(Clone)/rankingPointLabel: 820", output.Replace("\r", ""));
 		Assert.Contains("RankingUserListItem(Clone)/userNameLabel: 召喚士ミナ", output);
 	}
+
+	[Fact]
+	public void TheDetailsTabsSwitchAndItsPointRewardsGoToThePresentBoxOnce()
+	{
+		using var server = StandInServer.Start();
+		const string popup = "InMenuObject/PanelPopup/RankingDetailPopup(Clone)";
+		string output = PlayerRun.Run(server, [.. ToHome,
+			"click FooterController/FieldTop OnClickFooter",
+			"frames 200",
+			"click InMenuObject OnClickSummonersRanking",
+			"frames 200",
+			"click RankingListItem(Clone)/button OnClickListItem",
+			"frames 200",
+			// a tab: its checkbox, then (once the tab controller has moved to it) the tab's button message
+			"click " + popup + "/tabController/TabList[1] OnClick",
+			"frames 10",
+			"click " + popup + " OnClickActivateTab",
+			"frames 60",
+			"screen",
+			"click " + popup + "/tabController/TabList[2] OnClick",
+			"frames 10",
+			"click " + popup + " OnClickActivateTab",
+			"frames 60",
+			"screen",
+			// the 100pt reward, then the same row again (received, it is listed last), then the rest
+			"click RankingPointRewardListItem(Clone)",
+			"frames 60",
+			"screen",
+			"click SystemDialog(Clone) OnClickOk",
+			"frames 60",
+			"screen",
+			"click RankingPointRewardListItem(Clone)#3",
+			"frames 60",
+			"screen",
+			"click SystemDialog(Clone) OnClickOk",
+			"frames 30",
+			"click " + popup + " OnClickGetPointRewardAll",
+			"frames 60",
+			"click SystemDialog(Clone) OnClickOk",
+			"frames 60"]).Replace("\r", "");
+		// the ranking rewards' tab, then the point rewards' (250 points reach 100 and 200)
+		Assert.Contains("RankingRewardListItem(Clone)/rewardLabel: [15B008]クリスタル×50", output);
+		Assert.Contains("RankingPointRewardListItem(Clone)/pointLabel: 100pt\n"
+			+ "label " + popup + "/listPanel/RankingPointRewardListItem(Clone)/rewardLabel: [15B008]クリスタル×5", output);
+		Assert.Contains("報酬を受け取りました！", output);
+		Assert.Contains("RankingPointRewardListItem(Clone)/pointLabel: 500pt\n"
+			+ "label " + popup + "/listPanel/RankingPointRewardListItem(Clone)/rewardLabel: [15B008]クリスタル×10\n"
+			+ "label " + popup + "/listPanel/RankingPointRewardListItem(Clone)/pointLabel: 100pt", output);
+		Assert.Contains("SystemDialog(Clone)/labelMessage: この報酬は受け取れません。", output);
+		// the three presents of the data set, the 100pt reward and the 200pt one; none left to take
+		daUser user = server.User(100000001);
+		Assert.Equal((5, 0), (user.present_num, user.summoners_ranking_reward_count));
+	}
+
+	[Fact]
+	public void AnEndedRankingShowsItsResultOnce()
+	{
+		using var server = StandInServer.Start();
+		string[] ranking = ["click FooterController/FieldTop OnClickFooter", "frames 200", "click InMenuObject OnClickSummonersRanking", "frames 200", "screen"];
+		string output = PlayerRun.Run(server, [.. PlayerRun.ToHome("100000003", "evol500pass"), .. ranking,
+			"click RankingResultListPopup(Clone) OnClickOk",
+			"frames 60",
+			"screen",
+			"click RankingSummaryPopup(Clone) OnClickOk",
+			"frames 200",
+			"click RankingListPopup(Clone) OnClickReturn",
+			"frames 100",
+			"click InMenuObject OnClickSummonersRanking",
+			"frames 200",
+			"screen"]).Replace("\r", "");
+		// last week's ranking, which the account took part in: its result, then the account's standings, then the list
+		Assert.Contains("RankingResultListPopup(Clone)/resultLabel: 先週の闘神ランキング  1位  300pt", output);
+		Assert.Contains("RankingSummaryPopup(Clone)/summaryLabel: 週間闘神ランキング  3位  90pt\n先週の闘神ランキング  1位  300pt", output);
+		// the second visit goes straight to the list
+		Assert.Single(System.Text.RegularExpressions.Regex.Matches(output, "resultLabel:"));
+		Assert.Contains("openRankingGrid/RankingListItem(Clone)/rankingNameLabel", output.Substring(output.LastIndexOf("scene Menu")));
+	}
 }

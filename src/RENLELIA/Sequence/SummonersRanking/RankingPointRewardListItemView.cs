@@ -5,6 +5,7 @@ namespace RENLELIA.Sequence.SummonersRanking
 {
     /// <summary>
     /// ポイント報酬の一行: index 番目の到達ポイント (arrival_point の重複なし一覧) と報酬, 受け取り済みか到達済みか.
+    /// 行のボタンでその報酬を受け取る.
     /// </summary>
     public class RankingPointRewardListItemView : MonoBehaviour
     {
@@ -19,6 +20,8 @@ namespace RENLELIA.Sequence.SummonersRanking
 
         [SerializeField]
         GameObject receivableMarkGO = null;
+
+        int point;
 
         public static RankingPointRewardListItemView Create(int masterId, int index, GameObject parent)
         {
@@ -35,7 +38,7 @@ namespace RENLELIA.Sequence.SummonersRanking
         {
             var rewards = DataManager.summonersRanking.FindPointRewardByRankingMasterId(masterId).ToList();
             // RankingDetailView と同じ並び (マスタ順の重複なし) で index を引く
-            int point = rewards.Select(reward => reward.arrival_point).Distinct().ElementAt(index);
+            point = rewards.Select(reward => reward.arrival_point).Distinct().ElementAt(index);
             var ranking = SingletonClass<RankingListModel>.Instance.GetRankingById(masterId);
 
             // 3桁区切り
@@ -46,6 +49,11 @@ namespace RENLELIA.Sequence.SummonersRanking
             bool received = ranking.point_reward_received_info.Contains(point);
             receivedMarkGO.SetActive(received);
             receivableMarkGO.SetActive(!received && point <= ranking.my_ranking_info.point);
+        }
+
+        void OnClick()
+        {
+            SingletonBehaviour<RankingDetailController>.Instance.OnClickGetPointReward(point);
         }
     }
 }
