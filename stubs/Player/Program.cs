@@ -105,6 +105,8 @@ public static class Program
 		(typeof(TabController), "TabList", 2),
 		// one background per name of Opening.m_bg_name_list (Opening.cs:176..260 use indices 0..3)
 		(typeof(Opening), "m_bg_list", 4),
+		// a quest's time ranking's two tabs, global and friends (FieldRankingPopUpInfo.eRankingTabType: tab i is Min + i)
+		(typeof(FieldRankingPopUpInfo), "m_tab_list", 2),
 		// the shop's three top buttons, in Shop.eTopButton's order (crystal, item, hero box)
 		(typeof(Shop), "m_top_buttons", 3),
 		// the battle's three treasure icons (PanelBattleInfo.Awake)
@@ -176,6 +178,9 @@ public static class Program
 		(typeof(UnitController), new[] { "mySlot", "healUnit", "targetUnit", "throwingUnit", "gauge", "gaugeSlot" }),
 		// the unit set on a flag (FlagController.Initialize clears it; PlayerManager sets it)
 		(typeof(FlagController), new[] { "controller" }),
+		// the stage detail's screen: the one that opens it sets its field (FieldStage, FieldTop, Friend, GuildMemberListInfo), and
+		// StageDetailSelectDeck.GetRanking puts the ranking popup on the panel of the last one set
+		(typeof(StageDetailInfo), new[] { "m_field_stage", "m_field_top", "m_friend", "m_guild" }),
 	};
 
 	// Script field on the object at "Parent/Name" -> the value its prefab gives it, where the code counts on the value.
@@ -188,6 +193,9 @@ public static class Program
 		.. Enumerable.Range(0, 3).SelectMany(i => new (Type, string, string, object)[] {
 			(typeof(TabSpriteController), "TabType", "tabController/TabList[" + i + "]", i),
 			(typeof(UICheckbox), "startsChecked", "tabController/TabList[" + i + "]", i == (int)RENLELIA.Sequence.SummonersRanking.PopupTabType.User) }),
+		// the time ranking's tabs: radio buttons under the popup, the global one checked first (FieldRankingPopUpInfo.Create loads it)
+		.. Enumerable.Range(0, 2).SelectMany(i => new (Type, string, string, object)[] { (typeof(UICheckbox), "option", "FieldRankingPopUp(Clone)/m_tab_list[" + i + "]", true),
+			(typeof(UICheckbox), "radioButtonRoot", "FieldRankingPopUp(Clone)/m_tab_list[" + i + "]", null), (typeof(UICheckbox), "startsChecked", "FieldRankingPopUp(Clone)/m_tab_list[" + i + "]", i == 0) }),
 		// the ranking tabs are radio buttons under their tab controller, whose FixedUpdate follows the checked one (the views read its ActiveTab)
 		.. RankingTabs.SelectMany(tab => new (Type, string, string, object)[] { (typeof(UICheckbox), "option", tab, true), (typeof(UICheckbox), "radioButtonRoot", tab, null) }),
 		// the length limits of the inputs whose checks read maxChars: a player ID has 9 digits (DataTransition.checkNumber,

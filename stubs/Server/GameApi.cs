@@ -118,6 +118,10 @@ public partial class GameApi
 			return account.user;
 		case "game_data/friend":
 			return m_data.LoadData<daFriend>("friend.json");
+		case "game_data/ranking":
+			return QuestRanking(account, Req<HttpRankingReq>(req));
+		case "game_data/friend_ranking":
+			return FriendRanking(account, Req<HttpRankingReq>(req));
 		case "home/info":
 			daHome home = m_data.LoadData<daHome>("home.json");
 			home.present_num = account.user.present_num;
