@@ -83,7 +83,7 @@ public class SummonersRankingJobTests
 	}
 
 	[Fact]
-	public void AnEndedRankingShowsItsResultOnce()
+	public void AnEndedRankingShowsItsResultOnceThenTheList()
 	{
 		using var server = StandInServer.Start();
 		string[] ranking = ["click FooterController/FieldTop OnClickFooter", "frames 200", "click InMenuObject OnClickSummonersRanking", "frames 200", "screen"];
@@ -97,12 +97,16 @@ public class SummonersRankingJobTests
 			"frames 100",
 			"click InMenuObject OnClickSummonersRanking",
 			"frames 200",
-			"screen"]).Replace("\r", "");
+			"screen",
+			"click RankingListPopup(Clone) OnClickQuestList",
+			"frames 60"]).Replace("\r", "");
 		// last week's ranking, which the account took part in: its result, then the account's standings, then the list
 		Assert.Contains("RankingResultListPopup(Clone)/resultLabel: 先週の闘神ランキング  1位  300pt", output);
 		Assert.Contains("RankingSummaryPopup(Clone)/summaryLabel: 週間闘神ランキング  3位  90pt\n先週の闘神ランキング  1位  300pt", output);
 		// the second visit goes straight to the list
 		Assert.Single(System.Text.RegularExpressions.Regex.Matches(output, "resultLabel:"));
 		Assert.Contains("openRankingGrid/RankingListItem(Clone)/rankingNameLabel", output.Substring(output.LastIndexOf("scene Menu")));
+		// the list's quest list button opens the ranking's quests in the web view
+		Assert.Contains("web view: " + server.Url + "/summoners_ranking/quest_list", output);
 	}
 }
