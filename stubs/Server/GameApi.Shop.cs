@@ -1,5 +1,6 @@
 // Stand-in game server: the shop. The item shop's products and what each one gives come from Data/shop.json;
-// a purchase spends the user's crystals, gives the product's item and counts it in the user's shop history.
+// a purchase spends the user's crystals, gives the product's item and counts it in the user's shop history; the sale list
+// (after a store purchase, which does not complete here) is the user's crystals and sale purchases.
 using MiniJSON;
 
 public partial class GameApi
@@ -21,6 +22,15 @@ public partial class GameApi
 	WebAPIResponseBase SaleData()
 	{
 		return m_data.LoadData<HttpPurchaseSaleRes>("shop.json");
+	}
+
+	// 課金の後: 今のクリスタル数と個別売り (セール) の購入回数
+	WebAPIResponseBase SaleList(Account account)
+	{
+		HttpPurchaseSaleInfoRes res = new HttpPurchaseSaleInfoRes();
+		res.crystal = account.user.crystal;
+		res.sale_info = account.user.sale_info ?? new PurchaseSaleInfo[0];
+		return res;
 	}
 
 	// クリスタルで商品を買う: buy_num 個分の価格を引き、アイテムを付け、購入回数を数える

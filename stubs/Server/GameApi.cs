@@ -163,6 +163,8 @@ public partial class GameApi
 			return ShopData();
 		case "game_data/sale":
 			return SaleData();
+		case "shop/sale_list":
+			return SaleList(account);
 		case "shop/buy":
 			return ShopBuy(account, Req<HttpShopBuyReq>(req));
 		case "user/use_item":
