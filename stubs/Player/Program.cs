@@ -112,6 +112,8 @@ public static class Program
 		(typeof(TabController), "TabList", 2),
 		// one background per name of Opening.m_bg_name_list (Opening.cs:176..260 use indices 0..3)
 		(typeof(Opening), "m_bg_list", 4),
+		// a quest's time ranking's two tabs, global and friends (FieldRankingPopUpInfo.eRankingTabType: tab i is Min + i)
+		(typeof(FieldRankingPopUpInfo), "m_tab_list", 2),
 		// the shop's three top buttons, in Shop.eTopButton's order (crystal, item, hero box)
 		(typeof(Shop), "m_top_buttons", 3),
 		// the battle's three treasure icons (PanelBattleInfo.Awake)
@@ -142,6 +144,25 @@ public static class Program
 		(typeof(UnitDetailWindowController), "m_UnitTexture", 2),
 	};
 
+	// Script field on the object at "Parent/Name" -> the size of its array there, where that prefab's size is not the script's usual one.
+	static readonly (Type script, string field, string path, int size)[] PathArrayTable =
+	{
+		// the summoners ranking detail's three tabs (RankingDetailView, PopupTabType)
+		(typeof(TabController), "TabList", "RankingDetailPopup(Clone)/tabController", 3),
+	};
+
+	// the summoners ranking list's two tabs (RankingListView.TabController) and its detail's three (RankingDetailView.tabController; the
+	// hero detail's two tabs are named alike)
+	static readonly string[] RankingTabs = ["TabController/TabList[0]", "TabController/TabList[1]", .. Enumerable.Range(0, 3).Select(i => "tabController/TabList[" + i + "]")];
+
+	// Script -> the object at "Parent/Name" that does not hold it, where the code asks for it to tell which kind of object it is.
+	static readonly (Type script, string path)[] AbsentTable =
+	[
+		// the summoners ranking list's and detail's tabs are UICheckbox tabs (TabController.Reset, SetEnableTab, RankingListView.SetupContent),
+		// not the hero lists' UIApeCheckbox ones that TabSpriteController.Awake also looks for
+		.. RankingTabs.Select(tab => (typeof(UIApeCheckbox), tab)),
+	];
+
 	// Script field -> the names of its array's elements, where the code reads them.
 	static readonly (Type script, string field, string[] names)[] ArrayNamesTable =
 	{
@@ -165,6 +186,9 @@ public static class Program
 		(typeof(UnitController), new[] { "mySlot", "healUnit", "targetUnit", "throwingUnit", "gauge", "gaugeSlot" }),
 		// the unit set on a flag (FlagController.Initialize clears it; PlayerManager sets it)
 		(typeof(FlagController), new[] { "controller" }),
+		// the stage detail's screen: the one that opens it sets its field (FieldStage, FieldTop, Friend, GuildMemberListInfo), and
+		// StageDetailSelectDeck.GetRanking puts the ranking popup on the panel of the last one set
+		(typeof(StageDetailInfo), new[] { "m_field_stage", "m_field_top", "m_friend", "m_guild" }),
 	};
 
 	// Script field on the object at "Parent/Name" -> the value its prefab gives it, where the code counts on the value.
@@ -186,6 +210,15 @@ public static class Program
 			(typeof(UICheckbox), "eventReceiver", path, (Func<Component, object>)(c => c.transform.parent.parent.gameObject)),
 			(typeof(UICheckbox), "functionName", path, "OnClickActivateBonusTab"),
 			(typeof(UICheckbox), "startsChecked", path, path == "Tab/Bonus") }),
+		// the ranking detail's tabs, in PopupTabType's order, the users' tab checked first (RankingDetailController.setup opens it)
+		.. Enumerable.Range(0, 3).SelectMany(i => new (Type, string, string, object)[] {
+			(typeof(TabSpriteController), "TabType", "tabController/TabList[" + i + "]", i),
+			(typeof(UICheckbox), "startsChecked", "tabController/TabList[" + i + "]", i == (int)RENLELIA.Sequence.SummonersRanking.PopupTabType.User) }),
+		// the time ranking's tabs: radio buttons under the popup, the global one checked first (FieldRankingPopUpInfo.Create loads it)
+		.. Enumerable.Range(0, 2).SelectMany(i => new (Type, string, string, object)[] { (typeof(UICheckbox), "option", "FieldRankingPopUp(Clone)/m_tab_list[" + i + "]", true),
+			(typeof(UICheckbox), "radioButtonRoot", "FieldRankingPopUp(Clone)/m_tab_list[" + i + "]", null), (typeof(UICheckbox), "startsChecked", "FieldRankingPopUp(Clone)/m_tab_list[" + i + "]", i == 0) }),
+		// the ranking tabs are radio buttons under their tab controller, whose FixedUpdate follows the checked one (the views read its ActiveTab)
+		.. RankingTabs.SelectMany(tab => new (Type, string, string, object)[] { (typeof(UICheckbox), "option", tab, true), (typeof(UICheckbox), "radioButtonRoot", tab, null) }),
 		// the length limits of the inputs whose checks read maxChars: a player ID has 9 digits (DataTransition.checkNumber,
 		// Friend.checkNumber, GuildScoutInfo, LobbyPopUpInfo.checkNumber), a lobby pass 3 (InputUtil.SupplyNumberLength(.., 3)),
 		// a guild name up to 10 characters (GuildCreatePopUpInfo.CheckText; the stand-in's own number)
@@ -278,6 +311,8 @@ public static class Program
 		foreach (var (path, script) in PrefabTable) Host.RegisterPrefab(path, script);
 		foreach (var (script, child, part) in PartsTable) Host.RegisterPart(script, child, part);
 		foreach (var (script, field, size) in ArrayTable) Host.RegisterArraySize(script, field, size);
+		foreach (var (script, field, path, size) in PathArrayTable) Host.RegisterArraySize(script, field, size, path);
+		foreach (var (script, path) in AbsentTable) Host.RegisterAbsent(script, path);
 		foreach (var (script, field, names) in ArrayNamesTable) Host.RegisterArrayNames(script, field, names);
 		foreach (var (script, fields) in UnsetFieldsTable) Host.RegisterUnsetFields(script, fields);
 		foreach (var (script, field, path, value) in FieldValueTable) Host.RegisterFieldValue(script, field, path, value);

@@ -1,27 +1,37 @@
-// Stand-in game server: using an item (user/use_item), from the item list or the stamina shortage dialog. The
-// item's effect comes from the item master (Data/item.json): a stamina item adds a full bar of stamina, an
-// item with an effect time starts its effect; one item of the user's count is used up.
+// Stand-in game server: using an item (user/use_item), from the item list, or crystals or a stamina item from the
+// stamina recovery dialog. The item's effect comes from the item master (Data/item.json): a stamina item adds a
+// full bar of stamina, crystals fill it, an item with an effect time starts its effect; the user's count of the
+// item (or of crystals) falls by what was used.
 public partial class GameApi
 {
 	WebAPIResponseBase UseItem(Account account, HttpUseItemReq req)
 	{
 		daUser user = account.user;
+		bool crystal = req.item_info.type == (int)eItemType.Crystal;
 		daItem.UsedItemMstInfo mst = Array.Find(((daItem)m_data.GetMaster("item")).item_info, i => i.item_mst_id == req.item_info.value);
 		ItemInfo have = user.used_item_info?.FirstOrDefault(i => i.type == req.item_info.type && i.value == req.item_info.value);
-		eItemEffectType effect = mst == null ? eItemEffectType.None : (eItemEffectType)mst.effect_type;
-		if (have == null || req.item_info.num <= 0 || have.num < req.item_info.num || (effect != eItemEffectType.STAMINA && !daItem.IsShowEffectTimeItemType(effect)))
+		eItemEffectType effect = crystal ? eItemEffectType.STAMINA : mst == null ? eItemEffectType.None : (eItemEffectType)mst.effect_type;
+		int count = crystal ? user.crystal : have == null ? 0 : have.num;
+		if (req.item_info.num <= 0 || count < req.item_info.num || (effect != eItemEffectType.STAMINA && !daItem.IsShowEffectTimeItemType(effect)))
 		{
 			HttpUseItemRes fail = new HttpUseItemRes();
 			fail.result = 1;
-			fail.err_msg = "このアイテムは使用できません。";
+			fail.err_msg = crystal ? Message.GetMessageDesc(eMessageCode.LackOfCrystalError).message : "このアイテムは使用できません。";
 			return fail;
 		}
 
 		long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-		have.num -= req.item_info.num;
+		if (crystal)
+		{
+			user.crystal -= req.item_info.num;
+		}
+		else
+		{
+			have.num -= req.item_info.num;
+		}
 		if (effect == eItemEffectType.STAMINA)
 		{
-			user.stamina = user.GetStaminaInfo().m_stamina + user.stamina_max * req.item_info.num;
+			user.stamina = crystal ? user.stamina_max : user.GetStaminaInfo().m_stamina + user.stamina_max * req.item_info.num;
 			user.stamina_updated = now;
 		}
 		else
@@ -33,7 +43,7 @@ public partial class GameApi
 		}
 
 		HttpUseItemRes res = new HttpUseItemRes();
-		res.used_item_info = user.used_item_info;
+		res.used_item_info = user.used_item_info ?? new ItemInfo[0];
 		res.used_item_effect_info = user.used_item_effect_info ?? new ItemEffectInfo[0];
 		res.crystal = user.crystal;
 		res.stamina = user.stamina;

@@ -130,6 +130,10 @@ public partial class GameApi
 			return RemoveFriend(account, m_applications.Remove((account.user.uid, Req<HttpFriendReq>(req).friend_uid)));
 		case "friend/dissolve":
 			return RemoveFriend(account, Friendships().Remove(Pair(account.user.uid, Req<HttpFriendReq>(req).friend_uid)));
+		case "game_data/ranking":
+			return QuestRanking(account, Req<HttpRankingReq>(req));
+		case "game_data/friend_ranking":
+			return FriendRanking(account, Req<HttpRankingReq>(req));
 		case "home/info":
 			daHome home = m_data.LoadData<daHome>("home.json");
 			home.present_num = account.user.present_num;
@@ -156,7 +160,11 @@ public partial class GameApi
 		case "guild/guild_data":
 			return GuildData(Req<HttpGuildDataReq>(req));
 		case "summoners_ranking/ranking_info":
-			return RankingInfo(account);
+			return RankingInfo(account, true);
+		case "summoners_ranking/point_reward":
+			return PointReward(account, req, false);
+		case "summoners_ranking/point_reward_all":
+			return PointReward(account, req, true);
 		case "unit_merg/confirm":
 			return ConfirmMerge(account, Req<HttpUnitMergeReq>(req));
 		case "unit_merg/merg":
@@ -179,6 +187,8 @@ public partial class GameApi
 			return ReceiveCatalogBonus(account, Req<HttpCatalogBonusProcessReq>(req));
 		case "user/use_item":
 			return UseItem(account, Req<HttpUseItemReq>(req));
+		case "shop/sale_list":
+			return SaleList(account);
 		case "shop/buy":
 			return ShopBuy(account, Req<HttpShopBuyReq>(req));
 		case "game_data/present":
