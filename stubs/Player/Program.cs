@@ -161,11 +161,15 @@ public static class Program
 
 	// Script field on the object at "Parent/Name" -> the value its prefab gives it, where the code counts on the value.
 	static readonly (Type script, string field, string path, object value)[] FieldValueTable =
-	{
+	[
 		// the summoners ranking list's tabs, in RankingListView's TabController: open rankings first, then the closed ones
 		(typeof(TabSpriteController), "TabType", "TabController/TabList[0]", (int)RENLELIA.Sequence.SummonersRanking.RankingListTabType.Open),
 		(typeof(TabSpriteController), "TabType", "TabController/TabList[1]", (int)RENLELIA.Sequence.SummonersRanking.RankingListTabType.Close),
-	};
+		// the job tabs (UnitJobSelect.s_NameArr) are one radio group: their prefab leaves radioButtonRoot to the
+		// `option` of UIApeCheckbox.Awake, which makes it the tabs' parent (UIApeCheckbox.Set unchecks the others)
+		.. new[] { "All", "Knight", "Fighter", "Magican", "Archer", "Healer" }.SelectMany(tab => new (Type, string, string, object)[]
+			{ (typeof(UIApeCheckbox), "option", "m_unitJobSelect/" + tab, true), (typeof(UIApeCheckbox), "radioButtonRoot", "m_unitJobSelect/" + tab, null) }),
+	];
 
 	// Script field (null: the tween on the script's own object) -> the method of the script that the tween's
 	// OnFinished calls, as the prefab wires it.
