@@ -81,6 +81,8 @@ public static class Program
 		(typeof(GachaUIMain), "GachaUIViewContainer/GachaUIView_Kizuna", typeof(GachaUIViewKizuna)),
 		(typeof(GachaUIMain), "GachaUIViewContainer/GachaUIView_Orb", typeof(GachaUIViewOrb)),
 		(typeof(GachaUIMain), "GachaUIViewContainer/GachaUIView_Ticket", typeof(GachaUIViewTicket)),
+		// where the deck screen puts its deck selection: UnitDeckSceneController.State_ChangeDeck_Enter finds it by GameObject.Find("null_SelectDeck")
+		(typeof(UnitDeckSceneController), "null_SelectDeck", typeof(Transform)),
 		// the merge and evolve screens' sliding panels: their movers look them up by name among the scene's
 		// TweenPositions (UnitMergeMover.s_TweenPosNameArr, UnitEvoMover.s_TweenPosNameArr)
 		(typeof(UnitMergeMover), "null_Lv", typeof(TweenPosition)), (typeof(UnitMergeMover), "null_exp", typeof(TweenPosition)),
