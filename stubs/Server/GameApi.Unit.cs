@@ -1,5 +1,5 @@
-// Stand-in game server: the heroes' menu (deck/update, unit/sell, unit_merg/confirm and merg), on the user's own
-// unit_info and deck_info.
+// Stand-in game server: the heroes' menu (deck/update, unit/sell, unit/exchange, unit/protect,
+// unit/increase_unit_max_num, user/set_main_unit, unit_merg/confirm and merg), on the user's own unit_info and deck_info.
 using MiniJSON;
 
 public partial class GameApi
@@ -16,16 +16,25 @@ public partial class GameApi
 		return res;
 	}
 
-	// 売却: 売ったユニットは無くなり、その売値 (UnitDataInfo.price) の合計がギルに加わる
+	// 売却も交換も断る時の result (クライアントは err_msg をダイアログに出して選択に戻る)
+	const int UnitRefused = 1;
+
+	// 売却: 売ったユニットは無くなり、その売値 (UnitDataInfo.price) の合計がギルに加わる. 保護 (ロック) したユニットは売れない
 	WebAPIResponseBase SellUnits(Account account, HttpSellReq req)
 	{
 		long[] ids = req.sell_info?.sell_unit_player_data_ids ?? new long[0];
 		UnitDataInfo[] sold = account.user.unit_info.Where(u => ids.Contains(u.unit_player_data_id)).ToArray();
+		HttpSellRes res = new HttpSellRes();
+		if (sold.Any(u => u.protect != 0))
+		{
+			res.result = UnitRefused;
+			res.err_msg = "ロックしたヒーローは売却できません。";
+			return res;
+		}
 		int price = sold.Sum(u => u.price);
 		account.user.unit_info = account.user.unit_info.Except(sold).ToArray();
 		account.user.virtual_money += price;
 
-		HttpSellRes res = new HttpSellRes();
 		res.unit_info = account.user.unit_info;
 		res.virtual_money = account.user.virtual_money;
 		res.sell_price = price;
@@ -33,8 +42,86 @@ public partial class GameApi
 		return res;
 	}
 
+	// 交換: 交換できるユニット (memory_stone_by_exchange が正) は無くなり、その数のメモリーストーン (アイテム MemoryStoneItem) が付く
+	const int MemoryStoneItem = 4;
+
+	WebAPIResponseBase ExchangeUnits(Account account, HttpSellReq req)
+	{
+		daUser user = account.user;
+		long[] ids = req.exchange_info?.exchange_unit_player_data_ids ?? new long[0];
+		UnitDataInfo[] given = user.unit_info.Where(u => ids.Contains(u.unit_player_data_id)).ToArray();
+		HttpSellRes res = new HttpSellRes();
+		if (given.Length == 0 || given.Any(u => u.protect != 0 || u.memory_stone_by_exchange <= 0))
+		{
+			res.result = UnitRefused;
+			res.err_msg = "交換できないヒーローがいます。";
+			return res;
+		}
+		user.unit_info = user.unit_info.Except(given).ToArray();
+		Give(user, new ItemInfo { type = (int)eItemType.UsedItem, value = MemoryStoneItem, num = given.Sum(u => u.memory_stone_by_exchange) });
+
+		res.unit_info = user.unit_info;
+		res.virtual_money = user.virtual_money;
+		res.sell_price = 0;
+		res.used_item_info = user.used_item_info;
+		return res;
+	}
+
+	// ロック: ユニットの保護状態 (0 か 1) を持つ
+	WebAPIResponseBase ProtectUnit(Account account, HttpSetUnitLockReq req)
+	{
+		UnitDataInfo unit = account.user.unit_info.FirstOrDefault(u => u.unit_player_data_id == req.unit_player_data_id);
+		HttpSetUnitLockRes res = new HttpSetUnitLockRes();
+		if (unit == null || (req.protect != 0 && req.protect != 1))
+		{
+			res.result = UnitRefused;
+			res.err_msg = "ロックできません。";
+			return res;
+		}
+		unit.protect = req.protect;
+		res.protect = unit.protect;
+		return res;
+	}
+
+	// ヒーローボックス拡張: クリスタル BoxExtensionCrystal 個で所持上限が BaseSystemManager.SMVarHeroBoxExtend.increase_hero_num 増える (conf の上限まで)
+	const int BoxExtensionCrystal = 1;
+
+	WebAPIResponseBase IncreaseUnitMax(Account account)
+	{
+		daUser user = account.user;
+		int limit = ((daConfig)m_data.GetMaster("conf")).unit_conf.unit_max_limit_num;
+		HttpIncreaseUnitMaxNumRes res = new HttpIncreaseUnitMaxNumRes();
+		if (user.crystal < BoxExtensionCrystal || user.max_unit_num >= limit)
+		{
+			res.result = UnitRefused;
+			res.err_msg = "ヒーローボックスを拡張できません。";
+			return res;
+		}
+		user.crystal -= BoxExtensionCrystal;
+		user.max_unit_num = Math.Min(user.max_unit_num + BaseSystemManager.SMVarHeroBoxExtend.increase_hero_num, limit);
+		res.crystal = user.crystal;
+		res.max_unit_num = user.max_unit_num;
+		return res;
+	}
+
+	// メインユニット: 自分のユニットか -1 (解除)
+	WebAPIResponseBase SetMainUnit(Account account, HttpSetMainUnitReq req)
+	{
+		HttpSetMainUnitRes res = new HttpSetMainUnitRes();
+		if (req.unit_player_data_id != -1 && !account.user.unit_info.Any(u => u.unit_player_data_id == req.unit_player_data_id))
+		{
+			res.result = UnitRefused;
+			res.err_msg = "メインヒーローに設定できません。";
+			return res;
+		}
+		account.user.main_unit_player_data_id = req.unit_player_data_id;
+		res.main_unit_player_data_id = account.user.main_unit_player_data_id;
+		return res;
+	}
+
 	// 合成 (スタンドインの規則): 素材1体につき経験値 50×素材のレベル, 費用 10×ベースのレベル.
 	// 経験値が levelup_exp に届くごとにレベルが1上がり, HP と攻撃力がマスタの値の1割ずつ上がる (レアリティの上限まで).
+	// ベースと同じ固有スキル (activeskill_set_id, 0 は無し) の素材1体ごとに幸福度が1上がる (レアリティの上限まで、UnitSceneUtil.IsHappinessLimit).
 	// 結果はいつも通常の成功 (merg_result_id 0)
 	const int MergeExpPerLevel = 50;
 	const int MergeCostPerLevel = 10;
@@ -48,7 +135,7 @@ public partial class GameApi
 		res.up_level = info.up_level;
 		res.up_hp = info.up_hp;
 		res.up_attack = info.up_attack;
-		res.up_happiness = 0;
+		res.up_happiness = res.merg_unit.happiness - account.user.unit_info.First(u => u.unit_player_data_id == req.merg_info.base_unit_player_data_id).happiness;
 		res.virtual_money = account.user.virtual_money;
 		return res;
 	}
@@ -93,6 +180,9 @@ public partial class GameApi
 			unit.hp += base_mst.unit_info.hp / 10;
 			unit.attack += base_mst.unit_info.attack / 10;
 		}
+		int set_id = base_mst.unit_info.activeskill_set_id;
+		int same = set_id <= 0 ? 0 : materials.Count(u => mst.player_info.First(p => p.unit_player_mst_id == u.unit_player_mst_id).unit_info.activeskill_set_id == set_id);
+		unit.happiness = Math.Min(base_unit.happiness + same, Math.Max(base_unit.happiness, base_mst.GetMaxHappiness()));
 		info.up_level = unit.level - base_unit.level;
 		info.up_hp = unit.hp - base_unit.hp;
 		info.up_attack = unit.attack - base_unit.attack;

@@ -126,6 +126,14 @@ public partial class GameApi
 			return UpdateDeck(account, Req<HttpUpdateDeckReq>(req));
 		case "unit/sell":
 			return SellUnits(account, Req<HttpSellReq>(req));
+		case "unit/exchange":
+			return ExchangeUnits(account, Req<HttpSellReq>(req));
+		case "unit/protect":
+			return ProtectUnit(account, Req<HttpSetUnitLockReq>(req));
+		case "unit/increase_unit_max_num":
+			return IncreaseUnitMax(account);
+		case "user/set_main_unit":
+			return SetMainUnit(account, Req<HttpSetMainUnitReq>(req));
 		case "gacha/gacha_info":
 			return GachaTop();
 		case "gacha/process":
