@@ -61,6 +61,7 @@ public static class Program
 		// a gacha tab's entries: GachaUIView.AttachGachaUIContent asks for the abstract GachaUIContent
 		("2D/Prefab/Gacha/GachaUIContentRare", typeof(GachaUIContentRare)),
 		("2D/Prefab/Gacha/GachaUIContentKizuna", typeof(GachaUIContentKizuna)),
+		("2D/Prefab/Gacha/GachaUIContentTicket", typeof(GachaUIContentTicket)),
 		("2D/Prefab/Gacha/GachaUIContentOrb", typeof(GachaUIContentOrb)),	// the tutorial gacha's third offer (GachaTutorial.GetTutorialGachaInfo)
 		// Option.Start adds the panel and leaves the work to its OptionInfo.Start
 		("2D/Prefab/UserMenu/OptionInfo", typeof(OptionInfo)),
@@ -81,6 +82,9 @@ public static class Program
 		(typeof(GachaUIMain), "GachaUIViewContainer/GachaUIView_Kizuna", typeof(GachaUIViewKizuna)),
 		(typeof(GachaUIMain), "GachaUIViewContainer/GachaUIView_Orb", typeof(GachaUIViewOrb)),
 		(typeof(GachaUIMain), "GachaUIViewContainer/GachaUIView_Ticket", typeof(GachaUIViewTicket)),
+		// the tab selector: its buttons, named SelectButton_ and the tab (GachaUIViewSelector.GetGachaName), tell GachaUIMain
+		// (its gachaUIMain, the script above it) which tab to show
+		(typeof(GachaUIMain), "GachaUIViewSelector", typeof(GachaUIViewSelector)),
 		// where the deck screen puts its deck selection: UnitDeckSceneController.State_ChangeDeck_Enter finds it by GameObject.Find("null_SelectDeck")
 		(typeof(UnitDeckSceneController), "null_SelectDeck", typeof(Transform)),
 		// the merge and evolve screens' sliding panels: their movers look them up by name among the scene's
@@ -193,6 +197,15 @@ public static class Program
 		("Tutorial_Op3", 10f),
 	};
 
+	// Animator trigger -> the animation events of the clip it starts (seconds, method, argument), where the code
+	// waits for them (the clips are not here; the times are the stand-in's own).
+	static readonly (string trigger, (float, string, string)[] events)[] AnimatorEventTable =
+	{
+		// the magical gauge: MagicalMeter.StartGaugeAnime sets "GaugeAni" and waits in OnAniComplete for the
+		// clip's start ("firstSE"), its gauge part ("gaugeAni": the bar fills) and its end ("end": the draw goes on)
+		("GaugeAni", new[] { (0f, "OnAniComplete", "firstSE"), (0.5f, "OnAniComplete", "gaugeAni"), (3f, "OnAniComplete", "end") }),
+	};
+
 	public static int Main(string[] args)
 	{
 		string server = null;
@@ -235,6 +248,7 @@ public static class Program
 		foreach (var (script, fields) in UnsetFieldsTable) Host.RegisterUnsetFields(script, fields);
 		foreach (var (script, field, path, value) in FieldValueTable) Host.RegisterFieldValue(script, field, path, value);
 		foreach (var (clip, seconds) in ClipTable) Host.RegisterClipLength(clip, seconds);
+		foreach (var (trigger, events) in AnimatorEventTable) Host.RegisterAnimatorEvents(trigger, events);
 		Application.LoadLevel(SceneDefine.SceneAppInit);
 	}
 

@@ -1,5 +1,6 @@
 // Stand-in game server: the gacha (gacha/gacha_info, gacha/process) from Data/gacha.json. A draw spends its
-// price (crystals or gacha points) and adds the drawn heroes to the user's units as new units.
+// price (crystals, gacha points or an item such as a ticket) and adds the drawn heroes to the user's units as new
+// units; a draw of a gacha with magical points fills the user's magical gauge (up to its max, when it is full).
 
 // Data/gacha.json: 1つのガチャと、その排出ユニット (unit.json の player_info, 等確率)
 public class GachaMst
@@ -39,8 +40,10 @@ public partial class GameApi
 		GachaMst gacha = list.gacha_list.FirstOrDefault(g => g.gacha_info.gacha_mst_id == req.gacha_mst_id);
 		daUser user = account.user;
 		int price = gacha == null ? 0 : gacha.gacha_info.purchase_item.num * req.num;
-		bool point = gacha != null && gacha.gacha_info.purchase_item.type == (int)eItemType.GachaPoint;
-		if (gacha == null || req.num < 1 || req.num > gacha.gacha_info.successive_gacha_max || (point ? user.gacha_point : user.crystal) < price)
+		eItemType type = gacha == null ? eItemType.Crystal : (eItemType)gacha.gacha_info.purchase_item.type;
+		ItemInfo item = type == eItemType.UsedItem ? user.used_item_info?.FirstOrDefault(i => i.type == (int)type && i.value == gacha.gacha_info.purchase_item.value) : null;
+		int have = type == eItemType.GachaPoint ? user.gacha_point : type == eItemType.UsedItem ? item?.num ?? 0 : user.crystal;
+		if (gacha == null || req.num < 1 || req.num > gacha.gacha_info.successive_gacha_max || have < price)
 		{
 			WebAPIResponseBase fail = new HttpGachaProcessRes();
 			fail.result = GachaShortage;
@@ -48,14 +51,21 @@ public partial class GameApi
 			return fail;
 		}
 
-		if (point)
+		if (type == eItemType.GachaPoint)
 		{
 			user.gacha_point -= price;
+		}
+		else if (type == eItemType.UsedItem)
+		{
+			item.num -= price;
 		}
 		else
 		{
 			user.crystal -= price;
 		}
+		GachaUserInfo gauge = user.gacha_info;
+		gauge.magical_gauge = Math.Min(gauge.magical_gauge + price * gacha.gacha_info.magical_point, gauge.magical_gauge_max);
+		gauge.magical_defined_flag = gauge.magical_gauge >= gauge.magical_gauge_max;
 
 		daUnit unit_mst = (daUnit)m_data.GetMaster("unit");
 		ResultOrbInfo[] result = new ResultOrbInfo[req.num];

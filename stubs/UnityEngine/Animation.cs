@@ -242,9 +242,31 @@ namespace UnityEngine
 
 		public float speed { get; set; } = 1f;
 
+		// the events that the clip a trigger starts sends (Host.RegisterAnimatorEvents), still to come, and the clip's time
+		Queue<(float time, string method, string arg)> m_events;
+		float m_time;
+
 		public void SetTrigger(string name)
 		{
 			m_triggers.Add(name);
+			if (Engine.s_animatorEvents.TryGetValue(name, out var events))
+			{
+				m_events = new Queue<(float, string, string)>(events);
+				m_time = 0f;
+			}
+		}
+
+		// each frame: the events whose time has come go to the scripts on the object and above it (the script whose
+		// field holds the placeholder animator is its parent)
+		internal void Advance(float deltaTime)
+		{
+			if (m_events == null) return;
+			m_time += deltaTime * speed;
+			while (m_events.Count > 0 && m_events.Peek().time <= m_time)
+			{
+				var e = m_events.Dequeue();
+				gameObject.SendMessageUpwards(e.method, e.arg, SendMessageOptions.DontRequireReceiver);
+			}
 		}
 
 		public void ResetTrigger(string name)

@@ -75,6 +75,13 @@ namespace UnityEngine
 			Engine.s_clipLengths[clip] = seconds;
 		}
 
+		// the animation events (seconds into the clip, method, string argument) of the clip that an Animator's trigger
+		// starts, where the code waits for them
+		public static void RegisterAnimatorEvents(string trigger, params (float time, string method, string arg)[] events)
+		{
+			Engine.s_animatorEvents[trigger] = events;
+		}
+
 		// one frame: time, pending scene loads, Start, Update, Invoke, coroutines, animation, LateUpdate, end-of-frame coroutines, destroys
 		public static void Frame()
 		{

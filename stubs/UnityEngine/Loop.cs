@@ -76,6 +76,7 @@ namespace UnityEngine
 				foreach (Component c in go.m_components.ToArray())
 				{
 					if (c is Animation a && a.m_enabled) a.Advance(Time.deltaTime);
+					else if (c is Animator an && an.m_enabled) an.Advance(Time.deltaTime);
 				}
 			}
 			foreach (MonoBehaviour mb in Running())
@@ -97,6 +98,7 @@ namespace UnityEngine
 		internal static readonly HashSet<(Type, string)> s_unsetFields = new HashSet<(Type, string)>();
 		internal static readonly Dictionary<(Type, string, string), object> s_fieldValues = new Dictionary<(Type, string, string), object>();
 		internal static readonly Dictionary<string, float> s_clipLengths = new Dictionary<string, float>();
+		internal static readonly Dictionary<string, (float, string, string)[]> s_animatorEvents = new Dictionary<string, (float, string, string)[]>();
 
 		sealed class SceneLoad
 		{
