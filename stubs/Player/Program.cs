@@ -98,6 +98,15 @@ public static class Program
 		(typeof(UnitEvoMover), "null_character", typeof(TweenPosition)), (typeof(UnitEvoMover), "null_other", typeof(TweenPosition)),
 	};
 
+	// Script -> a script that its prefab object does not hold, where the code probes for it and counts on finding none.
+	static readonly (Type script, Type absent)[] AbsentTable =
+	{
+		// a tab of a TabController (the hero detail's, the ranking list's) is a UICheckbox, as TabController.Reset and
+		// SetEnableTab count on: TabSpriteController.Awake probes for both kinds, and a UIApeCheckbox there would probe
+		// in turn for a HeroBtnSpriteChange whose _Mode no code sets (HeroBtnSpriteChange.Refresh)
+		(typeof(TabSpriteController), typeof(UIApeCheckbox)),
+	};
+
 	// Script field -> the size of the array that its prefab gives it, where the code counts on the size.
 	static readonly (Type script, string field, int size)[] ArrayTable =
 	{
@@ -171,6 +180,12 @@ public static class Program
 		// the summoners ranking list's tabs, in RankingListView's TabController: open rankings first, then the closed ones
 		(typeof(TabSpriteController), "TabType", "TabController/TabList[0]", (int)RENLELIA.Sequence.SummonersRanking.RankingListTabType.Open),
 		(typeof(TabSpriteController), "TabType", "TabController/TabList[1]", (int)RENLELIA.Sequence.SummonersRanking.RankingListTabType.Close),
+		// the hero detail's tabs, skills and passive skills (UnitDetailWindowController.ChangeTabContent): one radio group
+		// under the TabController, the first checked (TabController.FixedUpdate moves to the first checked tab)
+		(typeof(TabSpriteController), "TabType", "tabController/TabList[1]", 1),
+		(typeof(UICheckbox), "startsChecked", "tabController/TabList[1]", false),
+		(typeof(UICheckbox), "radioButtonRoot", "tabController/TabList[0]", (Func<Component, object>)(tab => tab.transform.parent)),
+		(typeof(UICheckbox), "radioButtonRoot", "tabController/TabList[1]", (Func<Component, object>)(tab => tab.transform.parent)),
 		// the length limits of the inputs whose checks read maxChars: a player ID has 9 digits (DataTransition.checkNumber,
 		// Friend.checkNumber, GuildScoutInfo, LobbyPopUpInfo.checkNumber), a lobby pass 3 (InputUtil.SupplyNumberLength(.., 3)),
 		// a guild name up to 10 characters (GuildCreatePopUpInfo.CheckText; the stand-in's own number)
@@ -275,6 +290,7 @@ public static class Program
 		}
 		foreach (var (path, script) in PrefabTable) Host.RegisterPrefab(path, script);
 		foreach (var (script, child, part) in PartsTable) Host.RegisterPart(script, child, part);
+		foreach (var (script, absent) in AbsentTable) Host.RegisterAbsent(script, absent);
 		foreach (var (script, field, size) in ArrayTable) Host.RegisterArraySize(script, field, size);
 		foreach (var (script, field, names) in ArrayNamesTable) Host.RegisterArrayNames(script, field, names);
 		foreach (var (script, fields) in UnsetFieldsTable) Host.RegisterUnsetFields(script, fields);

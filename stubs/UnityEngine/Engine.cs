@@ -118,6 +118,8 @@ namespace UnityEngine
 		internal static Component AddPlaceholderComponent(GameObject go, Type type)
 		{
 			if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type.IsInterface || type.ContainsGenericParameters) return null;
+			// a script that the prefab of a script on the object does not hold (Host.RegisterAbsent)
+			foreach (Component held in go.m_components) if (s_absent.Contains((held.GetType(), type))) return null;
 			s_holdAwake++;
 			Component c;
 			try
@@ -188,7 +190,7 @@ namespace UnityEngine
 				foreach (FieldInfo f in t.GetFields(Members | BindingFlags.DeclaredOnly))
 				{
 					if (!IsSerialized(f) || s_unsetFields.Contains((t, f.Name))) continue;
-					if (s_fieldValues.TryGetValue((t, f.Name, path), out object given)) { f.SetValue(owner, given); continue; }
+					if (s_fieldValues.TryGetValue((t, f.Name, path), out object given)) { f.SetValue(owner, given is Func<Component, object> of ? of(owner) : given); continue; }
 					Type ft = f.FieldType;
 					object value = f.GetValue(owner);
 					// below FillDepth only the strings (the serializer's "", at any depth)

@@ -57,7 +57,14 @@ namespace UnityEngine
 			foreach (string field in fields) Engine.s_unsetFields.Add((script, field));
 		}
 
+		// a script that the prefab object of a script does not hold, where the code probes for it with GetComponent and counts on finding none
+		public static void RegisterAbsent(Type script, Type absent)
+		{
+			Engine.s_absent.Add((script, absent));
+		}
+
 		// the value of a script's serialized field on the object at "Parent/Name", where the code counts on the value its prefab gives it
+		// (a Func<Component, object> gives it from the script, for a reference to an object around it)
 		public static void RegisterFieldValue(Type script, string field, string path, object value)
 		{
 			Engine.s_fieldValues[(script, field, path)] = value;

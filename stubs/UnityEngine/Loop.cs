@@ -64,6 +64,11 @@ namespace UnityEngine
 				mb.m_started = true;
 				Call(mb, "Start", null);
 			}
+			// one fixed step a frame, before Update (the coroutines waiting for it go on after Update, as for a frame)
+			foreach (MonoBehaviour mb in Running())
+			{
+				if (mb.m_started && Runs(mb)) Call(mb, "FixedUpdate", null);
+			}
 			foreach (MonoBehaviour mb in Running())
 			{
 				if (mb.m_started && Runs(mb)) Call(mb, "Update", null);
@@ -96,6 +101,7 @@ namespace UnityEngine
 		internal static readonly Dictionary<(Type, string), string[]> s_arrayNames = new Dictionary<(Type, string), string[]>();
 		internal static readonly Dictionary<Type, List<(string, Type)>> s_parts = new Dictionary<Type, List<(string, Type)>>();
 		internal static readonly HashSet<(Type, string)> s_unsetFields = new HashSet<(Type, string)>();
+		internal static readonly HashSet<(Type, Type)> s_absent = new HashSet<(Type, Type)>();
 		internal static readonly Dictionary<(Type, string, string), object> s_fieldValues = new Dictionary<(Type, string, string), object>();
 		internal static readonly Dictionary<string, float> s_clipLengths = new Dictionary<string, float>();
 		internal static readonly Dictionary<string, (float, string, string)[]> s_animatorEvents = new Dictionary<string, (float, string, string)[]>();
