@@ -180,12 +180,16 @@ public static class Program
 		// the summoners ranking list's tabs, in RankingListView's TabController: open rankings first, then the closed ones
 		(typeof(TabSpriteController), "TabType", "TabController/TabList[0]", (int)RENLELIA.Sequence.SummonersRanking.RankingListTabType.Open),
 		(typeof(TabSpriteController), "TabType", "TabController/TabList[1]", (int)RENLELIA.Sequence.SummonersRanking.RankingListTabType.Close),
-		// the hero detail's tabs, skills and passive skills (UnitDetailWindowController.ChangeTabContent): one radio group
-		// under the TabController, the first checked (TabController.FixedUpdate moves to the first checked tab)
+		// the hero detail's tabs, skills and passive skills (UnitDetailWindowController.ChangeTabContent)
 		(typeof(TabSpriteController), "TabType", "tabController/TabList[1]", 1),
-		(typeof(UICheckbox), "startsChecked", "tabController/TabList[1]", false),
-		(typeof(UICheckbox), "radioButtonRoot", "tabController/TabList[0]", (Func<Component, object>)(tab => tab.transform.parent)),
-		(typeof(UICheckbox), "radioButtonRoot", "tabController/TabList[1]", (Func<Component, object>)(tab => tab.transform.parent)),
+		// the two tabs of a TabController (the hero detail's, the ranking list's) are one radio group under it, the first
+		// checked: TabController.FixedUpdate moves to the first checked tab
+		.. new[] { "tabController", "TabController" }.SelectMany(tabs => new (Type, string, string, object)[]
+		{
+			(typeof(UICheckbox), "startsChecked", tabs + "/TabList[1]", false),
+			(typeof(UICheckbox), "radioButtonRoot", tabs + "/TabList[0]", (Func<Component, object>)(tab => tab.transform.parent)),
+			(typeof(UICheckbox), "radioButtonRoot", tabs + "/TabList[1]", (Func<Component, object>)(tab => tab.transform.parent)),
+		}),
 		// the length limits of the inputs whose checks read maxChars: a player ID has 9 digits (DataTransition.checkNumber,
 		// Friend.checkNumber, GuildScoutInfo, LobbyPopUpInfo.checkNumber), a lobby pass 3 (InputUtil.SupplyNumberLength(.., 3)),
 		// a guild name up to 10 characters (GuildCreatePopUpInfo.CheckText; the stand-in's own number)

@@ -1,6 +1,7 @@
 using Xunit;
 
-/// <summary>The gacha job: from Home's footer, the gachas the server offers, and a draw through its event scenes.</summary>
+/// <summary>The gacha job: from Home's footer, the gachas the server offers, and a draw through its event scenes;
+/// the tab selector, the ticket gacha and the magical gauge that the crystal gacha fills.</summary>
 public class GachaJobTests
 {
 	static readonly string[] ToHome = PlayerRun.ToHome();
@@ -55,5 +56,45 @@ public class GachaJobTests
 		Assert.Contains(Tab + "Rare/Grid/GachaUIContentRare(Clone)/adverLabel: レアガチャ 英雄が仲間に！", last);
 		Assert.Contains("click FooterController OnClickItem", last);
 		Assert.DoesNotContain("OrbResultScene", last);
+	}
+
+	[Fact]
+	public void ATicketDrawOnItsTabAndACrystalDrawThroughTheMagicalGauge()
+	{
+		const string Tab = "click InMenuObject/gachaUIMain/GachaUIViewSelector/SelectButton_";
+		string[] draw = ["click CommonDialog(Clone) OnClickOk", "frames 200",
+			"click LotGachaEvent OnClickScreen", "frames 200", "click GachaEvent2 OnClickScreen", "frames 200",
+			"click GetEvent2 OnClickScreen", "frames 200", "click OrbResultScene(Clone) OnClickClose", "frames 100"];
+		using var server = StandInServer.Start();
+		int heroes = server.User(100000001).unit_info.Length;
+		string output = PlayerRun.Run(server, [.. ToHome,
+			"click FooterController/Gacha OnClickFooter",
+			"frames 300",
+			Tab + "Ticket OnSelectButtonClick",
+			"frames 30",
+			"click GachaUIContentTicket(Clone) OnGachaButtonSingleClick",
+			"frames 100",
+			"screen",
+			.. draw,
+			// the crystal gacha: the gauge's animation (its events) comes before the draw's scenes
+			Tab + "Rare OnSelectButtonClick",
+			"frames 30",
+			"click GachaUIContentRare(Clone) OnGachaButtonSingleClick",
+			"frames 100",
+			.. draw]);
+		output = output.Replace("\r", "");
+		Assert.Contains("FooterController/m_marquee: ガチャチケットを使って回せるガチャです。", output);
+		Assert.Contains("GachaUIView_Ticket/Grid/GachaUIContentTicket(Clone)/ticketQuantity/Quantity: 2\n", output);
+		Assert.Contains("CommonDialog(Clone)/labelMessage: ガチャチケット[FFFF00]1枚[-]使って", output);
+		Assert.Contains("gachaUIMain/magicalMeterMain/magicalMeter/migicalValueMaxLabel: /100", output);
+		Assert.Equal(2, output.Split("scene: GetEvent2 (additive)").Length - 1);
+		Assert.DoesNotContain("exception:", output.Substring(output.IndexOf("scene: Gacha (additive)")));
+
+		// a ticket and 5 crystals spent, two heroes drawn; the crystal draw's 5 × 2 points on the account's 40
+		daUser user = server.User(100000001);
+		Assert.Equal(1, user.used_item_info.First(i => i.value == 5).num);
+		Assert.Equal(45, user.crystal);
+		Assert.Equal(heroes + 2, user.unit_info.Length);
+		Assert.Equal(50, user.gacha_info.magical_gauge);
 	}
 }
