@@ -104,4 +104,27 @@ public class HttpGachaProcessRes : WebAPIResponseBase
 	/// <summary>報酬出現数</summary>
 	public int mission_reward_count = int.MinValue;
 
+	/// <summary>実行後のユニット情報 (引いたユニットを含む)</summary>
+	public UnitDataInfo[] unit_info;
+
+	/// <summary>実行後の魔石・絆ポイント・所持アイテム</summary>
+	public int crystal = int.MinValue;
+	public int gacha_point = int.MinValue;
+	public ItemInfo[] used_item_info;
+
+	/// <summary>実行後のマジカルゲージ</summary>
+	public GachaUserInfo user_gacha_info;
+
+	/// <summary>
+	/// The result screen looks the drawn units up in the user data (OrbSceneController: their icons, a hold's
+	/// detail), and the gauge and the price labels read it again when the result closes.
+	/// </summary>
+	public override void AutoUpdate()
+	{
+		DataManager.user.unit_info = unit_info;
+		DataManager.user.crystal = crystal;
+		DataManager.user.gacha_point = gacha_point;
+		DataManager.user.used_item_info = used_item_info;
+		DataManager.user.gacha_info = user_gacha_info;
+	}
 }

@@ -110,6 +110,11 @@ public partial class GameApi
 		res.result_orb_info = result;
 		res.gacha_info = list.gacha_list.Select(g => g.gacha_info).ToArray();
 		res.mission_reward_count = user.mission_reward_count;
+		res.unit_info = user.unit_info;
+		res.crystal = user.crystal;
+		res.gacha_point = user.gacha_point;
+		res.used_item_info = user.used_item_info ?? new ItemInfo[0];
+		res.user_gacha_info = user.gacha_info;
 		return res;
 	}
 }

@@ -6,6 +6,9 @@ public class GachaJobTests
 {
 	static readonly string[] ToHome = PlayerRun.ToHome();
 
+	// the data set's gacha heroes
+	static readonly Dictionary<int, string> Names = new() { { 1001, "アルス" }, { 1002, "リーナ" }, { 1003, "ミルダ" } };
+
 	[Fact]
 	public void CrystalDrawAddsAHeroAndComesBackToTheGachas()
 	{
@@ -48,7 +51,7 @@ public class GachaJobTests
 		Assert.Equal(45, user.crystal);
 		Assert.Equal(heroes + 1, user.unit_info.Length);
 		UnitDataInfo hero = user.unit_info[heroes];
-		string name = new Dictionary<int, string> { { 1001, "アルス" }, { 1002, "リーナ" }, { 1003, "ミルダ" } }[hero.unit_player_mst_id];
+		string name = Names[hero.unit_player_mst_id];
 		Assert.Contains("label GetEvent2/NameLabel: " + name + "\n", output);
 
 		// back on the gacha screen, with the header and the footer
@@ -64,7 +67,8 @@ public class GachaJobTests
 		const string Tab = "click InMenuObject/gachaUIMain/GachaUIViewSelector/SelectButton_";
 		string[] draw = ["click CommonDialog(Clone) OnClickOk", "frames 200",
 			"click LotGachaEvent OnClickScreen", "frames 200", "click GachaEvent2 OnClickScreen", "frames 200",
-			"click GetEvent2 OnClickScreen", "frames 200", "click OrbResultScene(Clone) OnClickClose", "frames 100"];
+			"click GetEvent2 OnClickScreen", "frames 200"];
+		string[] close = ["click OrbResultScene(Clone) OnClickClose", "frames 100"];
 		using var server = StandInServer.Start();
 		int heroes = server.User(100000001).unit_info.Length;
 		string output = PlayerRun.Run(server, [.. ToHome,
@@ -76,15 +80,26 @@ public class GachaJobTests
 			"frames 100",
 			"screen",
 			.. draw,
+			// a long press on the drawn hero shows its detail
+			"press OrbResultScene(Clone)/m_Root/0 1",
+			"frames 60",
+			"screen",
+			"click HeroDetailWindow(Clone)/m_HeaderCtr OnClickBack",
+			"frames 60",
+			.. close,
+			"screen",
 			// the crystal gacha: the gauge's animation (its events) comes before the draw's scenes
 			Tab + "Rare OnSelectButtonClick",
 			"frames 30",
 			"click GachaUIContentRare(Clone) OnGachaButtonSingleClick",
 			"frames 100",
-			.. draw]);
+			.. draw,
+			.. close]);
 		output = output.Replace("\r", "");
 		Assert.Contains("FooterController/m_marquee: ガチャチケットを使って回せるガチャです。", output);
 		Assert.Contains("GachaUIView_Ticket/Grid/GachaUIContentTicket(Clone)/ticketQuantity/Quantity: 2\n", output);
+		// after the draw, the one ticket left
+		Assert.Contains("GachaUIView_Ticket/Grid/GachaUIContentTicket(Clone)/ticketQuantity/Quantity: 1\n", output);
 		Assert.Contains("CommonDialog(Clone)/labelMessage: ガチャチケット[FFFF00]1枚[-]使って", output);
 		Assert.Contains("gachaUIMain/magicalMeterMain/magicalMeter/migicalValueMaxLabel: /100", output);
 		Assert.Equal(2, output.Split("scene: GetEvent2 (additive)").Length - 1);
@@ -95,6 +110,8 @@ public class GachaJobTests
 		Assert.Equal(1, user.used_item_info.First(i => i.value == 5).num);
 		Assert.Equal(45, user.crystal);
 		Assert.Equal(heroes + 2, user.unit_info.Length);
+		string drawn = Names[user.unit_info[heroes].unit_player_mst_id];
+		Assert.Contains("label HeroDetailWindow(Clone)/m_HeaderCtr/m_labelName: " + drawn + "\n", output);
 		Assert.Equal(50, user.gacha_info.magical_gauge);
 	}
 }
