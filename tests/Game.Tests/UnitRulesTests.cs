@@ -61,4 +61,20 @@ public class UnitRulesTests
 		Assert.NotEqual(0, extend().result);
 		Assert.Equal(1, user.crystal);
 	}
+
+	[Fact]
+	public void AMergeRaisesHappinessByOneForEachMaterialOfTheBasesSkill()
+	{
+		using var server = StandInServer.Start();
+		var (http, token, user) = NewUser(server);
+		using var _ = http;
+		// a ノエル (its skill set that of the new user's アルス, id 1) beside the リーナ (id 2, another skill set)
+		user.unit_info = [.. user.unit_info, new UnitDataInfo { unit_player_data_id = 9, unit_player_mst_id = 1004, level = 1, happiness = 0, levelup_exp = 100 }];
+		Func<long[], HttpUnitMergeConfirmRes> confirm = materials => Post<HttpUnitMergeConfirmRes>(http, "unit_merg/confirm",
+			new HttpUnitMergeReq { merg_info = new MergeInfo { base_unit_player_data_id = 1, material_unit_player_data_ids = materials } }, token);
+
+		Assert.Equal(0, confirm([2]).up_happiness);
+		HttpUnitMergeConfirmRes res = confirm([2, 9]);
+		Assert.Equal((1, 1), (res.up_happiness, res.merg_unit.happiness));
+	}
 }
