@@ -145,5 +145,16 @@ public class FriendListInfo : MonoBehaviour
 		{
 			m_callback(m_friend_info);
 		}
+		else if (m_guild != null)
+		{
+			// ギルドのメンバー一覧から: そのメンバーのプロフィールを出す
+			GuildComm.OtherUserProfile(m_friend_info.uid, res =>
+			{
+				GameObject go = NGUITools.AddChild(m_guild.PanelProfile, Resources.Load("2D/Prefab/UserMenu/ProfileInfo") as GameObject);
+				ProfileInfo profile = go.GetComponent<ProfileInfo>();
+				profile.InitOtherData(res.other_user_info, m_guild);
+				m_guild.m_guild_top.m_friend_profile = profile;
+			});
+		}
 	}
 }

@@ -133,6 +133,13 @@ public static class Program
 		// its pictures' two places, the detail's and the event's (UnitDetailWindowController.InitResources), a picture each
 		(typeof(UnitDetailWindowController), "m_UnitTextureRoot", 2),
 		(typeof(UnitDetailWindowController), "m_UnitTexture", 2),
+		// the guild search's and edit's three play times and three policies (GuildSearchInfo.OnClickSearch, GuildEditInfo.GuildEditProcess read [0]..[2])
+		(typeof(GuildSearchInfo), "m_playtime", 3), (typeof(GuildSearchInfo), "m_guild_policy", 3),
+		(typeof(GuildEditInfo), "m_playtime", 3), (typeof(GuildEditInfo), "m_guild_policy", 3),
+		// the guild's two request lists' tabs: requests and invitations (GuildJoinedEditPopUpInfo.eGuildTabType,
+		// GuildMemberJoinedEditPopUpInfo.eGuildMemberJoinedTabType)
+		(typeof(GuildJoinedEditPopUpInfo), "m_tab_list", 2),
+		(typeof(GuildMemberJoinedEditPopUpInfo), "m_tab_list", 2),
 	};
 
 	// Script field -> the names of its array's elements, where the code reads them.
@@ -157,6 +164,8 @@ public static class Program
 		(typeof(UnitController), new[] { "mySlot", "healUnit", "targetUnit", "throwingUnit", "gauge", "gaugeSlot" }),
 		// the unit set on a flag (FlagController.Initialize clears it; PlayerManager sets it)
 		(typeof(FlagController), new[] { "controller" }),
+		// a friend row's screen: Friend and GuildMemberListInfo set the one that made it
+		(typeof(FriendListInfo), new[] { "m_friend", "m_guild" }),
 	};
 
 	// Script field on the object at "Parent/Name" -> the value its prefab gives it, where the code counts on the value.
@@ -165,6 +174,12 @@ public static class Program
 		// the summoners ranking list's tabs, in RankingListView's TabController: open rankings first, then the closed ones
 		(typeof(TabSpriteController), "TabType", "TabController/TabList[0]", (int)RENLELIA.Sequence.SummonersRanking.RankingListTabType.Open),
 		(typeof(TabSpriteController), "TabType", "TabController/TabList[1]", (int)RENLELIA.Sequence.SummonersRanking.RankingListTabType.Close),
+		// the guild edit's policies start unchecked: GuildEditInfo.Setting checks only the guild's own one
+		(typeof(UICheckbox), "startsChecked", "GuildEditInfo(Clone)/m_guild_policy[0]", false),
+		(typeof(UICheckbox), "startsChecked", "GuildEditInfo(Clone)/m_guild_policy[1]", false),
+		(typeof(UICheckbox), "startsChecked", "GuildEditInfo(Clone)/m_guild_policy[2]", false),
+		// the guild scout's player ID field takes the nine digits that GuildScoutInfo.CheckText asks for
+		(typeof(UIInput), "maxChars", "GuildScoutInfo(Clone)/m_input_uid", 9),
 	};
 
 	// Script field (null: the tween on the script's own object) -> the method of the script that the tween's

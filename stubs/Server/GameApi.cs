@@ -136,6 +136,46 @@ public partial class GameApi
 			return CreateGuild(account, Req<HttpCreateGuildReq>(req));
 		case "guild/guild_data":
 			return GuildData(Req<HttpGuildDataReq>(req));
+		case "guild/is_joined":
+			return IsJoinedGuild(Req<HttpIsJoinedGuildReq>(req));
+		case "guild/search":
+			return SearchGuild(Req<HttpGuildSearchReq>(req));
+		case "guild/recommend_search":
+			return RecommendGuild(Req<HttpGuildRecomendSearchReq>(req));
+		case "guild/join_request":
+			return JoinRequest(account, Req<HttpGuildJoinReq>(req));
+		case "guild/join":
+			return JoinGuild(account, Req<HttpGuildJoinReq>(req));
+		case "guild/join_request_cancel":
+			return JoinRequestCancel(account, Req<HttpGuildJoinRequestCancelReq>(req));
+		case "guild/join_request_approval":
+			return JoinApproval(account, Req<HttpGuildJoinApprovalReq>(req));
+		case "guild/join_request_refuse":
+			return JoinRefuse(account, Req<HttpGuildJoinRefuseReq>(req));
+		case "guild/invitation":
+			return Invitation(account, Req<HttpGuildInvitationReq>(req));
+		case "guild/invitation_approval":
+			return InvitationApproval(account, Req<HttpGuildInvitationApprovalReq>(req));
+		case "guild/invitation_refuse":
+			return InvitationRefuse(account, Req<HttpGuildInvitationRefuseReq>(req));
+		case "guild/invitation_cancel":
+			return InvitationCancel(account, Req<HttpGuildInvitationCancelReq>(req));
+		case "guild/join_request_invitation_guild_list":
+			return JoinRequestInvitationGuildList(account);
+		case "guild/update":
+			return UpdateGuild(account, Req<HttpUpdateGuildReq>(req));
+		case "guild/expel":
+			return Expel(account, Req<HttpExpelReq>(req));
+		case "guild/master_change":
+			return MasterChange(account, Req<HttpMasterChangeReq>(req));
+		case "guild/leave":
+			return LeaveGuild(account, Req<HttpGuildLeaveReq>(req));
+		case "guild/activity_history":
+			return GuildActivityHistory(Req<HttpGuildActivityHistoryReq>(req));
+		case "user/other_user_profile":
+			return OtherUserProfile(Req<HttpOtherUserProfileReq>(req));
+		case "friend/search_by_id":
+			return SearchById(account, Req<HttpFriendSearchReq>(req));
 		case "summoners_ranking/ranking_info":
 			return RankingInfo(account);
 		case "unit_merg/confirm":

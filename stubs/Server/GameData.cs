@@ -109,6 +109,11 @@ public class GameData
 		return m_accounts.Find(a => a.user.my_id == my_id);
 	}
 
+	public Account FindUid(int uid)
+	{
+		return m_accounts.Find(a => a.user.uid == uid);
+	}
+
 	/// <summary>新規ユーザー (Data/new_user.json: チュートリアルの最初)</summary>
 	public Account NewAccount(string uuid)
 	{

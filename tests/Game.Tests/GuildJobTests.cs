@@ -1,35 +1,102 @@
 using Xunit;
 
-/// <summary>The guild: the header's guild button opens GuildTop; a user with no guild creates one and sees it.</summary>
+/// <summary>The guild, with three players taking turns on one server: one creates a guild (a second of the same
+/// name is refused), another finds it and asks to join, the first approves and hands the guild over, the new master
+/// edits it and invites a third player by ID, who refuses; the first leaves.</summary>
 public class GuildJobTests
 {
-	static readonly string[] ToHome = PlayerRun.ToHome();
+	const string Guild = "click Menu/m_Header/PlayerStatusInfo(Clone) OnClickGuild";
+	const string Menu = "click GuildTopDispInfo(Clone) OnClickGuildMenu";
 
 	[Fact]
-	public void UserWithNoGuildCreatesOneAndSeesIt()
+	public void PlayersCreateJoinHandOverEditInviteAndLeaveAGuild()
 	{
 		using var server = StandInServer.Start();
-		string output = PlayerRun.Run(server, [.. ToHome,
-			"click Menu/m_Header/PlayerStatusInfo(Clone) OnClickGuild",
-			"frames 200",
-			"screen",
-			"click GuildInitialMenuInfo(Clone) OnClickGuildCreate",
-			"frames 100",
+		using var first = new PlayerRun.Session(server);
+		using var second = new PlayerRun.Session(server);
+		using var third = new PlayerRun.Session(server);
+		string create = first.Step([.. PlayerRun.ToHome(), Guild, "frames 200",
+			"click GuildInitialMenuInfo(Clone) OnClickGuildCreate", "frames 100",
 			"type GuildCreatePopUpInfo(Clone)/m_input_name テストギルド",
-			"click GuildCreatePopUpInfo(Clone) OnClickSendGuildCreate",
-			"frames 100",
-			"screen",
-			"click SystemDialog(Clone) OnClickOk",
-			"frames 300",
-			"screen"]);
-		// no guild yet (guild/get_joined_guild_id answers 0): the initial menu
-		Assert.Contains("scene: GuildTop (additive)", output);
-		Assert.Contains("click InMenuObject/DispRoot/GuildTopDispInfo(Clone)/PanelMain/GuildInitialMenuInfo(Clone) OnClickGuildCreate", output);
-		Assert.Contains("labelMessage: " + Message.GetMessageDesc(eMessageCode.GuildCreateOK).message, output);
-		// the new guild's profile, its creator its master and only member
-		Assert.Contains("GuildProfileInfo(Clone)/m_guild_name: テストギルド", output);
-		Assert.Contains("GuildProfileInfo(Clone)/m_master_name: テストユーザー", output);
-		Assert.Contains("GuildProfileInfo(Clone)/m_member_num: 1 / 30", output);
-		Assert.DoesNotContain("unknown endpoint guild/", output);
+			"click GuildCreatePopUpInfo(Clone) OnClickSendGuildCreate", "frames 100",
+			"click SystemDialog(Clone) OnClickOk", "frames 300"]);
+		Assert.Contains("GuildProfileInfo(Clone)/m_master_name: テストユーザー", create);
+		Assert.Contains("m_body: [00e600]テストユーザー[-]さんがギルドを設立しました", create);
+
+		// the same name again is refused; the guild is found among the recommended ones and asked to join, twice
+		string request = second.Step([.. PlayerRun.ToHome("100000003", "evol500pass"), Guild, "frames 200",
+			"click GuildInitialMenuInfo(Clone) OnClickGuildCreate", "frames 100",
+			"type GuildCreatePopUpInfo(Clone)/m_input_name テストギルド",
+			"click GuildCreatePopUpInfo(Clone) OnClickSendGuildCreate", "frames 100", "screen",
+			"click SystemDialog(Clone) OnClickOk", "click GuildCreatePopUpInfo(Clone) OnClickClose", "frames 60",
+			"click GuildInitialMenuInfo(Clone)/BtnSearch OnClickInitialMenu", "frames 100",
+			"click GuildSearchInfo(Clone) OnClickRecomendSearch", "frames 150",
+			"click m_grid/GuildListInfo(Clone)#2 OnClickCallback", "frames 60",
+			"click GuildCommonPopUpInfo(Clone) OnClickCallback", "frames 100", "screen",
+			"click SystemDialog(Clone) OnClickOk", "frames 60",
+			"click m_grid/GuildListInfo(Clone)#2 OnClickCallback", "frames 60",
+			"click GuildCommonPopUpInfo(Clone) OnClickCallback", "frames 100"]);
+		Assert.Contains("labelMessage: そのギルド名は既に使われています。", request);
+		Assert.Contains("GuildSearchResultInfo(Clone)/m_grid/GuildListInfo(Clone)/m_guild_name: はじまりの騎士団", request);
+		Assert.Contains("GuildSearchResultInfo(Clone)/m_grid/GuildListInfo(Clone)/m_guild_name: テストギルド", request);
+		Assert.Contains("labelMessage: 入団申請が完了しました。", request);
+		Assert.Contains("labelMessage: 既に参加申請しています。", request);
+
+		// the master approves the request: two members; the other one's profile; the guild handed over
+		string approve = first.Step(Menu, "frames 60", "click GuildMenuPopUpInfo(Clone)/m_master_menu/BtnJoinInvitaionList OnClickBtn", "frames 150", "screen",
+			"click m_grid_join/FriendListInfo(Clone) OnClickAccept", "frames 60",
+			"click GuildCommonPopUpInfo(Clone) OnClickCallback", "frames 100",
+			"click CommonDialog(Clone) OnClickOk", "frames 60",
+			Menu, "frames 60", "click GuildMenuPopUpInfo(Clone)/m_master_menu/BtnMemberList OnClickBtn", "frames 150", "screen",
+			"click m_grid/FriendListInfo(Clone)#2", "frames 60", "screen",
+			"click ProfileInfo(Clone) OnClickClose", Menu, "frames 60", "click GuildMenuPopUpInfo(Clone)/m_master_menu/BtnProfile OnClickBtn", "frames 100",
+			"click GuildProfileInfo(Clone) OnClickGuildManage", "frames 100",
+			"click GuildEditInfo(Clone)/BtnMasterChange OnClickManage", "frames 100",
+			"click GuildMasterChangeInfo(Clone)/m_grid/FriendListInfo(Clone)", "frames 60",
+			"click CommonDialog(Clone) OnClickOk", "frames 100",
+			"click CommonDialog(Clone) OnClickOk", "frames 200");
+		Assert.Contains("GuildJoinedEditPopUpInfo(Clone)/m_grid_join/FriendListInfo(Clone)/m_name: 進化ユーザー", approve);
+		Assert.Contains("GuildMemberListInfo(Clone)/m_member_num: 2 / 30", approve);
+		Assert.Contains("PanelProfile/ProfileInfo(Clone)/m_my_id: 100000003", approve);
+		Assert.Equal(server.User(100000003).uid, server.User(100000001).guild_info.master_uid);
+
+		// the new master sees the guild and its history, edits its comment and policy and invites the third by ID
+		string edit = second.Step("click SystemDialog(Clone) OnClickOk", "click FooterController/Home OnClickFooter", "frames 150", Guild, "frames 200", "screen",
+			"click GuildProfileInfo(Clone) OnClickGuildManage", "frames 100",
+			"type GuildEditInfo(Clone)/m_input_guild_comment みんなで楽しく",
+			"click GuildEditInfo(Clone)/m_guild_policy[2]",
+			"click GuildEditInfo(Clone) OnClickOk", "frames 60", "click SystemDialog(Clone) OnClickOk", "frames 100",
+			"click SystemDialog(Clone) OnClickOk", "frames 150", "screen",
+			Menu, "frames 60", "click GuildMenuPopUpInfo(Clone)/m_master_menu/BtnScout OnClickBtn", "frames 100",
+			"type GuildScoutInfo(Clone)/m_input_uid 100000002", "click GuildScoutInfo(Clone)/m_btn_ok OnClickSearch", "frames 100", "screen",
+			"click GuildCommonPopUpInfo(Clone) OnClickCallback", "frames 100");
+		Assert.Contains("GuildProfileInfo(Clone)/m_master_name: 進化ユーザー", edit);
+		Assert.Contains("m_body: [00e600]進化ユーザー[-]さんがギルドに参加しました", edit);
+		Assert.Contains("m_body: [00e600]進化ユーザー[-]さんがギルドマスターになりました", edit);
+		Assert.Contains("GuildProfileInfo(Clone)/m_guild_comment: みんなで楽しく", edit);
+		Assert.Contains("GuildProfileInfo(Clone)/m_policy: がっつり", edit);
+		Assert.Contains("m_scout_label: チュートリアル中 さんを", edit);
+		Assert.Contains("labelMessage: 勧誘しました。", edit);
+
+		// the third sees the invitation and refuses it
+		string refuse = third.Step([.. PlayerRun.ToHome("100000002", "hero400pass"), Guild, "frames 200",
+			"click GuildInitialMenuInfo(Clone)/BtnInvitationAccept OnClickInitialMenu", "frames 150", "screen",
+			"click m_grid_recieve_invitation/GuildListInfo(Clone) OnClickReject", "frames 60",
+			"click GuildCommonPopUpInfo(Clone) OnClickCallback", "frames 100"]);
+		Assert.Contains("m_grid_recieve_invitation/GuildListInfo(Clone)/m_guild_name: テストギルド", refuse);
+		Assert.Contains("m_scout_label: テストギルド さんからの", refuse);
+		Assert.Null(server.User(100000002).guild_info);
+
+		// the master cannot leave while another member is there; the first one can, and one member is left
+		string stay = second.Step("click SystemDialog(Clone) OnClickOk", Menu, "frames 60", "click GuildMenuPopUpInfo(Clone)/m_master_menu/BtnMemberList OnClickBtn", "frames 150",
+			"click m_grid/FriendListInfo(Clone)#2", "frames 60", "click SystemDialog(Clone) OnClickOk", "frames 100");
+		Assert.Contains("labelMessage: ギルドマスターを譲ってから退団してください。", stay);
+		string leave = first.Step(Menu, "frames 60", "click GuildMenuPopUpInfo(Clone)/m_member_menu/BtnMemberList OnClickBtn", "frames 150",
+			"click m_grid/FriendListInfo(Clone)", "frames 60", "click SystemDialog(Clone) OnClickOk", "frames 100",
+			"click SystemDialog(Clone) OnClickOk", "frames 200");
+		Assert.Contains("click InMenuObject/DispRoot/GuildTopDispInfo(Clone)/PanelMain/GuildInitialMenuInfo(Clone) OnClickGuildCreate", leave);
+		string left = second.Step(Menu, "frames 60", "click GuildMenuPopUpInfo(Clone)/m_master_menu/BtnProfile OnClickBtn", "frames 100", Menu, "frames 60", "click GuildMenuPopUpInfo(Clone)/m_master_menu/BtnMemberList OnClickBtn", "frames 150");
+		Assert.Contains("GuildMemberListInfo(Clone)/m_member_num: 1 / 30", left);
+		Assert.Null(server.User(100000001).guild_info);
 	}
 }
