@@ -17,28 +17,41 @@ public class GuildJobTests
 		using var third = new PlayerRun.Session(server);
 		string create = first.Step([.. PlayerRun.ToHome(), Guild, "frames 200",
 			"click GuildInitialMenuInfo(Clone) OnClickGuildCreate", "frames 100",
+			// the create button takes no touch while the name is empty
+			"click GuildCreatePopUpInfo(Clone)/m_btn_create OnClickSendGuildCreate",
 			"type GuildCreatePopUpInfo(Clone)/m_input_name テストギルド",
-			"click GuildCreatePopUpInfo(Clone) OnClickSendGuildCreate", "frames 100",
+			"click GuildCreatePopUpInfo(Clone)/m_btn_create OnClickSendGuildCreate", "frames 100", "screen",
 			"click SystemDialog(Clone) OnClickOk", "frames 300"]);
+		Assert.Contains("disabled GuildCreatePopUpInfo(Clone)/m_btn_create", create);
+		Assert.Contains("labelMessage: " + Message.GetMessageDesc(eMessageCode.GuildCreateOK).message, create);
 		Assert.Contains("GuildProfileInfo(Clone)/m_master_name: テストユーザー", create);
+		Assert.Contains("GuildProfileInfo(Clone)/m_member_num: 1 / 30", create);
 		Assert.Contains("m_body: [00e600]テストユーザー[-]さんがギルドを設立しました", create);
 
-		// the same name again is refused; the guild is found among the recommended ones and asked to join, twice
+		// the same name again is refused; the guild is found by its name and asked to join, twice
 		string request = second.Step([.. PlayerRun.ToHome("100000003", "evol500pass"), Guild, "frames 200",
 			"click GuildInitialMenuInfo(Clone) OnClickGuildCreate", "frames 100",
 			"type GuildCreatePopUpInfo(Clone)/m_input_name テストギルド",
-			"click GuildCreatePopUpInfo(Clone) OnClickSendGuildCreate", "frames 100", "screen",
+			"click GuildCreatePopUpInfo(Clone)/m_btn_create OnClickSendGuildCreate", "frames 100", "screen",
 			"click SystemDialog(Clone) OnClickOk", "click GuildCreatePopUpInfo(Clone) OnClickClose", "frames 60",
+			// the search as it opens (guilds that take members freely), then by name with the switch off
 			"click GuildInitialMenuInfo(Clone)/BtnSearch OnClickInitialMenu", "frames 100",
-			"click GuildSearchInfo(Clone) OnClickRecomendSearch", "frames 150",
-			"click m_grid/GuildListInfo(Clone)#2 OnClickCallback", "frames 60",
+			"click GuildSearchInfo(Clone)/BtnSearch OnClickSearch", "frames 150", "screen",
+			"click GuildSearchResultInfo(Clone) OnClickClose", "frames 60",
+			"slide GuildSearchInfo(Clone)/m_auto_accept_toggle 0",
+			"type GuildSearchInfo(Clone)/m_input_guild_name テスト",
+			"click GuildSearchInfo(Clone)/BtnSearch OnClickSearch", "frames 150",
+			"click m_grid/GuildListInfo(Clone) OnClickCallback", "frames 60",
 			"click GuildCommonPopUpInfo(Clone) OnClickCallback", "frames 100", "screen",
 			"click SystemDialog(Clone) OnClickOk", "frames 60",
-			"click m_grid/GuildListInfo(Clone)#2 OnClickCallback", "frames 60",
+			"click m_grid/GuildListInfo(Clone) OnClickCallback", "frames 60",
 			"click GuildCommonPopUpInfo(Clone) OnClickCallback", "frames 100"]);
 		Assert.Contains("labelMessage: そのギルド名は既に使われています。", request);
-		Assert.Contains("GuildSearchResultInfo(Clone)/m_grid/GuildListInfo(Clone)/m_guild_name: はじまりの騎士団", request);
-		Assert.Contains("GuildSearchResultInfo(Clone)/m_grid/GuildListInfo(Clone)/m_guild_name: テストギルド", request);
+		string[] found = request.Split("\nscene ");
+		Assert.Contains("GuildSearchResultInfo(Clone)/m_grid/GuildListInfo(Clone)/m_guild_name: はじまりの騎士団", found[2]);
+		Assert.DoesNotContain("m_guild_name: テストギルド", found[2]);
+		Assert.Contains("GuildSearchResultInfo(Clone)/m_grid/GuildListInfo(Clone)/m_guild_name: テストギルド", found[3]);
+		Assert.DoesNotContain("m_guild_name: はじまりの騎士団", found[3]);
 		Assert.Contains("labelMessage: 入団申請が完了しました。", request);
 		Assert.Contains("labelMessage: 既に参加申請しています。", request);
 
@@ -95,8 +108,11 @@ public class GuildJobTests
 			"click m_grid/FriendListInfo(Clone)", "frames 60", "click SystemDialog(Clone) OnClickOk", "frames 100",
 			"click SystemDialog(Clone) OnClickOk", "frames 200");
 		Assert.Contains("click InMenuObject/DispRoot/GuildTopDispInfo(Clone)/PanelMain/GuildInitialMenuInfo(Clone) OnClickGuildCreate", leave);
-		string left = second.Step(Menu, "frames 60", "click GuildMenuPopUpInfo(Clone)/m_master_menu/BtnProfile OnClickBtn", "frames 100", Menu, "frames 60", "click GuildMenuPopUpInfo(Clone)/m_master_menu/BtnMemberList OnClickBtn", "frames 150");
+		string left = second.Step(Menu, "frames 60", "click GuildMenuPopUpInfo(Clone)/m_master_menu/BtnProfile OnClickBtn", "frames 100", Menu, "frames 60",
+			"click GuildMenuPopUpInfo(Clone)/m_master_menu/BtnMemberList OnClickBtn", "frames 150", "click GuildTopDispInfo(Clone) OnClickLobiChat");
 		Assert.Contains("GuildMemberListInfo(Clone)/m_member_num: 1 / 30", left);
+		// the guild's chat is the Lobi SDK's, not here
+		Assert.Contains("Lobi is not available", left);
 		Assert.Null(server.User(100000001).guild_info);
 	}
 }

@@ -29,7 +29,7 @@ public static class PlayerRun
 	static Process Start(StandInServer server)
 	{
 		string dll = Path.Combine(AppContext.BaseDirectory, "Player.dll");
-		var info = new ProcessStartInfo("dotnet", $"\"{dll}\" --server {server.Url}")
+		var info = new ProcessStartInfo("dotnet", $"\"{dll}\"" + (server != null ? " --server " + server.Url : ""))
 		{
 			RedirectStandardInput = true,
 			RedirectStandardOutput = true,
@@ -39,6 +39,7 @@ public static class PlayerRun
 		return Process.Start(info);
 	}
 
+	/// <summary>Runs the player against the server; without one, against the player's own, whose log is in the output.</summary>
 	public static string Run(StandInServer server, params string[] commands)
 	{
 		using var process = Start(server);
