@@ -115,4 +115,68 @@ public class GuildJobTests
 		Assert.Contains("Lobi is not available", left);
 		Assert.Null(server.User(100000001).guild_info);
 	}
+
+	/// <summary>A device on the web API without a screen: registers a new user and sends requests as the client does.</summary>
+	sealed class Client
+	{
+		readonly System.Net.Http.HttpClient m_http = new System.Net.Http.HttpClient(new System.Net.Http.HttpClientHandler { CookieContainer = new System.Net.CookieContainer() });
+		readonly string m_url;
+		readonly string m_key = ApePlugin.LoginInterface.HttpLoginToken;
+		public readonly int uid;
+
+		public Client(StandInServer server)
+		{
+			m_url = server.Url + "/";
+			HttpLoginRes login = Call<HttpLoginRes>("login/register", new HttpLoginReq { uuid = System.Guid.NewGuid().ToString() });
+			(m_key, uid) = (login.token, int.Parse(login.ex_id_encrypted));
+		}
+
+		public T Call<T>(string path, WebAPIRequestBase req) where T : WebAPIResponseBase
+		{
+			var form = new System.Net.Http.FormUrlEncodedContent(new Dictionary<string, string> { { "value", req.GetSendData(m_key) } });
+			string text = m_http.PostAsync(m_url + path, form).Result.Content.ReadAsStringAsync().Result;
+			return (T)WebAPIDataParser.ExecParse(new HttpResponse { m_text = text, m_secret_key = m_key, m_status = eHttpStatus.Ok }, typeof(T));
+		}
+	}
+
+	[Fact]
+	public void OnlyTheMasterManagesAGuildAndAFullGuildTakesNoOneMore()
+	{
+		using var server = StandInServer.Start();
+		var master = new Client(server);
+		int id = master.Call<HttpCreateGuildRes>("guild/create", new HttpCreateGuildReq { guild_name = "満員ギルド" }).guild_info.guild_data_id;
+		var open = new HttpUpdateGuildReq { guild_data_id = id, guild_name = "満員ギルド", guild_comment = "", is_auto_accept = true };
+		Assert.True(master.Call<HttpUpdateGuildRes>("guild/update", open).guild_info.is_auto_accept);
+		var join = new HttpGuildJoinReq { guild_data_id = id };
+
+		// a member who is not the master may not expel, hand over, edit or approve
+		var member = new Client(server);
+		Assert.Equal(2, member.Call<HttpGuildJoinRes>("guild/join", join).guild_info.guild_member_list.Length);
+		foreach (var (path, req) in new (string, WebAPIRequestBase)[] {
+			("guild/expel", new HttpExpelReq { guild_data_id = id, uid = master.uid }),
+			("guild/master_change", new HttpMasterChangeReq { guild_data_id = id, new_master_uid = member.uid }),
+			("guild/update", open),
+			("guild/join_request_approval", new HttpGuildJoinApprovalReq { guild_data_id = id, uid = member.uid }) })
+		{
+			WebAPIResponseBase refused = member.Call<WebAPIResponseBase>(path, req);
+			Assert.Equal((GameApi.GuildRefused, "ギルドマスターではありません。"), (refused.result, refused.err_msg));
+		}
+		var data = new HttpGuildDataReq { guild_data_id = id };
+		GuildInfo guild = member.Call<HttpGuildDataRes>("guild/guild_data", data).guild_info;
+		Assert.Equal((master.uid, 2), (guild.master_uid, guild.guild_member_list.Length));
+
+		// the master expels the member (not itself)
+		Assert.Equal("対象のメンバーが見つかりませんでした。", master.Call<WebAPIResponseBase>("guild/expel", new HttpExpelReq { guild_data_id = id, uid = master.uid }).err_msg);
+		Assert.Single(master.Call<HttpExpelRes>("guild/expel", new HttpExpelReq { guild_data_id = id, uid = member.uid }).guild_member_list);
+
+		// thirty members, then neither a join, a request nor an accepted invitation
+		for (int i = 1; i < 30; i++) Assert.Equal(0, new Client(server).Call<HttpGuildJoinRes>("guild/join", join).result);
+		var late = new Client(server);
+		Assert.Equal("ギルドの人数が上限に達しています。", late.Call<WebAPIResponseBase>("guild/join", join).err_msg);
+		Assert.Equal("ギルドの人数が上限に達しています。", late.Call<WebAPIResponseBase>("guild/join_request", join).err_msg);
+		Assert.Single(master.Call<HttpGuildInvitationRes>("guild/invitation", new HttpGuildInvitationReq { guild_data_id = id, uid = late.uid }).invitation_list);
+		Assert.Equal("ギルドの人数が上限に達しています。", late.Call<WebAPIResponseBase>("guild/invitation_approval", new HttpGuildInvitationApprovalReq { guild_data_id = id }).err_msg);
+		Assert.Equal(30, master.Call<HttpGuildDataRes>("guild/guild_data", data).guild_info.guild_member_list.Length);
+		Assert.Equal(0, late.Call<HttpGetJoinedGuildRes>("guild/get_joined_guild_id", new HttpGetJoinedGuildReq { uid = late.uid }).guild_data_id);
+	}
 }
