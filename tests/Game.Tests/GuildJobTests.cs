@@ -73,8 +73,9 @@ public class GuildJobTests
 		Assert.Contains("PanelProfile/ProfileInfo(Clone)/m_my_id: 100000003", approve);
 		Assert.Equal(server.User(100000003).uid, server.User(100000001).guild_info.master_uid);
 
-		// the new master sees the guild and its history, edits its comment and policy and invites the third by ID
+		// the new master sees the guild and its history (a member's profile from it), edits its comment and policy and invites the third by ID
 		string edit = second.Step("click SystemDialog(Clone) OnClickOk", "click FooterController/Home OnClickFooter", "frames 150", Guild, "frames 200", "screen",
+			"click m_activity_list/GuildActivityInfo(Clone)#3 OnClickCallback", "frames 30", "screen", "click ProfileInfo(Clone) OnClickClose",
 			"click GuildProfileInfo(Clone) OnClickGuildManage", "frames 100",
 			"type GuildEditInfo(Clone)/m_input_guild_comment みんなで楽しく",
 			"click GuildEditInfo(Clone)/m_guild_policy[2]",
@@ -86,6 +87,8 @@ public class GuildJobTests
 		Assert.Contains("GuildProfileInfo(Clone)/m_master_name: 進化ユーザー", edit);
 		Assert.Contains("m_body: [00e600]進化ユーザー[-]さんがギルドに参加しました", edit);
 		Assert.Contains("m_body: [00e600]進化ユーザー[-]さんがギルドマスターになりました", edit);
+		// the history's first entry's member
+		Assert.Contains("PanelProfile/ProfileInfo(Clone)/m_name: テストユーザー", edit);
 		Assert.Contains("GuildProfileInfo(Clone)/m_guild_comment: みんなで楽しく", edit);
 		Assert.Contains("GuildProfileInfo(Clone)/m_policy: がっつり", edit);
 		Assert.Contains("m_scout_label: チュートリアル中 さんを", edit);
