@@ -35,6 +35,9 @@ public static class Program
 		(SceneDefine.SceneShop, "Shop"),
 		(SceneDefine.SceneProfile, "Profile"),
 		(SceneDefine.SceneItemCatalog, "ItemCatalogScene"),
+		(SceneDefine.SceneHelp, "WebviewScene"),
+		(SceneDefine.SceneCredit, "WebviewScene"),
+		(SceneDefine.SceneSupport, "WebviewScene"),
 		(SceneDefine.SceneGacha, "GachaSceneController"),
 		(SceneDefine.SceneGachaLot, "LotGachaEventScence"),
 		(SceneDefine.SceneGachaEvent2, "GachaEventScence"),
@@ -81,6 +84,8 @@ public static class Program
 		(typeof(GachaUIMain), "GachaUIViewContainer/GachaUIView_Kizuna", typeof(GachaUIViewKizuna)),
 		(typeof(GachaUIMain), "GachaUIViewContainer/GachaUIView_Orb", typeof(GachaUIViewOrb)),
 		(typeof(GachaUIMain), "GachaUIViewContainer/GachaUIView_Ticket", typeof(GachaUIViewTicket)),
+		// the catalog bonus's two tabs, UnitCatalogBonusController.Awake: GetComponentsInChildren<UICheckbox>, in its Mode's order
+		(typeof(UnitCatalogBonusController), "Tab/Bonus", typeof(UICheckbox)), (typeof(UnitCatalogBonusController), "Tab/Log", typeof(UICheckbox)),
 		// the merge and evolve screens' sliding panels: their movers look them up by name among the scene's
 		// TweenPositions (UnitMergeMover.s_TweenPosNameArr, UnitEvoMover.s_TweenPosNameArr)
 		(typeof(UnitMergeMover), "null_Lv", typeof(TweenPosition)), (typeof(UnitMergeMover), "null_exp", typeof(TweenPosition)),
@@ -101,6 +106,8 @@ public static class Program
 		(typeof(MagicalMeter), "numbers", 3),
 		// the common dialog's two parameter strips, CommonDialog.Initialize (m_param[0], m_param[1])
 		(typeof(CommonDialog), "m_param", 2),
+		// the friend list's three tabs, in Friend.eTabType's order (Friend.OnClickActivateTab)
+		(typeof(Friend), "m_tab_list", 3),
 		// a tab set: the summoners ranking list has its open and closed rankings' tabs (RankingListTabType)
 		(typeof(TabController), "TabList", 2),
 		// one background per name of Opening.m_bg_name_list (Opening.cs:176..260 use indices 0..3)
@@ -148,7 +155,8 @@ public static class Program
 		// the footer's entries are named after the scenes they open, in TutorialFooterBtnController.FooterType's order
 		(typeof(FooterController), "m_FooterMenu", new[] { SceneDefine.SceneHome, SceneDefine.SceneFieldTop, SceneDefine.SceneUnitMenu, SceneDefine.SceneGacha, SceneDefine.SceneShop, SceneDefine.SceneUserMenu }),
 		// the user menu's buttons are named after the scenes they open (UnitMenu.OnClickButton changes to sender.name)
-		(typeof(UnitMenu), "m_Button", new[] { SceneDefine.SceneFriend, SceneDefine.SceneProfile, SceneDefine.SceneOption }),
+		(typeof(UnitMenu), "m_Button", new[] { SceneDefine.SceneFriend, SceneDefine.SceneProfile, SceneDefine.SceneOption,
+			SceneDefine.SceneItemCatalog, SceneDefine.SceneUserPassword, SceneDefine.SceneHelp, SceneDefine.SceneCredit, SceneDefine.SceneSupport }),
 		// the stage detail's start buttons, in StageDetailInfo.eButtonType's order: OnClickStart tells them by name
 		(typeof(StageDetailInfo), "m_buttons", new[] { "StartButtonSingle", "StartButtonMulti", "StartButtonRoomMake", "StartButtonIdLobbyEnter", "StartButtonChallengeRoomMake", "StartButtonChallengeRandom" }),
 	};
@@ -170,14 +178,28 @@ public static class Program
 
 	// Script field on the object at "Parent/Name" -> the value its prefab gives it, where the code counts on the value.
 	static readonly (Type script, string field, string path, object value)[] FieldValueTable =
-	{
+	[
 		// the summoners ranking list's tabs, in RankingListView's TabController: open rankings first, then the closed ones
 		(typeof(TabSpriteController), "TabType", "TabController/TabList[0]", (int)RENLELIA.Sequence.SummonersRanking.RankingListTabType.Open),
 		(typeof(TabSpriteController), "TabType", "TabController/TabList[1]", (int)RENLELIA.Sequence.SummonersRanking.RankingListTabType.Close),
-		// the guild edit's policies start unchecked: GuildEditInfo.Setting checks only the guild's own one
-		(typeof(UICheckbox), "startsChecked", "GuildEditInfo(Clone)/m_guild_policy[0]", false),
-		(typeof(UICheckbox), "startsChecked", "GuildEditInfo(Clone)/m_guild_policy[1]", false),
-		(typeof(UICheckbox), "startsChecked", "GuildEditInfo(Clone)/m_guild_policy[2]", false),
+		// the friend list's tabs (Friend.m_tab_list: the list, the applications, the search) are a radio group that
+		// tells Friend.OnClickActivateTab of a change; the list's starts checked
+		.. new[] { 0, 1, 2 }.SelectMany(i => new (Type, string, string, object)[] {
+			(typeof(UICheckbox), "radioButtonRoot", "InMenuObject/m_tab_list[" + i + "]", (Func<Component, object>)(c => c.transform.parent)),
+			(typeof(UICheckbox), "eventReceiver", "InMenuObject/m_tab_list[" + i + "]", (Func<Component, object>)(c => c.transform.parent.gameObject)),
+			(typeof(UICheckbox), "functionName", "InMenuObject/m_tab_list[" + i + "]", "OnClickActivateTab"),
+			(typeof(UICheckbox), "startsChecked", "InMenuObject/m_tab_list[" + i + "]", i == 0) }),
+		// the catalog bonus's tabs are a radio group that tells UnitCatalogBonusController.OnClickActivateBonusTab of a change
+		.. new[] { "Tab/Bonus", "Tab/Log" }.SelectMany(path => new (Type, string, string, object)[] {
+			(typeof(UICheckbox), "radioButtonRoot", path, (Func<Component, object>)(c => c.transform.parent)),
+			(typeof(UICheckbox), "eventReceiver", path, (Func<Component, object>)(c => c.transform.parent.parent.gameObject)),
+			(typeof(UICheckbox), "functionName", path, "OnClickActivateBonusTab"),
+			(typeof(UICheckbox), "startsChecked", path, path == "Tab/Bonus") }),
+		// the guild edit's policies are a radio group that starts unchecked: GuildEditInfo.Setting checks only the
+		// guild's own one, GetCheckRadioBtn reads the first checked
+		.. new[] { 0, 1, 2 }.SelectMany(i => new (Type, string, string, object)[] {
+			(typeof(UICheckbox), "radioButtonRoot", "GuildEditInfo(Clone)/m_guild_policy[" + i + "]", (Func<Component, object>)(c => c.transform.parent)),
+			(typeof(UICheckbox), "startsChecked", "GuildEditInfo(Clone)/m_guild_policy[" + i + "]", false) }),
 		// the length limits of the inputs whose checks read maxChars: a player ID has 9 digits (DataTransition.checkNumber,
 		// Friend.checkNumber, GuildScoutInfo, LobbyPopUpInfo.checkNumber), a lobby pass 3 (InputUtil.SupplyNumberLength(.., 3)),
 		// a guild name up to 10 characters (GuildCreatePopUpInfo.CheckText; the stand-in's own number)
@@ -188,7 +210,7 @@ public static class Program
 		(typeof(UIInput), "maxChars", "LobbyPopup(Clone)/m_join_lobby_pass", 3),
 		(typeof(UIInput), "maxChars", "LobbyPopup(Clone)/m_make_lobby_pass", 3),
 		(typeof(UIInput), "maxChars", "GuildCreatePopUpInfo(Clone)/m_input_name", 10),
-	};
+	];
 
 	// Script field (null: the tween on the script's own object) -> the method of the script that the tween's
 	// OnFinished calls, as the prefab wires it.

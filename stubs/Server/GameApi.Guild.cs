@@ -1,7 +1,6 @@
-// Stand-in game server: the guild endpoints (guild/*), a member's profile (user/other_user_profile) and the search
-// by player ID that the guild's invitation uses (friend/search_by_id). The guilds (Data/guild.json's, then the ones
-// made with guild/create) live in memory with their join requests, invitations and activity history; a user's
-// own guild is also kept on the user (daUser.guild_info, which game_data/user hands back).
+// Stand-in game server: the guild endpoints (guild/*) and a member's profile (user/other_user_profile). The guilds
+// (Data/guild.json's, then the ones made with guild/create) live in memory with their join requests, invitations and
+// activity history; a user's own guild is also kept on the user (daUser.guild_info, which game_data/user hands back).
 public partial class GameApi
 {
 	// ギルドの人数上限
@@ -407,15 +406,6 @@ public partial class GameApi
 		}
 		HttpOtherUserProfileRes res = new HttpOtherUserProfileRes();
 		res.other_user_info = Member(other.user);
-		return res;
-	}
-
-	// プレイヤーIDで探す (自分は出ない)
-	WebAPIResponseBase SearchById(Account account, HttpFriendSearchReq req)
-	{
-		Account found = m_data.FindMyId(CommonUtil.ParseMyIdString(req.search_id ?? string.Empty));
-		HttpFriendDataRes res = new HttpFriendDataRes();
-		res.search_result = found != null && found != account ? new[] { Member(found.user) } : new FriendInfo[0];
 		return res;
 	}
 

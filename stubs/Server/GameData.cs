@@ -104,14 +104,14 @@ public class GameData
 		return string.IsNullOrEmpty(uuid) ? null : m_accounts.Find(a => a.uuid == uuid);
 	}
 
-	public Account FindMyId(int my_id)
-	{
-		return m_accounts.Find(a => a.user.my_id == my_id);
-	}
-
 	public Account FindUid(int uid)
 	{
 		return m_accounts.Find(a => a.user.uid == uid);
+	}
+
+	public Account FindMyId(int my_id)
+	{
+		return m_accounts.Find(a => a.user.my_id == my_id);
 	}
 
 	/// <summary>新規ユーザー (Data/new_user.json: チュートリアルの最初)</summary>
