@@ -195,6 +195,13 @@ public static class Program
 			(typeof(UICheckbox), "eventReceiver", path, (Func<Component, object>)(c => c.transform.parent.parent.gameObject)),
 			(typeof(UICheckbox), "functionName", path, "OnClickActivateBonusTab"),
 			(typeof(UICheckbox), "startsChecked", path, path == "Tab/Bonus") }),
+		// the guild's request lists' tabs (GuildJoinedEditPopUpInfo: requests, invitations; GuildMemberJoinedEditPopUpInfo:
+		// invitations, requests) are radio groups that tell their OnClickActivateTab of a change; the first starts checked
+		.. new[] { "GuildJoinedEditPopUpInfo(Clone)", "GuildMemberJoinedEditPopUpInfo(Clone)" }.SelectMany(popup => new[] { 0, 1 }.SelectMany(i => new (Type, string, string, object)[] {
+			(typeof(UICheckbox), "radioButtonRoot", popup + "/m_tab_list[" + i + "]", (Func<Component, object>)(c => c.transform.parent)),
+			(typeof(UICheckbox), "eventReceiver", popup + "/m_tab_list[" + i + "]", (Func<Component, object>)(c => c.transform.parent.gameObject)),
+			(typeof(UICheckbox), "functionName", popup + "/m_tab_list[" + i + "]", "OnClickActivateTab"),
+			(typeof(UICheckbox), "startsChecked", popup + "/m_tab_list[" + i + "]", i == 0) })),
 		// the guild edit's policies are a radio group that starts unchecked: GuildEditInfo.Setting checks only the
 		// guild's own one, GetCheckRadioBtn reads the first checked
 		.. new[] { 0, 1, 2 }.SelectMany(i => new (Type, string, string, object)[] {
