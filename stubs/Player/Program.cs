@@ -157,6 +157,13 @@ public static class Program
 		// its pictures' two places, the detail's and the event's (UnitDetailWindowController.InitResources), a picture each
 		(typeof(UnitDetailWindowController), "m_UnitTextureRoot", 2),
 		(typeof(UnitDetailWindowController), "m_UnitTexture", 2),
+		// the guild search's and edit's three play times and three policies (GuildSearchInfo.OnClickSearch, GuildEditInfo.GuildEditProcess read [0]..[2])
+		(typeof(GuildSearchInfo), "m_playtime", 3), (typeof(GuildSearchInfo), "m_guild_policy", 3),
+		(typeof(GuildEditInfo), "m_playtime", 3), (typeof(GuildEditInfo), "m_guild_policy", 3),
+		// the guild's two request lists' tabs: requests and invitations (GuildJoinedEditPopUpInfo.eGuildTabType,
+		// GuildMemberJoinedEditPopUpInfo.eGuildMemberJoinedTabType)
+		(typeof(GuildJoinedEditPopUpInfo), "m_tab_list", 2),
+		(typeof(GuildMemberJoinedEditPopUpInfo), "m_tab_list", 2),
 	};
 
 	// Script field on the object at "Parent/Name" -> the size of its array there, where that prefab's size is not the script's usual one.
@@ -196,6 +203,8 @@ public static class Program
 		// the stage detail's screen: the one that opens it sets its field (FieldStage, FieldTop, Friend, GuildMemberListInfo), and
 		// StageDetailSelectDeck.GetRanking puts the ranking popup on the panel of the last one set
 		(typeof(StageDetailInfo), new[] { "m_field_stage", "m_field_top", "m_friend", "m_guild" }),
+		// a friend row's screen: Friend and GuildMemberListInfo set the one that made it
+		(typeof(FriendListInfo), new[] { "m_friend", "m_guild" }),
 	};
 
 	// Script field on the object at "Parent/Name" -> the value its prefab gives it, where the code counts on the value.
@@ -228,6 +237,18 @@ public static class Program
 		.. RankingTabs.SelectMany(tab => new (Type, string, string, object)[] { (typeof(UICheckbox), "option", tab, true), (typeof(UICheckbox), "radioButtonRoot", tab, null) }),
 		// the ranking list's second tab starts unchecked: TabController.FixedUpdate moves to the first checked tab
 		(typeof(UICheckbox), "startsChecked", "TabController/TabList[1]", false),
+		// the guild's request lists' tabs (GuildJoinedEditPopUpInfo: requests, invitations; GuildMemberJoinedEditPopUpInfo:
+		// invitations, requests) are radio groups that tell their OnClickActivateTab of a change; the first starts checked
+		.. new[] { "GuildJoinedEditPopUpInfo(Clone)", "GuildMemberJoinedEditPopUpInfo(Clone)" }.SelectMany(popup => new[] { 0, 1 }.SelectMany(i => new (Type, string, string, object)[] {
+			(typeof(UICheckbox), "radioButtonRoot", popup + "/m_tab_list[" + i + "]", (Func<Component, object>)(c => c.transform.parent)),
+			(typeof(UICheckbox), "eventReceiver", popup + "/m_tab_list[" + i + "]", (Func<Component, object>)(c => c.transform.parent.gameObject)),
+			(typeof(UICheckbox), "functionName", popup + "/m_tab_list[" + i + "]", "OnClickActivateTab"),
+			(typeof(UICheckbox), "startsChecked", popup + "/m_tab_list[" + i + "]", i == 0) })),
+		// the guild edit's policies are a radio group that starts unchecked: GuildEditInfo.Setting checks only the
+		// guild's own one, GetCheckRadioBtn reads the first checked
+		.. new[] { 0, 1, 2 }.SelectMany(i => new (Type, string, string, object)[] {
+			(typeof(UICheckbox), "radioButtonRoot", "GuildEditInfo(Clone)/m_guild_policy[" + i + "]", (Func<Component, object>)(c => c.transform.parent)),
+			(typeof(UICheckbox), "startsChecked", "GuildEditInfo(Clone)/m_guild_policy[" + i + "]", false) }),
 		// the length limits of the inputs whose checks read maxChars: a player ID has 9 digits (DataTransition.checkNumber,
 		// Friend.checkNumber, GuildScoutInfo, LobbyPopUpInfo.checkNumber), a lobby pass 3 (InputUtil.SupplyNumberLength(.., 3)),
 		// a guild name up to 10 characters (GuildCreatePopUpInfo.CheckText; the stand-in's own number)
@@ -264,6 +285,9 @@ public static class Program
 		(typeof(OptionInfo), "m_sld_cv.slider", "OnReleaseCv"),
 		(typeof(OptionInfo), "m_sld_push_info", "OnSlidePushInfo"),
 		(typeof(OptionInfo), "m_sld_push_stamina", "OnSlidePushStamina"),
+		// the guild search's and edit's auto-accept switch (GuildSearchInfo.OnSlideAutoAccept, GuildEditInfo.OnSlideAutoAccept have no caller in the code)
+		(typeof(GuildSearchInfo), "m_auto_accept_toggle", "OnSlideAutoAccept"),
+		(typeof(GuildEditInfo), "m_auto_accept_toggle", "OnSlideAutoAccept"),
 		// a hero icon's press starts its hold (UIButtonHoldController.OnPressIcon has no caller in the code)
 		(typeof(UIButtonHoldController), null, "OnPressIcon"),
 	};
@@ -478,6 +502,7 @@ public static class Program
 				if (owner != type) continue;
 				object part = script;
 				foreach (string member in (name ?? "").Split('.', StringSplitOptions.RemoveEmptyEntries)) part = part.GetType().GetField(member, All).GetValue(part);
+				if (part is GameObject holder) part = holder.GetComponent<UISlider>();
 				if (part is UISlider slider)
 				{
 					slider.eventReceiver = script.gameObject;
