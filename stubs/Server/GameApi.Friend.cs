@@ -1,6 +1,8 @@
 // Stand-in game server: friends (game_data/friend, friend/*). Each account's friends and the applications
-// between accounts live in memory; the data set's friendships (Data/friend.json, pairs of uids) are read
-// once. A friendship counts for both accounts, an application waits on the account applied to.
+// between accounts live in memory; the data set's friendships (Data/friend.json, pairs of uids) and friend
+// points are read once. A friendship counts for both accounts, an application waits on the account applied
+// to. Friend points count per account and friend towards the rewards of the friend point campaign
+// (Data/friend_point_campaign_mst.json); a reward reached goes to the present box.
 using MiniJSON;
 
 public partial class GameApi
@@ -11,6 +13,8 @@ public partial class GameApi
 	// フレンド同士 (uid の小さい方, 大きい方) と申請 (申請した uid, された uid)
 	HashSet<(int, int)> m_friendships;
 	readonly HashSet<(int from, int to)> m_applications = new HashSet<(int, int)>();
+	// (uid, フレンドの uid) → フレンドポイントと報酬の周回
+	readonly Dictionary<(int, int), (int point, int repeat)> m_friend_points = new Dictionary<(int, int), (int, int)>();
 
 	HashSet<(int, int)> Friendships()
 	{
@@ -21,6 +25,10 @@ public partial class GameApi
 			foreach (List<object> pair in (List<object>)data["friendships"])
 			{
 				m_friendships.Add(Pair(Convert.ToInt32(pair[0]), Convert.ToInt32(pair[1])));
+			}
+			foreach (Dictionary<string, object> point in (List<object>)data["friend_points"])
+			{
+				m_friend_points[(Convert.ToInt32(point["uid"]), Convert.ToInt32(point["friend_uid"]))] = (Convert.ToInt32(point["friend_point"]), 1);
 			}
 		}
 		return m_friendships;
@@ -45,17 +53,47 @@ public partial class GameApi
 		int uid = account.user.uid;
 		daFriend res = new daFriend();
 		res.friend_list = Friendships().Where(f => f.Item1 == uid || f.Item2 == uid)
-			.Select(f => FriendOf(f.Item1 == uid ? f.Item2 : f.Item1)).ToArray();
-		res.friend_applied_list = m_applications.Where(a => a.to == uid).Select(a => FriendOf(a.from)).ToArray();
+			.Select(f => FriendOf(uid, f.Item1 == uid ? f.Item2 : f.Item1)).ToArray();
+		res.friend_applied_list = m_applications.Where(a => a.to == uid).Select(a => FriendOf(uid, a.from)).ToArray();
 		return res;
 	}
 
-	FriendInfo FriendOf(int uid)
+	// viewer から見たフレンド (キャンペーンはマスタの最初の物)
+	FriendInfo FriendOf(int viewer, int uid)
 	{
 		FriendInfo friend = Member(m_data.FindUid(uid).user);
-		friend.friend_point = 0;
-		friend.repeat_count = 0;
+		m_friend_points.TryGetValue((viewer, uid), out var point);
+		friend.friend_point = point.point;
+		friend.repeat_count = Math.Max(point.repeat, 1);
+		friend.friend_point_campaign_mst_id = FriendPointCampaign().friend_point_campaign_mst_id;
 		return friend;
+	}
+
+	FriendPointCampaignInfo FriendPointCampaign()
+	{
+		return ((daFriendPointCampaign)m_data.GetMaster("friend_point_campaign_mst")).campaign_list[0];
+	}
+
+	// フレンドポイントの報酬: 今の周回の報酬に届いていればプレゼントボックスへ送り、ポイントを0にして次の周回へ
+	WebAPIResponseBase GetFriendPointBonus(Account account, HttpGetFriendPointBonusReq req)
+	{
+		daUser user = account.user;
+		FriendInfo friend = FriendData(account).friend_list.FirstOrDefault(f => f.uid == req.friend_uid);
+		FriendPointRewardInfo reward = friend == null ? null : ((daFriendPointCampaign)m_data.GetMaster("friend_point_campaign_mst")).GetRewardInfo(friend);
+		WebAPIResponseBase res = new WebAPIResponseBase();
+		if (reward == null || friend.friend_point < reward.required_point)
+		{
+			res.result = FriendRefused;
+			res.err_msg = "フレンドポイントが足りません。";
+			return res;
+		}
+		List<PresentInfo> presents = Presents(user);
+		int id = presents.Concat(user.present_history ?? new PresentInfo[0]).Select(p => p.present_data_id).DefaultIfEmpty(0).Max() + 1;
+		presents.Add(new PresentInfo { present_data_id = id, item_info = reward.item_info, comment = "フレンドポイント報酬 (" + friend.name + ")", date = DateTimeOffset.UtcNow.ToUnixTimeSeconds() });
+		user.present_num = presents.Count;
+		m_friend_points[(user.uid, friend.uid)] = (0, friend.repeat_count + 1);
+		res.result = 0;
+		return res;
 	}
 
 	// プレイヤーIDで探す (見つからない・自分なら空)
@@ -64,7 +102,7 @@ public partial class GameApi
 		int.TryParse(req.search_id, out int my_id);
 		Account found = m_data.FindMyId(my_id);
 		HttpFriendDataRes res = new HttpFriendDataRes();
-		res.search_result = found == null || found == account ? new FriendInfo[0] : new[] { FriendOf(found.user.uid) };
+		res.search_result = found == null || found == account ? new FriendInfo[0] : new[] { FriendOf(account.user.uid, found.user.uid) };
 		return res;
 	}
 

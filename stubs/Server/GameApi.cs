@@ -128,6 +128,8 @@ public partial class GameApi
 			return RemoveFriend(account, m_applications.Remove((Req<HttpFriendReq>(req).friend_uid, account.user.uid)));
 		case "friend/cancel":
 			return RemoveFriend(account, m_applications.Remove((account.user.uid, Req<HttpFriendReq>(req).friend_uid)));
+		case "friend/get_friend_point_bonus":
+			return GetFriendPointBonus(account, Req<HttpGetFriendPointBonusReq>(req));
 		case "friend/dissolve":
 			return RemoveFriend(account, Friendships().Remove(Pair(account.user.uid, Req<HttpFriendReq>(req).friend_uid)));
 		case "home/info":

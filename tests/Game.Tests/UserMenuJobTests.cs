@@ -18,12 +18,15 @@ public class UserMenuJobTests
 		"frames 200", "type InMenuObject/m_password1 again123", "type InMenuObject/m_password2 again123", "click InMenuObject OnClickSetPassword", "frames 90"];
 
 	[Fact]
-	public void UserMenuOpensTheFriendListTheProfileAndTheOptions()
+	public void UserMenuOpensTheFriendListWithItsPointBonusTheProfileAndTheOptions()
 	{
 		using var server = StandInServer.Start();
 		string output = PlayerRun.Run(server, [.. ToHome,
 			.. ToFriends,
 			"screen",
+			// the friend's points have reached the campaign's first reward: received into the present box
+			"click InMenuObject/m_Grid/FriendListInfo(Clone)/m_point_root/FriendPointInfo(Clone) OnClickFriendPointDetail", "frames 60",
+			"click FriendPointRewardDialog(Clone) OnClickRewardGetBtn", "frames 90", "screen", "click SystemDialog(Clone) OnClickOk", "frames 90",
 			"click FooterController/UserMenu OnClickFooter",
 			"frames 100",
 			"click InMenuObject/Profile OnClickButton",
@@ -46,6 +49,10 @@ public class UserMenuJobTests
 		Assert.Contains("label InMenuObject/m_friendNum: 1/20", output);
 		Assert.Contains("FriendListInfo(Clone)/m_name: チュートリアル中", output);
 		Assert.Contains("FriendListInfo(Clone)/m_level: 2", output);
+		Assert.Contains("FriendPointRewardDialog(Clone)/m_CurrentRewardLabel: [15B008]クリスタル×5", output);
+		Assert.Contains("SystemDialog(Clone)/labelMessage: " + Message.GetMessageDesc(eMessageCode.GetFriendPointBonus).message, output);
+		Assert.Equal(4, server.User(100000001).present_num);
+		Assert.Equal(0, server.Friends(100000001).friend_list[0].friend_point);
 		// the profile of the account itself
 		Assert.Contains("scene: Profile (additive)", output);
 		Assert.Contains("ProfileInfo(Clone)/m_name: テストユーザー", output);
