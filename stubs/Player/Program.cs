@@ -163,6 +163,8 @@ public static class Program
 			"m_guild_menu", "m_member_list", "m_scout", "m_confirm_pop", "m_join_invitaion_edit", "m_member_join_invitaion_edit", "m_search", "m_search_result", "m_friend_profile" }),
 		// a unit's slot, gauges and the units it heals, targets and throws: set by PlayerManager, UnitController.Initialize and its states
 		(typeof(UnitController), new[] { "mySlot", "healUnit", "targetUnit", "throwingUnit", "gauge", "gaugeSlot" }),
+		// Home's banner: HomeController.Start sets it to the HomeBanner it creates (HomeBannerController.Create)
+		(typeof(HomeController), new[] { "m_BannerController" }),
 		// the unit set on a flag (FlagController.Initialize clears it; PlayerManager sets it)
 		(typeof(FlagController), new[] { "controller" }),
 	};

@@ -194,4 +194,13 @@ public class UserMenuJobTests
 		Assert.Equal(60, user.crystal);
 		Assert.Empty(user.catalog_bonus_info);
 	}
+
+	[Fact]
+	public void HomesBannerOpensItsPage()
+	{
+		using var server = StandInServer.Start();
+		string output = PlayerRun.Run(server, [.. ToHome, "click HomeBanner(Clone)/0 OnClick", "frames 60"]);
+		// the data set's one banner (Data/home.json), its page in the web view
+		Assert.Contains("OnClickBanner:0\nweb view: " + server.Url + "/information/event", output.Replace("\r", ""));
+	}
 }
