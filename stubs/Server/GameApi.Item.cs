@@ -1,6 +1,7 @@
 // Stand-in game server: using an item (user/use_item), from the item list or the stamina shortage dialog. The
 // item's effect comes from the item master (Data/item.json): a stamina item adds a full bar of stamina, an
-// item with an effect time starts its effect; one item of the user's count is used up.
+// item with an effect time starts its effect; one item of the user's count is used up. A locked area's key
+// (user/use_open_area_item) opens the area for the key's effect time.
 public partial class GameApi
 {
 	WebAPIResponseBase UseItem(Account account, HttpUseItemReq req)
@@ -40,6 +41,32 @@ public partial class GameApi
 		res.stamina_updated = user.stamina_updated;
 		res.ex_ticket = user.ex_ticket;
 		res.ex_ticket_updated = user.ex_ticket_updated;
+		return res;
+	}
+
+	WebAPIResponseBase UseOpenAreaItem(Account account, HttpUseOpenAreaItemReq req)
+	{
+		daUser user = account.user;
+		FieldAreaInfo area = Array.Find(((daField)m_data.GetMaster("field")).field_area_list, a => a.area_mst_id == req.area_mst_id);
+		ItemInfo have = area == null || !area.is_lock ? null : user.used_item_info?.FirstOrDefault(i => i.type == (int)eItemType.UsedItem && i.value == area.open_item_id);
+		HttpUseOpenAreaItemRes res = new HttpUseOpenAreaItemRes();
+		if (have == null || have.num < area.open_item_use_num)
+		{
+			res.result = 1;
+			res.err_msg = "開放アイテムが足りません。";
+			return res;
+		}
+		daItem.UsedItemMstInfo key = Array.Find(((daItem)m_data.GetMaster("item")).item_info, i => i.item_mst_id == area.open_item_id);
+		long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		have.num -= area.open_item_use_num;
+		ItemEffectInfo effect = new ItemEffectInfo { effect_type = (int)eItemEffectType.AreaRelease, effect_value = key.effect_value, target_id = area.area_mst_id, start_time = now, end_time = now + key.effect_time };
+		user.used_item_effect_info = (user.used_item_effect_info ?? new ItemEffectInfo[0]).Where(e => e.effect_type != effect.effect_type || e.target_id != effect.target_id).Append(effect).ToArray();
+
+		res.used_item_info = user.used_item_info;
+		res.used_item_effect_info = user.used_item_effect_info;
+		res.item_mst_id = have.value;
+		res.num = have.num;
+		res.end_time = effect.end_time;
 		return res;
 	}
 }

@@ -181,6 +181,8 @@ public partial class GameApi
 			return ReceiveCatalogBonus(account, Req<HttpCatalogBonusProcessReq>(req));
 		case "user/use_item":
 			return UseItem(account, Req<HttpUseItemReq>(req));
+		case "user/use_open_area_item":
+			return UseOpenAreaItem(account, Req<HttpUseOpenAreaItemReq>(req));
 		case "shop/buy":
 			return ShopBuy(account, Req<HttpShopBuyReq>(req));
 		case "game_data/present":

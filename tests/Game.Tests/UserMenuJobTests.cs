@@ -129,6 +129,7 @@ public class UserMenuJobTests
 		string[] screens = output.Split("scene Menu");
 		// two スタミナの実: one used (a full bar on top of the full stamina), one bought back
 		Assert.Contains("ItemListInfo(Clone)/m_item_num: 1", screens[1]);
+		Assert.DoesNotContain("ItemListInfo(Clone)/m_item_num: 2", screens[1]);
 		Assert.Contains("ItemListInfo(Clone)/m_item_num: 2", screens[2]);
 		Assert.Contains("PlayerStatusInfo(Clone)/m_StpText:   40", screens[3]);
 		Assert.Equal(2, server.User(100000001).used_item_info[0].num);
@@ -202,5 +203,22 @@ public class UserMenuJobTests
 		string output = PlayerRun.Run(server, [.. ToHome, "click HomeBanner(Clone)/0 OnClick", "frames 60"]);
 		// the data set's one banner (Data/home.json), its page in the web view
 		Assert.Contains("OnClickBanner:0\nweb view: " + server.Url + "/information/event", output.Replace("\r", ""));
+	}
+
+	[Fact]
+	public void TheAreaKeyOpensTheLockedSpecialArea()
+	{
+		using var server = StandInServer.Start();
+		string output = PlayerRun.Run(server, [.. ToHome,
+			"click FooterController/FieldTop OnClickFooter", "frames 200", "click InMenuObject OnClickSpecialArea", "frames 60",
+			"click InMenuObject/PanelPopup/BattleModePopupInfo(Clone)/Solo OnClickBattleMode", "frames 300",
+			"click AreaBannerInfo(Clone)#2 AreaBannerCallback", "frames 60", "click CommonDialog(Clone) OnClickOk", "frames 90", "screen",
+			"click CommonDialog(Clone) OnClickOk", "frames 60", "click AreaBannerInfo(Clone)#2 AreaBannerCallback", "frames 200"]);
+		// 封印の間 takes one 封印の鍵, the first account's one: open for the key's hour, then its stages
+		Assert.Contains("AreaBannerInfo(Clone)/m_lock_item_possesion: 0", output);
+		Assert.Contains("AreaBannerInfo(Clone)/m_lock_limit_date: エリア開放中！残り [E9C812]あと1時間0分[-]", output);
+		Assert.Contains("CommonDialog(Clone)/labelMessage: 封印の間", output);
+		Assert.Contains("scene: FieldStage (additive)", output);
+		Assert.Equal(0, server.User(100000001).used_item_info[1].num);
 	}
 }
