@@ -37,15 +37,15 @@ public partial class GameApi
 		return res;
 	}
 
-	// シェア画面のメインヒーロー (持っているヒーローだけ)
-	WebAPIResponseBase SetMainUnit(Account account, HttpUserMainUnitRequest req)
+	// シェア画面のメインヒーロー (持っているヒーローだけ. -1 は解除)
+	WebAPIResponseBase SetMainUnit(Account account, HttpSetMainUnitReq req)
 	{
 		daUser user = account.user;
-		if (user.unit_info.Any(u => u.unit_player_data_id == req.unit_player_data_id))
+		if (req.unit_player_data_id == -1 || user.unit_info.Any(u => u.unit_player_data_id == req.unit_player_data_id))
 		{
 			user.main_unit_player_data_id = req.unit_player_data_id;
 		}
-		HttpUserMainUnitRes res = new HttpUserMainUnitRes();
+		HttpSetMainUnitRes res = new HttpSetMainUnitRes();
 		res.main_unit_player_data_id = user.main_unit_player_data_id;
 		return res;
 	}

@@ -174,7 +174,7 @@ public partial class GameApi
 		case "user/set_profile":
 			return SetProfile(account, Req<HttpUserProfileRequest>(req));
 		case "user/set_main_unit":
-			return SetMainUnit(account, Req<HttpUserMainUnitRequest>(req));
+			return SetMainUnit(account, Req<HttpSetMainUnitReq>(req));
 		case "setting/update_push":
 			return UpdatePush(account, Req<HttpUserSettingRequest>(req));
 		case "catalog_bonus/receive":

@@ -136,7 +136,7 @@ public class UserMenuJobTests
 	}
 
 	[Fact]
-	public void AProfileCommentAndEmblemAreSavedAndShownToAnotherAccount()
+	public void AProfileAndMainHeroAreSavedAndShownToAnotherAccount()
 	{
 		using var server = StandInServer.Start();
 		string[] toProfile = ["click FooterController/UserMenu OnClickFooter", "frames 100", "click InMenuObject/Profile OnClickButton", "frames 200"];
@@ -144,7 +144,11 @@ public class UserMenuJobTests
 			"type ProfileInfo(Clone)/m_input_comment よろしく！", "click ProfileInfo(Clone)/m_play_time_2 OnClickPlayTime",
 			"click ProfileInfo(Clone) OnClickEmblem", "frames 30", "screen",
 			"click ProfileInfo(Clone)/m_emblem_list/2 OnClick", "frames 5", "click ProfileInfo(Clone) OnClickSave", "frames 30",
-			.. toProfile, "screen", .. ToFriends, .. Apply("100000003")]);
+			.. toProfile, "screen",
+			// the share screen's main hero: the third of the list
+			"click FooterController/UnitMenu OnClickFooter", "frames 100", "click InMenuObject/null_list/UnitShare OnClickButton", "frames 200",
+			"click HeroList(Clone)/MiniIconCtr_002 OnClickIcon", "frames 60", "click HeroConfirm(Clone) OnClickYes", "frames 60",
+			.. ToFriends, .. Apply("100000003")]);
 		// the emblems that the account has: the first one and フレンドの輪
 		Assert.Contains("ProfileInfo(Clone)/m_emblem_list/1/m_emblem_name: 駆け出し召喚士", first);
 		Assert.Contains("ProfileInfo(Clone)/m_emblem_list/2/m_emblem_name: フレンドの輪", first);
@@ -153,11 +157,14 @@ public class UserMenuJobTests
 		Assert.Contains("ProfileInfo(Clone)/m_emblem_root/UserEmblem(Clone)/m_emblem_name: フレンドの輪", again);
 		daUser user = server.User(100000001);
 		Assert.Equal((false, true, false), (user.play_time_1, user.play_time_2, user.play_time_3));
+		UnitDataInfo main = user.unit_info.Single(u => u.unit_player_data_id == user.main_unit_player_data_id);
+		Assert.NotEqual(1, main.unit_player_data_id);
 
 		// the third account sees them on the application's row
 		string third = PlayerRun.Run(server, [.. PlayerRun.ToHome("100000003", "evol500pass"), .. ToFriends, "click InMenuObject/m_tab_list[1]", "frames 90", "screen"]);
 		Assert.Contains("m_Grid/FriendListInfo(Clone)/m_comment: よろしく！", third);
 		Assert.Contains("m_Grid/FriendListInfo(Clone)/m_emblem_root/UserEmblem(Clone)/m_emblem_name: フレンドの輪", third);
+		Assert.Contains("m_Grid/FriendListInfo(Clone)/m_UnitRoot/UnitHeroMiniIcon(Clone)/m_Level: Lv." + main.level, third);
 	}
 
 	[Fact]
