@@ -65,13 +65,19 @@ public partial class GameApi
 		m_friend_points.TryGetValue((viewer, uid), out var point);
 		friend.friend_point = point.point;
 		friend.repeat_count = Math.Max(point.repeat, 1);
-		friend.friend_point_campaign_mst_id = FriendPointCampaign().friend_point_campaign_mst_id;
+		friend.friend_point_campaign_mst_id = FriendPointCampaigns().campaign_list[0].friend_point_campaign_mst_id;
 		return friend;
 	}
 
-	FriendPointCampaignInfo FriendPointCampaign()
+	daFriendPointCampaign FriendPointCampaigns()
 	{
-		return ((daFriendPointCampaign)m_data.GetMaster("friend_point_campaign_mst")).campaign_list[0];
+		return (daFriendPointCampaign)m_data.GetMaster("friend_point_campaign_mst");
+	}
+
+	// フレンドが上限 (max_friend_num) に達しているか
+	bool FriendsFull(int uid)
+	{
+		return Friendships().Count(f => f.Item1 == uid || f.Item2 == uid) >= m_data.FindUid(uid).user.max_friend_num;
 	}
 
 	// フレンドポイントの報酬: 今の周回の報酬に届いていればプレゼントボックスへ送り、ポイントを0にして次の周回へ
@@ -79,7 +85,7 @@ public partial class GameApi
 	{
 		daUser user = account.user;
 		FriendInfo friend = FriendData(account).friend_list.FirstOrDefault(f => f.uid == req.friend_uid);
-		FriendPointRewardInfo reward = friend == null ? null : ((daFriendPointCampaign)m_data.GetMaster("friend_point_campaign_mst")).GetRewardInfo(friend);
+		FriendPointRewardInfo reward = friend == null ? null : FriendPointCampaigns().GetRewardInfo(friend);
 		WebAPIResponseBase res = new WebAPIResponseBase();
 		if (reward == null || friend.friend_point < reward.required_point)
 		{
@@ -92,7 +98,6 @@ public partial class GameApi
 		presents.Add(new PresentInfo { present_data_id = id, item_info = reward.item_info, comment = "フレンドポイント報酬 (" + friend.name + ")", date = DateTimeOffset.UtcNow.ToUnixTimeSeconds() });
 		user.present_num = presents.Count;
 		m_friend_points[(user.uid, friend.uid)] = (0, friend.repeat_count + 1);
-		res.result = 0;
 		return res;
 	}
 
@@ -106,7 +111,7 @@ public partial class GameApi
 		return res;
 	}
 
-	// 申請: 相手からの申請があればそのままフレンドになる. 自分・フレンド・申請済みへは受けない
+	// 申請: 相手からの申請があればそのままフレンドになる (承認と同じ). 自分・フレンド・申請済みへは受けない
 	WebAPIResponseBase ApplyFriend(Account account, HttpFriendReq req)
 	{
 		int uid = account.user.uid;
@@ -114,24 +119,22 @@ public partial class GameApi
 		{
 			return FriendError(account);
 		}
-		if (m_applications.Remove((req.friend_uid, uid)))
+		if (m_applications.Contains((req.friend_uid, uid)))
 		{
-			Friendships().Add(Pair(uid, req.friend_uid));
+			return AcceptFriend(account, req);
 		}
-		else
-		{
-			m_applications.Add((uid, req.friend_uid));
-		}
+		m_applications.Add((uid, req.friend_uid));
 		return FriendData(account);
 	}
 
-	// 承認 (相手からの申請がある時だけ)
+	// 承認 (相手からの申請がある時だけ. どちらかのフレンドが上限なら受けない)
 	WebAPIResponseBase AcceptFriend(Account account, HttpFriendReq req)
 	{
-		if (!m_applications.Remove((req.friend_uid, account.user.uid)))
+		if (!m_applications.Contains((req.friend_uid, account.user.uid)) || FriendsFull(account.user.uid) || FriendsFull(req.friend_uid))
 		{
 			return FriendError(account);
 		}
+		m_applications.Remove((req.friend_uid, account.user.uid));
 		Friendships().Add(Pair(account.user.uid, req.friend_uid));
 		return FriendData(account);
 	}
