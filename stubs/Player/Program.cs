@@ -64,6 +64,7 @@ public static class Program
 		// a gacha tab's entries: GachaUIView.AttachGachaUIContent asks for the abstract GachaUIContent
 		("2D/Prefab/Gacha/GachaUIContentRare", typeof(GachaUIContentRare)),
 		("2D/Prefab/Gacha/GachaUIContentKizuna", typeof(GachaUIContentKizuna)),
+		("2D/Prefab/Gacha/GachaUIContentTicket", typeof(GachaUIContentTicket)),
 		("2D/Prefab/Gacha/GachaUIContentOrb", typeof(GachaUIContentOrb)),	// the tutorial gacha's third offer (GachaTutorial.GetTutorialGachaInfo)
 		// Option.Start adds the panel and leaves the work to its OptionInfo.Start
 		("2D/Prefab/UserMenu/OptionInfo", typeof(OptionInfo)),
@@ -86,6 +87,11 @@ public static class Program
 		(typeof(GachaUIMain), "GachaUIViewContainer/GachaUIView_Ticket", typeof(GachaUIViewTicket)),
 		// the catalog bonus's two tabs, UnitCatalogBonusController.Awake: GetComponentsInChildren<UICheckbox>, in its Mode's order
 		(typeof(UnitCatalogBonusController), "Tab/Bonus", typeof(UICheckbox)), (typeof(UnitCatalogBonusController), "Tab/Log", typeof(UICheckbox)),
+		// the tab selector: its buttons, named SelectButton_ and the tab (GachaUIViewSelector.GetGachaName), tell GachaUIMain
+		// (its gachaUIMain, the script above it) which tab to show
+		(typeof(GachaUIMain), "GachaUIViewSelector", typeof(GachaUIViewSelector)),
+		// where the deck screen puts its deck selection: UnitDeckSceneController.State_ChangeDeck_Enter finds it by GameObject.Find("null_SelectDeck")
+		(typeof(UnitDeckSceneController), "null_SelectDeck", typeof(Transform)),
 		// the merge and evolve screens' sliding panels: their movers look them up by name among the scene's
 		// TweenPositions (UnitMergeMover.s_TweenPosNameArr, UnitEvoMover.s_TweenPosNameArr)
 		(typeof(UnitMergeMover), "null_Lv", typeof(TweenPosition)), (typeof(UnitMergeMover), "null_exp", typeof(TweenPosition)),
@@ -95,6 +101,15 @@ public static class Program
 		(typeof(UnitMergeMover), "null_heroItemOther", typeof(TweenPosition)), (typeof(UnitMergeMover), "null_arousal", typeof(TweenPosition)),
 		(typeof(UnitEvoMover), "null_stripBefore", typeof(TweenPosition)), (typeof(UnitEvoMover), "null_stripAfter", typeof(TweenPosition)),
 		(typeof(UnitEvoMover), "null_character", typeof(TweenPosition)), (typeof(UnitEvoMover), "null_other", typeof(TweenPosition)),
+	};
+
+	// Script -> a script that its prefab object does not hold, where the code probes for it and counts on finding none.
+	static readonly (Type script, Type absent)[] AbsentTable =
+	{
+		// a tab of a TabController (the hero detail's, the ranking list's) is a UICheckbox, as TabController.Reset and
+		// SetEnableTab count on: TabSpriteController.Awake probes for both kinds, and a UIApeCheckbox there would probe
+		// in turn for a HeroBtnSpriteChange whose _Mode no code sets (HeroBtnSpriteChange.Refresh)
+		(typeof(TabSpriteController), typeof(UIApeCheckbox)),
 	};
 
 	// Script field -> the size of the array that its prefab gives it, where the code counts on the size.
@@ -112,6 +127,8 @@ public static class Program
 		(typeof(TabController), "TabList", 2),
 		// one background per name of Opening.m_bg_name_list (Opening.cs:176..260 use indices 0..3)
 		(typeof(Opening), "m_bg_list", 4),
+		// a quest's time ranking's two tabs, global and friends (FieldRankingPopUpInfo.eRankingTabType: tab i is Min + i)
+		(typeof(FieldRankingPopUpInfo), "m_tab_list", 2),
 		// the shop's three top buttons, in Shop.eTopButton's order (crystal, item, hero box)
 		(typeof(Shop), "m_top_buttons", 3),
 		// the battle's three treasure icons (PanelBattleInfo.Awake)
@@ -142,6 +159,17 @@ public static class Program
 		(typeof(UnitDetailWindowController), "m_UnitTexture", 2),
 	};
 
+	// Script field on the object at "Parent/Name" -> the size of its array there, where that prefab's size is not the script's usual one.
+	static readonly (Type script, string field, string path, int size)[] PathArrayTable =
+	{
+		// the summoners ranking detail's three tabs (RankingDetailView, PopupTabType)
+		(typeof(TabController), "TabList", "RankingDetailPopup(Clone)/tabController", 3),
+	};
+
+	// the summoners ranking list's two tabs (RankingListView.TabController) and its detail's three (RankingDetailView.tabController; the
+	// hero detail's two tabs are named alike)
+	static readonly string[] RankingTabs = ["TabController/TabList[0]", "TabController/TabList[1]", .. Enumerable.Range(0, 3).Select(i => "tabController/TabList[" + i + "]")];
+
 	// Script field -> the names of its array's elements, where the code reads them.
 	static readonly (Type script, string field, string[] names)[] ArrayNamesTable =
 	{
@@ -167,6 +195,9 @@ public static class Program
 		(typeof(HomeController), new[] { "m_BannerController" }),
 		// the unit set on a flag (FlagController.Initialize clears it; PlayerManager sets it)
 		(typeof(FlagController), new[] { "controller" }),
+		// the stage detail's screen: the one that opens it sets its field (FieldStage, FieldTop, Friend, GuildMemberListInfo), and
+		// StageDetailSelectDeck.GetRanking puts the ranking popup on the panel of the last one set
+		(typeof(StageDetailInfo), new[] { "m_field_stage", "m_field_top", "m_friend", "m_guild" }),
 	};
 
 	// Script field on the object at "Parent/Name" -> the value its prefab gives it, where the code counts on the value.
@@ -175,19 +206,30 @@ public static class Program
 		// the summoners ranking list's tabs, in RankingListView's TabController: open rankings first, then the closed ones
 		(typeof(TabSpriteController), "TabType", "TabController/TabList[0]", (int)RENLELIA.Sequence.SummonersRanking.RankingListTabType.Open),
 		(typeof(TabSpriteController), "TabType", "TabController/TabList[1]", (int)RENLELIA.Sequence.SummonersRanking.RankingListTabType.Close),
-		// the friend list's tabs (Friend.m_tab_list: the list, the applications, the search) are a radio group that
-		// tells Friend.OnClickActivateTab of a change; the list's starts checked
+		// the friend list's tabs (Friend.m_tab_list: the list, the applications, the search) are radio buttons under the
+		// scene's root that tell it of a change (Friend.OnClickActivateTab); the list's starts checked
 		.. new[] { 0, 1, 2 }.SelectMany(i => new (Type, string, string, object)[] {
-			(typeof(UICheckbox), "radioButtonRoot", "InMenuObject/m_tab_list[" + i + "]", (Func<Component, object>)(c => c.transform.parent)),
+			(typeof(UICheckbox), "option", "InMenuObject/m_tab_list[" + i + "]", true), (typeof(UICheckbox), "radioButtonRoot", "InMenuObject/m_tab_list[" + i + "]", null),
 			(typeof(UICheckbox), "eventReceiver", "InMenuObject/m_tab_list[" + i + "]", (Func<Component, object>)(c => c.transform.parent.gameObject)),
 			(typeof(UICheckbox), "functionName", "InMenuObject/m_tab_list[" + i + "]", "OnClickActivateTab"),
 			(typeof(UICheckbox), "startsChecked", "InMenuObject/m_tab_list[" + i + "]", i == 0) }),
-		// the catalog bonus's tabs are a radio group that tells UnitCatalogBonusController.OnClickActivateBonusTab of a change
+		// the catalog bonus's tabs are radio buttons that tell their controller of a change (UnitCatalogBonusController.OnClickActivateBonusTab)
 		.. new[] { "Tab/Bonus", "Tab/Log" }.SelectMany(path => new (Type, string, string, object)[] {
-			(typeof(UICheckbox), "radioButtonRoot", path, (Func<Component, object>)(c => c.transform.parent)),
+			(typeof(UICheckbox), "option", path, true), (typeof(UICheckbox), "radioButtonRoot", path, null),
 			(typeof(UICheckbox), "eventReceiver", path, (Func<Component, object>)(c => c.transform.parent.parent.gameObject)),
 			(typeof(UICheckbox), "functionName", path, "OnClickActivateBonusTab"),
 			(typeof(UICheckbox), "startsChecked", path, path == "Tab/Bonus") }),
+		// the ranking detail's tabs, in PopupTabType's order, the users' tab checked first (RankingDetailController.setup opens it)
+		.. Enumerable.Range(0, 3).SelectMany(i => new (Type, string, string, object)[] {
+			(typeof(TabSpriteController), "TabType", "tabController/TabList[" + i + "]", i),
+			(typeof(UICheckbox), "startsChecked", "tabController/TabList[" + i + "]", i == (int)RENLELIA.Sequence.SummonersRanking.PopupTabType.User) }),
+		// the time ranking's tabs: radio buttons under the popup, the global one checked first (FieldRankingPopUpInfo.Create loads it)
+		.. Enumerable.Range(0, 2).SelectMany(i => new (Type, string, string, object)[] { (typeof(UICheckbox), "option", "FieldRankingPopUp(Clone)/m_tab_list[" + i + "]", true),
+			(typeof(UICheckbox), "radioButtonRoot", "FieldRankingPopUp(Clone)/m_tab_list[" + i + "]", null), (typeof(UICheckbox), "startsChecked", "FieldRankingPopUp(Clone)/m_tab_list[" + i + "]", i == 0) }),
+		// the ranking tabs are radio buttons under their tab controller, whose FixedUpdate follows the checked one (the views read its ActiveTab)
+		.. RankingTabs.SelectMany(tab => new (Type, string, string, object)[] { (typeof(UICheckbox), "option", tab, true), (typeof(UICheckbox), "radioButtonRoot", tab, null) }),
+		// the ranking list's second tab starts unchecked: TabController.FixedUpdate moves to the first checked tab
+		(typeof(UICheckbox), "startsChecked", "TabController/TabList[1]", false),
 		// the length limits of the inputs whose checks read maxChars: a player ID has 9 digits (DataTransition.checkNumber,
 		// Friend.checkNumber, GuildScoutInfo, LobbyPopUpInfo.checkNumber), a lobby pass 3 (InputUtil.SupplyNumberLength(.., 3)),
 		// a guild name up to 10 characters (GuildCreatePopUpInfo.CheckText; the stand-in's own number)
@@ -198,6 +240,10 @@ public static class Program
 		(typeof(UIInput), "maxChars", "LobbyPopup(Clone)/m_join_lobby_pass", 3),
 		(typeof(UIInput), "maxChars", "LobbyPopup(Clone)/m_make_lobby_pass", 3),
 		(typeof(UIInput), "maxChars", "GuildCreatePopUpInfo(Clone)/m_input_name", 10),
+		// the job tabs (UnitJobSelect.s_NameArr) are one radio group: their prefab leaves radioButtonRoot to the
+		// `option` of UIApeCheckbox.Awake, which makes it the tabs' parent (UIApeCheckbox.Set unchecks the others)
+		.. new[] { "All", "Knight", "Fighter", "Magican", "Archer", "Healer" }.SelectMany(tab => new (Type, string, string, object)[]
+			{ (typeof(UIApeCheckbox), "option", "m_unitJobSelect/" + tab, true), (typeof(UIApeCheckbox), "radioButtonRoot", "m_unitJobSelect/" + tab, null) }),
 	];
 
 	// Script field (null: the tween on the script's own object) -> the method of the script that the tween's
@@ -242,6 +288,15 @@ public static class Program
 		("Tutorial_Op3", 10f),
 	};
 
+	// Animator trigger -> the animation events of the clip it starts (seconds, method, argument), where the code
+	// waits for them (the clips are not here; the times are the stand-in's own).
+	static readonly (string trigger, (float, string, string)[] events)[] AnimatorEventTable =
+	{
+		// the magical gauge: MagicalMeter.StartGaugeAnime sets "GaugeAni" and waits in OnAniComplete for the
+		// clip's start ("firstSE"), its gauge part ("gaugeAni": the bar fills) and its end ("end": the draw goes on)
+		("GaugeAni", new[] { (0f, "OnAniComplete", "firstSE"), (0.5f, "OnAniComplete", "gaugeAni"), (3f, "OnAniComplete", "end") }),
+	};
+
 	public static int Main(string[] args)
 	{
 		string server = null;
@@ -279,11 +334,14 @@ public static class Program
 		}
 		foreach (var (path, script) in PrefabTable) Host.RegisterPrefab(path, script);
 		foreach (var (script, child, part) in PartsTable) Host.RegisterPart(script, child, part);
+		foreach (var (script, absent) in AbsentTable) Host.RegisterAbsent(script, absent);
 		foreach (var (script, field, size) in ArrayTable) Host.RegisterArraySize(script, field, size);
+		foreach (var (script, field, path, size) in PathArrayTable) Host.RegisterArraySize(script, field, size, path);
 		foreach (var (script, field, names) in ArrayNamesTable) Host.RegisterArrayNames(script, field, names);
 		foreach (var (script, fields) in UnsetFieldsTable) Host.RegisterUnsetFields(script, fields);
 		foreach (var (script, field, path, value) in FieldValueTable) Host.RegisterFieldValue(script, field, path, value);
 		foreach (var (clip, seconds) in ClipTable) Host.RegisterClipLength(clip, seconds);
+		foreach (var (trigger, events) in AnimatorEventTable) Host.RegisterAnimatorEvents(trigger, events);
 		Application.LoadLevel(SceneDefine.SceneAppInit);
 	}
 

@@ -132,6 +132,10 @@ public partial class GameApi
 			return GetFriendPointBonus(account, Req<HttpGetFriendPointBonusReq>(req));
 		case "friend/dissolve":
 			return RemoveFriend(account, Friendships().Remove(Pair(account.user.uid, Req<HttpFriendReq>(req).friend_uid)));
+		case "game_data/ranking":
+			return QuestRanking(account, Req<HttpRankingReq>(req));
+		case "game_data/friend_ranking":
+			return FriendRanking(account, Req<HttpRankingReq>(req));
 		case "home/info":
 			daHome home = m_data.LoadData<daHome>("home.json");
 			home.present_num = account.user.present_num;
@@ -147,6 +151,14 @@ public partial class GameApi
 			return UpdateDeck(account, Req<HttpUpdateDeckReq>(req));
 		case "unit/sell":
 			return SellUnits(account, Req<HttpSellReq>(req));
+		case "unit/exchange":
+			return ExchangeUnits(account, Req<HttpSellReq>(req));
+		case "unit/protect":
+			return ProtectUnit(account, Req<HttpSetUnitLockReq>(req));
+		case "unit/increase_unit_max_num":
+			return IncreaseUnitMax(account);
+		case "user/set_main_unit":
+			return SetMainUnit(account, Req<HttpSetMainUnitReq>(req));
 		case "gacha/gacha_info":
 			return GachaTop();
 		case "gacha/process":
@@ -158,7 +170,11 @@ public partial class GameApi
 		case "guild/guild_data":
 			return GuildData(Req<HttpGuildDataReq>(req));
 		case "summoners_ranking/ranking_info":
-			return RankingInfo(account);
+			return RankingInfo(account, true);
+		case "summoners_ranking/point_reward":
+			return PointReward(account, req, false);
+		case "summoners_ranking/point_reward_all":
+			return PointReward(account, req, true);
 		case "unit_merg/confirm":
 			return ConfirmMerge(account, Req<HttpUnitMergeReq>(req));
 		case "unit_merg/merg":
@@ -173,8 +189,6 @@ public partial class GameApi
 			return UserEmblems(account.user);
 		case "user/set_profile":
 			return SetProfile(account, Req<HttpUserProfileRequest>(req));
-		case "user/set_main_unit":
-			return SetMainUnit(account, Req<HttpSetMainUnitReq>(req));
 		case "setting/update_push":
 			return UpdatePush(account, Req<HttpUserSettingRequest>(req));
 		case "catalog_bonus/receive":
@@ -183,6 +197,8 @@ public partial class GameApi
 			return UseItem(account, Req<HttpUseItemReq>(req));
 		case "user/use_open_area_item":
 			return UseOpenAreaItem(account, Req<HttpUseOpenAreaItemReq>(req));
+		case "shop/sale_list":
+			return SaleList(account);
 		case "shop/buy":
 			return ShopBuy(account, Req<HttpShopBuyReq>(req));
 		case "game_data/present":

@@ -31,15 +31,16 @@ namespace UnityEngine
 		}
 
 		// the size of a script's serialized array (or list) field, where the code counts on the size that its prefab gives it
-		public static void RegisterArraySize(Type script, string field, int size)
+		// (on the object at "Parent/Name" only, where a path is given)
+		public static void RegisterArraySize(Type script, string field, int size, string path = null)
 		{
-			Engine.s_arraySizes[(script, field)] = size;
+			Engine.s_arraySizes[(script, field, path)] = size;
 		}
 
 		// the elements' names of a script's serialized array (or list) field, where the code reads them
 		public static void RegisterArrayNames(Type script, string field, params string[] names)
 		{
-			Engine.s_arraySizes[(script, field)] = names.Length;
+			Engine.s_arraySizes[(script, field, null)] = names.Length;
 			Engine.s_arrayNames[(script, field)] = names;
 		}
 
@@ -57,7 +58,14 @@ namespace UnityEngine
 			foreach (string field in fields) Engine.s_unsetFields.Add((script, field));
 		}
 
+		// a script that the prefab object of a script does not hold, where the code probes for it with GetComponent and counts on finding none
+		public static void RegisterAbsent(Type script, Type absent)
+		{
+			Engine.s_absent.Add((script, absent));
+		}
+
 		// the value of a script's serialized field on the object at "Parent/Name", where the code counts on the value its prefab gives it
+		// (a Func<Component, object> gives it from the script, for a reference to an object around it)
 		public static void RegisterFieldValue(Type script, string field, string path, object value)
 		{
 			Engine.s_fieldValues[(script, field, path)] = value;
@@ -75,7 +83,14 @@ namespace UnityEngine
 			Engine.s_clipLengths[clip] = seconds;
 		}
 
-		// one frame: time, pending scene loads, Start, Update, Invoke, coroutines, animation, LateUpdate, end-of-frame coroutines, destroys
+		// the animation events (seconds into the clip, method, string argument) of the clip that an Animator's trigger
+		// starts, where the code waits for them
+		public static void RegisterAnimatorEvents(string trigger, params (float time, string method, string arg)[] events)
+		{
+			Engine.s_animatorEvents[trigger] = events;
+		}
+
+		// one frame: time, pending scene loads, Start, FixedUpdate, Update, Invoke, coroutines, animation, LateUpdate, end-of-frame coroutines, destroys
 		public static void Frame()
 		{
 			Engine.Frame();

@@ -126,11 +126,11 @@ public class UserMenuJobTests
 			"click ItemCatalog(Clone) OnClickBuyItem", "frames 100", "click ShopItemListInfo(Clone) ShopItemCallback", "frames 60",
 			"click CommonDialog(Clone) OnClickOk", "frames 100", "click CommonDialog(Clone) OnClickOk", "frames 100", "screen",
 			"click FooterController/Home OnClickFooter", "frames 200"]);
-		string[] screens = output.Split("scene Menu");
+		string[] screens = output.Replace("\r", "").Split("scene Menu");
 		// two スタミナの実: one used (a full bar on top of the full stamina), one bought back
-		Assert.Contains("ItemListInfo(Clone)/m_item_num: 1", screens[1]);
-		Assert.DoesNotContain("ItemListInfo(Clone)/m_item_num: 2", screens[1]);
-		Assert.Contains("ItemListInfo(Clone)/m_item_num: 2", screens[2]);
+		const string stamina = "m_item_name: スタミナの実\n[^\n]*m_item_text[^\n]*\n[^\n]*m_item_num: ";
+		Assert.Matches(stamina + "1\n", screens[1]);
+		Assert.Matches(stamina + "2\n", screens[2]);
 		Assert.Contains("PlayerStatusInfo(Clone)/m_StpText:   40", screens[3]);
 		Assert.Equal(2, server.User(100000001).used_item_info[0].num);
 	}
@@ -226,6 +226,6 @@ public class UserMenuJobTests
 		Assert.Contains("AreaBannerInfo(Clone)/m_lock_limit_date: エリア開放中！残り [E9C812]あと1時間0分[-]", output);
 		Assert.Contains("CommonDialog(Clone)/labelMessage: 封印の間", output);
 		Assert.Contains("scene: FieldStage (additive)", output);
-		Assert.Equal(0, server.User(100000001).used_item_info[1].num);
+		Assert.Equal(0, server.User(100000001).used_item_info.Single(i => i.value == 6).num);
 	}
 }
