@@ -128,6 +128,8 @@ public partial class GameApi
 			return RemoveFriend(account, m_applications.Remove((Req<HttpFriendReq>(req).friend_uid, account.user.uid)));
 		case "friend/cancel":
 			return RemoveFriend(account, m_applications.Remove((account.user.uid, Req<HttpFriendReq>(req).friend_uid)));
+		case "friend/get_friend_point_bonus":
+			return GetFriendPointBonus(account, Req<HttpGetFriendPointBonusReq>(req));
 		case "friend/dissolve":
 			return RemoveFriend(account, Friendships().Remove(Pair(account.user.uid, Req<HttpFriendReq>(req).friend_uid)));
 		case "game_data/ranking":
@@ -231,6 +233,8 @@ public partial class GameApi
 			return ReceiveCatalogBonus(account, Req<HttpCatalogBonusProcessReq>(req));
 		case "user/use_item":
 			return UseItem(account, Req<HttpUseItemReq>(req));
+		case "user/use_open_area_item":
+			return UseOpenAreaItem(account, Req<HttpUseOpenAreaItemReq>(req));
 		case "shop/sale_list":
 			return SaleList(account);
 		case "shop/buy":
