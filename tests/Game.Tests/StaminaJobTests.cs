@@ -1,13 +1,14 @@
 using Xunit;
 
-/// <summary>The stamina job: a quest's start with too little stamina offers the recovery, which spends a crystal,
-/// fills the stamina and starts the battle; without crystals it offers to buy some.</summary>
+/// <summary>The stamina job: a quest's start with too little stamina offers the recovery, which spends a crystal (or
+/// the stamina item, where there is one), fills the stamina and starts the battle; without crystals it offers to buy some.</summary>
 public class StaminaJobTests
 {
-	static string Run(StandInServer server, string id, string password, int crystal)
+	static string Run(StandInServer server, string id, string password, int crystal, int items = 0)
 	{
 		daUser user = server.User(int.Parse(id));
 		(user.stamina, user.stamina_updated, user.crystal) = (2, System.DateTimeOffset.UtcNow.ToUnixTimeSeconds(), crystal);
+		user.used_item_info = [new ItemInfo { type = (int)eItemType.UsedItem, value = (int)eTreasureType.LIFE_RECOVERY, num = items }];
 		return PlayerRun.Run(server, [.. PlayerRun.ToHome(id, password),
 			"click FooterController/FieldTop OnClickFooter",
 			"frames 300",
@@ -28,18 +29,21 @@ public class StaminaJobTests
 			"screen"]).Replace("\r", "");
 	}
 
-	[Fact]
-	public void TheRecoverySpendsACrystalAndTheBattleStarts()
+	[Theory]
+	[InlineData(0, "50 → 49", 49, 0)]
+	[InlineData(1, "1 → 0", 50, 0)]
+	public void TheRecoverySpendsACrystalOrTheItemAndTheBattleStarts(int items, string shown, int crystal, int items_left)
 	{
 		using var server = StandInServer.Start();
-		string output = Run(server, "100000001", "transfer123", 50);
+		string output = Run(server, "100000001", "transfer123", 50, items);
 		Assert.Contains("スタミナを全回復してバトルを開始しますか？", output);
-		Assert.Contains("CommonDialog(Clone)/m_param[1]/m_val: 50 → 49", output);
+		Assert.Contains("CommonDialog(Clone)/m_param[1]/m_val: " + shown, output);
 		Assert.Contains("SystemDialog(Clone)/labelMessage: スタミナが回復しました。", output);
 		Assert.Contains("m_Header/PlayerStatusInfo(Clone)/m_StpText:   20", output);
 		Assert.Contains("scene: Battle\n", output);
-		// the server spent the crystal, then the quest's 3 of the full stamina
-		Assert.Equal((49, 17), (server.User(100000001).crystal, server.User(100000001).stamina));
+		// the server spent the crystal or the item, then the quest's 3 of the full stamina
+		daUser user = server.User(100000001);
+		Assert.Equal((crystal, items_left, 17), (user.crystal, user.GetItemNum((int)eTreasureType.LIFE_RECOVERY), user.stamina));
 	}
 
 	[Fact]
