@@ -1,6 +1,6 @@
 // Stand-in game server: a quest's time rankings (game_data/ranking, game_data/friend_ranking). Each quest's clear
 // times by user are the data set's (Data/ranking.json); the fastest is first, the friends' list is the asking
-// user's friends (Data/friend.json) and the user.
+// user's friends and the user.
 public partial class GameApi
 {
 	// Data/ranking.json の1行: クエストとユーザーのタイム (秒)
@@ -20,7 +20,7 @@ public partial class GameApi
 	// クエストのタイムを速い順に: 全員か、フレンドと自分
 	IEnumerable<QuestTime> Times(int quest_mst_id, daUser user, bool friends)
 	{
-		List<int> uids = m_data.LoadData<daFriend>("friend.json").friend_list.Select(f => f.uid).Append(user.uid).ToList();
+		List<int> uids = Friendships().Where(f => f.Item1 == user.uid || f.Item2 == user.uid).SelectMany(f => new[] { f.Item1, f.Item2 }).Append(user.uid).ToList();
 		return m_data.LoadData<QuestTimes>("ranking.json").ranking.Where(t => t.quest_mst_id == quest_mst_id && (!friends || uids.Contains(t.uid))).OrderBy(t => t.quest_time);
 	}
 

@@ -117,7 +117,19 @@ public partial class GameApi
 		case "game_data/user":
 			return account.user;
 		case "game_data/friend":
-			return m_data.LoadData<daFriend>("friend.json");
+			return FriendData(account);
+		case "friend/search_by_id":
+			return SearchFriend(account, Req<HttpFriendSearchReq>(req));
+		case "friend/apply":
+			return ApplyFriend(account, Req<HttpFriendReq>(req));
+		case "friend/accept":
+			return AcceptFriend(account, Req<HttpFriendReq>(req));
+		case "friend/reject":
+			return RemoveFriend(account, m_applications.Remove((Req<HttpFriendReq>(req).friend_uid, account.user.uid)));
+		case "friend/cancel":
+			return RemoveFriend(account, m_applications.Remove((account.user.uid, Req<HttpFriendReq>(req).friend_uid)));
+		case "friend/dissolve":
+			return RemoveFriend(account, Friendships().Remove(Pair(account.user.uid, Req<HttpFriendReq>(req).friend_uid)));
 		case "game_data/ranking":
 			return QuestRanking(account, Req<HttpRankingReq>(req));
 		case "game_data/friend_ranking":
@@ -165,10 +177,20 @@ public partial class GameApi
 			return SaleData();
 		case "shop/sale_list":
 			return SaleList(account);
-		case "shop/buy":
-			return ShopBuy(account, Req<HttpShopBuyReq>(req));
+		case "emblem/get":
+			return UserEmblems(account.user);
+		case "user/set_profile":
+			return SetProfile(account, Req<HttpUserProfileRequest>(req));
+		case "user/set_main_unit":
+			return SetMainUnit(account, Req<HttpUserMainUnitRequest>(req));
+		case "setting/update_push":
+			return UpdatePush(account, Req<HttpUserSettingRequest>(req));
+		case "catalog_bonus/receive":
+			return ReceiveCatalogBonus(account, Req<HttpCatalogBonusProcessReq>(req));
 		case "user/use_item":
 			return UseItem(account, Req<HttpUseItemReq>(req));
+		case "shop/buy":
+			return ShopBuy(account, Req<HttpShopBuyReq>(req));
 		case "game_data/present":
 			return PresentList(account);
 		case "present/process":

@@ -14,8 +14,7 @@ public class QuestRankingJobTests
 			"click StageDetailPopup(Clone)/m_select_deck OnClickRanking",
 			"frames 200",
 			"screen",
-			"click FieldRankingPopUp(Clone)/m_tab_list[1] OnClick",
-			"click FieldRankingPopUp(Clone) OnClickActivateTab",
+			"click FieldRankingPopUp(Clone)/m_tab_list[1]",
 			"frames 100"]).Replace("\r", "");
 		const string popup = "label InMenuObject/m_panel_dialog/FieldRankingPopUp(Clone)/";
 		// everyone, the fastest first, with the account's own place among its friends (the friend and the account)

@@ -1,7 +1,7 @@
 using Xunit;
 
 /// <summary>The stamina job: a quest's start with too little stamina offers the recovery, which spends a crystal (or
-/// the stamina item, where there is one), fills the stamina and starts the battle; without crystals it offers to buy some.</summary>
+/// the stamina item, where there is one), adds a full bar of stamina and starts the battle; without crystals it offers to buy some.</summary>
 public class StaminaJobTests
 {
 	static string Run(StandInServer server, string id, string password, int crystal, int items = 0)
@@ -39,11 +39,11 @@ public class StaminaJobTests
 		Assert.Contains("スタミナを全回復してバトルを開始しますか？", output);
 		Assert.Contains("CommonDialog(Clone)/m_param[1]/m_val: " + shown, output);
 		Assert.Contains("SystemDialog(Clone)/labelMessage: スタミナが回復しました。", output);
-		Assert.Contains("m_Header/PlayerStatusInfo(Clone)/m_StpText:   20", output);
+		Assert.Contains("m_Header/PlayerStatusInfo(Clone)/m_StpText:   22", output);
 		Assert.Contains("scene: Battle\n", output);
-		// the server spent the crystal or the item, then the quest's 3 of the full stamina
+		// the server spent the crystal or the item for a full bar, then the quest's 3
 		daUser user = server.User(100000001);
-		Assert.Equal((crystal, items_left, 17), (user.crystal, user.GetItemNum((int)eTreasureType.LIFE_RECOVERY), user.stamina));
+		Assert.Equal((crystal, items_left, 19), (user.crystal, user.GetItemNum((int)eTreasureType.LIFE_RECOVERY), user.stamina));
 	}
 
 	[Fact]
