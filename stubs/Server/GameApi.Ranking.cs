@@ -1,6 +1,6 @@
 // Stand-in game server: a quest's time rankings (game_data/ranking, game_data/friend_ranking). Each quest's clear
 // times by user are the data set's (Data/ranking.json); the fastest is first, the friends' list is the asking
-// user's friends and the user.
+// user's friends (as game_data/friend gives them) and the user.
 public partial class GameApi
 {
 	// Data/ranking.json の1行: クエストとユーザーのタイム (秒)
@@ -18,9 +18,9 @@ public partial class GameApi
 	}
 
 	// クエストのタイムを速い順に: 全員か、フレンドと自分
-	IEnumerable<QuestTime> Times(int quest_mst_id, daUser user, bool friends)
+	IEnumerable<QuestTime> Times(int quest_mst_id, Account account, bool friends)
 	{
-		List<int> uids = Friendships().Where(f => f.Item1 == user.uid || f.Item2 == user.uid).SelectMany(f => new[] { f.Item1, f.Item2 }).Append(user.uid).ToList();
+		List<int> uids = FriendData(account).friend_list.Select(f => f.uid).Append(account.user.uid).ToList();
 		return m_data.LoadData<QuestTimes>("ranking.json").ranking.Where(t => t.quest_mst_id == quest_mst_id && (!friends || uids.Contains(t.uid))).OrderBy(t => t.quest_time);
 	}
 
@@ -28,8 +28,8 @@ public partial class GameApi
 	WebAPIResponseBase QuestRanking(Account account, HttpRankingReq req)
 	{
 		HttpRankingRes res = new HttpRankingRes();
-		res.global_ranking_info = Ranked(Times(req.quest_mst_id, account.user, false));
-		res.friend_ranking_info = Ranked(Times(req.quest_mst_id, account.user, true));
+		res.global_ranking_info = Ranked(Times(req.quest_mst_id, account, false));
+		res.friend_ranking_info = Ranked(Times(req.quest_mst_id, account, true));
 		return res;
 	}
 
@@ -42,7 +42,7 @@ public partial class GameApi
 	WebAPIResponseBase FriendRanking(Account account, HttpRankingReq req)
 	{
 		HttpFriendRankingRes res = new HttpFriendRankingRes();
-		res.friend_ranking_info = Times(req.quest_mst_id, account.user, true)
+		res.friend_ranking_info = Times(req.quest_mst_id, account, true)
 			.Select(t => new FriendRankingDataInfo { uid = t.uid, quest_time = t.quest_time, ranking_user_info = t.ranking_user_info }).ToArray();
 		return res;
 	}

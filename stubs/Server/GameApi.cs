@@ -175,8 +175,6 @@ public partial class GameApi
 			return ShopData();
 		case "game_data/sale":
 			return SaleData();
-		case "shop/sale_list":
-			return SaleList(account);
 		case "emblem/get":
 			return UserEmblems(account.user);
 		case "user/set_profile":
@@ -189,6 +187,8 @@ public partial class GameApi
 			return ReceiveCatalogBonus(account, Req<HttpCatalogBonusProcessReq>(req));
 		case "user/use_item":
 			return UseItem(account, Req<HttpUseItemReq>(req));
+		case "shop/sale_list":
+			return SaleList(account);
 		case "shop/buy":
 			return ShopBuy(account, Req<HttpShopBuyReq>(req));
 		case "game_data/present":

@@ -1,7 +1,8 @@
 using Xunit;
 
-/// <summary>The stamina job: a quest's start with too little stamina offers the recovery, which spends a crystal (or
-/// the stamina item, where there is one), adds a full bar of stamina and starts the battle; without crystals it offers to buy some.</summary>
+/// <summary>The stamina job: a quest's start with too little stamina offers the recovery, which spends a crystal (the
+/// stamina filled) or the stamina item, where there is one (a full bar added), and starts the battle; without crystals
+/// it offers to buy some.</summary>
 public class StaminaJobTests
 {
 	static string Run(StandInServer server, string id, string password, int crystal, int items = 0)
@@ -30,20 +31,20 @@ public class StaminaJobTests
 	}
 
 	[Theory]
-	[InlineData(0, "50 → 49", 49, 0)]
-	[InlineData(1, "1 → 0", 50, 0)]
-	public void TheRecoverySpendsACrystalOrTheItemAndTheBattleStarts(int items, string shown, int crystal, int items_left)
+	[InlineData(0, "50 → 49", 20, 49)]
+	[InlineData(1, "1 → 0", 22, 50)]
+	public void TheRecoverySpendsACrystalOrTheItemAndTheBattleStarts(int items, string shown, int stamina, int crystal)
 	{
 		using var server = StandInServer.Start();
 		string output = Run(server, "100000001", "transfer123", 50, items);
 		Assert.Contains("スタミナを全回復してバトルを開始しますか？", output);
 		Assert.Contains("CommonDialog(Clone)/m_param[1]/m_val: " + shown, output);
 		Assert.Contains("SystemDialog(Clone)/labelMessage: スタミナが回復しました。", output);
-		Assert.Contains("m_Header/PlayerStatusInfo(Clone)/m_StpText:   22", output);
+		Assert.Contains("m_Header/PlayerStatusInfo(Clone)/m_StpText:   " + stamina, output);
 		Assert.Contains("scene: Battle\n", output);
-		// the server spent the crystal or the item for a full bar, then the quest's 3
+		// the server spent the crystal or the item, then the quest's 3
 		daUser user = server.User(100000001);
-		Assert.Equal((crystal, items_left, 19), (user.crystal, user.GetItemNum((int)eTreasureType.LIFE_RECOVERY), user.stamina));
+		Assert.Equal((crystal, 0, stamina - 3), (user.crystal, user.GetItemNum((int)eTreasureType.LIFE_RECOVERY), user.stamina));
 	}
 
 	[Fact]
