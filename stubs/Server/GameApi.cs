@@ -149,6 +149,14 @@ public partial class GameApi
 			return UpdateDeck(account, Req<HttpUpdateDeckReq>(req));
 		case "unit/sell":
 			return SellUnits(account, Req<HttpSellReq>(req));
+		case "unit/exchange":
+			return ExchangeUnits(account, Req<HttpSellReq>(req));
+		case "unit/protect":
+			return ProtectUnit(account, Req<HttpSetUnitLockReq>(req));
+		case "unit/increase_unit_max_num":
+			return IncreaseUnitMax(account);
+		case "user/set_main_unit":
+			return SetMainUnit(account, Req<HttpSetMainUnitReq>(req));
 		case "gacha/gacha_info":
 			return GachaTop();
 		case "gacha/process":
@@ -179,8 +187,6 @@ public partial class GameApi
 			return UserEmblems(account.user);
 		case "user/set_profile":
 			return SetProfile(account, Req<HttpUserProfileRequest>(req));
-		case "user/set_main_unit":
-			return SetMainUnit(account, Req<HttpUserMainUnitRequest>(req));
 		case "setting/update_push":
 			return UpdatePush(account, Req<HttpUserSettingRequest>(req));
 		case "catalog_bonus/receive":

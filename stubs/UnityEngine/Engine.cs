@@ -117,7 +117,9 @@ namespace UnityEngine
 		// GetComponent on a placeholder: add the asked script, its serialized fields filled with placeholders
 		internal static Component AddPlaceholderComponent(GameObject go, Type type)
 		{
-			if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type.IsInterface || type.ContainsGenericParameters || s_absent.Contains((type, PathOf(go)))) return null;
+			if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type.IsInterface || type.ContainsGenericParameters) return null;
+			// a script that the prefab of a script on the object does not hold (Host.RegisterAbsent)
+			foreach (Component held in go.m_components) if (s_absent.Contains((held.GetType(), type))) return null;
 			s_holdAwake++;
 			Component c;
 			try

@@ -58,14 +58,14 @@ namespace UnityEngine
 			foreach (string field in fields) Engine.s_unsetFields.Add((script, field));
 		}
 
-		// a script that the object at "Parent/Name" does not hold, where the code asks for it to tell which kind of object
-		// it is: a placeholder there makes none up
-		public static void RegisterAbsent(Type script, string path)
+		// a script that the prefab object of a script does not hold, where the code probes for it with GetComponent and counts on finding none
+		public static void RegisterAbsent(Type script, Type absent)
 		{
-			Engine.s_absent.Add((script, path));
+			Engine.s_absent.Add((script, absent));
 		}
 
 		// the value of a script's serialized field on the object at "Parent/Name", where the code counts on the value its prefab gives it
+		// (a Func<Component, object> gives it from the script, for a reference to an object around it)
 		public static void RegisterFieldValue(Type script, string field, string path, object value)
 		{
 			Engine.s_fieldValues[(script, field, path)] = value;
@@ -81,6 +81,13 @@ namespace UnityEngine
 		public static void RegisterClipLength(string clip, float seconds)
 		{
 			Engine.s_clipLengths[clip] = seconds;
+		}
+
+		// the animation events (seconds into the clip, method, string argument) of the clip that an Animator's trigger
+		// starts, where the code waits for them
+		public static void RegisterAnimatorEvents(string trigger, params (float time, string method, string arg)[] events)
+		{
+			Engine.s_animatorEvents[trigger] = events;
 		}
 
 		// one frame: time, pending scene loads, Start, FixedUpdate, Update, Invoke, coroutines, animation, LateUpdate, end-of-frame coroutines, destroys

@@ -81,6 +81,7 @@ namespace UnityEngine
 				foreach (Component c in go.m_components.ToArray())
 				{
 					if (c is Animation a && a.m_enabled) a.Advance(Time.deltaTime);
+					else if (c is Animator an && an.m_enabled) an.Advance(Time.deltaTime);
 				}
 			}
 			foreach (MonoBehaviour mb in Running())
@@ -100,9 +101,10 @@ namespace UnityEngine
 		internal static readonly Dictionary<(Type, string), string[]> s_arrayNames = new Dictionary<(Type, string), string[]>();
 		internal static readonly Dictionary<Type, List<(string, Type)>> s_parts = new Dictionary<Type, List<(string, Type)>>();
 		internal static readonly HashSet<(Type, string)> s_unsetFields = new HashSet<(Type, string)>();
-		internal static readonly HashSet<(Type, string)> s_absent = new HashSet<(Type, string)>();
+		internal static readonly HashSet<(Type, Type)> s_absent = new HashSet<(Type, Type)>();
 		internal static readonly Dictionary<(Type, string, string), object> s_fieldValues = new Dictionary<(Type, string, string), object>();
 		internal static readonly Dictionary<string, float> s_clipLengths = new Dictionary<string, float>();
+		internal static readonly Dictionary<string, (float, string, string)[]> s_animatorEvents = new Dictionary<string, (float, string, string)[]>();
 
 		sealed class SceneLoad
 		{
