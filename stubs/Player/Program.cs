@@ -35,6 +35,9 @@ public static class Program
 		(SceneDefine.SceneShop, "Shop"),
 		(SceneDefine.SceneProfile, "Profile"),
 		(SceneDefine.SceneItemCatalog, "ItemCatalogScene"),
+		(SceneDefine.SceneHelp, "WebviewScene"),
+		(SceneDefine.SceneCredit, "WebviewScene"),
+		(SceneDefine.SceneSupport, "WebviewScene"),
 		(SceneDefine.SceneGacha, "GachaSceneController"),
 		(SceneDefine.SceneGachaLot, "LotGachaEventScence"),
 		(SceneDefine.SceneGachaEvent2, "GachaEventScence"),
@@ -87,6 +90,8 @@ public static class Program
 		(typeof(GachaUIMain), "GachaUIViewSelector", typeof(GachaUIViewSelector)),
 		// where the deck screen puts its deck selection: UnitDeckSceneController.State_ChangeDeck_Enter finds it by GameObject.Find("null_SelectDeck")
 		(typeof(UnitDeckSceneController), "null_SelectDeck", typeof(Transform)),
+		// the catalog bonus's two tabs, UnitCatalogBonusController.Awake: GetComponentsInChildren<UICheckbox>, in its Mode's order
+		(typeof(UnitCatalogBonusController), "Tab/Bonus", typeof(UICheckbox)), (typeof(UnitCatalogBonusController), "Tab/Log", typeof(UICheckbox)),
 		// the merge and evolve screens' sliding panels: their movers look them up by name among the scene's
 		// TweenPositions (UnitMergeMover.s_TweenPosNameArr, UnitEvoMover.s_TweenPosNameArr)
 		(typeof(UnitMergeMover), "null_Lv", typeof(TweenPosition)), (typeof(UnitMergeMover), "null_exp", typeof(TweenPosition)),
@@ -98,15 +103,6 @@ public static class Program
 		(typeof(UnitEvoMover), "null_character", typeof(TweenPosition)), (typeof(UnitEvoMover), "null_other", typeof(TweenPosition)),
 	};
 
-	// Script -> a script that its prefab object does not hold, where the code probes for it and counts on finding none.
-	static readonly (Type script, Type absent)[] AbsentTable =
-	{
-		// a tab of a TabController (the hero detail's, the ranking list's) is a UICheckbox, as TabController.Reset and
-		// SetEnableTab count on: TabSpriteController.Awake probes for both kinds, and a UIApeCheckbox there would probe
-		// in turn for a HeroBtnSpriteChange whose _Mode no code sets (HeroBtnSpriteChange.Refresh)
-		(typeof(TabSpriteController), typeof(UIApeCheckbox)),
-	};
-
 	// Script field -> the size of the array that its prefab gives it, where the code counts on the size.
 	static readonly (Type script, string field, int size)[] ArrayTable =
 	{
@@ -116,10 +112,14 @@ public static class Program
 		(typeof(MagicalMeter), "numbers", 3),
 		// the common dialog's two parameter strips, CommonDialog.Initialize (m_param[0], m_param[1])
 		(typeof(CommonDialog), "m_param", 2),
+		// the friend list's three tabs, in Friend.eTabType's order (Friend.OnClickActivateTab)
+		(typeof(Friend), "m_tab_list", 3),
 		// a tab set: the summoners ranking list has its open and closed rankings' tabs (RankingListTabType)
 		(typeof(TabController), "TabList", 2),
 		// one background per name of Opening.m_bg_name_list (Opening.cs:176..260 use indices 0..3)
 		(typeof(Opening), "m_bg_list", 4),
+		// a quest's time ranking's two tabs, global and friends (FieldRankingPopUpInfo.eRankingTabType: tab i is Min + i)
+		(typeof(FieldRankingPopUpInfo), "m_tab_list", 2),
 		// the shop's three top buttons, in Shop.eTopButton's order (crystal, item, hero box)
 		(typeof(Shop), "m_top_buttons", 3),
 		// the battle's three treasure icons (PanelBattleInfo.Awake)
@@ -150,13 +150,33 @@ public static class Program
 		(typeof(UnitDetailWindowController), "m_UnitTexture", 2),
 	};
 
+	// Script field on the object at "Parent/Name" -> the size of its array there, where that prefab's size is not the script's usual one.
+	static readonly (Type script, string field, string path, int size)[] PathArrayTable =
+	{
+		// the summoners ranking detail's three tabs (RankingDetailView, PopupTabType)
+		(typeof(TabController), "TabList", "RankingDetailPopup(Clone)/tabController", 3),
+	};
+
+	// the summoners ranking list's two tabs (RankingListView.TabController) and its detail's three (RankingDetailView.tabController; the
+	// hero detail's two tabs are named alike)
+	static readonly string[] RankingTabs = ["TabController/TabList[0]", "TabController/TabList[1]", .. Enumerable.Range(0, 3).Select(i => "tabController/TabList[" + i + "]")];
+
+	// Script -> the object at "Parent/Name" that does not hold it, where the code asks for it to tell which kind of object it is.
+	static readonly (Type script, string path)[] AbsentTable =
+	[
+		// the summoners ranking list's and detail's tabs are UICheckbox tabs (TabController.Reset, SetEnableTab, RankingListView.SetupContent),
+		// not the hero lists' UIApeCheckbox ones that TabSpriteController.Awake also looks for
+		.. RankingTabs.Select(tab => (typeof(UIApeCheckbox), tab)),
+	];
+
 	// Script field -> the names of its array's elements, where the code reads them.
 	static readonly (Type script, string field, string[] names)[] ArrayNamesTable =
 	{
 		// the footer's entries are named after the scenes they open, in TutorialFooterBtnController.FooterType's order
 		(typeof(FooterController), "m_FooterMenu", new[] { SceneDefine.SceneHome, SceneDefine.SceneFieldTop, SceneDefine.SceneUnitMenu, SceneDefine.SceneGacha, SceneDefine.SceneShop, SceneDefine.SceneUserMenu }),
 		// the user menu's buttons are named after the scenes they open (UnitMenu.OnClickButton changes to sender.name)
-		(typeof(UnitMenu), "m_Button", new[] { SceneDefine.SceneFriend, SceneDefine.SceneProfile, SceneDefine.SceneOption }),
+		(typeof(UnitMenu), "m_Button", new[] { SceneDefine.SceneFriend, SceneDefine.SceneProfile, SceneDefine.SceneOption,
+			SceneDefine.SceneItemCatalog, SceneDefine.SceneUserPassword, SceneDefine.SceneHelp, SceneDefine.SceneCredit, SceneDefine.SceneSupport }),
 		// the stage detail's start buttons, in StageDetailInfo.eButtonType's order: OnClickStart tells them by name
 		(typeof(StageDetailInfo), "m_buttons", new[] { "StartButtonSingle", "StartButtonMulti", "StartButtonRoomMake", "StartButtonIdLobbyEnter", "StartButtonChallengeRoomMake", "StartButtonChallengeRandom" }),
 	};
@@ -172,6 +192,9 @@ public static class Program
 		(typeof(UnitController), new[] { "mySlot", "healUnit", "targetUnit", "throwingUnit", "gauge", "gaugeSlot" }),
 		// the unit set on a flag (FlagController.Initialize clears it; PlayerManager sets it)
 		(typeof(FlagController), new[] { "controller" }),
+		// the stage detail's screen: the one that opens it sets its field (FieldStage, FieldTop, Friend, GuildMemberListInfo), and
+		// StageDetailSelectDeck.GetRanking puts the ranking popup on the panel of the last one set
+		(typeof(StageDetailInfo), new[] { "m_field_stage", "m_field_top", "m_friend", "m_guild" }),
 	};
 
 	// Script field on the object at "Parent/Name" -> the value its prefab gives it, where the code counts on the value.
@@ -180,16 +203,28 @@ public static class Program
 		// the summoners ranking list's tabs, in RankingListView's TabController: open rankings first, then the closed ones
 		(typeof(TabSpriteController), "TabType", "TabController/TabList[0]", (int)RENLELIA.Sequence.SummonersRanking.RankingListTabType.Open),
 		(typeof(TabSpriteController), "TabType", "TabController/TabList[1]", (int)RENLELIA.Sequence.SummonersRanking.RankingListTabType.Close),
-		// the hero detail's tabs, skills and passive skills (UnitDetailWindowController.ChangeTabContent)
-		(typeof(TabSpriteController), "TabType", "tabController/TabList[1]", 1),
-		// the two tabs of a TabController (the hero detail's, the ranking list's) are one radio group under it, the first
-		// checked: TabController.FixedUpdate moves to the first checked tab
-		.. new[] { "tabController", "TabController" }.SelectMany(tabs => new (Type, string, string, object)[]
-		{
-			(typeof(UICheckbox), "startsChecked", tabs + "/TabList[1]", false),
-			(typeof(UICheckbox), "radioButtonRoot", tabs + "/TabList[0]", (Func<Component, object>)(tab => tab.transform.parent)),
-			(typeof(UICheckbox), "radioButtonRoot", tabs + "/TabList[1]", (Func<Component, object>)(tab => tab.transform.parent)),
-		}),
+		// the friend list's tabs (Friend.m_tab_list: the list, the applications, the search) are a radio group that
+		// tells Friend.OnClickActivateTab of a change; the list's starts checked
+		.. new[] { 0, 1, 2 }.SelectMany(i => new (Type, string, string, object)[] {
+			(typeof(UICheckbox), "radioButtonRoot", "InMenuObject/m_tab_list[" + i + "]", (Func<Component, object>)(c => c.transform.parent)),
+			(typeof(UICheckbox), "eventReceiver", "InMenuObject/m_tab_list[" + i + "]", (Func<Component, object>)(c => c.transform.parent.gameObject)),
+			(typeof(UICheckbox), "functionName", "InMenuObject/m_tab_list[" + i + "]", "OnClickActivateTab"),
+			(typeof(UICheckbox), "startsChecked", "InMenuObject/m_tab_list[" + i + "]", i == 0) }),
+		// the catalog bonus's tabs are a radio group that tells UnitCatalogBonusController.OnClickActivateBonusTab of a change
+		.. new[] { "Tab/Bonus", "Tab/Log" }.SelectMany(path => new (Type, string, string, object)[] {
+			(typeof(UICheckbox), "radioButtonRoot", path, (Func<Component, object>)(c => c.transform.parent)),
+			(typeof(UICheckbox), "eventReceiver", path, (Func<Component, object>)(c => c.transform.parent.parent.gameObject)),
+			(typeof(UICheckbox), "functionName", path, "OnClickActivateBonusTab"),
+			(typeof(UICheckbox), "startsChecked", path, path == "Tab/Bonus") }),
+		// the ranking detail's tabs, in PopupTabType's order, the users' tab checked first (RankingDetailController.setup opens it)
+		.. Enumerable.Range(0, 3).SelectMany(i => new (Type, string, string, object)[] {
+			(typeof(TabSpriteController), "TabType", "tabController/TabList[" + i + "]", i),
+			(typeof(UICheckbox), "startsChecked", "tabController/TabList[" + i + "]", i == (int)RENLELIA.Sequence.SummonersRanking.PopupTabType.User) }),
+		// the time ranking's tabs: radio buttons under the popup, the global one checked first (FieldRankingPopUpInfo.Create loads it)
+		.. Enumerable.Range(0, 2).SelectMany(i => new (Type, string, string, object)[] { (typeof(UICheckbox), "option", "FieldRankingPopUp(Clone)/m_tab_list[" + i + "]", true),
+			(typeof(UICheckbox), "radioButtonRoot", "FieldRankingPopUp(Clone)/m_tab_list[" + i + "]", null), (typeof(UICheckbox), "startsChecked", "FieldRankingPopUp(Clone)/m_tab_list[" + i + "]", i == 0) }),
+		// the ranking tabs are radio buttons under their tab controller, whose FixedUpdate follows the checked one (the views read its ActiveTab)
+		.. RankingTabs.SelectMany(tab => new (Type, string, string, object)[] { (typeof(UICheckbox), "option", tab, true), (typeof(UICheckbox), "radioButtonRoot", tab, null) }),
 		// the length limits of the inputs whose checks read maxChars: a player ID has 9 digits (DataTransition.checkNumber,
 		// Friend.checkNumber, GuildScoutInfo, LobbyPopUpInfo.checkNumber), a lobby pass 3 (InputUtil.SupplyNumberLength(.., 3)),
 		// a guild name up to 10 characters (GuildCreatePopUpInfo.CheckText; the stand-in's own number)
@@ -294,8 +329,9 @@ public static class Program
 		}
 		foreach (var (path, script) in PrefabTable) Host.RegisterPrefab(path, script);
 		foreach (var (script, child, part) in PartsTable) Host.RegisterPart(script, child, part);
-		foreach (var (script, absent) in AbsentTable) Host.RegisterAbsent(script, absent);
 		foreach (var (script, field, size) in ArrayTable) Host.RegisterArraySize(script, field, size);
+		foreach (var (script, field, path, size) in PathArrayTable) Host.RegisterArraySize(script, field, size, path);
+		foreach (var (script, path) in AbsentTable) Host.RegisterAbsent(script, path);
 		foreach (var (script, field, names) in ArrayNamesTable) Host.RegisterArrayNames(script, field, names);
 		foreach (var (script, fields) in UnsetFieldsTable) Host.RegisterUnsetFields(script, fields);
 		foreach (var (script, field, path, value) in FieldValueTable) Host.RegisterFieldValue(script, field, path, value);

@@ -1,5 +1,5 @@
 // Stand-in game server: the heroes' menu (deck/update, unit/sell, unit/exchange, unit/protect,
-// unit/increase_unit_max_num, user/set_main_unit, unit_merg/confirm and merg), on the user's own unit_info and deck_info.
+// unit/increase_unit_max_num, unit_merg/confirm and merg), on the user's own unit_info and deck_info.
 using MiniJSON;
 
 public partial class GameApi
@@ -101,21 +101,6 @@ public partial class GameApi
 		user.max_unit_num = Math.Min(user.max_unit_num + BaseSystemManager.SMVarHeroBoxExtend.increase_hero_num, limit);
 		res.crystal = user.crystal;
 		res.max_unit_num = user.max_unit_num;
-		return res;
-	}
-
-	// メインユニット: 自分のユニットか -1 (解除)
-	WebAPIResponseBase SetMainUnit(Account account, HttpSetMainUnitReq req)
-	{
-		HttpSetMainUnitRes res = new HttpSetMainUnitRes();
-		if (req.unit_player_data_id != -1 && !account.user.unit_info.Any(u => u.unit_player_data_id == req.unit_player_data_id))
-		{
-			res.result = UnitRefused;
-			res.err_msg = "メインヒーローに設定できません。";
-			return res;
-		}
-		account.user.main_unit_player_data_id = req.unit_player_data_id;
-		res.main_unit_player_data_id = account.user.main_unit_player_data_id;
 		return res;
 	}
 
