@@ -58,11 +58,10 @@ namespace UnityEngine
 			foreach (string field in fields) Engine.s_unsetFields.Add((script, field));
 		}
 
-		// a script that the object at "Parent/Name" does not hold, where the code asks for it to tell which kind of object
-		// it is: a placeholder there makes none up
-		public static void RegisterAbsent(Type script, string path)
+		// a script that the prefab object of a script does not hold, where the code probes for it with GetComponent and counts on finding none
+		public static void RegisterAbsent(Type script, Type absent)
 		{
-			Engine.s_absent.Add((script, path));
+			Engine.s_absent.Add((script, absent));
 		}
 
 		// the value of a script's serialized field on the object at "Parent/Name", where the code counts on the value its prefab gives it
