@@ -232,16 +232,16 @@ public static class Program
 			(typeof(UICheckbox), "eventReceiver", "FieldRankingPopUp(Clone)/m_tab_list[" + i + "]", (Func<Component, object>)(c => c.transform.parent.gameObject)),
 			(typeof(UICheckbox), "functionName", "FieldRankingPopUp(Clone)/m_tab_list[" + i + "]", "OnClickActivateTab"),
 			(typeof(UICheckbox), "startsChecked", "FieldRankingPopUp(Clone)/m_tab_list[" + i + "]", i == 0) }),
-		// the friend list's tabs (Friend.m_tab_list: the list, the applications, the search) are radio buttons under the
-		// scene's root that tell it of a change (Friend.OnClickActivateTab); the list's starts checked
+		// the friend list's tabs (Friend.m_tab_list: the list, the applications, the search) are a radio group that
+		// tells Friend.OnClickActivateTab of a change; the list's starts checked
 		.. new[] { 0, 1, 2 }.SelectMany(i => new (Type, string, string, object)[] {
-			(typeof(UICheckbox), "option", "InMenuObject/m_tab_list[" + i + "]", true), (typeof(UICheckbox), "radioButtonRoot", "InMenuObject/m_tab_list[" + i + "]", null),
+			(typeof(UICheckbox), "radioButtonRoot", "InMenuObject/m_tab_list[" + i + "]", (Func<Component, object>)(c => c.transform.parent)),
 			(typeof(UICheckbox), "eventReceiver", "InMenuObject/m_tab_list[" + i + "]", (Func<Component, object>)(c => c.transform.parent.gameObject)),
 			(typeof(UICheckbox), "functionName", "InMenuObject/m_tab_list[" + i + "]", "OnClickActivateTab"),
 			(typeof(UICheckbox), "startsChecked", "InMenuObject/m_tab_list[" + i + "]", i == 0) }),
-		// the catalog bonus's tabs are radio buttons that tell their controller of a change (UnitCatalogBonusController.OnClickActivateBonusTab)
+		// the catalog bonus's tabs are a radio group that tells UnitCatalogBonusController.OnClickActivateBonusTab of a change
 		.. new[] { "Tab/Bonus", "Tab/Log" }.SelectMany(path => new (Type, string, string, object)[] {
-			(typeof(UICheckbox), "option", path, true), (typeof(UICheckbox), "radioButtonRoot", path, null),
+			(typeof(UICheckbox), "radioButtonRoot", path, (Func<Component, object>)(c => c.transform.parent)),
 			(typeof(UICheckbox), "eventReceiver", path, (Func<Component, object>)(c => c.transform.parent.parent.gameObject)),
 			(typeof(UICheckbox), "functionName", path, "OnClickActivateBonusTab"),
 			(typeof(UICheckbox), "startsChecked", path, path == "Tab/Bonus") }),
