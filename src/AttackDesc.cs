@@ -11,7 +11,7 @@ public class AttackDesc : ICloneable
 	public int damage;							// 攻撃力(回復量)
 	public eAttackType attackType;				// 攻撃の種類
 	public int atkHitFlag = 0;					// eAttackHitFlag のビット
-	public int[] param_list = null;				// パケットで送る状態異常情報(CreateActionStatus)
+	public int[] param_list = new int[0];		// パケットで送る状態異常情報(CreateActionStatus; none: empty, as SetActionStatus and PackingActionStatus read it)
 	public UnitCollision tgtCollision = null;	// 当たった部位
 	public float stopTime = 0.0f;				// Shock の停止時間
 	public float knockLength = 0.0f;			// KnockBack の距離

@@ -68,6 +68,37 @@ public static class Program
 		("2D/Battle/Prefab/BattleStageClear", typeof(PanelStageClear)),
 	};
 
+	// Prefab path -> its script, layer and box collider (in its own units), where the code casts rays for it; its top
+	// object holds nothing else, so that a probing GetComponent finds nothing there.
+	static readonly (string path, Type script, string layer, Vector3 size)[] ColliderTable =
+	{
+		// a hero's slot, 128 wide (PanelSlotInfo.Initialize): InputController.UpdateStandby casts camera2D's ray on "GUI" for it
+		("2D/Battle/Prefab/BattleSlot", typeof(PanelSlotInfo), "GUI", new Vector3(128f, 128f, 1f)),
+		// a flag: DragMarker.UpdateTarget casts along +z on "Default" for it, and asks it for a UnitController too
+		("Stage/Prefabs/FlagObject", typeof(FlagController), "Default", new Vector3(1.5f, 1.5f, 1f)),
+	};
+
+	// Scene script -> the layer of its object and of what it holds, where the code casts rays on it.
+	static readonly (Type script, string layer)[] LayerTable =
+	{
+		// the battle's screen: its hero slots (NGUITools.AddChild puts them on panelUnitBase's layer) take camera2D's
+		// "GUI" ray (InputController.UpdateStandby)
+		(typeof(InterfaceManager), "GUI"),
+	};
+
+	// Script's camera field -> the field whose object holds it (null: its own), its orthographic size (0: the code
+	// sets it) and the layers it shows, where the code counts on them.
+	static readonly (Type script, string field, string on, float size, string[] layers)[] CameraTable =
+	{
+		// CameraManager scrolls cameraObj (Awake: camTransform) and sizes cameraMain: the battle's view of the "Default" layer
+		(typeof(CameraManager), "cameraMain", "cameraObj", 0f, new[] { "Default" }),
+		// the GUI camera shows NGUI's pixels, half the screen's 1136 (DragMarker and InputController.DragScroll read the marker's pixels)
+		(typeof(CameraManager), "camera2D", null, 568f, new[] { "GUI" }),
+		// the front cameras' layers (DragUnit's model on "Front3D", CameraManager.GUIToFront3D)
+		(typeof(CameraManager), "cameraFront3D", null, 0f, new[] { "Front3D" }),
+		(typeof(CameraManager), "cameraFront2D", null, 0f, new[] { "Front2D" }),
+	};
+
 	// Script -> an object that its prefab holds inside it (its path) and that object's script, where the code
 	// counts on them without a field naming them.
 	static readonly (Type script, string child, Type part)[] PartsTable =
@@ -118,6 +149,8 @@ public static class Program
 		(typeof(InterfaceManager), "transVoiceList", 3),
 		// a unit cut-in's two texts: the comment and the player's name (CutInUnit.setInfoType)
 		(typeof(CutInUnit), "lbText", 2),
+		// its seven rarity stars, hidden from the hero's star count on (CutInUnit.setUnitInfo)
+		(typeof(CutInUnit), "objRarityStar", 7),
 		// the stage clear's two rankings: attack and support (PanelSectionResult.eResultType)
 		(typeof(PanelStageClear), "resultData", 2),
 		// the evolution's pictures, before and after: UnitEvolutionInfo.Refresh and RefreshAfterHero use [1], the after one
@@ -165,6 +198,20 @@ public static class Program
 		// the summoners ranking list's tabs, in RankingListView's TabController: open rankings first, then the closed ones
 		(typeof(TabSpriteController), "TabType", "TabController/TabList[0]", (int)RENLELIA.Sequence.SummonersRanking.RankingListTabType.Open),
 		(typeof(TabSpriteController), "TabType", "TabController/TabList[1]", (int)RENLELIA.Sequence.SummonersRanking.RankingListTabType.Close),
+		// and only the first tab checked at the start: TabController.FixedUpdate moves to any other checked tab
+		(typeof(UICheckbox), "startsChecked", "TabController/TabList[1]", false),
+		(typeof(UICheckbox), "startsChecked", "tabController/TabList[1]", false),	// the ranking detail's tabs (RankingDetailView)
+	};
+
+	// Script on the object at "Parent/Name" -> a component that its prefab does not hold, where the code probes for it.
+	static readonly (Type script, string path, Type absent)[] AbsentTable =
+	{
+		// the summoners ranking's tabs are UICheckboxes (RankingListView.SetupContent): TabSpriteController.IsChecked
+		// would read an UIApeCheckbox before them
+		(typeof(TabSpriteController), "TabController/TabList[0]", typeof(UIApeCheckbox)),
+		(typeof(TabSpriteController), "TabController/TabList[1]", typeof(UIApeCheckbox)),
+		(typeof(TabSpriteController), "tabController/TabList[0]", typeof(UIApeCheckbox)),	// the ranking detail's (RankingDetailView)
+		(typeof(TabSpriteController), "tabController/TabList[1]", typeof(UIApeCheckbox)),
 	};
 
 	// Script field (null: the tween on the script's own object) -> the method of the script that the tween's
@@ -223,6 +270,10 @@ public static class Program
 			if (types[0] != null) Host.RegisterScene(scene, root, types[0], types.Skip(1).ToArray());
 		}
 		foreach (var (path, script) in PrefabTable) Host.RegisterPrefab(path, script);
+		foreach (var (path, script, layer, size) in ColliderTable) { Host.RegisterPrefab(path, script); Host.RegisterCollider(path, layer, size); }
+		foreach (var (script, path, absent) in AbsentTable) Host.RegisterAbsent(script, path, absent);
+		foreach (var (script, layer) in LayerTable) Host.RegisterLayer(script, layer);
+		foreach (var (script, field, on, size, layers) in CameraTable) Host.RegisterCamera(script, field, on, size, layers);
 		foreach (var (script, child, part) in PartsTable) Host.RegisterPart(script, child, part);
 		foreach (var (script, field, size) in ArrayTable) Host.RegisterArraySize(script, field, size);
 		foreach (var (script, field, names) in ArrayNamesTable) Host.RegisterArrayNames(script, field, names);
@@ -286,6 +337,9 @@ public static class Program
 			break;
 		case "screen":
 			output.Write(Screen());
+			break;
+		case "drag":
+			Drag(words[1], words.Length > 2 ? words[2] : "", output);
 			break;
 		default:
 			output.WriteLine("unknown command " + words[0]);
@@ -447,4 +501,40 @@ public static class Program
 		for (t = t.parent; t != null; t = t.parent) path = t.name + "/" + path;
 		return path;
 	}
+
+	/// <summary>Presses the object at PATH (PATH#N: the Nth of that name) with the finger, moves over some frames
+	/// to where TARGET is on the screen (through the camera that shows its layer), holds there and releases.</summary>
+	static void Drag(string path, string target, TextWriter output)
+	{
+		GameObject from = Nth(path), to = Nth(target);
+		if (from == null || to == null) { output.WriteLine("no active object " + (from == null ? path : target)); return; }
+		Vector3 start = OnScreen(from);
+		Host.mousePosition = start;
+		Host.SetMouseButton(0, true);
+		Frame();
+		const int Moves = 10, Holds = 10;
+		for (int i = 1; i <= Moves + Holds; i++)
+		{
+			Vector3 end = OnScreen(to);
+			Host.mousePosition = start + (end - start) * Math.Min(1f, i / (float)Moves);
+			Frame();
+		}
+		Host.SetMouseButton(0, false);
+		Frame();
+	}
+
+	static GameObject Nth(string path)
+	{
+		int hash = path.LastIndexOf('#');
+		return hash > 0 ? FindAll(path.Substring(0, hash)).Skip(int.Parse(path.Substring(hash + 1)) - 1).FirstOrDefault() : Find(path);
+	}
+
+	// where the object is on the screen, through the camera that shows its layer
+	static Vector3 OnScreen(GameObject go)
+	{
+		Camera camera = Camera.allCameras.FirstOrDefault(c => c.cullingMask != -1 && (c.cullingMask & (1 << go.layer)) != 0) ?? Camera.main;
+		Vector3 p = camera.WorldToScreenPoint(go.transform.position);
+		return new Vector3(p.x, p.y, 0f);
+	}
 }
+

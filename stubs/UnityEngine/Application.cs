@@ -201,13 +201,40 @@ namespace UnityEngine
 		public Transform transform { get { return collider?.transform; } }
 	}
 
-	// no physics here: rays hit nothing
+	// rays against the colliders' boxes (their bounds, from their transforms); no bodies, no forces
 	public static class Physics
 	{
+		// the nearest active, enabled collider on a layer of the mask that the ray enters within maxDistance
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
 		{
 			hitInfo = new RaycastHit();
-			return false;
+			foreach (Object o in Engine.AllComponents(typeof(Collider), false))
+			{
+				Collider c = (Collider)o;
+				if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0 || !Enters(ray, c.bounds, out float d) || d > maxDistance) continue;
+				if (hitInfo.collider == null || d < hitInfo.distance) hitInfo = new RaycastHit { collider = c, point = ray.origin + ray.direction * d, distance = d };
+			}
+			return hitInfo.collider != null;
+		}
+
+		// the distance along the ray to where it enters the box (0 from inside)
+		static bool Enters(Ray ray, Bounds b, out float near)
+		{
+			near = 0f;
+			float far = float.MaxValue;
+			for (int i = 0; i < 3; i++)
+			{
+				float o = ray.origin[i], d = ray.direction[i], lo = b.min[i], hi = b.max[i];
+				if (d == 0f)
+				{
+					if (o < lo || o > hi) return false;
+					continue;
+				}
+				float t0 = (lo - o) / d, t1 = (hi - o) / d;
+				near = Math.Max(near, Math.Min(t0, t1));
+				far = Math.Min(far, Math.Max(t0, t1));
+			}
+			return near <= far;
 		}
 	}
 

@@ -145,6 +145,7 @@ namespace UnityEngine
 				{
 					GameObject go = new GameObject(i == 0 ? rootName : scripts[i].Name);
 					go.m_placeholder = true;
+					if (s_layers.TryGetValue(scripts[i], out string layer)) go.layer = LayerMask.NameToLayer(layer);
 					Fill(go.AddComponent(scripts[i]), 1);
 					roots.Add(go);
 				}
@@ -183,12 +184,14 @@ namespace UnityEngine
 			bool parts = depth <= FillDepth;
 			Transform parent = owner.transform.m_parent;
 			string path = (parent != null ? parent.m_gameObject.name + "/" : "") + owner.gameObject.name;
+			if (s_absent.TryGetValue((owner.GetType(), path), out Type absent)) owner.gameObject.m_absent.Add(absent);
 			for (Type t = owner.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
 			{
 				foreach (FieldInfo f in t.GetFields(Members | BindingFlags.DeclaredOnly))
 				{
 					if (!IsSerialized(f) || s_unsetFields.Contains((t, f.Name))) continue;
 					if (s_fieldValues.TryGetValue((t, f.Name, path), out object given)) { f.SetValue(owner, given); continue; }
+					if (parts && s_cameras.TryGetValue((t, f.Name), out var camera) && f.GetValue(owner) == null) { f.SetValue(owner, MakeCamera(owner, t, f.Name, camera, depth)); continue; }
 					Type ft = f.FieldType;
 					object value = f.GetValue(owner);
 					// below FillDepth only the strings (the serializer's "", at any depth)
@@ -316,10 +319,23 @@ namespace UnityEngine
 			return false;
 		}
 
+		// a camera that the host registered (Host.RegisterCamera): on another field's object or its own, its size and layers
+		static Camera MakeCamera(Component owner, Type t, string fieldName, (string on, float size, string[] layers) camera, int depth)
+		{
+			object on = camera.on != null ? t.GetField(camera.on, Members).GetValue(owner) : null;
+			Camera c = on != null ? ((on as GameObject) ?? ((Component)on).gameObject).GetComponent<Camera>() : (Camera)MakePart(owner, fieldName, typeof(Camera), depth);
+			if (camera.size > 0f) c.orthographicSize = camera.size;
+			c.cullingMask = 0;
+			foreach (string layer in camera.layers) c.cullingMask |= 1 << LayerMask.NameToLayer(layer);
+			return c;
+		}
+
 		static Object MakePart(Component owner, string fieldName, Type type, int depth)
 		{
 			GameObject go = new GameObject(fieldName, owner.gameObject.m_asset);
 			go.m_placeholder = true;
+			// on its owner's layer, as a prefab's or a screen's objects are
+			go.layer = owner.gameObject.layer;
 			go.transform.SetParent(owner.transform, false);
 			if (type == typeof(GameObject)) return go;
 			if (type == typeof(Transform)) return go.transform;

@@ -13,6 +13,8 @@ namespace UnityEngine
 		internal bool m_placeholder;
 		// the scripts of children destroyed under this placeholder: GetComponentInChildren makes them up no more
 		internal readonly HashSet<Type> m_takenAway = new HashSet<Type>();
+		// the components its prefab does not hold, where the code probes for them: GetComponent makes them up no more
+		internal readonly HashSet<Type> m_absent = new HashSet<Type>();
 		internal bool m_asset;
 		// the top of an Instantiate copy: what the copy's serialized fields refer to lies inside it
 		internal bool m_cloneRoot;
@@ -104,7 +106,7 @@ namespace UnityEngine
 			{
 				if (type.IsInstanceOfType(c) && !c.m_destroyed) return c;
 			}
-			return m_placeholder ? Engine.AddPlaceholderComponent(this, type) : null;
+			return m_placeholder && !m_absent.Contains(type) ? Engine.AddPlaceholderComponent(this, type) : null;
 		}
 
 		public T GetComponent<T>()

@@ -63,6 +63,32 @@ namespace UnityEngine
 			Engine.s_fieldValues[(script, field, path)] = value;
 		}
 
+		// a prefab's collider and layer, where the code casts rays for it: the prefab holds its script (Host.RegisterPrefab)
+		// and a box collider of that size on that layer, and nothing else on its top object
+		public static void RegisterCollider(string path, string layer, Vector3 size)
+		{
+			Engine.s_colliders[path] = (layer, size);
+		}
+
+		// a component that the object at "Parent/Name" holding the script does not hold, where the code probes for it
+		public static void RegisterAbsent(Type script, string path, Type absent)
+		{
+			Engine.s_absent[(script, path)] = absent;
+		}
+
+		// the layer of a scene script's object, and so of the placeholders it holds, where the code casts rays on it
+		public static void RegisterLayer(Type script, string layer)
+		{
+			Engine.s_layers[script] = layer;
+		}
+
+		// a script's camera field: the camera on the object of another field (null: an object of its own), its
+		// orthographic size (0: the code's) and the layers it shows, where the code counts on them
+		public static void RegisterCamera(Type script, string field, string onField, float size, params string[] layers)
+		{
+			Engine.s_cameras[(script, field)] = (onField, size, layers);
+		}
+
 		// whether a WWW is on its way: frames run faster than real time, the network does not
 		public static bool Loading
 		{

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: the frame loop (Start, Update, Invoke, coroutines, animation, LateUpdate, destroys) and scene loading.
+// Stand-in for the Unity engine: the frame loop (Start, FixedUpdate, Update, Invoke, coroutines, animation, LateUpdate, destroys) and scene loading.
 using System;
 using System.Collections.Generic;
 
@@ -52,6 +52,8 @@ namespace UnityEngine
 			return !mb.m_destroyed && mb.m_enabled && mb.m_gameObject.activeInHierarchy;
 		}
 
+		static float s_fixedTime;
+
 		internal static void Frame()
 		{
 			Time.Advance();
@@ -63,6 +65,14 @@ namespace UnityEngine
 				if (mb.m_started || !Runs(mb)) continue;
 				mb.m_started = true;
 				Call(mb, "Start", null);
+			}
+			// as many fixed steps as the frame's game time holds, before Update
+			for (s_fixedTime += Time.deltaTime; s_fixedTime >= Time.fixedDeltaTime; s_fixedTime -= Time.fixedDeltaTime)
+			{
+				foreach (MonoBehaviour mb in Running())
+				{
+					if (mb.m_started && Runs(mb)) Call(mb, "FixedUpdate", null);
+				}
 			}
 			foreach (MonoBehaviour mb in Running())
 			{
@@ -97,6 +107,10 @@ namespace UnityEngine
 		internal static readonly HashSet<(Type, string)> s_unsetFields = new HashSet<(Type, string)>();
 		internal static readonly Dictionary<(Type, string, string), object> s_fieldValues = new Dictionary<(Type, string, string), object>();
 		internal static readonly Dictionary<string, float> s_clipLengths = new Dictionary<string, float>();
+		internal static readonly Dictionary<(Type, string), Type> s_absent = new Dictionary<(Type, string), Type>();
+		internal static readonly Dictionary<Type, string> s_layers = new Dictionary<Type, string>();
+		internal static readonly Dictionary<string, (string, Vector3)> s_colliders = new Dictionary<string, (string, Vector3)>();
+		internal static readonly Dictionary<(Type, string), (string, float, string[])> s_cameras = new Dictionary<(Type, string), (string, float, string[])>();
 
 		sealed class SceneLoad
 		{
@@ -168,6 +182,7 @@ namespace UnityEngine
 			PlayerPrefs.s_values.Clear();
 			Resources.Reset();
 			Time.Reset();
+			s_fixedTime = 0f;
 			Input.Reset();
 		}
 	}

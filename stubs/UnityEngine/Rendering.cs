@@ -248,18 +248,31 @@ namespace UnityEngine
 	{
 		public bool enabled { get; set; } = true;
 		public bool isTrigger { get; set; }
+
+		// the box it takes in the world: its own box at its transform's position, in its scale (no rotation)
+		public Bounds bounds
+		{
+			get { return new Bounds(transform.TransformPoint(Center), Vector3.Scale(Size, transform.lossyScale)); }
+		}
+
+		internal virtual Vector3 Center { get { return Vector3.zero; } }
+		internal virtual Vector3 Size { get { return Vector3.zero; } }
 	}
 
 	public class BoxCollider : Collider
 	{
 		public Vector3 center { get; set; }
 		public Vector3 size { get; set; } = Vector3.one;
+		internal override Vector3 Center { get { return center; } }
+		internal override Vector3 Size { get { return size; } }
 	}
 
 	public class SphereCollider : Collider
 	{
 		public Vector3 center { get; set; }
 		public float radius { get; set; } = 0.5f;
+		internal override Vector3 Center { get { return center; } }
+		internal override Vector3 Size { get { return Vector3.one * (2f * radius); } }
 	}
 
 	// no particles: plays from its creation (play on awake) or Play for its duration of game time, then is no longer alive

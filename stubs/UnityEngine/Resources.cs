@@ -25,6 +25,12 @@ namespace UnityEngine
 			if (s_loaded.TryGetValue((path, type), out Object found) && found) return found;
 			Object asset = Placeholder(path.Substring(path.LastIndexOf('/') + 1), type);
 			if (asset is GameObject prefab && Engine.s_prefabs.TryGetValue(path, out Type script)) prefab.GetComponent(script);
+			if (asset is GameObject solid && Engine.s_colliders.TryGetValue(path, out var collider))
+			{
+				solid.layer = LayerMask.NameToLayer(collider.Item1);
+				solid.AddComponent<BoxCollider>().size = collider.Item2;
+				solid.m_placeholder = false;
+			}
 			s_loaded[(path, type)] = asset;
 			return asset;
 		}
