@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// リザルトのランク経験値パネル。バトル前の経験値からバトル後の値までバーを伸ばし、
-/// ランクが上がったら満タンにしてから新しいランクの値を表示する。タップで最後まで飛ばす。
+/// ランクが上がったら満タンにしてからランクアップのパネルを出し、新しいランクの値を表示する。タップで最後まで飛ばす。
 /// </summary>
 public class BattleResultBattlePt : MonoBehaviour
 {
@@ -18,6 +18,8 @@ public class BattleResultBattlePt : MonoBehaviour
 	private int m_pre_levelup_exp;
 	private bool m_is_run = false;
 	private bool m_is_end = false;
+	// ランクアップの表示: 0 まだ, 1 パネル表示中(新しいランクのバーはその後), 2 済み
+	private int m_levelup_state = 0;
 
 	/// <summary>演出が終わったか</summary>
 	public bool _IsEnd { get { return m_is_end; } }
@@ -60,10 +62,22 @@ public class BattleResultBattlePt : MonoBehaviour
 
 	void Update()
 	{
-		if (m_is_run && m_exp_bar._IsEnd)
+		if (!m_is_run || !m_exp_bar._IsEnd || m_levelup_state == 1) return;
+		if (m_result.level > m_pre_level && m_levelup_state == 0)
 		{
-			Finish();
+			// 満タンになったらランクアップのパネル(リザルトの levelUpPanel)を出し、閉じたら新しいランクのバーを伸ばす
+			m_levelup_state = 1;
+			BattleResultLevelUp levelup = transform.parent.GetComponentInChildren<BattleResultLevelUp>(true);
+			levelup.gameObject.SetActive(true);
+			levelup.Initialize(m_result, () =>
+			{
+				m_levelup_state = 2;
+				m_exp_bar.Refresh(0, m_result.levelup_exp);
+				m_exp_bar.PlayCountup(m_result.exp, COUNTUP_DURATION);
+			});
+			return;
 		}
+		Finish();
 	}
 
 	private void Finish()

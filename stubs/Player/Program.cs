@@ -186,8 +186,8 @@ public static class Program
 		// creates the top display only while m_guild_top_disp is unset
 		(typeof(GuildTop), new[] { "m_guild_top_disp", "m_profile", "m_initial_menu", "m_create_pop", "m_edit", "m_master_change", "m_member_manage",
 			"m_guild_menu", "m_member_list", "m_scout", "m_confirm_pop", "m_join_invitaion_edit", "m_member_join_invitaion_edit", "m_search", "m_search_result", "m_friend_profile" }),
-		// a unit's slot, gauges and the units it heals, targets and throws: set by PlayerManager, UnitController.Initialize and its states
-		(typeof(UnitController), new[] { "mySlot", "healUnit", "targetUnit", "throwingUnit", "gauge", "gaugeSlot" }),
+		// a unit's slot, gauges, flag and the units it heals, targets and throws: set by PlayerManager, UnitController.Initialize and its states
+		(typeof(UnitController), new[] { "mySlot", "healUnit", "targetUnit", "throwingUnit", "gauge", "gaugeSlot", "curFlag" }),
 		// the unit set on a flag (FlagController.Initialize clears it; PlayerManager sets it)
 		(typeof(FlagController), new[] { "controller" }),
 	};
@@ -201,6 +201,13 @@ public static class Program
 		// and only the first tab checked at the start: TabController.FixedUpdate moves to any other checked tab
 		(typeof(UICheckbox), "startsChecked", "TabController/TabList[1]", false),
 		(typeof(UICheckbox), "startsChecked", "tabController/TabList[1]", false),	// the ranking detail's tabs (RankingDetailView)
+	};
+
+	// Script field -> its object, held inactive by the scene or prefab, where the code shows it itself.
+	static readonly (Type script, string field)[] InactiveTable =
+	{
+		// the result's level-up panel: BattleResultBattlePt shows it (BattleResultLevelUp.Initialize) when the rank goes up
+		(typeof(BattleResult), "levelUpPanel"),
 	};
 
 	// Script on the object at "Parent/Name" -> a component that its prefab does not hold, where the code probes for it.
@@ -271,6 +278,7 @@ public static class Program
 		}
 		foreach (var (path, script) in PrefabTable) Host.RegisterPrefab(path, script);
 		foreach (var (path, script, layer, size) in ColliderTable) { Host.RegisterPrefab(path, script); Host.RegisterCollider(path, layer, size); }
+		foreach (var (script, field) in InactiveTable) Host.RegisterInactive(script, field);
 		foreach (var (script, path, absent) in AbsentTable) Host.RegisterAbsent(script, path, absent);
 		foreach (var (script, layer) in LayerTable) Host.RegisterLayer(script, layer);
 		foreach (var (script, field, on, size, layers) in CameraTable) Host.RegisterCamera(script, field, on, size, layers);

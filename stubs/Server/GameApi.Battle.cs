@@ -1,6 +1,7 @@
 // Stand-in game server: the solo battle. battle/solo_battle opens a room for a quest (the stamina is
 // spent), battle/quest_unit gives the room's units, battle/battle_map and battle/eneset the quest's map
-// and enemies (Data/battle.json), and battle_result/execute closes the room with the quest's clear.
+// and enemies (Data/battle.json), and battle_result/execute closes the room with what the client reports:
+// the clear, its first-clear rewards, the time record, the experience and the missions' progress.
 public partial class GameApi
 {
 	// ソロバトルの部屋: アカウント → 今の部屋 (battle_map / eneset / 結果はパラメータ無しでこれを読む)
@@ -25,6 +26,7 @@ public partial class GameApi
 	class QuestEneset : daEneset
 	{
 		public int quest_mst_id;
+		public int exp;
 	}
 
 	readonly Dictionary<Account, SoloRoom> m_rooms = new Dictionary<Account, SoloRoom>();
@@ -161,7 +163,8 @@ public partial class GameApi
 		return res;
 	}
 
-	// バトル結果: 部屋を閉じ、クエストのクリアを記録して報酬 (クエストの報酬箱すべて) を渡す
+	// バトル結果: 部屋を閉じ、クライアントの報告から計算する. ゴールのライフが残っていればクリア (回数、
+	// 初回だけの報酬箱、タイムの記録)、経験値 (クエストの exp) でランクが上がり、ミッションが進む
 	WebAPIResponseBase BattleResult(Account account, HttpBattleResultReq req)
 	{
 		HttpBattleResultRes res = new HttpBattleResultRes();
@@ -175,8 +178,9 @@ public partial class GameApi
 		m_rooms.Remove(account);
 		daUser user = account.user;
 		QuestInfo quest = room.quest;
+		bool cleared = req.goal_life > 0;
 
-		// クリア情報: 回数を数え、報酬箱を取った印を付ける
+		// クリア情報: 回数を数え、初めて取った報酬箱に印を付ける
 		AreaClearInfo area = AreaClear(user, quest.area_mst_id);
 		QuestClearInfo clear = area.quest_info.FirstOrDefault(q => q.quest_mst_id == quest.quest_mst_id && q.schedule_no == quest.schedule_no);
 		if (clear == null)
@@ -190,10 +194,10 @@ public partial class GameApi
 			area.quest_info = area.quest_info.Append(clear).ToArray();
 		}
 		clear.play_count++;
-		clear.clear_count++;
 		List<ResultBonusItem> rewards = new List<ResultBonusItem>();
-		for (int i = 0; i < quest.reward_list.Length; i++)
+		for (int i = 0; cleared && i < quest.reward_list.Length; i++)
 		{
+			if (clear.is_get_reward[i]) continue;
 			clear.is_get_reward[i] = true;
 			Grant(user, quest.reward_list[i].item);
 			ResultBonusItem item = new ResultBonusItem();
@@ -202,6 +206,41 @@ public partial class GameApi
 			item.unit_player_data_id = 0;
 			rewards.Add(item);
 		}
+		if (cleared) clear.clear_count++;
+
+		// タイム: クリアの合計時間が今までの記録より短ければ記録する
+		RecordTimeInfo record = user.record_time_info?.FirstOrDefault(r => r.quest_mst_id == quest.quest_mst_id);
+		res.old_record_time = record != null ? record.record_time : 0;
+		res.is_record_time = cleared && (record == null || req.time_total < record.record_time);
+		if (res.is_record_time)
+		{
+			if (record == null) user.record_time_info = (user.record_time_info ?? new RecordTimeInfo[0]).Append(record = new RecordTimeInfo { quest_mst_id = quest.quest_mst_id }).ToArray();
+			record.record_time = req.time_total;
+		}
+		res.quest_time_info = record;
+
+		// 経験値: levelup_exp に届くごとにランクが上がり、スタミナの上限が1増えて全回復する. 次のランクまでは10ずつ増える
+		user.exp += cleared ? m_data.LoadData<BattleData>("battle.json").eneset_list.First(e => e.quest_mst_id == quest.quest_mst_id).exp : 0;
+		while (user.exp >= user.levelup_exp)
+		{
+			user.exp -= user.levelup_exp;
+			user.level++;
+			user.levelup_exp += 10;
+			user.stamina_max++;
+			user.stamina = user.stamina_max;
+			user.stamina_updated = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		}
+
+		// ミッション: このバトルの進捗を足す (達成回数まで)
+		List<MissionResponseSingle> missions = Missions(user);
+		foreach (MissionReportSingle report in req.mission_report ?? new MissionReportSingle[0])
+		{
+			MissionResponseSingle mission = missions.Find(m => m.user_mission_data_id == report.user_mission_data_id);
+			if (mission == null || mission.is_complete) continue;
+			mission.progress = Math.Min(mission.clear_count, mission.progress + report.progress);
+			mission.is_complete = mission.progress >= mission.clear_count;
+		}
+		user.mission_reward_count = missions.Count(m => m.is_complete && !m.is_reward_received);
 
 		res.virtual_money = user.virtual_money;
 		res.stamina = user.stamina;
@@ -223,9 +262,7 @@ public partial class GameApi
 		res.summoners_ranking_reward_count = user.summoners_ranking_reward_count;
 		res.summoners_ranking_next_reward_point = user.summoners_ranking_next_reward_point;
 		res.area_info = area;
-		res.is_record_time = false;
-		res.old_record_time = 0;
-		res.goal_life_damage = 0;
+		res.goal_life_damage = m_data.LoadData<BattleData>("battle.json").goal_hp - req.goal_life;
 		res.mission_reward_count = user.mission_reward_count;
 		res.first_battle_bonus = new FirstBattleBonus[0];
 		res.bonus_rate = new int[0];

@@ -223,6 +223,7 @@ namespace UnityEngine
 					{
 						// a scene's own script lives only in its scene: a field of that type refers to the one above, or stays unset
 						f.SetValue(owner, Ancestor(owner, ft) ?? (SceneScript(ft) ? null : MakePart(owner, f.Name, ft, depth)));
+						if (s_inactive.Contains((t, f.Name)) && f.GetValue(owner) is Object part) (part as GameObject ?? ((Component)part).gameObject).m_activeSelf = false;
 					}
 					else if (value == null && ft.IsArray && ft.GetArrayRank() == 1 && (element.IsPrimitive || element.IsEnum || element == typeof(string)))
 					{

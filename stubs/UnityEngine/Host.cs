@@ -70,6 +70,12 @@ namespace UnityEngine
 			Engine.s_colliders[path] = (layer, size);
 		}
 
+		// a script's serialized field whose object its scene or prefab holds inactive, where the code shows it itself
+		public static void RegisterInactive(Type script, string field)
+		{
+			Engine.s_inactive.Add((script, field));
+		}
+
 		// a component that the object at "Parent/Name" holding the script does not hold, where the code probes for it
 		public static void RegisterAbsent(Type script, string path, Type absent)
 		{

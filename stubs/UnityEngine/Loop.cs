@@ -107,6 +107,7 @@ namespace UnityEngine
 		internal static readonly HashSet<(Type, string)> s_unsetFields = new HashSet<(Type, string)>();
 		internal static readonly Dictionary<(Type, string, string), object> s_fieldValues = new Dictionary<(Type, string, string), object>();
 		internal static readonly Dictionary<string, float> s_clipLengths = new Dictionary<string, float>();
+		internal static readonly HashSet<(Type, string)> s_inactive = new HashSet<(Type, string)>();
 		internal static readonly Dictionary<(Type, string), Type> s_absent = new Dictionary<(Type, string), Type>();
 		internal static readonly Dictionary<Type, string> s_layers = new Dictionary<Type, string>();
 		internal static readonly Dictionary<string, (string, Vector3)> s_colliders = new Dictionary<string, (string, Vector3)>();

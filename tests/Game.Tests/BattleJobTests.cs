@@ -20,15 +20,60 @@ public class BattleJobTests
 			"click BattleResult/btnTouchScreen OnClickReturn",
 			"frames 300",
 			"screen"]).Replace("\r", "");
-		// the data set's quest: one slime that walks its route to the goal; once the wave is over the
-		// battle is won, battle_result/execute records the clear and the result scene shows the rank
+		// the data set's quest: two slimes that walk their route to the goal (2 of its 5 life); once the wave is
+		// over the battle is won, battle_result/execute records the clear and the result scene shows the rank
 		Assert.Contains("scene: Battle\n", output);
 		Assert.Contains("scene: BattleResult\n", output);
 		Assert.Contains("label BattleResult/battlePtPanel/m_rank: 12", output);
 		string back = output.Substring(output.LastIndexOf("scene: BattleResult\n"));
 		Assert.Contains("scene: FieldStage (additive)", back);
-		// the quest's stamina (3 of 20) is spent and its reward (1 crystal, 50 before) given
+		// the quest's stamina (3 of 20) is spent and its first-clear reward (1 crystal, 50 before) given
 		Assert.Contains("m_Header/PlayerStatusInfo(Clone)/m_StpText:   17", back);
 		Assert.Contains("m_Header/PlayerStatusInfo(Clone)/m_CrystalText: 51", back);
+	}
+
+	// a quest's battle with two heroes dragged onto the map's two flags (mana 3 and 4 of the quest's 8)
+	static readonly string[] Fight =
+	[
+		"click m_scroll_grid/QuestBattleInfo_new(Clone)",
+		"frames 200",
+		"click StageDetailPopup(Clone)/StartButtonSingle OnClickStart",
+		"frames 360",
+		"drag BattleSlot(Clone)#1 StageFlag/FlagObject(Clone)#1",
+		"frames 200",
+		"drag BattleSlot(Clone)#2 StageFlag/FlagObject(Clone)#2",
+		"frames 1200",
+		"screen",
+	];
+
+	[Fact]
+	public void HeroesDraggedOntoFlagsDefeatTheEnemiesAndTheResultGivesExperienceAndTheFirstClearOnce()
+	{
+		using var server = StandInServer.Start();
+		string output = PlayerRun.Run(server, [.. QuestsJobTests.ToStageList, .. Fight,
+			"click BattleResult/btnTouchScreen OnClickReturn",
+			"frames 300",
+			"click BattleResult/btnTouchScreen OnClickReturn",
+			"frames 300",
+			"screen",
+			.. Fight,
+			"click BattleResult/btnTouchScreen OnClickReturn",
+			"frames 300",
+			"screen"]).Replace("\r", "");
+		string first = output.Substring(0, output.LastIndexOf("scene: Battle\n"));
+		string replay = output.Substring(first.Length);
+		// the two heroes summoned (each logs its gauge before its slot is set), their bullets kill the slimes, the stage is cleared
+		Assert.Equal(2, first.Split("mySlot is Null.").Length - 1);
+		Assert.Contains("NotifyDeadUnit", first);
+		Assert.Contains("scene: BattleResult\n", first);
+		// the first clear: 60 of the rank's 100 experience, the first-clear reward (1 crystal)
+		Assert.Contains("label BattleResult/battlePtPanel/m_exp_bar/m_labelNext: 次のランクまで40", first);
+		Assert.Contains("m_CrystalText: 51", first);
+		// the replay: no reward again, but 120 experience is rank 13 (the level-up panel, stamina full)
+		Assert.Contains("label BattleResult/battlePtPanel/m_rank: 13", replay);
+		Assert.Contains("label BattleResult/levelUpPanel/lblMaxStamina: 21", replay);
+		Assert.Contains("m_StpText:   21", replay);
+		Assert.Contains("m_CrystalText: 51", replay);
+		Assert.DoesNotContain("m_CrystalText: 52", replay);
 	}
 }
