@@ -151,6 +151,11 @@ public static class Program
 		(typeof(CutInUnit), "lbText", 2),
 		// its seven rarity stars, hidden from the hero's star count on (CutInUnit.setUnitInfo)
 		(typeof(CutInUnit), "objRarityStar", 7),
+		// the lose panel's four players' places, infos and their texts and marks (PanelStageLose.InitParam, InitUnit)
+		(typeof(PanelStageLose), "transMultiUnit", 4),
+		(typeof(PanelStageLose), "objMultiInfo", 4),
+		(typeof(PanelStageLose), "lblMultiInfo", 4),
+		(typeof(PanelStageLose), "sprMultiInfo", 4),
 		// the stage clear's two rankings: attack and support (PanelSectionResult.eResultType)
 		(typeof(PanelStageClear), "resultData", 2),
 		// the evolution's pictures, before and after: UnitEvolutionInfo.Refresh and RefreshAfterHero use [1], the after one

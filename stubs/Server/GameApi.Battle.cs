@@ -1,7 +1,8 @@
 // Stand-in game server: the solo battle. battle/solo_battle opens a room for a quest (the stamina is
 // spent), battle/quest_unit gives the room's units, battle/battle_map and battle/eneset the quest's map
 // and enemies (Data/battle.json), and battle_result/execute closes the room with what the client reports:
-// the clear, its first-clear rewards, the time record, the experience and the missions' progress.
+// the clear, its first-clear rewards, the time record, the experience and the missions' progress; a lost
+// battle's battle/battle_continue spends a continue ticket or a crystal, battle/giveup closes the room.
 public partial class GameApi
 {
 	// ソロバトルの部屋: アカウント → 今の部屋 (battle_map / eneset / 結果はパラメータ無しでこれを読む)
@@ -10,6 +11,7 @@ public partial class GameApi
 		public long room_data_id;
 		public QuestInfo quest;
 		public int deck_data_id;
+		public int continues;
 	}
 
 	// Data/battle.json
@@ -163,8 +165,8 @@ public partial class GameApi
 		return res;
 	}
 
-	// バトル結果: 部屋を閉じ、クライアントの報告から計算する. ゴールのライフが残っていればクリア (回数、
-	// 初回だけの報酬箱、タイムの記録)、経験値 (クエストの exp) でランクが上がり、ミッションが進む
+	// バトル結果: 部屋を閉じ、クライアントの報告から計算する. ゴールのライフが残っていれば (負けてもコンティニュー
+	// していれば) クリア (回数、初回だけの報酬箱、タイムの記録)、経験値 (クエストの exp) でランクが上がり、ミッションが進む
 	WebAPIResponseBase BattleResult(Account account, HttpBattleResultReq req)
 	{
 		HttpBattleResultRes res = new HttpBattleResultRes();
@@ -178,7 +180,8 @@ public partial class GameApi
 		m_rooms.Remove(account);
 		daUser user = account.user;
 		QuestInfo quest = room.quest;
-		bool cleared = req.goal_life > 0;
+		// ゴールのライフの最低値 (goal_life) が0なら負けていて、コンティニューが戻した時だけ続きのクリアがある
+		bool cleared = req.goal_life > 0 || room.continues > 0;
 
 		// クリア情報: 回数を数え、初めて取った報酬箱に印を付ける
 		AreaClearInfo area = AreaClear(user, quest.area_mst_id);
@@ -276,6 +279,45 @@ public partial class GameApi
 		return res;
 	}
 
+	// コンティニュー: 復活の書 (type 1) かクリスタル1個を使って、部屋のバトルを続ける
+	WebAPIResponseBase BattleContinue(Account account, HttpBattleContinueReq req)
+	{
+		HttpBattleContinueRes res = new HttpBattleContinueRes();
+		SoloRoom room;
+		daUser user = account.user;
+		ItemInfo ticket = user.used_item_info?.FirstOrDefault(i => i.type == (int)eItemType.UsedItem && i.value == ContinueTicket && i.num > 0);
+		if (!m_rooms.TryGetValue(account, out room) || room.room_data_id != req.room_data_id || (req.type == 1 ? ticket == null : user.crystal < 1))
+		{
+			res.result = BattleRefused;
+			res.err_msg = "コンティニューできません。";
+			return res;
+		}
+		if (req.type == 1) ticket.num--;
+		else user.crystal--;
+		res.crystal = user.crystal;
+		res.used_item_info = user.used_item_info ?? new ItemInfo[0];
+		res.continue_id = ++room.continues;
+		return res;
+	}
+
+	// ギブアップ: 部屋を閉じる (クリアは無く、スタミナは戻らない)
+	WebAPIResponseBase BattleGiveup(Account account, HttpBattleGiveupReq req)
+	{
+		HttpBattleGiveupRes res = new HttpBattleGiveupRes();
+		SoloRoom room;
+		if (!m_rooms.TryGetValue(account, out room) || room.room_data_id != req.room_user_data_id)
+		{
+			res.result = BattleRefused;
+			res.err_msg = "バトルの情報がありません。";
+			return res;
+		}
+		m_rooms.Remove(account);
+		res.repayment_rate = 0;
+		res.after_stamina = account.user.stamina;
+		res.stamina_updated = account.user.stamina_updated;
+		return res;
+	}
+
 	// バトルのエフェクトのアセットバンドル: リソースリストに載せると、タイトルでダウンロードされて端末の
 	// キャッシュに入る (バトルはキャッシュからしか読まない). 中身は Resource() が返すものと同じ.
 	string BattleEffectList()
@@ -302,6 +344,9 @@ public partial class GameApi
 		}
 		return area;
 	}
+
+	// コンティニューに使う復活の書 (消費アイテム 2, PanelStageLose.InitDialog)
+	const int ContinueTicket = 2;
 
 	// バトルを始められない時の result (クライアントは err_msg をダイアログに出す)
 	const int BattleRefused = 1;

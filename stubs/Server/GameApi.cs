@@ -182,6 +182,10 @@ public partial class GameApi
 			return DrawEneset(account, Req<HttpBattleDrawEnesetReq>(req));
 		case "battle_result/execute":
 			return BattleResult(account, Req<HttpBattleResultReq>(req));
+		case "battle/battle_continue":
+			return BattleContinue(account, Req<HttpBattleContinueReq>(req));
+		case "battle/giveup":
+			return BattleGiveup(account, Req<HttpBattleGiveupReq>(req));
 		case "tutorial/battle1_result":
 			return TutorialBattleResult(account, TutorialManager.eStep.S001_Intro);
 		case "tutorial/battle2_result":

@@ -76,4 +76,56 @@ public class BattleJobTests
 		Assert.Contains("m_CrystalText: 51", replay);
 		Assert.DoesNotContain("m_CrystalText: 52", replay);
 	}
+
+	[Fact]
+	public void ABattleLeftToTheEnemiesIsLostThenGivenUpOrContinued()
+	{
+		using var server = StandInServer.Start();
+		string[] lose =
+		[
+			"click m_scroll_grid/QuestBattleInfo_new(Clone)",
+			"frames 200",
+			"click StageDetailPopup(Clone)/StartButtonSingle OnClickStart",
+			"frames 1200",
+			"screen",
+		];
+		// 試練の塔 一階: six slimes walk into the goal (5 life)
+		string output = PlayerRun.Run(server, [.. QuestsJobTests.ToHome,
+			"click FooterController/FieldTop OnClickFooter",
+			"frames 300",
+			"click InMenuObject OnClickSpecialArea",
+			"frames 100",
+			"click InMenuObject/PanelPopup/BattleModePopupInfo(Clone)/Solo OnClickBattleMode",
+			"frames 300",
+			"click AreaBannerInfo(Clone) AreaBannerCallback",
+			"frames 300",
+			.. lose,
+			// give up: battle/giveup closes the room, the retire dialog goes back to the stages
+			"click BattleStageLose(Clone) OnClickNG",
+			"frames 100",
+			"click SystemDialog(Clone) OnClickCancel",
+			"frames 300",
+			"screen",
+			.. lose,
+			// continue: battle/battle_continue spends a crystal, the goal's life is back and the last slime ends the wave
+			"click BattleStageLose(Clone) OnClickOK",
+			"frames 800",
+			"click BattleResult/btnTouchScreen OnClickReturn",
+			"frames 300",
+			"click BattleResult/btnTouchScreen OnClickReturn",
+			"frames 300",
+			"screen"]).Replace("\r", "");
+		Assert.Contains("scene: Battle\n", output);
+		string giveUp = output.Substring(output.IndexOf("scene: Battle\n"), output.LastIndexOf("scene: Battle\n") - output.IndexOf("scene: Battle\n"));
+		string cont = output.Substring(output.LastIndexOf("scene: Battle\n"));
+		Assert.Contains("BattleStageLose(Clone)/lblIconNum: 50→49", giveUp);
+		Assert.Contains("scene: FieldStage (additive)", giveUp);
+		Assert.Contains("m_quest_name: 試練の塔 一階", giveUp);
+		Assert.DoesNotContain("scene: BattleResult", giveUp);
+		Assert.Contains("BattleStageLose(Clone)/lblIconNum: 50→49", cont);
+		Assert.Contains("scene: BattleResult\n", cont);
+		// the continue's crystal spent (the clear's first reward is gold); the two battles' stamina (3 each of 20)
+		Assert.Contains("m_Header/PlayerStatusInfo(Clone)/m_CrystalText: 49", cont);
+		Assert.Contains("m_Header/PlayerStatusInfo(Clone)/m_StpText:   14", cont);
+	}
 }
