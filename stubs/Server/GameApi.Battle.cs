@@ -234,13 +234,15 @@ public partial class GameApi
 			user.stamina_updated = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 		}
 
-		// ミッション: このバトルの進捗を足す (達成回数まで)
+		// ミッション: バトルの回数とクリアの回数はサーバーが、ほかはクライアントの報告でこのバトルの進捗を足す (達成回数まで)
 		List<MissionResponseSingle> missions = Missions(user);
-		foreach (MissionReportSingle report in req.mission_report ?? new MissionReportSingle[0])
+		IEnumerable<(int id, int progress)> reports = (req.mission_report ?? new MissionReportSingle[0]).Select(r => (r.user_mission_data_id, r.progress))
+			.Concat(missions.Where(m => m.mission_pattern_mst_id == (int)daMission.ePattern.CountBattleCount || (cleared && m.mission_pattern_mst_id == (int)daMission.ePattern.ClearStage)).Select(m => (m.user_mission_data_id, 1)));
+		foreach (var (id, progress) in reports.ToList())
 		{
-			MissionResponseSingle mission = missions.Find(m => m.user_mission_data_id == report.user_mission_data_id);
+			MissionResponseSingle mission = missions.Find(m => m.user_mission_data_id == id);
 			if (mission == null || mission.is_complete) continue;
-			mission.progress = Math.Min(mission.clear_count, mission.progress + report.progress);
+			mission.progress = Math.Min(mission.clear_count, mission.progress + progress);
 			mission.is_complete = mission.progress >= mission.clear_count;
 		}
 		user.mission_reward_count = missions.Count(m => m.is_complete && !m.is_reward_received);

@@ -59,6 +59,9 @@ public class BattleJobTests
 			.. Fight,
 			"click BattleResult/btnTouchScreen OnClickReturn",
 			"frames 300",
+			"screen",
+			"click FooterController/Home OnClickFooter",
+			"frames 300",
 			"screen"]).Replace("\r", "");
 		string first = output.Substring(0, output.LastIndexOf("scene: Battle\n"));
 		string replay = output.Substring(first.Length);
@@ -75,6 +78,8 @@ public class BattleJobTests
 		Assert.Contains("m_StpText:   21", replay);
 		Assert.Contains("m_CrystalText: 51", replay);
 		Assert.DoesNotContain("m_CrystalText: 52", replay);
+		// the battles count for the missions: "play 10 battles" (9 before) is done, Home's count of done missions is 2
+		Assert.Contains("HomeIcons(Clone)/m_objMissionNum: 2", replay);
 	}
 
 	[Fact]
