@@ -35,6 +35,9 @@ public static class Program
 		(SceneDefine.SceneShop, "Shop"),
 		(SceneDefine.SceneProfile, "Profile"),
 		(SceneDefine.SceneItemCatalog, "ItemCatalogScene"),
+		(SceneDefine.SceneHelp, "WebviewScene"),
+		(SceneDefine.SceneCredit, "WebviewScene"),
+		(SceneDefine.SceneSupport, "WebviewScene"),
 		(SceneDefine.SceneGacha, "GachaSceneController"),
 		(SceneDefine.SceneGachaLot, "LotGachaEventScence"),
 		(SceneDefine.SceneGachaEvent2, "GachaEventScence"),
@@ -112,6 +115,8 @@ public static class Program
 		(typeof(GachaUIMain), "GachaUIViewContainer/GachaUIView_Kizuna", typeof(GachaUIViewKizuna)),
 		(typeof(GachaUIMain), "GachaUIViewContainer/GachaUIView_Orb", typeof(GachaUIViewOrb)),
 		(typeof(GachaUIMain), "GachaUIViewContainer/GachaUIView_Ticket", typeof(GachaUIViewTicket)),
+		// the catalog bonus's two tabs, UnitCatalogBonusController.Awake: GetComponentsInChildren<UICheckbox>, in its Mode's order
+		(typeof(UnitCatalogBonusController), "Tab/Bonus", typeof(UICheckbox)), (typeof(UnitCatalogBonusController), "Tab/Log", typeof(UICheckbox)),
 		// the merge and evolve screens' sliding panels: their movers look them up by name among the scene's
 		// TweenPositions (UnitMergeMover.s_TweenPosNameArr, UnitEvoMover.s_TweenPosNameArr)
 		(typeof(UnitMergeMover), "null_Lv", typeof(TweenPosition)), (typeof(UnitMergeMover), "null_exp", typeof(TweenPosition)),
@@ -132,10 +137,14 @@ public static class Program
 		(typeof(MagicalMeter), "numbers", 3),
 		// the common dialog's two parameter strips, CommonDialog.Initialize (m_param[0], m_param[1])
 		(typeof(CommonDialog), "m_param", 2),
+		// the friend list's three tabs, in Friend.eTabType's order (Friend.OnClickActivateTab)
+		(typeof(Friend), "m_tab_list", 3),
 		// a tab set: the summoners ranking list has its open and closed rankings' tabs (RankingListTabType)
 		(typeof(TabController), "TabList", 2),
 		// one background per name of Opening.m_bg_name_list (Opening.cs:176..260 use indices 0..3)
 		(typeof(Opening), "m_bg_list", 4),
+		// a quest's time ranking's two tabs, global and friends (FieldRankingPopUpInfo.eRankingTabType: tab i is Min + i)
+		(typeof(FieldRankingPopUpInfo), "m_tab_list", 2),
 		// the shop's three top buttons, in Shop.eTopButton's order (crystal, item, hero box)
 		(typeof(Shop), "m_top_buttons", 3),
 		// the battle's three treasure icons (PanelBattleInfo.Awake)
@@ -173,13 +182,33 @@ public static class Program
 		(typeof(UnitDetailWindowController), "m_UnitTexture", 2),
 	};
 
+	// Script field on the object at "Parent/Name" -> the size of its array there, where that prefab's size is not the script's usual one.
+	static readonly (Type script, string field, string path, int size)[] PathArrayTable =
+	{
+		// the summoners ranking detail's three tabs (RankingDetailView, PopupTabType)
+		(typeof(TabController), "TabList", "RankingDetailPopup(Clone)/tabController", 3),
+	};
+
+	// the summoners ranking list's two tabs (RankingListView.TabController) and its detail's three (RankingDetailView.tabController; the
+	// hero detail's two tabs are named alike)
+	static readonly string[] RankingTabs = ["TabController/TabList[0]", "TabController/TabList[1]", .. Enumerable.Range(0, 3).Select(i => "tabController/TabList[" + i + "]")];
+
+	// Script -> the object at "Parent/Name" that does not hold it, where the code asks for it to tell which kind of object it is.
+	static readonly (Type script, string path)[] AbsentTable =
+	[
+		// the summoners ranking list's and detail's tabs are UICheckbox tabs (TabController.Reset, SetEnableTab, RankingListView.SetupContent),
+		// not the hero lists' UIApeCheckbox ones that TabSpriteController.Awake also looks for
+		.. RankingTabs.Select(tab => (typeof(UIApeCheckbox), tab)),
+	];
+
 	// Script field -> the names of its array's elements, where the code reads them.
 	static readonly (Type script, string field, string[] names)[] ArrayNamesTable =
 	{
 		// the footer's entries are named after the scenes they open, in TutorialFooterBtnController.FooterType's order
 		(typeof(FooterController), "m_FooterMenu", new[] { SceneDefine.SceneHome, SceneDefine.SceneFieldTop, SceneDefine.SceneUnitMenu, SceneDefine.SceneGacha, SceneDefine.SceneShop, SceneDefine.SceneUserMenu }),
 		// the user menu's buttons are named after the scenes they open (UnitMenu.OnClickButton changes to sender.name)
-		(typeof(UnitMenu), "m_Button", new[] { SceneDefine.SceneFriend, SceneDefine.SceneProfile, SceneDefine.SceneOption }),
+		(typeof(UnitMenu), "m_Button", new[] { SceneDefine.SceneFriend, SceneDefine.SceneProfile, SceneDefine.SceneOption,
+			SceneDefine.SceneItemCatalog, SceneDefine.SceneUserPassword, SceneDefine.SceneHelp, SceneDefine.SceneCredit, SceneDefine.SceneSupport }),
 		// the stage detail's start buttons, in StageDetailInfo.eButtonType's order: OnClickStart tells them by name
 		(typeof(StageDetailInfo), "m_buttons", new[] { "StartButtonSingle", "StartButtonMulti", "StartButtonRoomMake", "StartButtonIdLobbyEnter", "StartButtonChallengeRoomMake", "StartButtonChallengeRandom" }),
 	};
@@ -195,35 +224,56 @@ public static class Program
 		(typeof(UnitController), new[] { "mySlot", "healUnit", "targetUnit", "throwingUnit", "gauge", "gaugeSlot", "curFlag" }),
 		// the unit set on a flag (FlagController.Initialize clears it; PlayerManager sets it)
 		(typeof(FlagController), new[] { "controller" }),
+		// the stage detail's screen: the one that opens it sets its field (FieldStage, FieldTop, Friend, GuildMemberListInfo), and
+		// StageDetailSelectDeck.GetRanking puts the ranking popup on the panel of the last one set
+		(typeof(StageDetailInfo), new[] { "m_field_stage", "m_field_top", "m_friend", "m_guild" }),
 	};
 
 	// Script field on the object at "Parent/Name" -> the value its prefab gives it, where the code counts on the value.
 	static readonly (Type script, string field, string path, object value)[] FieldValueTable =
-	{
+	[
 		// the summoners ranking list's tabs, in RankingListView's TabController: open rankings first, then the closed ones
 		(typeof(TabSpriteController), "TabType", "TabController/TabList[0]", (int)RENLELIA.Sequence.SummonersRanking.RankingListTabType.Open),
 		(typeof(TabSpriteController), "TabType", "TabController/TabList[1]", (int)RENLELIA.Sequence.SummonersRanking.RankingListTabType.Close),
-		// and only the first tab checked at the start: TabController.FixedUpdate moves to any other checked tab
-		(typeof(UICheckbox), "startsChecked", "TabController/TabList[1]", false),
-		(typeof(UICheckbox), "startsChecked", "tabController/TabList[1]", false),	// the ranking detail's tabs (RankingDetailView)
-	};
+		// the friend list's tabs (Friend.m_tab_list: the list, the applications, the search) are a radio group that
+		// tells Friend.OnClickActivateTab of a change; the list's starts checked
+		.. new[] { 0, 1, 2 }.SelectMany(i => new (Type, string, string, object)[] {
+			(typeof(UICheckbox), "radioButtonRoot", "InMenuObject/m_tab_list[" + i + "]", (Func<Component, object>)(c => c.transform.parent)),
+			(typeof(UICheckbox), "eventReceiver", "InMenuObject/m_tab_list[" + i + "]", (Func<Component, object>)(c => c.transform.parent.gameObject)),
+			(typeof(UICheckbox), "functionName", "InMenuObject/m_tab_list[" + i + "]", "OnClickActivateTab"),
+			(typeof(UICheckbox), "startsChecked", "InMenuObject/m_tab_list[" + i + "]", i == 0) }),
+		// the catalog bonus's tabs are a radio group that tells UnitCatalogBonusController.OnClickActivateBonusTab of a change
+		.. new[] { "Tab/Bonus", "Tab/Log" }.SelectMany(path => new (Type, string, string, object)[] {
+			(typeof(UICheckbox), "radioButtonRoot", path, (Func<Component, object>)(c => c.transform.parent)),
+			(typeof(UICheckbox), "eventReceiver", path, (Func<Component, object>)(c => c.transform.parent.parent.gameObject)),
+			(typeof(UICheckbox), "functionName", path, "OnClickActivateBonusTab"),
+			(typeof(UICheckbox), "startsChecked", path, path == "Tab/Bonus") }),
+		// the ranking detail's tabs, in PopupTabType's order, the users' tab checked first (RankingDetailController.setup opens it)
+		.. Enumerable.Range(0, 3).SelectMany(i => new (Type, string, string, object)[] {
+			(typeof(TabSpriteController), "TabType", "tabController/TabList[" + i + "]", i),
+			(typeof(UICheckbox), "startsChecked", "tabController/TabList[" + i + "]", i == (int)RENLELIA.Sequence.SummonersRanking.PopupTabType.User) }),
+		// the time ranking's tabs: radio buttons under the popup, the global one checked first (FieldRankingPopUpInfo.Create loads it)
+		.. Enumerable.Range(0, 2).SelectMany(i => new (Type, string, string, object)[] { (typeof(UICheckbox), "option", "FieldRankingPopUp(Clone)/m_tab_list[" + i + "]", true),
+			(typeof(UICheckbox), "radioButtonRoot", "FieldRankingPopUp(Clone)/m_tab_list[" + i + "]", null), (typeof(UICheckbox), "startsChecked", "FieldRankingPopUp(Clone)/m_tab_list[" + i + "]", i == 0) }),
+		// the ranking tabs are radio buttons under their tab controller, whose FixedUpdate follows the checked one (the views read its ActiveTab)
+		.. RankingTabs.SelectMany(tab => new (Type, string, string, object)[] { (typeof(UICheckbox), "option", tab, true), (typeof(UICheckbox), "radioButtonRoot", tab, null) }),
+		// the length limits of the inputs whose checks read maxChars: a player ID has 9 digits (DataTransition.checkNumber,
+		// Friend.checkNumber, GuildScoutInfo, LobbyPopUpInfo.checkNumber), a lobby pass 3 (InputUtil.SupplyNumberLength(.., 3)),
+		// a guild name up to 10 characters (GuildCreatePopUpInfo.CheckText; the stand-in's own number)
+		(typeof(UIInput), "maxChars", "DataTransition/m_id", 9),
+		(typeof(UIInput), "maxChars", "InMenuObject/SearchInput", 9),
+		(typeof(UIInput), "maxChars", "GuildScoutInfo(Clone)/m_input_uid", 9),
+		(typeof(UIInput), "maxChars", "LobbyPopup(Clone)/m_join_lobby_myid", 9),
+		(typeof(UIInput), "maxChars", "LobbyPopup(Clone)/m_join_lobby_pass", 3),
+		(typeof(UIInput), "maxChars", "LobbyPopup(Clone)/m_make_lobby_pass", 3),
+		(typeof(UIInput), "maxChars", "GuildCreatePopUpInfo(Clone)/m_input_name", 10),
+	];
 
 	// Script field -> its object, held inactive by the scene or prefab, where the code shows it itself.
 	static readonly (Type script, string field)[] InactiveTable =
 	{
 		// the result's level-up panel: BattleResultBattlePt shows it (BattleResultLevelUp.Initialize) when the rank goes up
 		(typeof(BattleResult), "levelUpPanel"),
-	};
-
-	// Script on the object at "Parent/Name" -> a component that its prefab does not hold, where the code probes for it.
-	static readonly (Type script, string path, Type absent)[] AbsentTable =
-	{
-		// the summoners ranking's tabs are UICheckboxes (RankingListView.SetupContent): TabSpriteController.IsChecked
-		// would read an UIApeCheckbox before them
-		(typeof(TabSpriteController), "TabController/TabList[0]", typeof(UIApeCheckbox)),
-		(typeof(TabSpriteController), "TabController/TabList[1]", typeof(UIApeCheckbox)),
-		(typeof(TabSpriteController), "tabController/TabList[0]", typeof(UIApeCheckbox)),	// the ranking detail's (RankingDetailView)
-		(typeof(TabSpriteController), "tabController/TabList[1]", typeof(UIApeCheckbox)),
 	};
 
 	// Script field (null: the tween on the script's own object) -> the method of the script that the tween's
@@ -234,6 +284,28 @@ public static class Program
 		(typeof(MessageWindowController), "m_uiTweener", "OnTweenEnd"),
 		// "Expected to be wired as the TweenPosition finish callback" (PictureController.OnTweenPosEnd)
 		(typeof(PictureController), null, "OnTweenPosEnd"),
+	};
+
+	// Script field (a plain class's member after a dot; null: the script's own object) -> the message that the
+	// prefab has its UISlider send to the script when the value changes, or its UIButtonMessage send on a press.
+	static readonly (Type script, string field, string method)[] MessageTable =
+	{
+		// the options' volume and push sliders (OptionInfo.OnReleaseBgm .. OnSlidePushStamina have no caller in the code)
+		(typeof(OptionInfo), "m_sld_bgm.slider", "OnReleaseBgm"),
+		(typeof(OptionInfo), "m_sld_se.slider", "OnReleaseSe"),
+		(typeof(OptionInfo), "m_sld_cv.slider", "OnReleaseCv"),
+		(typeof(OptionInfo), "m_sld_push_info", "OnSlidePushInfo"),
+		(typeof(OptionInfo), "m_sld_push_stamina", "OnSlidePushStamina"),
+		// a hero icon's press starts its hold (UIButtonHoldController.OnPressIcon has no caller in the code)
+		(typeof(UIButtonHoldController), null, "OnPressIcon"),
+	};
+
+	// Script field -> the member of the object in it that the prefab points at another field's object.
+	static readonly (Type script, string field, string member, string source)[] LinkTable =
+	{
+		// the lobby ID popup's inputs show their text on the labels that LobbyPopUpInfo.checkNumber and SearchIdLobbyCallback read
+		(typeof(LobbyPopUpInfo), "m_join_lobby_myid", "label", "m_join_enter_my_id"),
+		(typeof(LobbyPopUpInfo), "m_join_lobby_pass", "label", "m_join_enter_pass"),
 	};
 
 	// Animation clip -> its length in seconds, where the code waits for a scene's animation to end (the clips
@@ -284,11 +356,12 @@ public static class Program
 		foreach (var (path, script) in PrefabTable) Host.RegisterPrefab(path, script);
 		foreach (var (path, script, layer, size) in ColliderTable) { Host.RegisterPrefab(path, script); Host.RegisterCollider(path, layer, size); }
 		foreach (var (script, field) in InactiveTable) Host.RegisterInactive(script, field);
-		foreach (var (script, path, absent) in AbsentTable) Host.RegisterAbsent(script, path, absent);
 		foreach (var (script, layer) in LayerTable) Host.RegisterLayer(script, layer);
 		foreach (var (script, field, on, size, layers) in CameraTable) Host.RegisterCamera(script, field, on, size, layers);
 		foreach (var (script, child, part) in PartsTable) Host.RegisterPart(script, child, part);
 		foreach (var (script, field, size) in ArrayTable) Host.RegisterArraySize(script, field, size);
+		foreach (var (script, field, path, size) in PathArrayTable) Host.RegisterArraySize(script, field, size, path);
+		foreach (var (script, path) in AbsentTable) Host.RegisterAbsent(script, path);
 		foreach (var (script, field, names) in ArrayNamesTable) Host.RegisterArrayNames(script, field, names);
 		foreach (var (script, fields) in UnsetFieldsTable) Host.RegisterUnsetFields(script, fields);
 		foreach (var (script, field, path, value) in FieldValueTable) Host.RegisterFieldValue(script, field, path, value);
@@ -335,7 +408,9 @@ public static class Program
 				if (targets.Length == 0 && BlankChild(words[1]) is GameObject blank) targets = new[] { blank };
 				if (targets.Length == 0) { output.WriteLine("no active object " + words[1]); break; }
 				// of objects of the same name, the one whose own script takes the click
-				Click(targets.FirstOrDefault(go => Handles(go, method)) ?? targets[0], method);
+				GameObject target = targets.FirstOrDefault(go => Handles(go, method)) ?? targets[0];
+				if (Disabled(target, words[1], output)) break;
+				Click(target, method);
 				Frame();
 			}
 			break;
@@ -344,9 +419,42 @@ public static class Program
 				GameObject target = Find(words[1]);
 				UIInput input = target != null ? target.GetComponent<UIInput>() : null;
 				if (input == null) { output.WriteLine("no input " + words[1]); break; }
-				input.text = words.Length > 2 ? words[2] : "";
+				// as a finger types: the input selected, what it holds deleted and the text typed (its length limit
+				// applies, its label shows it), a frame with the input selected, then Enter, which submits and deselects
+				target.SendMessage("OnSelect", true, SendMessageOptions.DontRequireReceiver);
+				target.SendMessage("OnInput", new string('\b', input.text.Length) + (words.Length > 2 ? words[2] : ""), SendMessageOptions.DontRequireReceiver);
+				Frame();
+				target.SendMessage("OnInput", "\n", SendMessageOptions.DontRequireReceiver);
 				Frame();
 			}
+			break;
+		case "press":
+			{
+				GameObject target = Find(words[1]);
+				if (target == null) { output.WriteLine("no active object " + words[1]); break; }
+				if (Disabled(target, words[1], output)) break;
+				// a long press: the finger on the object, held for S seconds of game time, then lifted
+				UICamera.hoveredObject = target;
+				target.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+				for (int i = (int)(float.Parse(words[2], System.Globalization.CultureInfo.InvariantCulture) * 30); i > 0; i--) Frame();
+				target.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+				UICamera.hoveredObject = null;
+				Frame();
+			}
+			break;
+		case "slide":
+			{
+				GameObject target = Find(words[1]);
+				UISlider slider = target != null ? target.GetComponent<UISlider>() : null;
+				if (slider == null) { output.WriteLine("no slider " + words[1]); break; }
+				slider.sliderValue = float.Parse(words[2], System.Globalization.CultureInfo.InvariantCulture);
+				Frame();
+			}
+			break;
+		case "pause":
+		case "resume":
+			Host.Pause(words[0] == "pause");
+			Frame();
 			break;
 		case "screen":
 			output.Write(Screen());
@@ -367,7 +475,7 @@ public static class Program
 	/// passes with each frame, as on a device.</summary>
 	static void Frame()
 	{
-		WireTweens();
+		Wire();
 		Host.Frame();
 		ResourceManager resources = UnityEngine.Object.FindObjectOfType<ResourceManager>();
 		NetworkManager network = UnityEngine.Object.FindObjectOfType<NetworkManager>();
@@ -377,9 +485,9 @@ public static class Program
 
 	static readonly HashSet<MonoBehaviour> s_wired = new HashSet<MonoBehaviour>();
 
-	/// <summary>The tween wiring that the missing prefabs hold: a script with a TweenEventReceiver(UITweener)
-	/// handler is the receiver of the tweens in its own fields, as its prefab sets them.</summary>
-	static void WireTweens()
+	/// <summary>The wiring that the missing prefabs hold: the tables' messages and links, and a script with a
+	/// TweenEventReceiver(UITweener) handler is the receiver of the tweens in its own fields, as its prefab sets them.</summary>
+	static void Wire()
 	{
 		foreach (MonoBehaviour script in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
 		{
@@ -393,6 +501,29 @@ public static class Program
 					wired.eventReceiver = script.gameObject;
 					wired.callWhenFinished = method;
 				}
+			}
+			foreach (var (owner, name, method) in MessageTable)
+			{
+				if (owner != type) continue;
+				object part = script;
+				foreach (string member in (name ?? "").Split('.', StringSplitOptions.RemoveEmptyEntries)) part = part.GetType().GetField(member, All).GetValue(part);
+				if (part is UISlider slider)
+				{
+					slider.eventReceiver = script.gameObject;
+					slider.functionName = method;
+				}
+				else
+				{
+					UIButtonMessage message = script.gameObject.AddComponent<UIButtonMessage>();
+					message.trigger = UIButtonMessage.Trigger.OnPress;
+					message.functionName = method;
+				}
+			}
+			foreach (var (owner, name, member, source) in LinkTable)
+			{
+				if (owner != type) continue;
+				object part = type.GetField(name, All).GetValue(script);
+				part.GetType().GetField(member, All).SetValue(part, type.GetField(source, All).GetValue(script));
 			}
 			// a base class's private handler too (CommonDialog's is SystemDialog's)
 			bool receiver = false;
@@ -427,6 +558,14 @@ public static class Program
 			else t.gameObject.SendMessage(method, target, SendMessageOptions.DontRequireReceiver);
 			return;
 		}
+	}
+
+	/// <summary>A disabled button or collider takes no touch: says so.</summary>
+	static bool Disabled(GameObject target, string path, TextWriter output)
+	{
+		bool disabled = target.GetComponents<UIButton>().Any(b => !b.isEnabled) || target.GetComponents<Collider>().Any(c => !c.enabled);
+		if (disabled) output.WriteLine("disabled " + path);
+		return disabled;
 	}
 
 	static bool Handles(GameObject go, string method)

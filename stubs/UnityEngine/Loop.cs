@@ -52,8 +52,6 @@ namespace UnityEngine
 			return !mb.m_destroyed && mb.m_enabled && mb.m_gameObject.activeInHierarchy;
 		}
 
-		static float s_fixedTime;
-
 		internal static void Frame()
 		{
 			Time.Advance();
@@ -66,13 +64,10 @@ namespace UnityEngine
 				mb.m_started = true;
 				Call(mb, "Start", null);
 			}
-			// as many fixed steps as the frame's game time holds, before Update
-			for (s_fixedTime += Time.deltaTime; s_fixedTime >= Time.fixedDeltaTime; s_fixedTime -= Time.fixedDeltaTime)
+			// one fixed step a frame (the fixed step is the frame's); a WaitForFixedUpdate resumes in the coroutine pass after it
+			foreach (MonoBehaviour mb in Running())
 			{
-				foreach (MonoBehaviour mb in Running())
-				{
-					if (mb.m_started && Runs(mb)) Call(mb, "FixedUpdate", null);
-				}
+				if (mb.m_started && Runs(mb)) Call(mb, "FixedUpdate", null);
 			}
 			foreach (MonoBehaviour mb in Running())
 			{
@@ -101,14 +96,14 @@ namespace UnityEngine
 		internal static readonly Dictionary<string, Type[]> s_scenes = new Dictionary<string, Type[]>();
 		internal static readonly Dictionary<string, string> s_sceneRootNames = new Dictionary<string, string>();
 		internal static readonly Dictionary<string, Type> s_prefabs = new Dictionary<string, Type>();
-		internal static readonly Dictionary<(Type, string), int> s_arraySizes = new Dictionary<(Type, string), int>();
+		internal static readonly Dictionary<(Type, string, string), int> s_arraySizes = new Dictionary<(Type, string, string), int>();
 		internal static readonly Dictionary<(Type, string), string[]> s_arrayNames = new Dictionary<(Type, string), string[]>();
 		internal static readonly Dictionary<Type, List<(string, Type)>> s_parts = new Dictionary<Type, List<(string, Type)>>();
 		internal static readonly HashSet<(Type, string)> s_unsetFields = new HashSet<(Type, string)>();
+		internal static readonly HashSet<(Type, string)> s_absent = new HashSet<(Type, string)>();
 		internal static readonly Dictionary<(Type, string, string), object> s_fieldValues = new Dictionary<(Type, string, string), object>();
 		internal static readonly Dictionary<string, float> s_clipLengths = new Dictionary<string, float>();
 		internal static readonly HashSet<(Type, string)> s_inactive = new HashSet<(Type, string)>();
-		internal static readonly Dictionary<(Type, string), Type> s_absent = new Dictionary<(Type, string), Type>();
 		internal static readonly Dictionary<Type, string> s_layers = new Dictionary<Type, string>();
 		internal static readonly Dictionary<string, (string, Vector3)> s_colliders = new Dictionary<string, (string, Vector3)>();
 		internal static readonly Dictionary<(Type, string), (string, float, string[])> s_cameras = new Dictionary<(Type, string), (string, float, string[])>();
@@ -183,7 +178,6 @@ namespace UnityEngine
 			PlayerPrefs.s_values.Clear();
 			Resources.Reset();
 			Time.Reset();
-			s_fixedTime = 0f;
 			Input.Reset();
 		}
 	}
