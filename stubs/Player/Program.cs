@@ -655,19 +655,19 @@ public static class Program
 	}
 
 	/// <summary>Presses the object at PATH (PATH#N: the Nth of that name) with the finger, moves over some frames
-	/// to where TARGET is on the screen (through the camera that shows its layer), holds there and releases.</summary>
+	/// to where TARGET is on the screen (through the camera that shows its layer), holds there and releases
+	/// (early, where TARGET is no longer shown).</summary>
 	static void Drag(string path, string target, TextWriter output)
 	{
 		GameObject from = Nth(path), to = Nth(target);
-		if (from == null || to == null) { output.WriteLine("no active object " + (from == null ? path : target)); return; }
-		Vector3 start = OnScreen(from);
+		if (from == null || to == null || OnScreen(from) == null) { output.WriteLine("no active object " + (from == null ? path : target)); return; }
+		Vector3 start = OnScreen(from).Value;
 		Host.mousePosition = start;
 		Host.SetMouseButton(0, true);
 		Frame();
 		const int Moves = 10, Holds = 10;
-		for (int i = 1; i <= Moves + Holds; i++)
+		for (int i = 1; i <= Moves + Holds && OnScreen(to) is Vector3 end; i++)
 		{
-			Vector3 end = OnScreen(to);
 			Host.mousePosition = start + (end - start) * Math.Min(1f, i / (float)Moves);
 			Frame();
 		}
@@ -681,12 +681,12 @@ public static class Program
 		return hash > 0 ? FindAll(path.Substring(0, hash)).Skip(int.Parse(path.Substring(hash + 1)) - 1).FirstOrDefault() : Find(path);
 	}
 
-	// where the object is on the screen, through the camera that shows its layer
-	static Vector3 OnScreen(GameObject go)
+	// where the object is on the screen, through the camera that shows its layer (none: the object or its camera is gone)
+	static Vector3? OnScreen(GameObject go)
 	{
-		Camera camera = Camera.allCameras.FirstOrDefault(c => c.cullingMask != -1 && (c.cullingMask & (1 << go.layer)) != 0) ?? Camera.main;
-		Vector3 p = camera.WorldToScreenPoint(go.transform.position);
-		return new Vector3(p.x, p.y, 0f);
+		Camera camera = go ? Camera.allCameras.FirstOrDefault(c => c.cullingMask != -1 && (c.cullingMask & (1 << go.layer)) != 0) : null;
+		Vector3? p = camera?.WorldToScreenPoint(go.transform.position);
+		return p.HasValue ? new Vector3(p.Value.x, p.Value.y, 0f) : null;
 	}
 }
 

@@ -40,7 +40,7 @@ public class BattleJobTests
 		"click StageDetailPopup(Clone)/StartButtonSingle OnClickStart",
 		"frames 360",
 		"drag BattleSlot(Clone)#1 StageFlag/FlagObject(Clone)#1",
-		"frames 200",
+		"frames 30",
 		"drag BattleSlot(Clone)#2 StageFlag/FlagObject(Clone)#2",
 		"frames 1200",
 		"screen",
@@ -57,6 +57,11 @@ public class BattleJobTests
 			"frames 300",
 			"screen",
 			.. Fight,
+			"click BattleResult OnClickTimeDetail",
+			"frames 60",
+			"screen",
+			"click TimeAttackDetail(Clone) OnClickClose",
+			"frames 60",
 			"click BattleResult/btnTouchScreen OnClickReturn",
 			"frames 300",
 			"screen",
@@ -65,7 +70,7 @@ public class BattleJobTests
 			"screen"]).Replace("\r", "");
 		string first = output.Substring(0, output.LastIndexOf("scene: Battle\n"));
 		string replay = output.Substring(first.Length);
-		// the two heroes summoned (each logs its gauge before its slot is set), their bullets kill the slimes, the stage is cleared
+		// the two heroes summoned (each logs its gauge before its slot is set), their bullets kill the slimes (250 hp), the stage is cleared
 		Assert.Equal(2, first.Split("mySlot is Null.").Length - 1);
 		Assert.Contains("NotifyDeadUnit", first);
 		Assert.Contains("scene: BattleResult\n", first);
@@ -78,6 +83,9 @@ public class BattleJobTests
 		Assert.Contains("m_StpText:   21", replay);
 		Assert.Contains("m_CrystalText: 51", replay);
 		Assert.DoesNotContain("m_CrystalText: 52", replay);
+		// the time detail: the goal took no damage, the first clear's time is the record to beat
+		Assert.Contains("TimeAttackDetail(Clone)/m_hermes_damage: + 00:00.00", replay);
+		Assert.Matches("TimeAttackDetail\\(Clone\\)/m_old_best_record: 00:[1-9]", replay);
 		// the battles count for the missions: "play 10 battles" (9 before) is done, Home's count of done missions is 2
 		Assert.Contains("HomeIcons(Clone)/m_objMissionNum: 2", replay);
 	}
