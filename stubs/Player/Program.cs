@@ -64,6 +64,7 @@ public static class Program
 		// a gacha tab's entries: GachaUIView.AttachGachaUIContent asks for the abstract GachaUIContent
 		("2D/Prefab/Gacha/GachaUIContentRare", typeof(GachaUIContentRare)),
 		("2D/Prefab/Gacha/GachaUIContentKizuna", typeof(GachaUIContentKizuna)),
+		("2D/Prefab/Gacha/GachaUIContentTicket", typeof(GachaUIContentTicket)),
 		("2D/Prefab/Gacha/GachaUIContentOrb", typeof(GachaUIContentOrb)),	// the tutorial gacha's third offer (GachaTutorial.GetTutorialGachaInfo)
 		// Option.Start adds the panel and leaves the work to its OptionInfo.Start
 		("2D/Prefab/UserMenu/OptionInfo", typeof(OptionInfo)),
@@ -117,6 +118,11 @@ public static class Program
 		(typeof(GachaUIMain), "GachaUIViewContainer/GachaUIView_Ticket", typeof(GachaUIViewTicket)),
 		// the catalog bonus's two tabs, UnitCatalogBonusController.Awake: GetComponentsInChildren<UICheckbox>, in its Mode's order
 		(typeof(UnitCatalogBonusController), "Tab/Bonus", typeof(UICheckbox)), (typeof(UnitCatalogBonusController), "Tab/Log", typeof(UICheckbox)),
+		// the tab selector: its buttons, named SelectButton_ and the tab (GachaUIViewSelector.GetGachaName), tell GachaUIMain
+		// (its gachaUIMain, the script above it) which tab to show
+		(typeof(GachaUIMain), "GachaUIViewSelector", typeof(GachaUIViewSelector)),
+		// where the deck screen puts its deck selection: UnitDeckSceneController.State_ChangeDeck_Enter finds it by GameObject.Find("null_SelectDeck")
+		(typeof(UnitDeckSceneController), "null_SelectDeck", typeof(Transform)),
 		// the merge and evolve screens' sliding panels: their movers look them up by name among the scene's
 		// TweenPositions (UnitMergeMover.s_TweenPosNameArr, UnitEvoMover.s_TweenPosNameArr)
 		(typeof(UnitMergeMover), "null_Lv", typeof(TweenPosition)), (typeof(UnitMergeMover), "null_exp", typeof(TweenPosition)),
@@ -126,6 +132,15 @@ public static class Program
 		(typeof(UnitMergeMover), "null_heroItemOther", typeof(TweenPosition)), (typeof(UnitMergeMover), "null_arousal", typeof(TweenPosition)),
 		(typeof(UnitEvoMover), "null_stripBefore", typeof(TweenPosition)), (typeof(UnitEvoMover), "null_stripAfter", typeof(TweenPosition)),
 		(typeof(UnitEvoMover), "null_character", typeof(TweenPosition)), (typeof(UnitEvoMover), "null_other", typeof(TweenPosition)),
+	};
+
+	// Script -> a script that its prefab object does not hold, where the code probes for it and counts on finding none.
+	static readonly (Type script, Type absent)[] AbsentTable =
+	{
+		// a tab of a TabController (the hero detail's, the ranking list's) is a UICheckbox, as TabController.Reset and
+		// SetEnableTab count on: TabSpriteController.Awake probes for both kinds, and a UIApeCheckbox there would probe
+		// in turn for a HeroBtnSpriteChange whose _Mode no code sets (HeroBtnSpriteChange.Refresh)
+		(typeof(TabSpriteController), typeof(UIApeCheckbox)),
 	};
 
 	// Script field -> the size of the array that its prefab gives it, where the code counts on the size.
@@ -180,6 +195,13 @@ public static class Program
 		// its pictures' two places, the detail's and the event's (UnitDetailWindowController.InitResources), a picture each
 		(typeof(UnitDetailWindowController), "m_UnitTextureRoot", 2),
 		(typeof(UnitDetailWindowController), "m_UnitTexture", 2),
+		// the guild search's and edit's three play times and three policies (GuildSearchInfo.OnClickSearch, GuildEditInfo.GuildEditProcess read [0]..[2])
+		(typeof(GuildSearchInfo), "m_playtime", 3), (typeof(GuildSearchInfo), "m_guild_policy", 3),
+		(typeof(GuildEditInfo), "m_playtime", 3), (typeof(GuildEditInfo), "m_guild_policy", 3),
+		// the guild's two request lists' tabs: requests and invitations (GuildJoinedEditPopUpInfo.eGuildTabType,
+		// GuildMemberJoinedEditPopUpInfo.eGuildMemberJoinedTabType)
+		(typeof(GuildJoinedEditPopUpInfo), "m_tab_list", 2),
+		(typeof(GuildMemberJoinedEditPopUpInfo), "m_tab_list", 2),
 	};
 
 	// Script field on the object at "Parent/Name" -> the size of its array there, where that prefab's size is not the script's usual one.
@@ -192,14 +214,6 @@ public static class Program
 	// the summoners ranking list's two tabs (RankingListView.TabController) and its detail's three (RankingDetailView.tabController; the
 	// hero detail's two tabs are named alike)
 	static readonly string[] RankingTabs = ["TabController/TabList[0]", "TabController/TabList[1]", .. Enumerable.Range(0, 3).Select(i => "tabController/TabList[" + i + "]")];
-
-	// Script -> the object at "Parent/Name" that does not hold it, where the code asks for it to tell which kind of object it is.
-	static readonly (Type script, string path)[] AbsentTable =
-	[
-		// the summoners ranking list's and detail's tabs are UICheckbox tabs (TabController.Reset, SetEnableTab, RankingListView.SetupContent),
-		// not the hero lists' UIApeCheckbox ones that TabSpriteController.Awake also looks for
-		.. RankingTabs.Select(tab => (typeof(UIApeCheckbox), tab)),
-	];
 
 	// Script field -> the names of its array's elements, where the code reads them.
 	static readonly (Type script, string field, string[] names)[] ArrayNamesTable =
@@ -227,6 +241,8 @@ public static class Program
 		// the stage detail's screen: the one that opens it sets its field (FieldStage, FieldTop, Friend, GuildMemberListInfo), and
 		// StageDetailSelectDeck.GetRanking puts the ranking popup on the panel of the last one set
 		(typeof(StageDetailInfo), new[] { "m_field_stage", "m_field_top", "m_friend", "m_guild" }),
+		// a friend row's screen: Friend and GuildMemberListInfo set the one that made it
+		(typeof(FriendListInfo), new[] { "m_friend", "m_guild" }),
 	};
 
 	// Script field on the object at "Parent/Name" -> the value its prefab gives it, where the code counts on the value.
@@ -257,6 +273,20 @@ public static class Program
 			(typeof(UICheckbox), "radioButtonRoot", "FieldRankingPopUp(Clone)/m_tab_list[" + i + "]", null), (typeof(UICheckbox), "startsChecked", "FieldRankingPopUp(Clone)/m_tab_list[" + i + "]", i == 0) }),
 		// the ranking tabs are radio buttons under their tab controller, whose FixedUpdate follows the checked one (the views read its ActiveTab)
 		.. RankingTabs.SelectMany(tab => new (Type, string, string, object)[] { (typeof(UICheckbox), "option", tab, true), (typeof(UICheckbox), "radioButtonRoot", tab, null) }),
+		// the ranking list's second tab starts unchecked: TabController.FixedUpdate moves to the first checked tab
+		(typeof(UICheckbox), "startsChecked", "TabController/TabList[1]", false),
+		// the guild's request lists' tabs (GuildJoinedEditPopUpInfo: requests, invitations; GuildMemberJoinedEditPopUpInfo:
+		// invitations, requests) are radio groups that tell their OnClickActivateTab of a change; the first starts checked
+		.. new[] { "GuildJoinedEditPopUpInfo(Clone)", "GuildMemberJoinedEditPopUpInfo(Clone)" }.SelectMany(popup => new[] { 0, 1 }.SelectMany(i => new (Type, string, string, object)[] {
+			(typeof(UICheckbox), "radioButtonRoot", popup + "/m_tab_list[" + i + "]", (Func<Component, object>)(c => c.transform.parent)),
+			(typeof(UICheckbox), "eventReceiver", popup + "/m_tab_list[" + i + "]", (Func<Component, object>)(c => c.transform.parent.gameObject)),
+			(typeof(UICheckbox), "functionName", popup + "/m_tab_list[" + i + "]", "OnClickActivateTab"),
+			(typeof(UICheckbox), "startsChecked", popup + "/m_tab_list[" + i + "]", i == 0) })),
+		// the guild edit's policies are a radio group that starts unchecked: GuildEditInfo.Setting checks only the
+		// guild's own one, GetCheckRadioBtn reads the first checked
+		.. new[] { 0, 1, 2 }.SelectMany(i => new (Type, string, string, object)[] {
+			(typeof(UICheckbox), "radioButtonRoot", "GuildEditInfo(Clone)/m_guild_policy[" + i + "]", (Func<Component, object>)(c => c.transform.parent)),
+			(typeof(UICheckbox), "startsChecked", "GuildEditInfo(Clone)/m_guild_policy[" + i + "]", false) }),
 		// the length limits of the inputs whose checks read maxChars: a player ID has 9 digits (DataTransition.checkNumber,
 		// Friend.checkNumber, GuildScoutInfo, LobbyPopUpInfo.checkNumber), a lobby pass 3 (InputUtil.SupplyNumberLength(.., 3)),
 		// a guild name up to 10 characters (GuildCreatePopUpInfo.CheckText; the stand-in's own number)
@@ -267,6 +297,10 @@ public static class Program
 		(typeof(UIInput), "maxChars", "LobbyPopup(Clone)/m_join_lobby_pass", 3),
 		(typeof(UIInput), "maxChars", "LobbyPopup(Clone)/m_make_lobby_pass", 3),
 		(typeof(UIInput), "maxChars", "GuildCreatePopUpInfo(Clone)/m_input_name", 10),
+		// the job tabs (UnitJobSelect.s_NameArr) are one radio group: their prefab leaves radioButtonRoot to the
+		// `option` of UIApeCheckbox.Awake, which makes it the tabs' parent (UIApeCheckbox.Set unchecks the others)
+		.. new[] { "All", "Knight", "Fighter", "Magican", "Archer", "Healer" }.SelectMany(tab => new (Type, string, string, object)[]
+			{ (typeof(UIApeCheckbox), "option", "m_unitJobSelect/" + tab, true), (typeof(UIApeCheckbox), "radioButtonRoot", "m_unitJobSelect/" + tab, null) }),
 	];
 
 	// Script field -> its object, held inactive by the scene or prefab, where the code shows it itself.
@@ -296,6 +330,9 @@ public static class Program
 		(typeof(OptionInfo), "m_sld_cv.slider", "OnReleaseCv"),
 		(typeof(OptionInfo), "m_sld_push_info", "OnSlidePushInfo"),
 		(typeof(OptionInfo), "m_sld_push_stamina", "OnSlidePushStamina"),
+		// the guild search's and edit's auto-accept switch (GuildSearchInfo.OnSlideAutoAccept, GuildEditInfo.OnSlideAutoAccept have no caller in the code)
+		(typeof(GuildSearchInfo), "m_auto_accept_toggle", "OnSlideAutoAccept"),
+		(typeof(GuildEditInfo), "m_auto_accept_toggle", "OnSlideAutoAccept"),
 		// a hero icon's press starts its hold (UIButtonHoldController.OnPressIcon has no caller in the code)
 		(typeof(UIButtonHoldController), null, "OnPressIcon"),
 	};
@@ -316,6 +353,15 @@ public static class Program
 		("Tutorial_Op1", 10f),
 		("Tutorial_Op2", 10f),
 		("Tutorial_Op3", 10f),
+	};
+
+	// Animator trigger -> the animation events of the clip it starts (seconds, method, argument), where the code
+	// waits for them (the clips are not here; the times are the stand-in's own).
+	static readonly (string trigger, (float, string, string)[] events)[] AnimatorEventTable =
+	{
+		// the magical gauge: MagicalMeter.StartGaugeAnime sets "GaugeAni" and waits in OnAniComplete for the
+		// clip's start ("firstSE"), its gauge part ("gaugeAni": the bar fills) and its end ("end": the draw goes on)
+		("GaugeAni", new[] { (0f, "OnAniComplete", "firstSE"), (0.5f, "OnAniComplete", "gaugeAni"), (3f, "OnAniComplete", "end") }),
 	};
 
 	public static int Main(string[] args)
@@ -359,13 +405,14 @@ public static class Program
 		foreach (var (script, layer) in LayerTable) Host.RegisterLayer(script, layer);
 		foreach (var (script, field, on, size, layers) in CameraTable) Host.RegisterCamera(script, field, on, size, layers);
 		foreach (var (script, child, part) in PartsTable) Host.RegisterPart(script, child, part);
+		foreach (var (script, absent) in AbsentTable) Host.RegisterAbsent(script, absent);
 		foreach (var (script, field, size) in ArrayTable) Host.RegisterArraySize(script, field, size);
 		foreach (var (script, field, path, size) in PathArrayTable) Host.RegisterArraySize(script, field, size, path);
-		foreach (var (script, path) in AbsentTable) Host.RegisterAbsent(script, path);
 		foreach (var (script, field, names) in ArrayNamesTable) Host.RegisterArrayNames(script, field, names);
 		foreach (var (script, fields) in UnsetFieldsTable) Host.RegisterUnsetFields(script, fields);
 		foreach (var (script, field, path, value) in FieldValueTable) Host.RegisterFieldValue(script, field, path, value);
 		foreach (var (clip, seconds) in ClipTable) Host.RegisterClipLength(clip, seconds);
+		foreach (var (trigger, events) in AnimatorEventTable) Host.RegisterAnimatorEvents(trigger, events);
 		Application.LoadLevel(SceneDefine.SceneAppInit);
 	}
 
@@ -507,6 +554,7 @@ public static class Program
 				if (owner != type) continue;
 				object part = script;
 				foreach (string member in (name ?? "").Split('.', StringSplitOptions.RemoveEmptyEntries)) part = part.GetType().GetField(member, All).GetValue(part);
+				if (part is GameObject holder) part = holder.GetComponent<UISlider>();
 				if (part is UISlider slider)
 				{
 					slider.eventReceiver = script.gameObject;

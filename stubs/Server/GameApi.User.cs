@@ -1,6 +1,6 @@
 // Stand-in game server: the user's own settings from the user menu: the profile (user/set_profile) with the
-// emblems that the user has (emblem/get: the first emblem and those of Data/emblem.json's user_emblem, by uid), the share screen's main hero
-// (user/set_main_unit) and the push notification settings (setting/update_push), all kept on the user.
+// emblems that the user has (emblem/get: the first emblem and those of Data/emblem.json's user_emblem, by uid) and the
+// push notification settings (setting/update_push), kept on the user.
 public partial class GameApi
 {
 	// ユーザー(uid) → 持っている称号
@@ -34,19 +34,6 @@ public partial class GameApi
 		res.play_time_2 = user.play_time_2 = req.play_time_2;
 		res.play_time_3 = user.play_time_3 = req.play_time_3;
 		res.emblem_mst_id = user.current_emblem_mst_id = req.emblem_mst_id;
-		return res;
-	}
-
-	// シェア画面のメインヒーロー (持っているヒーローだけ)
-	WebAPIResponseBase SetMainUnit(Account account, HttpUserMainUnitRequest req)
-	{
-		daUser user = account.user;
-		if (user.unit_info.Any(u => u.unit_player_data_id == req.unit_player_data_id))
-		{
-			user.main_unit_player_data_id = req.unit_player_data_id;
-		}
-		HttpUserMainUnitRes res = new HttpUserMainUnitRes();
-		res.main_unit_player_data_id = user.main_unit_player_data_id;
 		return res;
 	}
 

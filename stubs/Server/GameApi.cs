@@ -149,6 +149,14 @@ public partial class GameApi
 			return UpdateDeck(account, Req<HttpUpdateDeckReq>(req));
 		case "unit/sell":
 			return SellUnits(account, Req<HttpSellReq>(req));
+		case "unit/exchange":
+			return ExchangeUnits(account, Req<HttpSellReq>(req));
+		case "unit/protect":
+			return ProtectUnit(account, Req<HttpSetUnitLockReq>(req));
+		case "unit/increase_unit_max_num":
+			return IncreaseUnitMax(account);
+		case "user/set_main_unit":
+			return SetMainUnit(account, Req<HttpSetMainUnitReq>(req));
 		case "gacha/gacha_info":
 			return GachaTop();
 		case "gacha/process":
@@ -159,6 +167,44 @@ public partial class GameApi
 			return CreateGuild(account, Req<HttpCreateGuildReq>(req));
 		case "guild/guild_data":
 			return GuildData(Req<HttpGuildDataReq>(req));
+		case "guild/is_joined":
+			return IsJoinedGuild(Req<HttpIsJoinedGuildReq>(req));
+		case "guild/search":
+			return SearchGuild(Req<HttpGuildSearchReq>(req));
+		case "guild/recommend_search":
+			return RecommendGuild(Req<HttpGuildRecomendSearchReq>(req));
+		case "guild/join_request":
+			return JoinRequest(account, Req<HttpGuildJoinReq>(req));
+		case "guild/join":
+			return JoinGuild(account, Req<HttpGuildJoinReq>(req));
+		case "guild/join_request_cancel":
+			return JoinRequestCancel(account, Req<HttpGuildJoinRequestCancelReq>(req));
+		case "guild/join_request_approval":
+			return JoinApproval(account, Req<HttpGuildJoinApprovalReq>(req));
+		case "guild/join_request_refuse":
+			return JoinRefuse(account, Req<HttpGuildJoinRefuseReq>(req));
+		case "guild/invitation":
+			return Invitation(account, Req<HttpGuildInvitationReq>(req));
+		case "guild/invitation_approval":
+			return InvitationApproval(account, Req<HttpGuildInvitationApprovalReq>(req));
+		case "guild/invitation_refuse":
+			return InvitationRefuse(account, Req<HttpGuildInvitationRefuseReq>(req));
+		case "guild/invitation_cancel":
+			return InvitationCancel(account, Req<HttpGuildInvitationCancelReq>(req));
+		case "guild/join_request_invitation_guild_list":
+			return JoinRequestInvitationGuildList(account);
+		case "guild/update":
+			return UpdateGuild(account, Req<HttpUpdateGuildReq>(req));
+		case "guild/expel":
+			return Expel(account, Req<HttpExpelReq>(req));
+		case "guild/master_change":
+			return MasterChange(account, Req<HttpMasterChangeReq>(req));
+		case "guild/leave":
+			return LeaveGuild(account, Req<HttpGuildLeaveReq>(req));
+		case "guild/activity_history":
+			return GuildActivityHistory(Req<HttpGuildActivityHistoryReq>(req));
+		case "user/other_user_profile":
+			return OtherUserProfile(Req<HttpOtherUserProfileReq>(req));
 		case "summoners_ranking/ranking_info":
 			return RankingInfo(account, true);
 		case "summoners_ranking/point_reward":
@@ -179,8 +225,6 @@ public partial class GameApi
 			return UserEmblems(account.user);
 		case "user/set_profile":
 			return SetProfile(account, Req<HttpUserProfileRequest>(req));
-		case "user/set_main_unit":
-			return SetMainUnit(account, Req<HttpUserMainUnitRequest>(req));
 		case "setting/update_push":
 			return UpdatePush(account, Req<HttpUserSettingRequest>(req));
 		case "catalog_bonus/receive":
