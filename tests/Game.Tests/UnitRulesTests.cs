@@ -5,7 +5,7 @@ using Xunit;
 /// (the screens check the same before they ask, so these answers are not reached through them).</summary>
 public class UnitRulesTests
 {
-	static T Post<T>(HttpClient http, string path, WebAPIRequestBase req, string key)
+	internal static T Post<T>(HttpClient http, string path, WebAPIRequestBase req, string key)
 	{
 		var body = new FormUrlEncodedContent(new Dictionary<string, string> { { "value", req.GetSendData(key) } });
 		string text = http.PostAsync(path, body).Result.Content.ReadAsStringAsync().Result;
@@ -13,7 +13,7 @@ public class UnitRulesTests
 	}
 
 	// a new user's session: its token and its user data as the server keeps them
-	static (HttpClient, string, daUser) NewUser(StandInServer server)
+	internal static (HttpClient, string, daUser) NewUser(StandInServer server)
 	{
 		var http = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() }) { BaseAddress = new Uri(server.Url) };
 		string token = Post<HttpLoginRes>(http, "login/register", new HttpLoginReq { uuid = "rules-device" }, ApePlugin.LoginInterface.HttpLoginToken).token;
