@@ -236,6 +236,8 @@ public static class Program
 			"m_guild_menu", "m_member_list", "m_scout", "m_confirm_pop", "m_join_invitaion_edit", "m_member_join_invitaion_edit", "m_search", "m_search_result", "m_friend_profile" }),
 		// a unit's slot, gauges, flag and the units it heals, targets and throws: set by PlayerManager, UnitController.Initialize and its states
 		(typeof(UnitController), new[] { "mySlot", "healUnit", "targetUnit", "throwingUnit", "gauge", "gaugeSlot", "curFlag" }),
+		// Home's banner: HomeController.Start sets it to the HomeBanner it creates (HomeBannerController.Create)
+		(typeof(HomeController), new[] { "m_BannerController" }),
 		// the unit set on a flag (FlagController.Initialize clears it; PlayerManager sets it)
 		(typeof(FlagController), new[] { "controller" }),
 		// the stage detail's screen: the one that opens it sets its field (FieldStage, FieldTop, Friend, GuildMemberListInfo), and
@@ -251,28 +253,36 @@ public static class Program
 		// the summoners ranking list's tabs, in RankingListView's TabController: open rankings first, then the closed ones
 		(typeof(TabSpriteController), "TabType", "TabController/TabList[0]", (int)RENLELIA.Sequence.SummonersRanking.RankingListTabType.Open),
 		(typeof(TabSpriteController), "TabType", "TabController/TabList[1]", (int)RENLELIA.Sequence.SummonersRanking.RankingListTabType.Close),
-		// the friend list's tabs (Friend.m_tab_list: the list, the applications, the search) are a radio group that
-		// tells Friend.OnClickActivateTab of a change; the list's starts checked
-		.. new[] { 0, 1, 2 }.SelectMany(i => new (Type, string, string, object)[] {
-			(typeof(UICheckbox), "radioButtonRoot", "InMenuObject/m_tab_list[" + i + "]", (Func<Component, object>)(c => c.transform.parent)),
-			(typeof(UICheckbox), "eventReceiver", "InMenuObject/m_tab_list[" + i + "]", (Func<Component, object>)(c => c.transform.parent.gameObject)),
-			(typeof(UICheckbox), "functionName", "InMenuObject/m_tab_list[" + i + "]", "OnClickActivateTab"),
-			(typeof(UICheckbox), "startsChecked", "InMenuObject/m_tab_list[" + i + "]", i == 0) }),
-		// the catalog bonus's tabs are a radio group that tells UnitCatalogBonusController.OnClickActivateBonusTab of a change
-		.. new[] { "Tab/Bonus", "Tab/Log" }.SelectMany(path => new (Type, string, string, object)[] {
-			(typeof(UICheckbox), "radioButtonRoot", path, (Func<Component, object>)(c => c.transform.parent)),
-			(typeof(UICheckbox), "eventReceiver", path, (Func<Component, object>)(c => c.transform.parent.parent.gameObject)),
-			(typeof(UICheckbox), "functionName", path, "OnClickActivateBonusTab"),
-			(typeof(UICheckbox), "startsChecked", path, path == "Tab/Bonus") }),
 		// the ranking detail's tabs, in PopupTabType's order, the users' tab checked first (RankingDetailController.setup opens it)
 		.. Enumerable.Range(0, 3).SelectMany(i => new (Type, string, string, object)[] {
 			(typeof(TabSpriteController), "TabType", "tabController/TabList[" + i + "]", i),
 			(typeof(UICheckbox), "startsChecked", "tabController/TabList[" + i + "]", i == (int)RENLELIA.Sequence.SummonersRanking.PopupTabType.User) }),
-		// the time ranking's tabs: radio buttons under the popup, the global one checked first (FieldRankingPopUpInfo.Create loads it)
-		.. Enumerable.Range(0, 2).SelectMany(i => new (Type, string, string, object)[] { (typeof(UICheckbox), "option", "FieldRankingPopUp(Clone)/m_tab_list[" + i + "]", true),
-			(typeof(UICheckbox), "radioButtonRoot", "FieldRankingPopUp(Clone)/m_tab_list[" + i + "]", null), (typeof(UICheckbox), "startsChecked", "FieldRankingPopUp(Clone)/m_tab_list[" + i + "]", i == 0) }),
-		// the ranking tabs are radio buttons under their tab controller, whose FixedUpdate follows the checked one (the views read its ActiveTab)
-		.. RankingTabs.SelectMany(tab => new (Type, string, string, object)[] { (typeof(UICheckbox), "option", tab, true), (typeof(UICheckbox), "radioButtonRoot", tab, null) }),
+		// the summoners ranking's tabs are a radio group under their tab controller, whose FixedUpdate follows the checked one; a
+		// change tells the popup's OnClickActivateTab (RankingListController, RankingDetailController), which reads its ActiveTab
+		.. RankingTabs.SelectMany(tab => new (Type, string, string, object)[] {
+			(typeof(UICheckbox), "radioButtonRoot", tab, (Func<Component, object>)(c => c.transform.parent)),
+			(typeof(UICheckbox), "eventReceiver", tab, (Func<Component, object>)(c => c.transform.parent.parent.gameObject)),
+			(typeof(UICheckbox), "functionName", tab, "OnClickActivateTab") }),
+		// a quest's time ranking's tabs are a radio group that tells FieldRankingPopUpInfo.OnClickActivateTab of a change; the global
+		// one starts checked (FieldRankingPopUpInfo.Create loads it)
+		.. new[] { 0, 1 }.SelectMany(i => new (Type, string, string, object)[] {
+			(typeof(UICheckbox), "radioButtonRoot", "FieldRankingPopUp(Clone)/m_tab_list[" + i + "]", (Func<Component, object>)(c => c.transform.parent)),
+			(typeof(UICheckbox), "eventReceiver", "FieldRankingPopUp(Clone)/m_tab_list[" + i + "]", (Func<Component, object>)(c => c.transform.parent.gameObject)),
+			(typeof(UICheckbox), "functionName", "FieldRankingPopUp(Clone)/m_tab_list[" + i + "]", "OnClickActivateTab"),
+			(typeof(UICheckbox), "startsChecked", "FieldRankingPopUp(Clone)/m_tab_list[" + i + "]", i == 0) }),
+		// the friend list's tabs (Friend.m_tab_list: the list, the applications, the search) are radio buttons under the
+		// scene's root that tell it of a change (Friend.OnClickActivateTab); the list's starts checked
+		.. new[] { 0, 1, 2 }.SelectMany(i => new (Type, string, string, object)[] {
+			(typeof(UICheckbox), "option", "InMenuObject/m_tab_list[" + i + "]", true), (typeof(UICheckbox), "radioButtonRoot", "InMenuObject/m_tab_list[" + i + "]", null),
+			(typeof(UICheckbox), "eventReceiver", "InMenuObject/m_tab_list[" + i + "]", (Func<Component, object>)(c => c.transform.parent.gameObject)),
+			(typeof(UICheckbox), "functionName", "InMenuObject/m_tab_list[" + i + "]", "OnClickActivateTab"),
+			(typeof(UICheckbox), "startsChecked", "InMenuObject/m_tab_list[" + i + "]", i == 0) }),
+		// the catalog bonus's tabs are radio buttons that tell their controller of a change (UnitCatalogBonusController.OnClickActivateBonusTab)
+		.. new[] { "Tab/Bonus", "Tab/Log" }.SelectMany(path => new (Type, string, string, object)[] {
+			(typeof(UICheckbox), "option", path, true), (typeof(UICheckbox), "radioButtonRoot", path, null),
+			(typeof(UICheckbox), "eventReceiver", path, (Func<Component, object>)(c => c.transform.parent.parent.gameObject)),
+			(typeof(UICheckbox), "functionName", path, "OnClickActivateBonusTab"),
+			(typeof(UICheckbox), "startsChecked", path, path == "Tab/Bonus") }),
 		// the ranking list's second tab starts unchecked: TabController.FixedUpdate moves to the first checked tab
 		(typeof(UICheckbox), "startsChecked", "TabController/TabList[1]", false),
 		// the guild's request lists' tabs (GuildJoinedEditPopUpInfo: requests, invitations; GuildMemberJoinedEditPopUpInfo:

@@ -18,12 +18,15 @@ public class UserMenuJobTests
 		"frames 200", "type InMenuObject/m_password1 again123", "type InMenuObject/m_password2 again123", "click InMenuObject OnClickSetPassword", "frames 90"];
 
 	[Fact]
-	public void UserMenuOpensTheFriendListTheProfileAndTheOptions()
+	public void UserMenuOpensTheFriendListWithItsPointBonusTheProfileAndTheOptions()
 	{
 		using var server = StandInServer.Start();
 		string output = PlayerRun.Run(server, [.. ToHome,
 			.. ToFriends,
 			"screen",
+			// the friend's points have reached the campaign's first reward: received into the present box
+			"click InMenuObject/m_Grid/FriendListInfo(Clone)/m_point_root/FriendPointInfo(Clone) OnClickFriendPointDetail", "frames 60",
+			"click FriendPointRewardDialog(Clone) OnClickRewardGetBtn", "frames 90", "screen", "click SystemDialog(Clone) OnClickOk", "frames 90",
 			"click FooterController/UserMenu OnClickFooter",
 			"frames 100",
 			"click InMenuObject/Profile OnClickButton",
@@ -46,6 +49,10 @@ public class UserMenuJobTests
 		Assert.Contains("label InMenuObject/m_friendNum: 1/20", output);
 		Assert.Contains("FriendListInfo(Clone)/m_name: チュートリアル中", output);
 		Assert.Contains("FriendListInfo(Clone)/m_level: 2", output);
+		Assert.Contains("FriendPointRewardDialog(Clone)/m_CurrentRewardLabel: [15B008]クリスタル×5", output);
+		Assert.Contains("SystemDialog(Clone)/labelMessage: " + Message.GetMessageDesc(eMessageCode.GetFriendPointBonus).message, output);
+		Assert.Equal(4, server.User(100000001).present_num);
+		Assert.Equal(0, server.Friends(100000001).friend_list[0].friend_point);
 		// the profile of the account itself
 		Assert.Contains("scene: Profile (additive)", output);
 		Assert.Contains("ProfileInfo(Clone)/m_name: テストユーザー", output);
@@ -119,16 +126,17 @@ public class UserMenuJobTests
 			"click ItemCatalog(Clone) OnClickBuyItem", "frames 100", "click ShopItemListInfo(Clone) ShopItemCallback", "frames 60",
 			"click CommonDialog(Clone) OnClickOk", "frames 100", "click CommonDialog(Clone) OnClickOk", "frames 100", "screen",
 			"click FooterController/Home OnClickFooter", "frames 200"]);
-		string[] screens = output.Split("scene Menu");
+		string[] screens = output.Replace("\r", "").Split("scene Menu");
 		// two スタミナの実: one used (a full bar on top of the full stamina), one bought back
-		Assert.Contains("ItemListInfo(Clone)/m_item_num: 1", screens[1]);
-		Assert.Contains("ItemListInfo(Clone)/m_item_num: 2", screens[2]);
+		const string stamina = "m_item_name: スタミナの実\n[^\n]*m_item_text[^\n]*\n[^\n]*m_item_num: ";
+		Assert.Matches(stamina + "1\n", screens[1]);
+		Assert.Matches(stamina + "2\n", screens[2]);
 		Assert.Contains("PlayerStatusInfo(Clone)/m_StpText:   40", screens[3]);
 		Assert.Equal(2, server.User(100000001).used_item_info[0].num);
 	}
 
 	[Fact]
-	public void AProfileCommentAndEmblemAreSavedAndShownToAnotherAccount()
+	public void AProfileAndMainHeroAreSavedAndShownToAnotherAccount()
 	{
 		using var server = StandInServer.Start();
 		string[] toProfile = ["click FooterController/UserMenu OnClickFooter", "frames 100", "click InMenuObject/Profile OnClickButton", "frames 200"];
@@ -136,7 +144,11 @@ public class UserMenuJobTests
 			"type ProfileInfo(Clone)/m_input_comment よろしく！", "click ProfileInfo(Clone)/m_play_time_2 OnClickPlayTime",
 			"click ProfileInfo(Clone) OnClickEmblem", "frames 30", "screen",
 			"click ProfileInfo(Clone)/m_emblem_list/2 OnClick", "frames 5", "click ProfileInfo(Clone) OnClickSave", "frames 30",
-			.. toProfile, "screen", .. ToFriends, .. Apply("100000003")]);
+			.. toProfile, "screen",
+			// the share screen's main hero: the third of the list
+			"click FooterController/UnitMenu OnClickFooter", "frames 100", "click InMenuObject/null_list/UnitShare OnClickButton", "frames 200",
+			"click HeroList(Clone)/MiniIconCtr_002 OnClickIcon", "frames 60", "click HeroConfirm(Clone) OnClickYes", "frames 60",
+			.. ToFriends, .. Apply("100000003")]);
 		// the emblems that the account has: the first one and フレンドの輪
 		Assert.Contains("ProfileInfo(Clone)/m_emblem_list/1/m_emblem_name: 駆け出し召喚士", first);
 		Assert.Contains("ProfileInfo(Clone)/m_emblem_list/2/m_emblem_name: フレンドの輪", first);
@@ -145,11 +157,14 @@ public class UserMenuJobTests
 		Assert.Contains("ProfileInfo(Clone)/m_emblem_root/UserEmblem(Clone)/m_emblem_name: フレンドの輪", again);
 		daUser user = server.User(100000001);
 		Assert.Equal((false, true, false), (user.play_time_1, user.play_time_2, user.play_time_3));
+		UnitDataInfo main = user.unit_info.Single(u => u.unit_player_data_id == user.main_unit_player_data_id);
+		Assert.NotEqual(1, main.unit_player_data_id);
 
 		// the third account sees them on the application's row
 		string third = PlayerRun.Run(server, [.. PlayerRun.ToHome("100000003", "evol500pass"), .. ToFriends, "click InMenuObject/m_tab_list[1]", "frames 90", "screen"]);
 		Assert.Contains("m_Grid/FriendListInfo(Clone)/m_comment: よろしく！", third);
 		Assert.Contains("m_Grid/FriendListInfo(Clone)/m_emblem_root/UserEmblem(Clone)/m_emblem_name: フレンドの輪", third);
+		Assert.Contains("m_Grid/FriendListInfo(Clone)/m_UnitRoot/UnitHeroMiniIcon(Clone)/m_Level: Lv." + main.level, third);
 	}
 
 	[Fact]
@@ -186,5 +201,31 @@ public class UserMenuJobTests
 		daUser user = server.User(100000001);
 		Assert.Equal(60, user.crystal);
 		Assert.Empty(user.catalog_bonus_info);
+	}
+
+	[Fact]
+	public void HomesBannerOpensItsPage()
+	{
+		using var server = StandInServer.Start();
+		string output = PlayerRun.Run(server, [.. ToHome, "click HomeBanner(Clone)/0 OnClick", "frames 60"]);
+		// the data set's one banner (Data/home.json), its page in the web view
+		Assert.Contains("OnClickBanner:0\nweb view: " + server.Url + "/information/event", output.Replace("\r", ""));
+	}
+
+	[Fact]
+	public void TheAreaKeyOpensTheLockedSpecialArea()
+	{
+		using var server = StandInServer.Start();
+		string output = PlayerRun.Run(server, [.. ToHome,
+			"click FooterController/FieldTop OnClickFooter", "frames 200", "click InMenuObject OnClickSpecialArea", "frames 60",
+			"click InMenuObject/PanelPopup/BattleModePopupInfo(Clone)/Solo OnClickBattleMode", "frames 300",
+			"click AreaBannerInfo(Clone)#2 AreaBannerCallback", "frames 60", "click CommonDialog(Clone) OnClickOk", "frames 90", "screen",
+			"click CommonDialog(Clone) OnClickOk", "frames 60", "click AreaBannerInfo(Clone)#2 AreaBannerCallback", "frames 200"]);
+		// 封印の間 takes one 封印の鍵, the first account's one: open for the key's hour, then its stages
+		Assert.Contains("AreaBannerInfo(Clone)/m_lock_item_possesion: 0", output);
+		Assert.Contains("AreaBannerInfo(Clone)/m_lock_limit_date: エリア開放中！残り [E9C812]あと1時間0分[-]", output);
+		Assert.Contains("CommonDialog(Clone)/labelMessage: 封印の間", output);
+		Assert.Contains("scene: FieldStage (additive)", output);
+		Assert.Equal(0, server.User(100000001).used_item_info.Single(i => i.value == 6).num);
 	}
 }
