@@ -72,6 +72,37 @@ public static class Program
 		("2D/Battle/Prefab/BattleStageClear", typeof(PanelStageClear)),
 	};
 
+	// Prefab path -> its script, layer and box collider (in its own units), where the code casts rays for it; its top
+	// object holds nothing else, so that a probing GetComponent finds nothing there.
+	static readonly (string path, Type script, string layer, Vector3 size)[] ColliderTable =
+	{
+		// a hero's slot, 128 wide (PanelSlotInfo.Initialize): InputController.UpdateStandby casts camera2D's ray on "GUI" for it
+		("2D/Battle/Prefab/BattleSlot", typeof(PanelSlotInfo), "GUI", new Vector3(128f, 128f, 1f)),
+		// a flag: DragMarker.UpdateTarget casts along +z on "Default" for it, and asks it for a UnitController too
+		("Stage/Prefabs/FlagObject", typeof(FlagController), "Default", new Vector3(1.5f, 1.5f, 1f)),
+	};
+
+	// Scene script -> the layer of its object and of what it holds, where the code casts rays on it.
+	static readonly (Type script, string layer)[] LayerTable =
+	{
+		// the battle's screen: its hero slots (NGUITools.AddChild puts them on panelUnitBase's layer) take camera2D's
+		// "GUI" ray (InputController.UpdateStandby)
+		(typeof(InterfaceManager), "GUI"),
+	};
+
+	// Script's camera field -> the field whose object holds it (null: its own), its orthographic size (0: the code
+	// sets it) and the layers it shows, where the code counts on them.
+	static readonly (Type script, string field, string on, float size, string[] layers)[] CameraTable =
+	{
+		// CameraManager scrolls cameraObj (Awake: camTransform) and sizes cameraMain: the battle's view of the "Default" layer
+		(typeof(CameraManager), "cameraMain", "cameraObj", 0f, new[] { "Default" }),
+		// the GUI camera shows NGUI's pixels, half the screen's 1136 (DragMarker and InputController.DragScroll read the marker's pixels)
+		(typeof(CameraManager), "camera2D", null, 568f, new[] { "GUI" }),
+		// the front cameras' layers (DragUnit's model on "Front3D", CameraManager.GUIToFront3D)
+		(typeof(CameraManager), "cameraFront3D", null, 0f, new[] { "Front3D" }),
+		(typeof(CameraManager), "cameraFront2D", null, 0f, new[] { "Front2D" }),
+	};
+
 	// Script -> an object that its prefab holds inside it (its path) and that object's script, where the code
 	// counts on them without a field naming them.
 	static readonly (Type script, string child, Type part)[] PartsTable =
@@ -142,6 +173,13 @@ public static class Program
 		(typeof(InterfaceManager), "transVoiceList", 3),
 		// a unit cut-in's two texts: the comment and the player's name (CutInUnit.setInfoType)
 		(typeof(CutInUnit), "lbText", 2),
+		// its seven rarity stars, hidden from the hero's star count on (CutInUnit.setUnitInfo)
+		(typeof(CutInUnit), "objRarityStar", 7),
+		// the lose panel's four players' places, infos and their texts and marks (PanelStageLose.InitParam, InitUnit)
+		(typeof(PanelStageLose), "transMultiUnit", 4),
+		(typeof(PanelStageLose), "objMultiInfo", 4),
+		(typeof(PanelStageLose), "lblMultiInfo", 4),
+		(typeof(PanelStageLose), "sprMultiInfo", 4),
 		// the stage clear's two rankings: attack and support (PanelSectionResult.eResultType)
 		(typeof(PanelStageClear), "resultData", 2),
 		// the evolution's pictures, before and after: UnitEvolutionInfo.Refresh and RefreshAfterHero use [1], the after one
@@ -196,8 +234,8 @@ public static class Program
 		// creates the top display only while m_guild_top_disp is unset
 		(typeof(GuildTop), new[] { "m_guild_top_disp", "m_profile", "m_initial_menu", "m_create_pop", "m_edit", "m_master_change", "m_member_manage",
 			"m_guild_menu", "m_member_list", "m_scout", "m_confirm_pop", "m_join_invitaion_edit", "m_member_join_invitaion_edit", "m_search", "m_search_result", "m_friend_profile" }),
-		// a unit's slot, gauges and the units it heals, targets and throws: set by PlayerManager, UnitController.Initialize and its states
-		(typeof(UnitController), new[] { "mySlot", "healUnit", "targetUnit", "throwingUnit", "gauge", "gaugeSlot" }),
+		// a unit's slot, gauges, flag and the units it heals, targets and throws: set by PlayerManager, UnitController.Initialize and its states
+		(typeof(UnitController), new[] { "mySlot", "healUnit", "targetUnit", "throwingUnit", "gauge", "gaugeSlot", "curFlag" }),
 		// Home's banner: HomeController.Start sets it to the HomeBanner it creates (HomeBannerController.Create)
 		(typeof(HomeController), new[] { "m_BannerController" }),
 		// the unit set on a flag (FlagController.Initialize clears it; PlayerManager sets it)
@@ -274,6 +312,13 @@ public static class Program
 		.. new[] { "All", "Knight", "Fighter", "Magican", "Archer", "Healer" }.SelectMany(tab => new (Type, string, string, object)[]
 			{ (typeof(UIApeCheckbox), "option", "m_unitJobSelect/" + tab, true), (typeof(UIApeCheckbox), "radioButtonRoot", "m_unitJobSelect/" + tab, null) }),
 	];
+
+	// Script field -> its object, held inactive by the scene or prefab, where the code shows it itself.
+	static readonly (Type script, string field)[] InactiveTable =
+	{
+		// the result's level-up panel: BattleResultBattlePt shows it (BattleResultLevelUp.Initialize) when the rank goes up
+		(typeof(BattleResult), "levelUpPanel"),
+	};
 
 	// Script field (null: the tween on the script's own object) -> the method of the script that the tween's
 	// OnFinished calls, as the prefab wires it.
@@ -365,6 +410,10 @@ public static class Program
 			if (types[0] != null) Host.RegisterScene(scene, root, types[0], types.Skip(1).ToArray());
 		}
 		foreach (var (path, script) in PrefabTable) Host.RegisterPrefab(path, script);
+		foreach (var (path, script, layer, size) in ColliderTable) { Host.RegisterPrefab(path, script); Host.RegisterCollider(path, layer, size); }
+		foreach (var (script, field) in InactiveTable) Host.RegisterInactive(script, field);
+		foreach (var (script, layer) in LayerTable) Host.RegisterLayer(script, layer);
+		foreach (var (script, field, on, size, layers) in CameraTable) Host.RegisterCamera(script, field, on, size, layers);
 		foreach (var (script, child, part) in PartsTable) Host.RegisterPart(script, child, part);
 		foreach (var (script, absent) in AbsentTable) Host.RegisterAbsent(script, absent);
 		foreach (var (script, field, size) in ArrayTable) Host.RegisterArraySize(script, field, size);
@@ -466,6 +515,9 @@ public static class Program
 			break;
 		case "screen":
 			output.Write(Screen());
+			break;
+		case "drag":
+			Drag(words[1], words.Length > 2 ? words[2] : "", output);
 			break;
 		default:
 			output.WriteLine("unknown command " + words[0]);
@@ -659,4 +711,40 @@ public static class Program
 		for (t = t.parent; t != null; t = t.parent) path = t.name + "/" + path;
 		return path;
 	}
+
+	/// <summary>Presses the object at PATH (PATH#N: the Nth of that name) with the finger, moves over some frames
+	/// to where TARGET is on the screen (through the camera that shows its layer), holds there and releases
+	/// (early, where TARGET is no longer shown).</summary>
+	static void Drag(string path, string target, TextWriter output)
+	{
+		GameObject from = Nth(path), to = Nth(target);
+		if (from == null || to == null || OnScreen(from) == null) { output.WriteLine("no active object " + (from == null ? path : target)); return; }
+		Vector3 start = OnScreen(from).Value;
+		Host.mousePosition = start;
+		Host.SetMouseButton(0, true);
+		Frame();
+		const int Moves = 10, Holds = 10;
+		for (int i = 1; i <= Moves + Holds && OnScreen(to) is Vector3 end; i++)
+		{
+			Host.mousePosition = start + (end - start) * Math.Min(1f, i / (float)Moves);
+			Frame();
+		}
+		Host.SetMouseButton(0, false);
+		Frame();
+	}
+
+	static GameObject Nth(string path)
+	{
+		int hash = path.LastIndexOf('#');
+		return hash > 0 ? FindAll(path.Substring(0, hash)).Skip(int.Parse(path.Substring(hash + 1)) - 1).FirstOrDefault() : Find(path);
+	}
+
+	// where the object is on the screen, through the camera that shows its layer (none: the object or its camera is gone)
+	static Vector3? OnScreen(GameObject go)
+	{
+		Camera camera = go ? Camera.allCameras.FirstOrDefault(c => c.cullingMask != -1 && (c.cullingMask & (1 << go.layer)) != 0) : null;
+		Vector3? p = camera?.WorldToScreenPoint(go.transform.position);
+		return p.HasValue ? new Vector3(p.Value.x, p.Value.y, 0f) : null;
+	}
 }
+

@@ -147,6 +147,7 @@ namespace UnityEngine
 				{
 					GameObject go = new GameObject(i == 0 ? rootName : scripts[i].Name);
 					go.m_placeholder = true;
+					if (s_layers.TryGetValue(scripts[i], out string layer)) go.layer = LayerMask.NameToLayer(layer);
 					Fill(go.AddComponent(scripts[i]), 1);
 					roots.Add(go);
 				}
@@ -204,6 +205,7 @@ namespace UnityEngine
 					if (!IsSerialized(f) || s_unsetFields.Contains((t, f.Name))) continue;
 					// (a function gives a value from the owner: an object of the prefab that it refers to)
 					if (s_fieldValues.TryGetValue((t, f.Name, path), out object given)) { f.SetValue(owner, given is Func<Component, object> of ? of(owner) : given); continue; }
+					if (parts && s_cameras.TryGetValue((t, f.Name), out var camera) && f.GetValue(owner) == null) { f.SetValue(owner, MakeCamera(owner, t, f.Name, camera, depth)); continue; }
 					Type ft = f.FieldType;
 					object value = f.GetValue(owner);
 					// below FillDepth only the strings (the serializer's "", at any depth)
@@ -235,6 +237,7 @@ namespace UnityEngine
 					{
 						// a scene's own script lives only in its scene: a field of that type refers to the one above, or stays unset
 						f.SetValue(owner, Ancestor(owner, ft) ?? (SceneScript(ft) ? null : MakePart(owner, f.Name, ft, depth)));
+						if (s_inactive.Contains((t, f.Name)) && f.GetValue(owner) is Object part) (part as GameObject ?? ((Component)part).gameObject).m_activeSelf = false;
 					}
 					else if (value == null && ft.IsArray && ft.GetArrayRank() == 1 && (element.IsPrimitive || element.IsEnum || element == typeof(string)))
 					{
@@ -331,10 +334,23 @@ namespace UnityEngine
 			return false;
 		}
 
+		// a camera that the host registered (Host.RegisterCamera): on another field's object or its own, its size and layers
+		static Camera MakeCamera(Component owner, Type t, string fieldName, (string on, float size, string[] layers) camera, int depth)
+		{
+			object on = camera.on != null ? t.GetField(camera.on, Members).GetValue(owner) : null;
+			Camera c = on != null ? ((on as GameObject) ?? ((Component)on).gameObject).GetComponent<Camera>() : (Camera)MakePart(owner, fieldName, typeof(Camera), depth);
+			if (camera.size > 0f) c.orthographicSize = camera.size;
+			c.cullingMask = 0;
+			foreach (string layer in camera.layers) c.cullingMask |= 1 << LayerMask.NameToLayer(layer);
+			return c;
+		}
+
 		static Object MakePart(Component owner, string fieldName, Type type, int depth)
 		{
 			GameObject go = new GameObject(fieldName, owner.gameObject.m_asset);
 			go.m_placeholder = true;
+			// on its owner's layer, as a prefab's or a screen's objects are
+			go.layer = owner.gameObject.layer;
 			go.transform.SetParent(owner.transform, false);
 			if (type == typeof(GameObject)) return go;
 			if (type == typeof(Transform)) return go.transform;

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: the frame loop (Start, Update, Invoke, coroutines, animation, LateUpdate, destroys) and scene loading.
+// Stand-in for the Unity engine: the frame loop (Start, FixedUpdate, Update, Invoke, coroutines, animation, LateUpdate, destroys) and scene loading.
 using System;
 using System.Collections.Generic;
 
@@ -104,6 +104,10 @@ namespace UnityEngine
 		internal static readonly HashSet<(Type, Type)> s_absent = new HashSet<(Type, Type)>();
 		internal static readonly Dictionary<(Type, string, string), object> s_fieldValues = new Dictionary<(Type, string, string), object>();
 		internal static readonly Dictionary<string, float> s_clipLengths = new Dictionary<string, float>();
+		internal static readonly HashSet<(Type, string)> s_inactive = new HashSet<(Type, string)>();
+		internal static readonly Dictionary<Type, string> s_layers = new Dictionary<Type, string>();
+		internal static readonly Dictionary<string, (string, Vector3)> s_colliders = new Dictionary<string, (string, Vector3)>();
+		internal static readonly Dictionary<(Type, string), (string, float, string[])> s_cameras = new Dictionary<(Type, string), (string, float, string[])>();
 		internal static readonly Dictionary<string, (float, string, string)[]> s_animatorEvents = new Dictionary<string, (float, string, string)[]>();
 
 		sealed class SceneLoad
