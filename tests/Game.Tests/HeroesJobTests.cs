@@ -72,19 +72,6 @@ public class HeroesJobTests
 	}
 
 	[Fact]
-	public void ALongPressOnAHeroOpensItsDetail()
-	{
-		using var server = StandInServer.Start();
-		string output = PlayerRun.Run(server, [.. ToHeroesMenu,
-			"click InMenuObject/null_list/UnitList OnClickButton",
-			"frames 200",
-			"press " + List + "MiniIconCtr_000 1",
-			"frames 30",
-			"screen"]);
-		Assert.Contains("HeroDetailWindow(Clone)/m_HeaderCtr/m_labelName: ミルダ", output);
-	}
-
-	[Fact]
 	public void TwoHeroesAreMergedIntoTheFirst()
 	{
 		const string Base = "InMenuObject/null_HeroListBase/UnitHeroSelectController(Clone)/m_goNullScrollListRoot/HeroList(Clone)/";

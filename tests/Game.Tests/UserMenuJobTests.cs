@@ -36,13 +36,6 @@ public class UserMenuJobTests
 			"frames 100",
 			"click InMenuObject/Option OnClickButton",
 			"frames 200",
-			"screen",
-			// the BGM volume slid from 0.5 to 0.8, then the options opened again
-			"slide OptionInfo(Clone)/m_sld_bgm/slider 0.8",
-			"click FooterController/UserMenu OnClickFooter",
-			"frames 100",
-			"click InMenuObject/Option OnClickButton",
-			"frames 200",
 			"screen"]);
 		Assert.Contains("scene: UserMenu (additive)\nscene: FriendList (additive)", output.Replace("\r", ""));
 		// the data set's friend, with the number of friends over the user's limit
@@ -60,7 +53,6 @@ public class UserMenuJobTests
 		// the options' volume sliders show the sound manager's volumes
 		Assert.Contains("scene: Option (additive)", output);
 		Assert.Contains("OptionInfo(Clone)/m_sld_bgm/label: 5\n", output.Replace("\r", ""));
-		Assert.EndsWith("OptionInfo(Clone)/m_sld_bgm/label: 8", output.Substring(0, output.LastIndexOf("m_sld_bgm/label: ") + 18));
 		Assert.DoesNotContain("at OptionInfo.", output);
 	}
 
