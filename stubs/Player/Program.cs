@@ -66,6 +66,8 @@ public static class Program
 		("2D/Prefab/UserMenu/OptionInfo", typeof(OptionInfo)),
 		// the stage-clear cut-in, added with no script asked of it; it ends the battle when shown (BattleManager.InitResult)
 		("2D/Battle/Prefab/BattleStageClear", typeof(PanelStageClear)),
+		// the multiplayer battle's players' view, added with no script asked of it; it starts the battle (BattleManager.ReadyBattle's UserView step)
+		("2D/Battle/Prefab/BattleUserView", typeof(BattleUserView)),
 	};
 
 	// Script -> an object that its prefab holds inside it (its path) and that object's script, where the code
@@ -133,6 +135,13 @@ public static class Program
 		// its pictures' two places, the detail's and the event's (UnitDetailWindowController.InitResources), a picture each
 		(typeof(UnitDetailWindowController), "m_UnitTextureRoot", 2),
 		(typeof(UnitDetailWindowController), "m_UnitTexture", 2),
+		// a lobby's four places, one per room_user_no (LobbyManager.Awake: m_player_list[i].Init(i + 1, ..))
+		(typeof(LobbyManager), "m_player_list", 4),
+		// the battle's status panel: a colour and a name per player of the room (PanelUserStatus.UpdateUserStatus)
+		(typeof(PanelUserStatus), "sprUser", 4),
+		(typeof(PanelUserStatus), "lblName", 4),
+		// the players' view's four entries, one per player of the room (BattleUserView.Start)
+		(typeof(BattleUserView), "m_user_list", 4),
 	};
 
 	// Script field -> the names of its array's elements, where the code reads them.

@@ -96,15 +96,6 @@ public partial class GameApi
 			return res;
 		}
 		daUser user = account.user;
-		DeckDataInfo deck = user.deck_info.First(d => d.deck_data_id == room.deck_data_id);
-
-		BattleUserInfo me = new BattleUserInfo();
-		me.uid = user.uid;
-		me.name = user.name;
-		me.used_item_effect_info = user.used_item_effect_info ?? new ItemEffectInfo[0];
-		me.room_user_data_id = (int)room.room_data_id;
-		me.room_user_data_no = 1;
-		me.deck_info = deck.deck_unit_list.Select(u => user.unit_info.FirstOrDefault(unit => unit.unit_player_data_id == u.unit_player_data_id)).ToArray();
 
 		res.hint = "";
 		res.goal_hp = m_data.LoadData<BattleData>("battle.json").goal_hp;
@@ -114,10 +105,25 @@ public partial class GameApi
 		res.ex_ticket = user.ex_ticket;
 		res.ex_ticket_updated = user.ex_ticket_updated;
 		res.gacha_point = user.gacha_point;
-		res.battle_user_info = new[] { me };
-		res.battle_cpu_info = new BattleUserInfo[0];
+		// マルチは部屋の全員
+		res.battle_user_info = LobbyUsers(room.room_data_id, false) ?? new[] { BattleUser(user, room.room_data_id, 1, room.deck_data_id) };
+		res.battle_cpu_info = LobbyUsers(room.room_data_id, true) ?? new BattleUserInfo[0];
 		res.area_info = AreaClear(user, room.quest.area_mst_id);
 		return res;
+	}
+
+	// バトルの一人: デッキのユニット
+	static BattleUserInfo BattleUser(daUser user, long room_user_data_id, int no, int deck_data_id)
+	{
+		DeckDataInfo deck = user.deck_info.First(d => d.deck_data_id == deck_data_id);
+		BattleUserInfo info = new BattleUserInfo();
+		info.uid = user.uid;
+		info.name = user.name;
+		info.used_item_effect_info = user.used_item_effect_info ?? new ItemEffectInfo[0];
+		info.room_user_data_id = (int)room_user_data_id;
+		info.room_user_data_no = no;
+		info.deck_info = deck.deck_unit_list.Select(u => user.unit_info.FirstOrDefault(unit => unit.unit_player_data_id == u.unit_player_data_id)).ToArray();
+		return info;
 	}
 
 	// 部屋のクエストのマップ

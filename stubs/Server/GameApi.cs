@@ -181,10 +181,13 @@ public partial class GameApi
 			return Eneset(account);
 		case "battle/make_id_lobby":
 			HttpMakeIdLobbyReq make = Req<HttpMakeIdLobbyReq>(req);
-			return MakeLobby(ctx, account, make.quest_mst_id, make.schedule_no, make.deck_data_id, make.pass, 0);
+			return MakeLobby(ctx, account, make.quest_mst_id, make.schedule_no, make.deck_data_id, make.pass, 0, null);
+		case "battle/search_by_lobby_id":
+			return SearchLobby(Req<HttpSearchIdLobbyReq>(req));
+		case "battle/join_by_lobby_id":
+			return JoinLobby(ctx, account, Req<HttpJoinIdLobbyReq>(req));
 		case "battle/random_matching":
-			HttpRandomMatchReq match = Req<HttpRandomMatchReq>(req);
-			return MakeLobby(ctx, account, match.quest_mst_id, match.schedule_no, match.deck_data_id, 0, RandomMatchLimitSec);
+			return RandomMatch(ctx, account, Req<HttpRandomMatchReq>(req));
 		case "battle/draw_eneset":
 			return DrawEneset(account, Req<HttpBattleDrawEnesetReq>(req));
 		case "battle_result/execute":

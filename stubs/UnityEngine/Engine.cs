@@ -273,6 +273,14 @@ namespace UnityEngine
 					if (above == null) holder ??= (GameObject)MakePart(owner, name, typeof(GameObject), depth);
 					f.SetValue(obj, above ?? MakePart(holder.transform, f.Name, f.FieldType, depth + 1));
 				}
+				else if (f.FieldType.IsArray && f.FieldType.GetArrayRank() == 1 && Fillable(f.FieldType.GetElementType()))
+				{
+					// an array of them one blank (the stage clear's ranking entries' colour sprites)
+					holder ??= (GameObject)MakePart(owner, name, typeof(GameObject), depth);
+					Array blanks = Array.CreateInstance(f.FieldType.GetElementType(), 1);
+					blanks.SetValue(MakePart(holder.transform, f.Name, f.FieldType.GetElementType(), depth + 1), 0);
+					f.SetValue(obj, blanks);
+				}
 				else if (f.FieldType == typeof(string)) f.SetValue(obj, "");
 			}
 			return obj;

@@ -35,26 +35,71 @@ public class LobbyJobTests
 		Assert.Contains("scene: Battle\n", lobby);
 	}
 
+	/// <summary>Screens every 50 frames: a battle's players' view lasts two seconds, whenever the room's last player has loaded.</summary>
+	internal static string[] Screens(int count) => [.. Enumerable.Repeat(new[] { "frames 50", "screen" }, count).SelectMany(c => c)];
+
 	[Fact]
-	public void TheIdSearchSendsTheTypedIdAndPass()
+	public void ASecondPlayerJoinsByIdAndPassAndBothPlayTheRoomsBattleToTheResult()
 	{
-		// the player's own server, whose log shows what the search sent
-		string output = PlayerRun.Run(null, [.. PlayerRun.ToHome(),
+		using var server = StandInServer.Start();
+		int stamina = server.User(100000001).stamina;
+		// the host makes the lobby and waits in it for the second player, then starts
+		var host = Task.Run(() => PlayerRun.Run(server, [.. QuestsJobTests.ToStageList,
+			"click m_scroll_grid/QuestBattleInfo_new(Clone)#2",
+			"frames 200",
+			"click StageDetailPopup(Clone)/StartButtonRoomMake OnClickStart",
+			"frames 100",
+			"type LobbyPopup(Clone)/m_make_lobby_pass 123",
+			"click LobbyPopup(Clone) MakeIdLobbyCallback",
+			"frames 1500",
+			"screen",
+			"click BattleLobby OnClickReady",
+			.. Screens(60)]).Replace("\r", ""));
+		// the second player, once the lobby is there (the host's stamina spent), finds it from the field top
+		while (server.User(100000001).stamina == stamina && !host.IsCompleted) Thread.Sleep(200);
+		string joiner = PlayerRun.Run(server, [.. PlayerRun.ToHome("100000003", "evol500pass"),
 			"click FooterController/FieldTop OnClickFooter",
 			"frames 100",
 			"click InMenuObject OnClickJoinIdLobby",
 			"frames 60",
-			"type LobbyPopup(Clone)/m_join_lobby_myid 100000003",
-			"type LobbyPopup(Clone)/m_join_lobby_pass 45",
+			"type LobbyPopup(Clone)/m_join_lobby_myid 100000001",
+			"type LobbyPopup(Clone)/m_join_lobby_pass 12",
 			"click LobbyPopup(Clone)/BtnJoinIdLobbyExecute SearchIdLobbyCallback",
-			"type LobbyPopup(Clone)/m_join_lobby_pass 045",
+			"type LobbyPopup(Clone)/m_join_lobby_pass 124",
 			"click LobbyPopup(Clone)/BtnJoinIdLobbyExecute SearchIdLobbyCallback",
 			"frames 100",
-			"screen"]);
-		// a pass of two digits leaves the search button off
-		Assert.Contains("disabled LobbyPopup(Clone)/BtnJoinIdLobbyExecute", output);
-		// the server does not serve the search (404): the client's own communication error
-		Assert.Contains("unknown endpoint battle/search_by_lobby_id {\"my_id\":100000003,\"pass\":45,", output);
-		Assert.Contains("SystemDialog(Clone)/labelMessage: 通信エラーが発生しました。", output);
+			"screen",
+			"click SystemDialog(Clone) OnClickOk",
+			"frames 60",
+			"type LobbyPopup(Clone)/m_join_lobby_pass 123",
+			"click LobbyPopup(Clone)/BtnJoinIdLobbyExecute SearchIdLobbyCallback",
+			"frames 200",
+			"click StageDetailPopup(Clone)/StartButtonIdLobbyEnter OnClickStart",
+			"frames 300",
+			"screen",
+			.. Screens(80)]).Replace("\r", "");
+		string hosted = host.Result;
+		// a pass of two digits leaves the search button off; a wrong pass is refused with the server's message
+		Assert.Contains("disabled LobbyPopup(Clone)/BtnJoinIdLobbyExecute", joiner);
+		Assert.Contains("SystemDialog(Clone)/labelMessage: ロビーが見つかりません。", joiner);
+		// the right one finds the lobby's quest and joins: both lobbies list both players
+		foreach (string output in new[] { hosted, joiner })
+		{
+			string lobby = output.Substring(output.IndexOf("scene: BattleLobby\n"));
+			Assert.Contains("label BattleLobby/m_lobby_id: 100,000,001", lobby);
+			Assert.Contains("m_player_list[0]/m_LobbyPlayerInfo/m_lbPlayerName: 1P: テストユーザー", lobby);
+			Assert.Contains("m_player_list[1]/m_LobbyPlayerInfo/m_lbPlayerName: 2P: 進化ユーザー", lobby);
+			// the host's start takes both to the battle, whose players' view shows the room, then its result
+			string battle = lobby.Substring(lobby.IndexOf("scene: Battle\n"));
+			Assert.Contains("BattleUserView(Clone)/m_user_list[0]/m_lblName: :テストユーザー", battle);
+			Assert.Contains("BattleUserView(Clone)/m_user_list[1]/m_lblName: :進化ユーザー", battle);
+			Assert.Contains("scene: BattleResult\n", battle);
+		}
+		// each paid the quest's stamina, and the quest's clear is each one's
+		foreach (int my_id in new[] { 100000001, 100000003 })
+		{
+			Assert.Equal(17, server.User(my_id).stamina);
+			Assert.Contains(server.User(my_id).area_info.SelectMany(a => a.quest_info), q => q.quest_mst_id == 100001 && q.clear_count == 1);
+		}
 	}
 }
