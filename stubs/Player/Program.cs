@@ -135,8 +135,9 @@ public static class Program
 		// its pictures' two places, the detail's and the event's (UnitDetailWindowController.InitResources), a picture each
 		(typeof(UnitDetailWindowController), "m_UnitTextureRoot", 2),
 		(typeof(UnitDetailWindowController), "m_UnitTexture", 2),
-		// a lobby's four places, one per room_user_no (LobbyManager.Awake: m_player_list[i].Init(i + 1, ..))
+		// a lobby's four places, one per room_user_no (LobbyManager.Awake: m_player_list[i].Init(i + 1, ..); LobbyRandomManager.Start the same, and it starts when all four are in)
 		(typeof(LobbyManager), "m_player_list", 4),
+		(typeof(LobbyRandomManager), "m_player_list", 4),
 		// the battle's status panel: a colour and a name per player of the room (PanelUserStatus.UpdateUserStatus)
 		(typeof(PanelUserStatus), "sprUser", 4),
 		(typeof(PanelUserStatus), "lblName", 4),

@@ -35,8 +35,8 @@ public class LobbyJobTests
 		Assert.Contains("scene: Battle\n", lobby);
 	}
 
-	/// <summary>Screens every 50 frames: a battle's players' view lasts two seconds, whenever the room's last player has loaded.</summary>
-	internal static string[] Screens(int count) => [.. Enumerable.Repeat(new[] { "frames 50", "screen" }, count).SelectMany(c => c)];
+	/// <summary>Screens every 40 frames: a battle's players' view lasts two seconds, whenever the room's last player has loaded.</summary>
+	internal static string[] Screens(int count) => [.. Enumerable.Repeat(new[] { "frames 40", "screen" }, count).SelectMany(c => c)];
 
 	[Fact]
 	public void ASecondPlayerJoinsByIdAndPassAndBothPlayTheRoomsBattleToTheResult()
@@ -54,7 +54,7 @@ public class LobbyJobTests
 			"frames 1500",
 			"screen",
 			"click BattleLobby OnClickReady",
-			.. Screens(60)]).Replace("\r", ""));
+			.. Screens(75)]).Replace("\r", ""));
 		// the second player, once the lobby is there (the host's stamina spent), finds it from the field top
 		while (server.User(100000001).stamina == stamina && !host.IsCompleted) Thread.Sleep(200);
 		string joiner = PlayerRun.Run(server, [.. PlayerRun.ToHome("100000003", "evol500pass"),
@@ -77,7 +77,7 @@ public class LobbyJobTests
 			"click StageDetailPopup(Clone)/StartButtonIdLobbyEnter OnClickStart",
 			"frames 300",
 			"screen",
-			.. Screens(80)]).Replace("\r", "");
+			.. Screens(100)]).Replace("\r", "");
 		string hosted = host.Result;
 		// a pass of two digits leaves the search button off; a wrong pass is refused with the server's message
 		Assert.Contains("disabled LobbyPopup(Clone)/BtnJoinIdLobbyExecute", joiner);
@@ -100,6 +100,32 @@ public class LobbyJobTests
 		{
 			Assert.Equal(17, server.User(my_id).stamina);
 			Assert.Contains(server.User(my_id).area_info.SelectMany(a => a.quest_info), q => q.quest_mst_id == 100001 && q.clear_count == 1);
+		}
+	}
+
+	[Fact]
+	public void RandomMatchingPutsFourPlayersInOneRoomsBattle()
+	{
+		using var server = StandInServer.Start();
+		(string id, string password)[] accounts = [("100000001", "transfer123"), ("100000003", "evol500pass"), ("100000004", "random400pass"), ("100000005", "random500pass")];
+		// four players at once: each the multiplayer quest's random match
+		string[] outputs = Task.WhenAll(accounts.Select(a => Task.Run(() => PlayerRun.Run(server, [.. PlayerRun.ToHome(a.id, a.password),
+			.. QuestsJobTests.ToStageList.Skip(PlayerRun.ToHome().Length),
+			"click m_scroll_grid/QuestBattleInfo_new(Clone)#2",
+			"frames 200",
+			"click StageDetailPopup(Clone)/StartButtonMulti OnClickStart",
+			.. Screens(70)]).Replace("\r", "")))).Result;
+		foreach (string output in outputs)
+		{
+			// the random lobby fills with the four (the first one in is the room's host and starts it), and the
+			// battle's players' view shows the one room's four players
+			Assert.Contains("scene: BattleRandomLobby\n", output);
+			string battle = output.Substring(output.IndexOf("scene: Battle\n"));
+			foreach (string name in new[] { "テストユーザー", "進化ユーザー", "ランダム4", "ランダム5" })
+			{
+				Assert.Matches("BattleUserView\\(Clone\\)/m_user_list\\[[0-3]\\]/m_lblName: :" + name + "\n", battle);
+			}
+			Assert.Contains("scene: BattleResult\n", battle);
 		}
 	}
 }
