@@ -117,7 +117,23 @@ public partial class GameApi
 		case "game_data/user":
 			return account.user;
 		case "game_data/friend":
-			return m_data.LoadData<daFriend>("friend.json");
+			return FriendData(account);
+		case "friend/search_by_id":
+			return SearchFriend(account, Req<HttpFriendSearchReq>(req));
+		case "friend/apply":
+			return ApplyFriend(account, Req<HttpFriendReq>(req));
+		case "friend/accept":
+			return AcceptFriend(account, Req<HttpFriendReq>(req));
+		case "friend/reject":
+			return RemoveFriend(account, m_applications.Remove((Req<HttpFriendReq>(req).friend_uid, account.user.uid)));
+		case "friend/cancel":
+			return RemoveFriend(account, m_applications.Remove((account.user.uid, Req<HttpFriendReq>(req).friend_uid)));
+		case "friend/dissolve":
+			return RemoveFriend(account, Friendships().Remove(Pair(account.user.uid, Req<HttpFriendReq>(req).friend_uid)));
+		case "game_data/ranking":
+			return QuestRanking(account, Req<HttpRankingReq>(req));
+		case "game_data/friend_ranking":
+			return FriendRanking(account, Req<HttpRankingReq>(req));
 		case "home/info":
 			daHome home = m_data.LoadData<daHome>("home.json");
 			home.present_num = account.user.present_num;
@@ -144,7 +160,11 @@ public partial class GameApi
 		case "guild/guild_data":
 			return GuildData(Req<HttpGuildDataReq>(req));
 		case "summoners_ranking/ranking_info":
-			return RankingInfo(account);
+			return RankingInfo(account, true);
+		case "summoners_ranking/point_reward":
+			return PointReward(account, req, false);
+		case "summoners_ranking/point_reward_all":
+			return PointReward(account, req, true);
 		case "unit_merg/confirm":
 			return ConfirmMerge(account, Req<HttpUnitMergeReq>(req));
 		case "unit_merg/merg":
@@ -155,6 +175,20 @@ public partial class GameApi
 			return ShopData();
 		case "game_data/sale":
 			return SaleData();
+		case "emblem/get":
+			return UserEmblems(account.user);
+		case "user/set_profile":
+			return SetProfile(account, Req<HttpUserProfileRequest>(req));
+		case "user/set_main_unit":
+			return SetMainUnit(account, Req<HttpUserMainUnitRequest>(req));
+		case "setting/update_push":
+			return UpdatePush(account, Req<HttpUserSettingRequest>(req));
+		case "catalog_bonus/receive":
+			return ReceiveCatalogBonus(account, Req<HttpCatalogBonusProcessReq>(req));
+		case "user/use_item":
+			return UseItem(account, Req<HttpUseItemReq>(req));
+		case "shop/sale_list":
+			return SaleList(account);
 		case "shop/buy":
 			return ShopBuy(account, Req<HttpShopBuyReq>(req));
 		case "game_data/present":
