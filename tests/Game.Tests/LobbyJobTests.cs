@@ -38,25 +38,49 @@ public class LobbyJobTests
 	/// <summary>Screens every 40 frames: a battle's players' view lasts two seconds, whenever the room's last player has loaded.</summary>
 	internal static string[] Screens(int count) => [.. Enumerable.Repeat(new[] { "frames 40", "screen" }, count).SelectMany(c => c)];
 
+	/// <summary>The first player's route to a lobby of the multiplayer quest with the pass 123.</summary>
+	static readonly string[] ToIdLobby =
+	[
+		.. QuestsJobTests.ToStageList,
+		"click m_scroll_grid/QuestBattleInfo_new(Clone)#2",
+		"frames 200",
+		"click StageDetailPopup(Clone)/StartButtonRoomMake OnClickStart",
+		"frames 100",
+		"type LobbyPopup(Clone)/m_make_lobby_pass 123",
+		"click LobbyPopup(Clone) MakeIdLobbyCallback",
+	];
+
+	/// <summary>From the field top's join-by-ID popup: the first player's lobby, found and joined.</summary>
+	static readonly string[] JoinIdLobby =
+	[
+		"type LobbyPopup(Clone)/m_join_lobby_myid 100000001",
+		"type LobbyPopup(Clone)/m_join_lobby_pass 123",
+		"click LobbyPopup(Clone)/BtnJoinIdLobbyExecute SearchIdLobbyCallback",
+		"frames 200",
+		"click StageDetailPopup(Clone)/StartButtonIdLobbyEnter OnClickStart",
+		"frames 300",
+		"screen",
+	];
+
+	/// <summary>Waits until the first player's lobby is there (its stamina spent).</summary>
+	static void WaitForTheLobby(StandInServer server, Task<string> host, int stamina)
+	{
+		while (server.User(100000001).stamina == stamina && !host.IsCompleted) Thread.Sleep(200);
+	}
+
 	[Fact]
 	public void ASecondPlayerJoinsByIdAndPassAndBothPlayTheRoomsBattleToTheResult()
 	{
 		using var server = StandInServer.Start();
 		int stamina = server.User(100000001).stamina;
 		// the host makes the lobby and waits in it for the second player, then starts
-		var host = Task.Run(() => PlayerRun.Run(server, [.. QuestsJobTests.ToStageList,
-			"click m_scroll_grid/QuestBattleInfo_new(Clone)#2",
-			"frames 200",
-			"click StageDetailPopup(Clone)/StartButtonRoomMake OnClickStart",
-			"frames 100",
-			"type LobbyPopup(Clone)/m_make_lobby_pass 123",
-			"click LobbyPopup(Clone) MakeIdLobbyCallback",
+		var host = Task.Run(() => PlayerRun.Run(server, [.. ToIdLobby,
 			"frames 1500",
 			"screen",
 			"click BattleLobby OnClickReady",
 			.. Screens(75)]).Replace("\r", ""));
 		// the second player, once the lobby is there (the host's stamina spent), finds it from the field top
-		while (server.User(100000001).stamina == stamina && !host.IsCompleted) Thread.Sleep(200);
+		WaitForTheLobby(server, host, stamina);
 		string joiner = PlayerRun.Run(server, [.. PlayerRun.ToHome("100000003", "evol500pass"),
 			"click FooterController/FieldTop OnClickFooter",
 			"frames 100",
@@ -71,12 +95,7 @@ public class LobbyJobTests
 			"screen",
 			"click SystemDialog(Clone) OnClickOk",
 			"frames 60",
-			"type LobbyPopup(Clone)/m_join_lobby_pass 123",
-			"click LobbyPopup(Clone)/BtnJoinIdLobbyExecute SearchIdLobbyCallback",
-			"frames 200",
-			"click StageDetailPopup(Clone)/StartButtonIdLobbyEnter OnClickStart",
-			"frames 300",
-			"screen",
+			.. JoinIdLobby,
 			.. Screens(100)]).Replace("\r", "");
 		string hosted = host.Result;
 		// a pass of two digits leaves the search button off; a wrong pass is refused with the server's message
@@ -95,6 +114,10 @@ public class LobbyJobTests
 			Assert.Contains("BattleUserView(Clone)/m_user_list[1]/m_lblName: :進化ユーザー", battle);
 			Assert.Contains("scene: BattleResult\n", battle);
 		}
+		// the section's clear (its enemy down on the server) gives both the room's ranks: the same top attacker
+		string top = System.Text.RegularExpressions.Regex.Match(hosted, "BattleStageClear\\(Clone\\)/resultData\\[0\\]/lblUserName: .+").Value;
+		Assert.NotEmpty(top);
+		Assert.Contains(top, joiner);
 		// each paid the quest's stamina, and the quest's clear is each one's
 		foreach (int my_id in new[] { 100000001, 100000003 })
 		{
@@ -127,5 +150,31 @@ public class LobbyJobTests
 			}
 			Assert.Contains("scene: BattleResult\n", battle);
 		}
+	}
+
+	[Fact]
+	public void APlayerWhoLeavesALobbyLeavesTheOthersPlaces()
+	{
+		using var server = StandInServer.Start();
+		int stamina = server.User(100000001).stamina;
+		var host = Task.Run(() => PlayerRun.Run(server, [.. ToIdLobby, .. Screens(40)]).Replace("\r", ""));
+		WaitForTheLobby(server, host, stamina);
+		string joiner = PlayerRun.Run(server, [.. PlayerRun.ToHome("100000003", "evol500pass"),
+			"click FooterController/FieldTop OnClickFooter",
+			"frames 100",
+			"click InMenuObject OnClickJoinIdLobby",
+			"frames 60",
+			.. JoinIdLobby,
+			"frames 100",
+			"click BattleLobby OnClickReturn",
+			"frames 200"]).Replace("\r", "");
+		string hosted = host.Result;
+		// the second player is in the host's lobby (lobbyEnterRes, then the pings), then gone from it (playerCloseRes);
+		// the one who left is back at the field top, and the room is the host's alone
+		Assert.Contains("m_player_list[1]/m_LobbyPlayerInfo/m_lbPlayerName: 2P: 進化ユーザー", hosted);
+		string last = hosted.Substring(hosted.LastIndexOf("scene BattleLobby\n"));
+		Assert.Contains("m_player_list[0]/m_LobbyPlayerInfo/m_lbPlayerName: 1P: テストユーザー", last);
+		Assert.DoesNotContain("進化ユーザー", last);
+		Assert.Contains("scene: FieldTop (additive)", joiner.Substring(joiner.IndexOf("scene: BattleLobby\n")));
 	}
 }
