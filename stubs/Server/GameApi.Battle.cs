@@ -9,6 +9,7 @@ public partial class GameApi
 		public long room_data_id;
 		public QuestInfo quest;
 		public int deck_data_id;
+		public int[] room_uids;	// マルチ: バトルを始めた部屋の人たち
 	}
 
 	// Data/battle.json
@@ -235,15 +236,53 @@ public partial class GameApi
 		res.mission_reward_count = user.mission_reward_count;
 		res.first_battle_bonus = new FirstBattleBonus[0];
 		res.bonus_rate = new int[0];
-		res.multi_bonus_info = new MultiBonusInfo[0];
+		res.multi_bonus_info = room.room_uids != null && quest.bonus_reward_list.Length > 0 ? new[] { MultiBonus(user, quest, room.room_uids.Length) } : new MultiBonusInfo[0];
 		res.ex_reward_info = new ExRewardInfo[0];
 		res.reward_item = rewards.ToArray();
 		res.special_reward_item = new ResultBonusItem[0];
-		res.friend_list = new FriendInfo[0];
-		res.add_friend_point_list = new AddFriendPoint[0];
-		res.req_friend_list = new FriendInfo[0];
+		// マルチ: 一緒にバトルを始めた部屋の人 (先に終えてソケットを閉じた人もクライアントでは CPU に代わるので、
+		// 部屋の記録から). フレンドとはフレンドポイントが貯まり、フレンドでない人はフレンド申請の候補
+		int[] others = (room.room_uids ?? new int[0]).Where(uid => uid != user.uid).ToArray();
+		int[] friends = others.Where(uid => Friendships().Contains(Pair(user.uid, uid))).ToArray();
+		res.add_friend_point_list = friends.Select(uid =>
+		{
+			AddFriendPoint add = new AddFriendPoint();
+			add.friend_uid = uid;
+			add.add_point = MultiFriendPoint;
+			m_friend_points[Pair(user.uid, uid)] = m_friend_points.GetValueOrDefault(Pair(user.uid, uid)) + MultiFriendPoint;
+			return add;
+		}).ToArray();
+		res.friend_list = friends.Select(uid =>
+		{
+			FriendInfo friend = FriendOf(uid);
+			friend.friend_point = m_friend_points[Pair(user.uid, uid)];
+			return friend;
+		}).ToArray();
+		res.req_friend_list = others.Except(friends).Select(FriendOf).ToArray();
 		return res;
 	}
+
+	// マルチのボーナス: クエストのボーナス報酬を、部屋の人数 x 25% で当てるルーレット (当たれば渡す)
+	static MultiBonusInfo MultiBonus(daUser user, QuestInfo quest, int players)
+	{
+		MultiBonusInfo bonus = new MultiBonusInfo();
+		bonus.item = quest.bonus_reward_list[0].item;
+		bonus.roulette_info = new RouletteInfo();
+		bonus.roulette_info.rate = Math.Min(100, players * MultiBonusRatePerPlayer);
+		bonus.roulette_info.is_success = Random.Shared.Next(100) < bonus.roulette_info.rate;
+		bonus.roulette_info.get_item_num = 0;
+		if (bonus.roulette_info.is_success)
+		{
+			Grant(user, bonus.item);
+		}
+		return bonus;
+	}
+
+	const int MultiBonusRatePerPlayer = 25;
+
+	// フレンドと一緒にクリアした時のフレンドポイントと、フレンド同士 (uid の小さい方, 大きい方) の貯まったポイント
+	const int MultiFriendPoint = 10;
+	readonly Dictionary<(int, int), int> m_friend_points = new Dictionary<(int, int), int>();
 
 	// バトルのエフェクトのアセットバンドル: リソースリストに載せると、タイトルでダウンロードされて端末の
 	// キャッシュに入る (バトルはキャッシュからしか読まない). 中身は Resource() が返すものと同じ.

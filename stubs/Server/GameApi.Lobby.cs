@@ -389,6 +389,7 @@ public partial class GameApi
 		case "battleStandbyReq":
 			// ホストの開始 (ランダムの部屋は各自の待機): 部屋の全員がバトルへ
 			lobby.standby = true;
+			lobby.members.ForEach(m => m_rooms[m.account].room_uids = lobby.members.Select(o => o.account.user.uid).ToArray());
 			return ToAll(me, new BattleStandbyRetPacket());
 		case "battleStartReq":
 			// 部屋の全員が読み込みを終えたら全員に開始を送る

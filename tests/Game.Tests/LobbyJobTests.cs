@@ -127,17 +127,24 @@ public class LobbyJobTests
 	}
 
 	[Fact]
-	public void RandomMatchingPutsFourPlayersInOneRoomsBattle()
+	public void RandomMatchingPutsFourPlayersInOneRoomsBattleToTheResultsRouletteAndFriends()
 	{
 		using var server = StandInServer.Start();
 		(string id, string password)[] accounts = [("100000001", "transfer123"), ("100000003", "evol500pass"), ("100000004", "random400pass"), ("100000005", "random500pass")];
-		// four players at once: each the multiplayer quest's random match
+		// four players at once: each the multiplayer quest's random match, then the result's taps (the roulette's own
+		// tap, the friend points' close); the first sends a friend request to the first player on its result's list
 		string[] outputs = Task.WhenAll(accounts.Select(a => Task.Run(() => PlayerRun.Run(server, [.. PlayerRun.ToHome(a.id, a.password),
 			.. QuestsJobTests.ToStageList.Skip(PlayerRun.ToHome().Length),
 			"click m_scroll_grid/QuestBattleInfo_new(Clone)#2",
 			"frames 200",
 			"click StageDetailPopup(Clone)/StartButtonMulti OnClickStart",
-			.. Screens(70)]).Replace("\r", "")))).Result;
+			.. Screens(70),
+			.. Enumerable.Repeat(new[] { "click BattleResult/btnTouchScreen OnClickReturn", "click BattleResult/RoulettePanel touchEvent",
+				"click BattleResult/FriendPointPanel/BattleResultFriendPoint(Clone) OnClickClose", "frames 60", "screen" }, 25).SelectMany(c => c),
+			.. (string[])(a.id == "100000001" ? ["click BattleResult/friendListGrid/FriendListInfo(Clone)#1 OnClick", "frames 30",
+				"click SystemDialog(Clone) OnClickOk", "frames 90", "screen", "frames 60", "click SystemDialog(Clone) OnClickOk", "frames 90"] : []),
+			"click BattleResult OnClickFinish",
+			"frames 200"]).Replace("\r", "")))).Result;
 		foreach (string output in outputs)
 		{
 			// the random lobby fills with the four (the first one in is the room's host and starts it), and the
@@ -148,8 +155,21 @@ public class LobbyJobTests
 			{
 				Assert.Matches("BattleUserView\\(Clone\\)/m_user_list\\[[0-3]\\]/m_lblName: :" + name + "\n", battle);
 			}
-			Assert.Contains("scene: BattleResult\n", battle);
+			// the result: the multiplayer bonus's roulette (four who cleared together: 100%) gives the quest's bonus,
+			// 500 gold; then back to the stages
+			string result = battle.Substring(battle.IndexOf("scene: BattleResult\n"));
+			Assert.Contains("BonusItemPanel/m_RewardCompIteminfo/m_num: ×500", result);
+			Assert.Contains("scene: FieldStage (additive)", result);
 		}
+		// the two friends of the room get friend points with each other; the others are offered as friend requests
+		Assert.Contains("BattleResultFriendPoint(Clone)/m_list_grid/FriendListInfo(Clone)/m_name: ランダム5", outputs[2]);
+		Assert.Contains("BattleResultFriendPoint(Clone)/m_list_grid/FriendListInfo(Clone)/m_name: ランダム4", outputs[3]);
+		foreach (string name in new[] { "進化ユーザー", "ランダム4", "ランダム5" })
+		{
+			Assert.Contains("BattleResult/friendListGrid/FriendListInfo(Clone)/m_name: " + name, outputs[0]);
+		}
+		Assert.Contains("SystemDialog(Clone)/labelMessage: フレンド申請をしました。", outputs[0]);
+		Assert.Contains(new[] { 100000003, 100000004, 100000005 }.SelectMany(id => server.Friends(id).friend_applied_list), f => f.uid == 1);
 	}
 
 	[Fact]
