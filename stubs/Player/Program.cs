@@ -97,6 +97,8 @@ public static class Program
 		(typeof(UnitMergeMover), "null_heroItemOther", typeof(TweenPosition)), (typeof(UnitMergeMover), "null_arousal", typeof(TweenPosition)),
 		(typeof(UnitEvoMover), "null_stripBefore", typeof(TweenPosition)), (typeof(UnitEvoMover), "null_stripAfter", typeof(TweenPosition)),
 		(typeof(UnitEvoMover), "null_character", typeof(TweenPosition)), (typeof(UnitEvoMover), "null_other", typeof(TweenPosition)),
+		// the result's roulette miss: BattleResult.InitBonusItemFail takes uiRoot.GetComponentsInChildren<BattleResultRouletteFailItem>(true)[0]
+		(typeof(BattleResult), "uiRoot/BonusItemFail", typeof(BattleResultRouletteFailItem)),
 	};
 
 	// Script field -> the size of the array that its prefab gives it, where the code counts on the size.
