@@ -64,6 +64,7 @@ public static class Program
 		// a gacha tab's entries: GachaUIView.AttachGachaUIContent asks for the abstract GachaUIContent
 		("2D/Prefab/Gacha/GachaUIContentRare", typeof(GachaUIContentRare)),
 		("2D/Prefab/Gacha/GachaUIContentKizuna", typeof(GachaUIContentKizuna)),
+		("2D/Prefab/Gacha/GachaUIContentTicket", typeof(GachaUIContentTicket)),
 		("2D/Prefab/Gacha/GachaUIContentOrb", typeof(GachaUIContentOrb)),	// the tutorial gacha's third offer (GachaTutorial.GetTutorialGachaInfo)
 		// Option.Start adds the panel and leaves the work to its OptionInfo.Start
 		("2D/Prefab/UserMenu/OptionInfo", typeof(OptionInfo)),
@@ -71,6 +72,37 @@ public static class Program
 		("2D/Battle/Prefab/BattleStageClear", typeof(PanelStageClear)),
 		// the multiplayer battle's players' view, added with no script asked of it; it starts the battle (BattleManager.ReadyBattle's UserView step)
 		("2D/Battle/Prefab/BattleUserView", typeof(BattleUserView)),
+	};
+
+	// Prefab path -> its script, layer and box collider (in its own units), where the code casts rays for it; its top
+	// object holds nothing else, so that a probing GetComponent finds nothing there.
+	static readonly (string path, Type script, string layer, Vector3 size)[] ColliderTable =
+	{
+		// a hero's slot, 128 wide (PanelSlotInfo.Initialize): InputController.UpdateStandby casts camera2D's ray on "GUI" for it
+		("2D/Battle/Prefab/BattleSlot", typeof(PanelSlotInfo), "GUI", new Vector3(128f, 128f, 1f)),
+		// a flag: DragMarker.UpdateTarget casts along +z on "Default" for it, and asks it for a UnitController too
+		("Stage/Prefabs/FlagObject", typeof(FlagController), "Default", new Vector3(1.5f, 1.5f, 1f)),
+	};
+
+	// Scene script -> the layer of its object and of what it holds, where the code casts rays on it.
+	static readonly (Type script, string layer)[] LayerTable =
+	{
+		// the battle's screen: its hero slots (NGUITools.AddChild puts them on panelUnitBase's layer) take camera2D's
+		// "GUI" ray (InputController.UpdateStandby)
+		(typeof(InterfaceManager), "GUI"),
+	};
+
+	// Script's camera field -> the field whose object holds it (null: its own), its orthographic size (0: the code
+	// sets it) and the layers it shows, where the code counts on them.
+	static readonly (Type script, string field, string on, float size, string[] layers)[] CameraTable =
+	{
+		// CameraManager scrolls cameraObj (Awake: camTransform) and sizes cameraMain: the battle's view of the "Default" layer
+		(typeof(CameraManager), "cameraMain", "cameraObj", 0f, new[] { "Default" }),
+		// the GUI camera shows NGUI's pixels, half the screen's 1136 (DragMarker and InputController.DragScroll read the marker's pixels)
+		(typeof(CameraManager), "camera2D", null, 568f, new[] { "GUI" }),
+		// the front cameras' layers (DragUnit's model on "Front3D", CameraManager.GUIToFront3D)
+		(typeof(CameraManager), "cameraFront3D", null, 0f, new[] { "Front3D" }),
+		(typeof(CameraManager), "cameraFront2D", null, 0f, new[] { "Front2D" }),
 	};
 
 	// Script -> an object that its prefab holds inside it (its path) and that object's script, where the code
@@ -88,6 +120,11 @@ public static class Program
 		(typeof(GachaUIMain), "GachaUIViewContainer/GachaUIView_Ticket", typeof(GachaUIViewTicket)),
 		// the catalog bonus's two tabs, UnitCatalogBonusController.Awake: GetComponentsInChildren<UICheckbox>, in its Mode's order
 		(typeof(UnitCatalogBonusController), "Tab/Bonus", typeof(UICheckbox)), (typeof(UnitCatalogBonusController), "Tab/Log", typeof(UICheckbox)),
+		// the tab selector: its buttons, named SelectButton_ and the tab (GachaUIViewSelector.GetGachaName), tell GachaUIMain
+		// (its gachaUIMain, the script above it) which tab to show
+		(typeof(GachaUIMain), "GachaUIViewSelector", typeof(GachaUIViewSelector)),
+		// where the deck screen puts its deck selection: UnitDeckSceneController.State_ChangeDeck_Enter finds it by GameObject.Find("null_SelectDeck")
+		(typeof(UnitDeckSceneController), "null_SelectDeck", typeof(Transform)),
 		// the merge and evolve screens' sliding panels: their movers look them up by name among the scene's
 		// TweenPositions (UnitMergeMover.s_TweenPosNameArr, UnitEvoMover.s_TweenPosNameArr)
 		(typeof(UnitMergeMover), "null_Lv", typeof(TweenPosition)), (typeof(UnitMergeMover), "null_exp", typeof(TweenPosition)),
@@ -99,6 +136,15 @@ public static class Program
 		(typeof(UnitEvoMover), "null_character", typeof(TweenPosition)), (typeof(UnitEvoMover), "null_other", typeof(TweenPosition)),
 		// the result's roulette miss: BattleResult.InitBonusItemFail takes uiRoot.GetComponentsInChildren<BattleResultRouletteFailItem>(true)[0]
 		(typeof(BattleResult), "uiRoot/BonusItemFail", typeof(BattleResultRouletteFailItem)),
+	};
+
+	// Script -> a script that its prefab object does not hold, where the code probes for it and counts on finding none.
+	static readonly (Type script, Type absent)[] AbsentTable =
+	{
+		// a tab of a TabController (the hero detail's, the ranking list's) is a UICheckbox, as TabController.Reset and
+		// SetEnableTab count on: TabSpriteController.Awake probes for both kinds, and a UIApeCheckbox there would probe
+		// in turn for a HeroBtnSpriteChange whose _Mode no code sets (HeroBtnSpriteChange.Refresh)
+		(typeof(TabSpriteController), typeof(UIApeCheckbox)),
 	};
 
 	// Script field -> the size of the array that its prefab gives it, where the code counts on the size.
@@ -131,6 +177,13 @@ public static class Program
 		(typeof(InterfaceManager), "transVoiceList", 3),
 		// a unit cut-in's two texts: the comment and the player's name (CutInUnit.setInfoType)
 		(typeof(CutInUnit), "lbText", 2),
+		// its seven rarity stars, hidden from the hero's star count on (CutInUnit.setUnitInfo)
+		(typeof(CutInUnit), "objRarityStar", 7),
+		// the lose panel's four players' places, infos and their texts and marks (PanelStageLose.InitParam, InitUnit)
+		(typeof(PanelStageLose), "transMultiUnit", 4),
+		(typeof(PanelStageLose), "objMultiInfo", 4),
+		(typeof(PanelStageLose), "lblMultiInfo", 4),
+		(typeof(PanelStageLose), "sprMultiInfo", 4),
 		// the stage clear's two rankings: attack and support (PanelSectionResult.eResultType)
 		(typeof(PanelStageClear), "resultData", 2),
 		// the evolution's pictures, before and after: UnitEvolutionInfo.Refresh and RefreshAfterHero use [1], the after one
@@ -154,6 +207,13 @@ public static class Program
 		(typeof(PanelUserStatus), "lblName", 4),
 		// the players' view's four entries, one per player of the room (BattleUserView.Start)
 		(typeof(BattleUserView), "m_user_list", 4),
+		// the guild search's and edit's three play times and three policies (GuildSearchInfo.OnClickSearch, GuildEditInfo.GuildEditProcess read [0]..[2])
+		(typeof(GuildSearchInfo), "m_playtime", 3), (typeof(GuildSearchInfo), "m_guild_policy", 3),
+		(typeof(GuildEditInfo), "m_playtime", 3), (typeof(GuildEditInfo), "m_guild_policy", 3),
+		// the guild's two request lists' tabs: requests and invitations (GuildJoinedEditPopUpInfo.eGuildTabType,
+		// GuildMemberJoinedEditPopUpInfo.eGuildMemberJoinedTabType)
+		(typeof(GuildJoinedEditPopUpInfo), "m_tab_list", 2),
+		(typeof(GuildMemberJoinedEditPopUpInfo), "m_tab_list", 2),
 	};
 
 	// Script field on the object at "Parent/Name" -> the size of its array there, where that prefab's size is not the script's usual one.
@@ -166,14 +226,6 @@ public static class Program
 	// the summoners ranking list's two tabs (RankingListView.TabController) and its detail's three (RankingDetailView.tabController; the
 	// hero detail's two tabs are named alike)
 	static readonly string[] RankingTabs = ["TabController/TabList[0]", "TabController/TabList[1]", .. Enumerable.Range(0, 3).Select(i => "tabController/TabList[" + i + "]")];
-
-	// Script -> the object at "Parent/Name" that does not hold it, where the code asks for it to tell which kind of object it is.
-	static readonly (Type script, string path)[] AbsentTable =
-	[
-		// the summoners ranking list's and detail's tabs are UICheckbox tabs (TabController.Reset, SetEnableTab, RankingListView.SetupContent),
-		// not the hero lists' UIApeCheckbox ones that TabSpriteController.Awake also looks for
-		.. RankingTabs.Select(tab => (typeof(UIApeCheckbox), tab)),
-	];
 
 	// Script field -> the names of its array's elements, where the code reads them.
 	static readonly (Type script, string field, string[] names)[] ArrayNamesTable =
@@ -194,13 +246,17 @@ public static class Program
 		// creates the top display only while m_guild_top_disp is unset
 		(typeof(GuildTop), new[] { "m_guild_top_disp", "m_profile", "m_initial_menu", "m_create_pop", "m_edit", "m_master_change", "m_member_manage",
 			"m_guild_menu", "m_member_list", "m_scout", "m_confirm_pop", "m_join_invitaion_edit", "m_member_join_invitaion_edit", "m_search", "m_search_result", "m_friend_profile" }),
-		// a unit's slot, gauges and the units it heals, targets and throws: set by PlayerManager, UnitController.Initialize and its states
-		(typeof(UnitController), new[] { "mySlot", "healUnit", "targetUnit", "throwingUnit", "gauge", "gaugeSlot" }),
+		// a unit's slot, gauges, flag and the units it heals, targets and throws: set by PlayerManager, UnitController.Initialize and its states
+		(typeof(UnitController), new[] { "mySlot", "healUnit", "targetUnit", "throwingUnit", "gauge", "gaugeSlot", "curFlag" }),
+		// Home's banner: HomeController.Start sets it to the HomeBanner it creates (HomeBannerController.Create)
+		(typeof(HomeController), new[] { "m_BannerController" }),
 		// the unit set on a flag (FlagController.Initialize clears it; PlayerManager sets it)
 		(typeof(FlagController), new[] { "controller" }),
 		// the stage detail's screen: the one that opens it sets its field (FieldStage, FieldTop, Friend, GuildMemberListInfo), and
 		// StageDetailSelectDeck.GetRanking puts the ranking popup on the panel of the last one set
 		(typeof(StageDetailInfo), new[] { "m_field_stage", "m_field_top", "m_friend", "m_guild" }),
+		// a friend row's screen: Friend and GuildMemberListInfo set the one that made it
+		(typeof(FriendListInfo), new[] { "m_friend", "m_guild" }),
 	};
 
 	// Script field on the object at "Parent/Name" -> the value its prefab gives it, where the code counts on the value.
@@ -209,6 +265,23 @@ public static class Program
 		// the summoners ranking list's tabs, in RankingListView's TabController: open rankings first, then the closed ones
 		(typeof(TabSpriteController), "TabType", "TabController/TabList[0]", (int)RENLELIA.Sequence.SummonersRanking.RankingListTabType.Open),
 		(typeof(TabSpriteController), "TabType", "TabController/TabList[1]", (int)RENLELIA.Sequence.SummonersRanking.RankingListTabType.Close),
+		// the ranking detail's tabs, in PopupTabType's order, the users' tab checked first (RankingDetailController.setup opens it)
+		.. Enumerable.Range(0, 3).SelectMany(i => new (Type, string, string, object)[] {
+			(typeof(TabSpriteController), "TabType", "tabController/TabList[" + i + "]", i),
+			(typeof(UICheckbox), "startsChecked", "tabController/TabList[" + i + "]", i == (int)RENLELIA.Sequence.SummonersRanking.PopupTabType.User) }),
+		// the summoners ranking's tabs are a radio group under their tab controller, whose FixedUpdate follows the checked one; a
+		// change tells the popup's OnClickActivateTab (RankingListController, RankingDetailController), which reads its ActiveTab
+		.. RankingTabs.SelectMany(tab => new (Type, string, string, object)[] {
+			(typeof(UICheckbox), "radioButtonRoot", tab, (Func<Component, object>)(c => c.transform.parent)),
+			(typeof(UICheckbox), "eventReceiver", tab, (Func<Component, object>)(c => c.transform.parent.parent.gameObject)),
+			(typeof(UICheckbox), "functionName", tab, "OnClickActivateTab") }),
+		// a quest's time ranking's tabs are a radio group that tells FieldRankingPopUpInfo.OnClickActivateTab of a change; the global
+		// one starts checked (FieldRankingPopUpInfo.Create loads it)
+		.. new[] { 0, 1 }.SelectMany(i => new (Type, string, string, object)[] {
+			(typeof(UICheckbox), "radioButtonRoot", "FieldRankingPopUp(Clone)/m_tab_list[" + i + "]", (Func<Component, object>)(c => c.transform.parent)),
+			(typeof(UICheckbox), "eventReceiver", "FieldRankingPopUp(Clone)/m_tab_list[" + i + "]", (Func<Component, object>)(c => c.transform.parent.gameObject)),
+			(typeof(UICheckbox), "functionName", "FieldRankingPopUp(Clone)/m_tab_list[" + i + "]", "OnClickActivateTab"),
+			(typeof(UICheckbox), "startsChecked", "FieldRankingPopUp(Clone)/m_tab_list[" + i + "]", i == 0) }),
 		// the friend list's tabs (Friend.m_tab_list: the list, the applications, the search) are a radio group that
 		// tells Friend.OnClickActivateTab of a change; the list's starts checked
 		.. new[] { 0, 1, 2 }.SelectMany(i => new (Type, string, string, object)[] {
@@ -222,15 +295,20 @@ public static class Program
 			(typeof(UICheckbox), "eventReceiver", path, (Func<Component, object>)(c => c.transform.parent.parent.gameObject)),
 			(typeof(UICheckbox), "functionName", path, "OnClickActivateBonusTab"),
 			(typeof(UICheckbox), "startsChecked", path, path == "Tab/Bonus") }),
-		// the ranking detail's tabs, in PopupTabType's order, the users' tab checked first (RankingDetailController.setup opens it)
-		.. Enumerable.Range(0, 3).SelectMany(i => new (Type, string, string, object)[] {
-			(typeof(TabSpriteController), "TabType", "tabController/TabList[" + i + "]", i),
-			(typeof(UICheckbox), "startsChecked", "tabController/TabList[" + i + "]", i == (int)RENLELIA.Sequence.SummonersRanking.PopupTabType.User) }),
-		// the time ranking's tabs: radio buttons under the popup, the global one checked first (FieldRankingPopUpInfo.Create loads it)
-		.. Enumerable.Range(0, 2).SelectMany(i => new (Type, string, string, object)[] { (typeof(UICheckbox), "option", "FieldRankingPopUp(Clone)/m_tab_list[" + i + "]", true),
-			(typeof(UICheckbox), "radioButtonRoot", "FieldRankingPopUp(Clone)/m_tab_list[" + i + "]", null), (typeof(UICheckbox), "startsChecked", "FieldRankingPopUp(Clone)/m_tab_list[" + i + "]", i == 0) }),
-		// the ranking tabs are radio buttons under their tab controller, whose FixedUpdate follows the checked one (the views read its ActiveTab)
-		.. RankingTabs.SelectMany(tab => new (Type, string, string, object)[] { (typeof(UICheckbox), "option", tab, true), (typeof(UICheckbox), "radioButtonRoot", tab, null) }),
+		// the ranking list's second tab starts unchecked: TabController.FixedUpdate moves to the first checked tab
+		(typeof(UICheckbox), "startsChecked", "TabController/TabList[1]", false),
+		// the guild's request lists' tabs (GuildJoinedEditPopUpInfo: requests, invitations; GuildMemberJoinedEditPopUpInfo:
+		// invitations, requests) are radio groups that tell their OnClickActivateTab of a change; the first starts checked
+		.. new[] { "GuildJoinedEditPopUpInfo(Clone)", "GuildMemberJoinedEditPopUpInfo(Clone)" }.SelectMany(popup => new[] { 0, 1 }.SelectMany(i => new (Type, string, string, object)[] {
+			(typeof(UICheckbox), "radioButtonRoot", popup + "/m_tab_list[" + i + "]", (Func<Component, object>)(c => c.transform.parent)),
+			(typeof(UICheckbox), "eventReceiver", popup + "/m_tab_list[" + i + "]", (Func<Component, object>)(c => c.transform.parent.gameObject)),
+			(typeof(UICheckbox), "functionName", popup + "/m_tab_list[" + i + "]", "OnClickActivateTab"),
+			(typeof(UICheckbox), "startsChecked", popup + "/m_tab_list[" + i + "]", i == 0) })),
+		// the guild edit's policies are a radio group that starts unchecked: GuildEditInfo.Setting checks only the
+		// guild's own one, GetCheckRadioBtn reads the first checked
+		.. new[] { 0, 1, 2 }.SelectMany(i => new (Type, string, string, object)[] {
+			(typeof(UICheckbox), "radioButtonRoot", "GuildEditInfo(Clone)/m_guild_policy[" + i + "]", (Func<Component, object>)(c => c.transform.parent)),
+			(typeof(UICheckbox), "startsChecked", "GuildEditInfo(Clone)/m_guild_policy[" + i + "]", false) }),
 		// the length limits of the inputs whose checks read maxChars: a player ID has 9 digits (DataTransition.checkNumber,
 		// Friend.checkNumber, GuildScoutInfo, LobbyPopUpInfo.checkNumber), a lobby pass 3 (InputUtil.SupplyNumberLength(.., 3)),
 		// a guild name up to 10 characters (GuildCreatePopUpInfo.CheckText; the stand-in's own number)
@@ -241,7 +319,18 @@ public static class Program
 		(typeof(UIInput), "maxChars", "LobbyPopup(Clone)/m_join_lobby_pass", 3),
 		(typeof(UIInput), "maxChars", "LobbyPopup(Clone)/m_make_lobby_pass", 3),
 		(typeof(UIInput), "maxChars", "GuildCreatePopUpInfo(Clone)/m_input_name", 10),
+		// the job tabs (UnitJobSelect.s_NameArr) are one radio group: their prefab leaves radioButtonRoot to the
+		// `option` of UIApeCheckbox.Awake, which makes it the tabs' parent (UIApeCheckbox.Set unchecks the others)
+		.. new[] { "All", "Knight", "Fighter", "Magican", "Archer", "Healer" }.SelectMany(tab => new (Type, string, string, object)[]
+			{ (typeof(UIApeCheckbox), "option", "m_unitJobSelect/" + tab, true), (typeof(UIApeCheckbox), "radioButtonRoot", "m_unitJobSelect/" + tab, null) }),
 	];
+
+	// Script field -> its object, held inactive by the scene or prefab, where the code shows it itself.
+	static readonly (Type script, string field)[] InactiveTable =
+	{
+		// the result's level-up panel: BattleResultBattlePt shows it (BattleResultLevelUp.Initialize) when the rank goes up
+		(typeof(BattleResult), "levelUpPanel"),
+	};
 
 	// Script field (null: the tween on the script's own object) -> the method of the script that the tween's
 	// OnFinished calls, as the prefab wires it.
@@ -263,6 +352,9 @@ public static class Program
 		(typeof(OptionInfo), "m_sld_cv.slider", "OnReleaseCv"),
 		(typeof(OptionInfo), "m_sld_push_info", "OnSlidePushInfo"),
 		(typeof(OptionInfo), "m_sld_push_stamina", "OnSlidePushStamina"),
+		// the guild search's and edit's auto-accept switch (GuildSearchInfo.OnSlideAutoAccept, GuildEditInfo.OnSlideAutoAccept have no caller in the code)
+		(typeof(GuildSearchInfo), "m_auto_accept_toggle", "OnSlideAutoAccept"),
+		(typeof(GuildEditInfo), "m_auto_accept_toggle", "OnSlideAutoAccept"),
 		// a hero icon's press starts its hold (UIButtonHoldController.OnPressIcon has no caller in the code)
 		(typeof(UIButtonHoldController), null, "OnPressIcon"),
 	};
@@ -283,6 +375,15 @@ public static class Program
 		("Tutorial_Op1", 10f),
 		("Tutorial_Op2", 10f),
 		("Tutorial_Op3", 10f),
+	};
+
+	// Animator trigger -> the animation events of the clip it starts (seconds, method, argument), where the code
+	// waits for them (the clips are not here; the times are the stand-in's own).
+	static readonly (string trigger, (float, string, string)[] events)[] AnimatorEventTable =
+	{
+		// the magical gauge: MagicalMeter.StartGaugeAnime sets "GaugeAni" and waits in OnAniComplete for the
+		// clip's start ("firstSE"), its gauge part ("gaugeAni": the bar fills) and its end ("end": the draw goes on)
+		("GaugeAni", new[] { (0f, "OnAniComplete", "firstSE"), (0.5f, "OnAniComplete", "gaugeAni"), (3f, "OnAniComplete", "end") }),
 	};
 
 	public static int Main(string[] args)
@@ -321,14 +422,19 @@ public static class Program
 			if (types[0] != null) Host.RegisterScene(scene, root, types[0], types.Skip(1).ToArray());
 		}
 		foreach (var (path, script) in PrefabTable) Host.RegisterPrefab(path, script);
+		foreach (var (path, script, layer, size) in ColliderTable) { Host.RegisterPrefab(path, script); Host.RegisterCollider(path, layer, size); }
+		foreach (var (script, field) in InactiveTable) Host.RegisterInactive(script, field);
+		foreach (var (script, layer) in LayerTable) Host.RegisterLayer(script, layer);
+		foreach (var (script, field, on, size, layers) in CameraTable) Host.RegisterCamera(script, field, on, size, layers);
 		foreach (var (script, child, part) in PartsTable) Host.RegisterPart(script, child, part);
+		foreach (var (script, absent) in AbsentTable) Host.RegisterAbsent(script, absent);
 		foreach (var (script, field, size) in ArrayTable) Host.RegisterArraySize(script, field, size);
 		foreach (var (script, field, path, size) in PathArrayTable) Host.RegisterArraySize(script, field, size, path);
-		foreach (var (script, path) in AbsentTable) Host.RegisterAbsent(script, path);
 		foreach (var (script, field, names) in ArrayNamesTable) Host.RegisterArrayNames(script, field, names);
 		foreach (var (script, fields) in UnsetFieldsTable) Host.RegisterUnsetFields(script, fields);
 		foreach (var (script, field, path, value) in FieldValueTable) Host.RegisterFieldValue(script, field, path, value);
 		foreach (var (clip, seconds) in ClipTable) Host.RegisterClipLength(clip, seconds);
+		foreach (var (trigger, events) in AnimatorEventTable) Host.RegisterAnimatorEvents(trigger, events);
 		Application.LoadLevel(SceneDefine.SceneAppInit);
 	}
 
@@ -422,6 +528,9 @@ public static class Program
 		case "screen":
 			output.Write(Screen());
 			break;
+		case "drag":
+			Drag(words[1], words.Length > 2 ? words[2] : "", output);
+			break;
 		default:
 			output.WriteLine("unknown command " + words[0]);
 			break;
@@ -467,6 +576,7 @@ public static class Program
 				if (owner != type) continue;
 				object part = script;
 				foreach (string member in (name ?? "").Split('.', StringSplitOptions.RemoveEmptyEntries)) part = part.GetType().GetField(member, All).GetValue(part);
+				if (part is GameObject holder) part = holder.GetComponent<UISlider>();
 				if (part is UISlider slider)
 				{
 					slider.eventReceiver = script.gameObject;
@@ -613,4 +723,40 @@ public static class Program
 		for (t = t.parent; t != null; t = t.parent) path = t.name + "/" + path;
 		return path;
 	}
+
+	/// <summary>Presses the object at PATH (PATH#N: the Nth of that name) with the finger, moves over some frames
+	/// to where TARGET is on the screen (through the camera that shows its layer), holds there and releases
+	/// (early, where TARGET is no longer shown).</summary>
+	static void Drag(string path, string target, TextWriter output)
+	{
+		GameObject from = Nth(path), to = Nth(target);
+		if (from == null || to == null || OnScreen(from) == null) { output.WriteLine("no active object " + (from == null ? path : target)); return; }
+		Vector3 start = OnScreen(from).Value;
+		Host.mousePosition = start;
+		Host.SetMouseButton(0, true);
+		Frame();
+		const int Moves = 10, Holds = 10;
+		for (int i = 1; i <= Moves + Holds && OnScreen(to) is Vector3 end; i++)
+		{
+			Host.mousePosition = start + (end - start) * Math.Min(1f, i / (float)Moves);
+			Frame();
+		}
+		Host.SetMouseButton(0, false);
+		Frame();
+	}
+
+	static GameObject Nth(string path)
+	{
+		int hash = path.LastIndexOf('#');
+		return hash > 0 ? FindAll(path.Substring(0, hash)).Skip(int.Parse(path.Substring(hash + 1)) - 1).FirstOrDefault() : Find(path);
+	}
+
+	// where the object is on the screen, through the camera that shows its layer (none: the object or its camera is gone)
+	static Vector3? OnScreen(GameObject go)
+	{
+		Camera camera = go ? Camera.allCameras.FirstOrDefault(c => c.cullingMask != -1 && (c.cullingMask & (1 << go.layer)) != 0) : null;
+		Vector3? p = camera?.WorldToScreenPoint(go.transform.position);
+		return p.HasValue ? new Vector3(p.Value.x, p.Value.y, 0f) : null;
+	}
 }
+

@@ -58,17 +58,43 @@ namespace UnityEngine
 			foreach (string field in fields) Engine.s_unsetFields.Add((script, field));
 		}
 
-		// a script that the object at "Parent/Name" does not hold, where the code asks for it to tell which kind of object
-		// it is: a placeholder there makes none up
-		public static void RegisterAbsent(Type script, string path)
+		// a script that the prefab object of a script does not hold, where the code probes for it with GetComponent and counts on finding none
+		public static void RegisterAbsent(Type script, Type absent)
 		{
-			Engine.s_absent.Add((script, path));
+			Engine.s_absent.Add((script, absent));
 		}
 
 		// the value of a script's serialized field on the object at "Parent/Name", where the code counts on the value its prefab gives it
+		// (a Func<Component, object> gives it from the script, for a reference to an object around it)
 		public static void RegisterFieldValue(Type script, string field, string path, object value)
 		{
 			Engine.s_fieldValues[(script, field, path)] = value;
+		}
+
+		// a prefab's collider and layer, where the code casts rays for it: the prefab holds its script (Host.RegisterPrefab)
+		// and a box collider of that size on that layer, and nothing else on its top object
+		public static void RegisterCollider(string path, string layer, Vector3 size)
+		{
+			Engine.s_colliders[path] = (layer, size);
+		}
+
+		// a script's serialized field whose object its scene or prefab holds inactive, where the code shows it itself
+		public static void RegisterInactive(Type script, string field)
+		{
+			Engine.s_inactive.Add((script, field));
+		}
+
+		// the layer of a scene script's object, and so of the placeholders it holds, where the code casts rays on it
+		public static void RegisterLayer(Type script, string layer)
+		{
+			Engine.s_layers[script] = layer;
+		}
+
+		// a script's camera field: the camera on the object of another field (null: an object of its own), its
+		// orthographic size (0: the code's) and the layers it shows, where the code counts on them
+		public static void RegisterCamera(Type script, string field, string onField, float size, params string[] layers)
+		{
+			Engine.s_cameras[(script, field)] = (onField, size, layers);
 		}
 
 		// whether a WWW is on its way: frames run faster than real time, the network does not
@@ -81,6 +107,13 @@ namespace UnityEngine
 		public static void RegisterClipLength(string clip, float seconds)
 		{
 			Engine.s_clipLengths[clip] = seconds;
+		}
+
+		// the animation events (seconds into the clip, method, string argument) of the clip that an Animator's trigger
+		// starts, where the code waits for them
+		public static void RegisterAnimatorEvents(string trigger, params (float time, string method, string arg)[] events)
+		{
+			Engine.s_animatorEvents[trigger] = events;
 		}
 
 		// one frame: time, pending scene loads, Start, FixedUpdate, Update, Invoke, coroutines, animation, LateUpdate, end-of-frame coroutines, destroys

@@ -41,15 +41,10 @@ public class SummonersRankingJobTests
 			"frames 200",
 			"click RankingListItem(Clone)/button OnClickListItem",
 			"frames 200",
-			// a tab: its checkbox, then (once the tab controller has moved to it) the tab's button message
-			"click " + popup + "/tabController/TabList[1] OnClick",
-			"frames 10",
-			"click " + popup + " OnClickActivateTab",
+			"click " + popup + "/tabController/TabList[1]",
 			"frames 60",
 			"screen",
-			"click " + popup + "/tabController/TabList[2] OnClick",
-			"frames 10",
-			"click " + popup + " OnClickActivateTab",
+			"click " + popup + "/tabController/TabList[2]",
 			"frames 60",
 			"screen",
 			// the 100pt reward, then the same row again (received, it is listed last), then the rest
