@@ -70,6 +70,8 @@ public static class Program
 		("2D/Prefab/UserMenu/OptionInfo", typeof(OptionInfo)),
 		// the stage-clear cut-in, added with no script asked of it; it ends the battle when shown (BattleManager.InitResult)
 		("2D/Battle/Prefab/BattleStageClear", typeof(PanelStageClear)),
+		// the multiplayer battle's players' view, added with no script asked of it; it starts the battle (BattleManager.ReadyBattle's UserView step)
+		("2D/Battle/Prefab/BattleUserView", typeof(BattleUserView)),
 	};
 
 	// Prefab path -> its script, layer and box collider (in its own units), where the code casts rays for it; its top
@@ -132,6 +134,8 @@ public static class Program
 		(typeof(UnitMergeMover), "null_heroItemOther", typeof(TweenPosition)), (typeof(UnitMergeMover), "null_arousal", typeof(TweenPosition)),
 		(typeof(UnitEvoMover), "null_stripBefore", typeof(TweenPosition)), (typeof(UnitEvoMover), "null_stripAfter", typeof(TweenPosition)),
 		(typeof(UnitEvoMover), "null_character", typeof(TweenPosition)), (typeof(UnitEvoMover), "null_other", typeof(TweenPosition)),
+		// the result's roulette miss: BattleResult.InitBonusItemFail takes uiRoot.GetComponentsInChildren<BattleResultRouletteFailItem>(true)[0]
+		(typeof(BattleResult), "uiRoot/BonusItemFail", typeof(BattleResultRouletteFailItem)),
 	};
 
 	// Script -> a script that its prefab object does not hold, where the code probes for it and counts on finding none.
@@ -195,6 +199,14 @@ public static class Program
 		// its pictures' two places, the detail's and the event's (UnitDetailWindowController.InitResources), a picture each
 		(typeof(UnitDetailWindowController), "m_UnitTextureRoot", 2),
 		(typeof(UnitDetailWindowController), "m_UnitTexture", 2),
+		// a lobby's four places, one per room_user_no (LobbyManager.Awake: m_player_list[i].Init(i + 1, ..); LobbyRandomManager.Start the same, and it starts when all four are in)
+		(typeof(LobbyManager), "m_player_list", 4),
+		(typeof(LobbyRandomManager), "m_player_list", 4),
+		// the battle's status panel: a colour and a name per player of the room (PanelUserStatus.UpdateUserStatus)
+		(typeof(PanelUserStatus), "sprUser", 4),
+		(typeof(PanelUserStatus), "lblName", 4),
+		// the players' view's four entries, one per player of the room (BattleUserView.Start)
+		(typeof(BattleUserView), "m_user_list", 4),
 		// the guild search's and edit's three play times and three policies (GuildSearchInfo.OnClickSearch, GuildEditInfo.GuildEditProcess read [0]..[2])
 		(typeof(GuildSearchInfo), "m_playtime", 3), (typeof(GuildSearchInfo), "m_guild_policy", 3),
 		(typeof(GuildEditInfo), "m_playtime", 3), (typeof(GuildEditInfo), "m_guild_policy", 3),

@@ -11,6 +11,7 @@ public partial class GameApi
 		public long room_data_id;
 		public QuestInfo quest;
 		public int deck_data_id;
+		public int[] room_uids;	// マルチ: バトルを始めた部屋の人たち
 		public int continues;
 	}
 
@@ -100,15 +101,6 @@ public partial class GameApi
 			return res;
 		}
 		daUser user = account.user;
-		DeckDataInfo deck = user.deck_info.First(d => d.deck_data_id == room.deck_data_id);
-
-		BattleUserInfo me = new BattleUserInfo();
-		me.uid = user.uid;
-		me.name = user.name;
-		me.used_item_effect_info = user.used_item_effect_info ?? new ItemEffectInfo[0];
-		me.room_user_data_id = (int)room.room_data_id;
-		me.room_user_data_no = 1;
-		me.deck_info = deck.deck_unit_list.Select(u => user.unit_info.FirstOrDefault(unit => unit.unit_player_data_id == u.unit_player_data_id)).ToArray();
 
 		res.hint = "";
 		res.goal_hp = m_data.LoadData<BattleData>("battle.json").goal_hp;
@@ -118,10 +110,25 @@ public partial class GameApi
 		res.ex_ticket = user.ex_ticket;
 		res.ex_ticket_updated = user.ex_ticket_updated;
 		res.gacha_point = user.gacha_point;
-		res.battle_user_info = new[] { me };
-		res.battle_cpu_info = new BattleUserInfo[0];
+		// マルチは部屋の全員
+		res.battle_user_info = LobbyUsers(room.room_data_id, false) ?? new[] { BattleUser(user, room.room_data_id, 1, room.deck_data_id) };
+		res.battle_cpu_info = LobbyUsers(room.room_data_id, true) ?? new BattleUserInfo[0];
 		res.area_info = AreaClear(user, room.quest.area_mst_id);
 		return res;
+	}
+
+	// バトルの一人: デッキのユニット
+	static BattleUserInfo BattleUser(daUser user, long room_user_data_id, int no, int deck_data_id)
+	{
+		DeckDataInfo deck = user.deck_info.First(d => d.deck_data_id == deck_data_id);
+		BattleUserInfo info = new BattleUserInfo();
+		info.uid = user.uid;
+		info.name = user.name;
+		info.used_item_effect_info = user.used_item_effect_info ?? new ItemEffectInfo[0];
+		info.room_user_data_id = (int)room_user_data_id;
+		info.room_user_data_no = no;
+		info.deck_info = deck.deck_unit_list.Select(u => user.unit_info.FirstOrDefault(unit => unit.unit_player_data_id == u.unit_player_data_id)).ToArray();
+		return info;
 	}
 
 	// 部屋のクエストのマップ
@@ -271,15 +278,48 @@ public partial class GameApi
 		res.mission_reward_count = user.mission_reward_count;
 		res.first_battle_bonus = new FirstBattleBonus[0];
 		res.bonus_rate = new int[0];
-		res.multi_bonus_info = new MultiBonusInfo[0];
+		res.multi_bonus_info = room.room_uids != null && quest.bonus_reward_list.Length > 0 ? new[] { MultiBonus(user, quest, room.room_uids.Length) } : new MultiBonusInfo[0];
 		res.ex_reward_info = new ExRewardInfo[0];
 		res.reward_item = rewards.ToArray();
 		res.special_reward_item = new ResultBonusItem[0];
-		res.friend_list = new FriendInfo[0];
-		res.add_friend_point_list = new AddFriendPoint[0];
-		res.req_friend_list = new FriendInfo[0];
+		// マルチ: 一緒にバトルを始めた部屋の人 (先に終えてソケットを閉じた人もクライアントでは CPU に代わるので、
+		// 部屋の記録から). フレンドとはフレンドポイントが貯まり、フレンドでない人はフレンド申請の候補
+		int[] others = (room.room_uids ?? new int[0]).Where(uid => uid != user.uid).ToArray();
+		int[] friends = others.Where(uid => Friendships().Contains(Pair(user.uid, uid))).ToArray();
+		res.add_friend_point_list = friends.Select(uid =>
+		{
+			AddFriendPoint add = new AddFriendPoint();
+			add.friend_uid = uid;
+			add.add_point = MultiFriendPoint;
+			m_friend_points.TryGetValue((user.uid, uid), out var point);
+			m_friend_points[(user.uid, uid)] = (point.point + MultiFriendPoint, Math.Max(point.repeat, 1));
+			return add;
+		}).ToArray();
+		res.friend_list = friends.Select(uid => FriendOf(user.uid, uid)).ToArray();
+		res.req_friend_list = others.Except(friends).Select(uid => FriendOf(user.uid, uid)).ToArray();
 		return res;
 	}
+
+	// マルチのボーナス: クエストのボーナス報酬を、部屋の人数 x 25% で当てるルーレット (当たれば渡す)
+	static MultiBonusInfo MultiBonus(daUser user, QuestInfo quest, int players)
+	{
+		MultiBonusInfo bonus = new MultiBonusInfo();
+		bonus.item = quest.bonus_reward_list[0].item;
+		bonus.roulette_info = new RouletteInfo();
+		bonus.roulette_info.rate = Math.Min(100, players * MultiBonusRatePerPlayer);
+		bonus.roulette_info.is_success = Random.Shared.Next(100) < bonus.roulette_info.rate;
+		bonus.roulette_info.get_item_num = 0;
+		if (bonus.roulette_info.is_success)
+		{
+			Grant(user, bonus.item);
+		}
+		return bonus;
+	}
+
+	const int MultiBonusRatePerPlayer = 25;
+
+	// フレンドと一緒にクリアした時のフレンドポイント
+	const int MultiFriendPoint = 10;
 
 	// コンティニュー: 復活の書 (type 1) かクリスタル1個を使って、部屋のバトルを続ける
 	WebAPIResponseBase BattleContinue(Account account, HttpBattleContinueReq req)

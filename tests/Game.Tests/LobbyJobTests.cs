@@ -35,26 +35,166 @@ public class LobbyJobTests
 		Assert.Contains("scene: Battle\n", lobby);
 	}
 
-	[Fact]
-	public void TheIdSearchSendsTheTypedIdAndPass()
+	/// <summary>Screens every 40 frames: a battle's players' view lasts two seconds, whenever the room's last player has loaded.</summary>
+	internal static string[] Screens(int count) => [.. Enumerable.Repeat(new[] { "frames 40", "screen" }, count).SelectMany(c => c)];
+
+	/// <summary>The first player's route to a lobby of the multiplayer quest with the pass 123.</summary>
+	static readonly string[] ToIdLobby =
+	[
+		.. QuestsJobTests.ToStageList,
+		"click m_scroll_grid/QuestBattleInfo_new(Clone)#2",
+		"frames 200",
+		"click StageDetailPopup(Clone)/StartButtonRoomMake OnClickStart",
+		"frames 100",
+		"type LobbyPopup(Clone)/m_make_lobby_pass 123",
+		"click LobbyPopup(Clone) MakeIdLobbyCallback",
+	];
+
+	/// <summary>From the field top's join-by-ID popup: the first player's lobby, found and joined.</summary>
+	static readonly string[] JoinIdLobby =
+	[
+		"type LobbyPopup(Clone)/m_join_lobby_myid 100000001",
+		"type LobbyPopup(Clone)/m_join_lobby_pass 123",
+		"click LobbyPopup(Clone)/BtnJoinIdLobbyExecute SearchIdLobbyCallback",
+		"frames 200",
+		"click StageDetailPopup(Clone)/StartButtonIdLobbyEnter OnClickStart",
+		"frames 300",
+		"screen",
+	];
+
+	/// <summary>Waits until the first player's lobby is there (its stamina spent).</summary>
+	static void WaitForTheLobby(StandInServer server, Task<string> host, int stamina)
 	{
-		// the player's own server, whose log shows what the search sent
-		string output = PlayerRun.Run(null, [.. PlayerRun.ToHome(),
+		while (server.User(100000001).stamina == stamina && !host.IsCompleted) Thread.Sleep(200);
+	}
+
+	[Fact]
+	public void ASecondPlayerJoinsByIdAndPassAndBothPlayTheRoomsBattleToTheResult()
+	{
+		using var server = StandInServer.Start();
+		int stamina = server.User(100000001).stamina;
+		// the host makes the lobby and waits in it for the second player, then starts
+		var host = Task.Run(() => PlayerRun.Run(server, [.. ToIdLobby,
+			"frames 1500",
+			"screen",
+			"click BattleLobby OnClickReady",
+			.. Screens(75)]).Replace("\r", ""));
+		// the second player, once the lobby is there (the host's stamina spent), finds it from the field top
+		WaitForTheLobby(server, host, stamina);
+		string joiner = PlayerRun.Run(server, [.. PlayerRun.ToHome("100000003", "evol500pass"),
 			"click FooterController/FieldTop OnClickFooter",
 			"frames 100",
 			"click InMenuObject OnClickJoinIdLobby",
 			"frames 60",
-			"type LobbyPopup(Clone)/m_join_lobby_myid 100000003",
-			"type LobbyPopup(Clone)/m_join_lobby_pass 45",
+			"type LobbyPopup(Clone)/m_join_lobby_myid 100000001",
+			"type LobbyPopup(Clone)/m_join_lobby_pass 12",
 			"click LobbyPopup(Clone)/BtnJoinIdLobbyExecute SearchIdLobbyCallback",
-			"type LobbyPopup(Clone)/m_join_lobby_pass 045",
+			"type LobbyPopup(Clone)/m_join_lobby_pass 124",
 			"click LobbyPopup(Clone)/BtnJoinIdLobbyExecute SearchIdLobbyCallback",
 			"frames 100",
-			"screen"]);
-		// a pass of two digits leaves the search button off
-		Assert.Contains("disabled LobbyPopup(Clone)/BtnJoinIdLobbyExecute", output);
-		// the server does not serve the search (404): the client's own communication error
-		Assert.Contains("unknown endpoint battle/search_by_lobby_id {\"my_id\":100000003,\"pass\":45,", output);
-		Assert.Contains("SystemDialog(Clone)/labelMessage: 通信エラーが発生しました。", output);
+			"screen",
+			"click SystemDialog(Clone) OnClickOk",
+			"frames 60",
+			.. JoinIdLobby,
+			.. Screens(100)]).Replace("\r", "");
+		string hosted = host.Result;
+		// a pass of two digits leaves the search button off; a wrong pass is refused with the server's message
+		Assert.Contains("disabled LobbyPopup(Clone)/BtnJoinIdLobbyExecute", joiner);
+		Assert.Contains("SystemDialog(Clone)/labelMessage: ロビーが見つかりません。", joiner);
+		// the right one finds the lobby's quest and joins: both lobbies list both players
+		foreach (string output in new[] { hosted, joiner })
+		{
+			string lobby = output.Substring(output.IndexOf("scene: BattleLobby\n"));
+			Assert.Contains("label BattleLobby/m_lobby_id: 100,000,001", lobby);
+			Assert.Contains("m_player_list[0]/m_LobbyPlayerInfo/m_lbPlayerName: 1P: テストユーザー", lobby);
+			Assert.Contains("m_player_list[1]/m_LobbyPlayerInfo/m_lbPlayerName: 2P: 進化ユーザー", lobby);
+			// the host's start takes both to the battle, whose players' view shows the room, then its result
+			string battle = lobby.Substring(lobby.IndexOf("scene: Battle\n"));
+			Assert.Contains("BattleUserView(Clone)/m_user_list[0]/m_lblName: :テストユーザー", battle);
+			Assert.Contains("BattleUserView(Clone)/m_user_list[1]/m_lblName: :進化ユーザー", battle);
+			Assert.Contains("scene: BattleResult\n", battle);
+		}
+		// the section's clear (its enemy down on the server) gives both the room's ranks: the same top attacker
+		string top = System.Text.RegularExpressions.Regex.Match(hosted, "BattleStageClear\\(Clone\\)/resultData\\[0\\]/lblUserName: .+").Value;
+		Assert.NotEmpty(top);
+		Assert.Contains(top, joiner);
+		// each paid the quest's stamina, and the quest's clear is each one's
+		foreach (int my_id in new[] { 100000001, 100000003 })
+		{
+			Assert.Equal(17, server.User(my_id).stamina);
+			Assert.Contains(server.User(my_id).area_info.SelectMany(a => a.quest_info), q => q.quest_mst_id == 100001 && q.clear_count == 1);
+		}
+	}
+
+	[Fact]
+	public void RandomMatchingPutsFourPlayersInOneRoomsBattleToTheResultsRouletteAndFriends()
+	{
+		using var server = StandInServer.Start();
+		(string id, string password)[] accounts = [("100000001", "transfer123"), ("100000003", "evol500pass"), ("100000004", "random400pass"), ("100000005", "random500pass")];
+		// four players at once: each the multiplayer quest's random match, then the result's taps (the roulette's own
+		// tap, the friend points' close); the first sends a friend request to the first player on its result's list
+		string[] outputs = Task.WhenAll(accounts.Select(a => Task.Run(() => PlayerRun.Run(server, [.. PlayerRun.ToHome(a.id, a.password),
+			.. QuestsJobTests.ToStageList.Skip(PlayerRun.ToHome().Length),
+			"click m_scroll_grid/QuestBattleInfo_new(Clone)#2",
+			"frames 200",
+			"click StageDetailPopup(Clone)/StartButtonMulti OnClickStart",
+			.. Screens(70),
+			.. Enumerable.Repeat(new[] { "click BattleResult/btnTouchScreen OnClickReturn", "click BattleResult/RoulettePanel touchEvent",
+				"click BattleResult/FriendPointPanel/BattleResultFriendPoint(Clone) OnClickClose", "frames 60", "screen" }, 25).SelectMany(c => c),
+			.. (string[])(a.id == "100000001" ? ["click BattleResult/friendListGrid/FriendListInfo(Clone)#1 OnClick", "frames 30",
+				"click SystemDialog(Clone) OnClickOk", "frames 90", "screen", "frames 60", "click SystemDialog(Clone) OnClickOk", "frames 90"] : []),
+			"click BattleResult OnClickFinish",
+			"frames 200"]).Replace("\r", "")))).Result;
+		foreach (string output in outputs)
+		{
+			// the random lobby fills with the four (the first one in is the room's host and starts it), and the
+			// battle's players' view shows the one room's four players
+			Assert.Contains("scene: BattleRandomLobby\n", output);
+			string battle = output.Substring(output.IndexOf("scene: Battle\n"));
+			foreach (string name in new[] { "テストユーザー", "進化ユーザー", "ランダム4", "ランダム5" })
+			{
+				Assert.Matches("BattleUserView\\(Clone\\)/m_user_list\\[[0-3]\\]/m_lblName: :" + name + "\n", battle);
+			}
+			// the result: the multiplayer bonus's roulette (four who cleared together: 100%) gives the quest's bonus,
+			// 500 gold; then back to the stages
+			string result = battle.Substring(battle.IndexOf("scene: BattleResult\n"));
+			Assert.Contains("BonusItemPanel/m_RewardCompIteminfo/m_num: ×500", result);
+			Assert.Contains("scene: FieldStage (additive)", result);
+		}
+		// the two friends of the room get friend points with each other; the others are offered as friend requests
+		Assert.Contains("BattleResultFriendPoint(Clone)/m_list_grid/FriendListInfo(Clone)/m_name: ランダム5", outputs[2]);
+		Assert.Contains("BattleResultFriendPoint(Clone)/m_list_grid/FriendListInfo(Clone)/m_name: ランダム4", outputs[3]);
+		foreach (string name in new[] { "進化ユーザー", "ランダム4", "ランダム5" })
+		{
+			Assert.Contains("BattleResult/friendListGrid/FriendListInfo(Clone)/m_name: " + name, outputs[0]);
+		}
+		Assert.Contains("SystemDialog(Clone)/labelMessage: フレンド申請をしました。", outputs[0]);
+		Assert.Contains(new[] { 100000003, 100000004, 100000005 }.SelectMany(id => server.Friends(id).friend_applied_list), f => f.uid == 1);
+	}
+
+	[Fact]
+	public void APlayerWhoLeavesALobbyLeavesTheOthersPlaces()
+	{
+		using var server = StandInServer.Start();
+		int stamina = server.User(100000001).stamina;
+		var host = Task.Run(() => PlayerRun.Run(server, [.. ToIdLobby, .. Screens(40)]).Replace("\r", ""));
+		WaitForTheLobby(server, host, stamina);
+		string joiner = PlayerRun.Run(server, [.. PlayerRun.ToHome("100000003", "evol500pass"),
+			"click FooterController/FieldTop OnClickFooter",
+			"frames 100",
+			"click InMenuObject OnClickJoinIdLobby",
+			"frames 60",
+			.. JoinIdLobby,
+			"frames 100",
+			"click BattleLobby OnClickReturn",
+			"frames 200"]).Replace("\r", "");
+		string hosted = host.Result;
+		// the second player is in the host's lobby (lobbyEnterRes, then the pings), then gone from it (playerCloseRes);
+		// the one who left is back at the field top, and the room is the host's alone
+		Assert.Contains("m_player_list[1]/m_LobbyPlayerInfo/m_lbPlayerName: 2P: 進化ユーザー", hosted);
+		string last = hosted.Substring(hosted.LastIndexOf("scene BattleLobby\n"));
+		Assert.Contains("m_player_list[0]/m_LobbyPlayerInfo/m_lbPlayerName: 1P: テストユーザー", last);
+		Assert.DoesNotContain("進化ユーザー", last);
+		Assert.Contains("scene: FieldTop (additive)", joiner.Substring(joiner.IndexOf("scene: BattleLobby\n")));
 	}
 }
