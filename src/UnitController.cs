@@ -654,9 +654,9 @@ public partial class UnitController : MonoBehaviour
 
 	public void SetRoutePosition(int routeid, float posx, float posy)
 	{
-		// Route ids come from the enemy pattern, so this is meant for enemies. Goal warning turns
-		// on when no point lies two steps ahead.
-		if (this.curRoute.route_point_mst_id != routeid)
+		// Route ids come from the enemy pattern; a hero on a flag has no route (its packets send 0). Goal
+		// warning turns on when no point lies two steps ahead.
+		if (this.curRoute?.route_point_mst_id != routeid)
 		{
 			var r = StageManager.Get().GetPoint(routeid);
 			if (r != null)

@@ -78,7 +78,8 @@ public class LobbyJobTests
 			"frames 1500",
 			"screen",
 			"click BattleLobby OnClickReady",
-			.. Screens(75)]).Replace("\r", ""));
+			// (a screen every 10 frames: the other player's hero's cut-in shows for less than a second)
+			.. Enumerable.Repeat(new[] { "frames 10", "screen" }, 300).SelectMany(c => c)]).Replace("\r", ""));
 		// the second player, once the lobby is there (the host's stamina spent), finds it from the field top
 		WaitForTheLobby(server, host, stamina);
 		string joiner = PlayerRun.Run(server, [.. PlayerRun.ToHome("100000003", "evol500pass"),
@@ -96,7 +97,8 @@ public class LobbyJobTests
 			"click SystemDialog(Clone) OnClickOk",
 			"frames 60",
 			.. JoinIdLobby,
-			.. Screens(100)]).Replace("\r", "");
+			// in the battle (whenever its slots are up), a hero onto the first flag
+			.. Enumerable.Repeat<string[]>([.. Screens(1), "drag BattleSlot(Clone)#1 StageFlag/FlagObject(Clone)#1"], 100).SelectMany(c => c)]).Replace("\r", "");
 		string hosted = host.Result;
 		// a pass of two digits leaves the search button off; a wrong pass is refused with the server's message
 		Assert.Contains("disabled LobbyPopup(Clone)/BtnJoinIdLobbyExecute", joiner);
@@ -114,6 +116,8 @@ public class LobbyJobTests
 			Assert.Contains("BattleUserView(Clone)/m_user_list[1]/m_lblName: :進化ユーザー", battle);
 			Assert.Contains("scene: BattleResult\n", battle);
 		}
+		// the second player's hero comes into the host's battle too
+		Assert.Contains("BattleCutInUnit(Clone)/lbText[0]: ノエル!", hosted);
 		// the section's clear (its enemy down on the server) gives both the room's ranks: the same top attacker
 		string top = System.Text.RegularExpressions.Regex.Match(hosted, "BattleStageClear\\(Clone\\)/resultData\\[0\\]/lblUserName: .+").Value;
 		Assert.NotEmpty(top);
