@@ -35,6 +35,20 @@ public partial class GameApi
 	readonly Dictionary<Account, SoloRoom> m_rooms = new Dictionary<Account, SoloRoom>();
 	long m_next_room_data_id;
 
+	// その人の部屋 (番号が違えば無し)
+	SoloRoom Room(Account account, long room_data_id)
+	{
+		return m_rooms.TryGetValue(account, out SoloRoom room) && room.room_data_id == room_data_id ? room : null;
+	}
+
+	// 部屋が無い時の答え
+	static T NoRoom<T>(T res) where T : WebAPIResponseBase
+	{
+		res.result = BattleRefused;
+		res.err_msg = "バトルの情報がありません。";
+		return res;
+	}
+
 	// クエストを探す (Data/field.json)
 	QuestInfo FindQuest(int quest_mst_id)
 	{
@@ -93,12 +107,10 @@ public partial class GameApi
 	WebAPIResponseBase QuestUnit(Account account, HttpBattleInfoReq req)
 	{
 		daBattleInfo res = new daBattleInfo();
-		SoloRoom room;
-		if (!m_rooms.TryGetValue(account, out room) || room.room_data_id != req.room_data_id)
+		SoloRoom room = Room(account, req.room_data_id);
+		if (room == null)
 		{
-			res.result = BattleRefused;
-			res.err_msg = "バトルの情報がありません。";
-			return res;
+			return NoRoom(res);
 		}
 		daUser user = account.user;
 
@@ -177,12 +189,10 @@ public partial class GameApi
 	WebAPIResponseBase BattleResult(Account account, HttpBattleResultReq req)
 	{
 		HttpBattleResultRes res = new HttpBattleResultRes();
-		SoloRoom room;
-		if (!m_rooms.TryGetValue(account, out room) || room.room_data_id != req.room_data_id)
+		SoloRoom room = Room(account, req.room_data_id);
+		if (room == null)
 		{
-			res.result = BattleRefused;
-			res.err_msg = "バトルの情報がありません。";
-			return res;
+			return NoRoom(res);
 		}
 		m_rooms.Remove(account);
 		daUser user = account.user;
@@ -325,10 +335,10 @@ public partial class GameApi
 	WebAPIResponseBase BattleContinue(Account account, HttpBattleContinueReq req)
 	{
 		HttpBattleContinueRes res = new HttpBattleContinueRes();
-		SoloRoom room;
+		SoloRoom room = Room(account, req.room_data_id);
 		daUser user = account.user;
 		ItemInfo ticket = user.used_item_info?.FirstOrDefault(i => i.type == (int)eItemType.UsedItem && i.value == ContinueTicket && i.num > 0);
-		if (!m_rooms.TryGetValue(account, out room) || room.room_data_id != req.room_data_id || (req.type == 1 ? ticket == null : user.crystal < 1))
+		if (room == null || (req.type == 1 ? ticket == null : user.crystal < 1))
 		{
 			res.result = BattleRefused;
 			res.err_msg = "コンティニューできません。";
@@ -346,12 +356,10 @@ public partial class GameApi
 	WebAPIResponseBase BattleGiveup(Account account, HttpBattleGiveupReq req)
 	{
 		HttpBattleGiveupRes res = new HttpBattleGiveupRes();
-		SoloRoom room;
-		if (!m_rooms.TryGetValue(account, out room) || room.room_data_id != req.room_user_data_id)
+		SoloRoom room = Room(account, req.room_user_data_id);
+		if (room == null)
 		{
-			res.result = BattleRefused;
-			res.err_msg = "バトルの情報がありません。";
-			return res;
+			return NoRoom(res);
 		}
 		m_rooms.Remove(account);
 		res.repayment_rate = 0;

@@ -167,13 +167,7 @@ public partial class GameApi
 	WebAPIResponseBase DrawEneset(Account account, HttpBattleDrawEnesetReq req)
 	{
 		WebAPIResponseBase res = new WebAPIResponseBase();
-		SoloRoom room;
-		if (!m_rooms.TryGetValue(account, out room) || room.room_data_id != req.room_data_id)
-		{
-			res.result = BattleRefused;
-			res.err_msg = "バトルの情報がありません。";
-		}
-		return res;
+		return Room(account, req.room_data_id) == null ? NoRoom(res) : res;
 	}
 
 	// 部屋の人たち (quest_unit): 番号順. cpu なら抜けた人と代わる CPU を番号ごとに (デッキは空)

@@ -22,9 +22,7 @@ public partial class GameApi
 		HttpTutorialBattleRes res = new HttpTutorialBattleRes();
 		if (user.tutorial_step != (int)step || !m_rooms.Remove(account))
 		{
-			res.result = BattleRefused;
-			res.err_msg = "バトルの情報がありません。";
-			return res;
+			return NoRoom(res);
 		}
 		if (step == TutorialManager.eStep.S001_Intro)
 		{
