@@ -2,7 +2,8 @@
 // spent), battle/quest_unit gives the room's units, battle/battle_map and battle/eneset the quest's map
 // and enemies (Data/battle.json), and battle_result/execute closes the room with what the client reports:
 // the clear, its first-clear rewards, the time record, the experience and the missions' progress; a lost
-// battle's battle/battle_continue spends a continue ticket or a crystal, battle/giveup closes the room.
+// battle's battle/battle_continue spends a continue ticket or a crystal, battle/giveup closes the room, and a
+// multiplayer battle whose loading timed out (battle/loading_timeout) closes it and gives its stamina back.
 public partial class GameApi
 {
 	// ソロバトルの部屋: アカウント → 今の部屋 (battle_map / eneset / 結果はパラメータ無しでこれを読む)
@@ -168,7 +169,7 @@ public partial class GameApi
 		QuestEneset set = null;
 		if (m_rooms.TryGetValue(account, out room))
 		{
-			set = m_data.LoadData<BattleData>("battle.json").eneset_list.FirstOrDefault(e => e.quest_mst_id == room.quest.quest_mst_id);
+			set = RoomEneset(room.room_data_id, room.quest.quest_mst_id);
 		}
 		daEneset res = new daEneset();
 		if (set == null)
@@ -182,6 +183,13 @@ public partial class GameApi
 		res.hp_rate = set.hp_rate;
 		res.atk_rate = set.atk_rate;
 		return res;
+	}
+
+	// 部屋の敵セット: マルチの部屋なら battle/draw_eneset が引いたもの、無ければクエストの最初のもの
+	QuestEneset RoomEneset(long room_data_id, int quest_mst_id)
+	{
+		Lobby lobby = m_members.Values.Select(m => m.lobby).FirstOrDefault(l => l.room_data_id == room_data_id);
+		return lobby?.eneset ?? m_data.LoadData<BattleData>("battle.json").eneset_list.FirstOrDefault(e => e.quest_mst_id == quest_mst_id);
 	}
 
 	// バトル結果: 部屋を閉じ、クライアントの報告から計算する. ゴールのライフが残っていれば (負けてもコンティニュー
@@ -365,6 +373,26 @@ public partial class GameApi
 		res.repayment_rate = 0;
 		res.after_stamina = account.user.stamina;
 		res.stamina_updated = account.user.stamina_updated;
+		return res;
+	}
+
+	// マルチのロード待ちタイムアウト: 部屋を閉じ、使ったスタミナを返す (EXチケットは使っていないのでそのまま)
+	WebAPIResponseBase LoadingTimeout(Account account, HttpBattleReturnUseItemReq req)
+	{
+		HttpBattleReturnUseItemRes res = new HttpBattleReturnUseItemRes();
+		SoloRoom room = Room(account, req.room_data_id);
+		if (room == null)
+		{
+			return NoRoom(res);
+		}
+		m_rooms.Remove(account);
+		daUser user = account.user;
+		user.stamina = daUser.GetStaminaInfo(user.stamina, user.stamina_max, user.stamina_updated).m_stamina + room.quest.stamina;
+		user.stamina_updated = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		res.after_stamina = user.stamina;
+		res.stamina_updated = user.stamina_updated;
+		res.after_ex_ticket = user.ex_ticket;
+		res.ex_ticket_updated = user.ex_ticket_updated;
 		return res;
 	}
 

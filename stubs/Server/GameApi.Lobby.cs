@@ -23,6 +23,7 @@ public partial class GameApi
 		public int master_uid;
 		public long created;
 		public bool standby;	// バトルへ進んだ (もう入れない)
+		public QuestEneset eneset;	// battle/draw_eneset が引いた敵セット
 		public readonly List<RoomMember> members = new List<RoomMember>();
 		// バトル: ユニットのいる旗、ユニットのHP (種類とID)、敵が倒れたセクション、セクションごとのクリアの報告
 		public readonly HashSet<int> flags = new HashSet<int>();
@@ -163,11 +164,19 @@ public partial class GameApi
 		return MakeLobby(ctx, account, req.quest_mst_id, req.schedule_no, req.deck_data_id, 0, RandomMatchLimitSec, lobby);
 	}
 
-	// マルチで敵の出現を決める (ホストが待機の前に呼ぶ): 部屋の敵セットは battle/eneset が読む
+	// マルチで敵の出現を決める (ホストが待機の前に呼ぶ): クエストの敵セットから一つを引き、部屋の全員の battle/eneset がそれを読む
 	WebAPIResponseBase DrawEneset(Account account, HttpBattleDrawEnesetReq req)
 	{
 		WebAPIResponseBase res = new WebAPIResponseBase();
-		return Room(account, req.room_data_id) == null ? NoRoom(res) : res;
+		SoloRoom room = Room(account, req.room_data_id);
+		Lobby lobby = m_members.Values.Select(m => m.lobby).FirstOrDefault(l => l.room_data_id == req.room_data_id);
+		if (room == null || lobby == null)
+		{
+			return NoRoom(res);
+		}
+		QuestEneset[] sets = m_data.LoadData<BattleData>("battle.json").eneset_list.Where(e => e.quest_mst_id == room.quest.quest_mst_id).ToArray();
+		lobby.eneset = sets[Random.Shared.Next(sets.Length)];
+		return res;
 	}
 
 	// 部屋の人たち (quest_unit): 番号順. cpu なら抜けた人と代わる CPU を番号ごとに (デッキは空)
@@ -551,7 +560,7 @@ public partial class GameApi
 		res.id = me.room_user_data_id;
 		res.no = me.no;
 		res.uid = me.account.user.uid;
-		BattleSection[] sections = m_data.LoadData<BattleData>("battle.json").eneset_list.First(e => e.quest_mst_id == lobby.quest.quest_mst_id).section_list;
+		BattleSection[] sections = RoomEneset(lobby.room_data_id, lobby.quest.quest_mst_id).section_list;
 		if (req.b >= 1 && req.b <= sections.Length && !lobby.cleared.Contains(req.b)
 		&& sections[req.b - 1].enemy_list.All(e => lobby.hp.TryGetValue(((int)ePacketCommonUnitType.Enemy, e.bs_enemy_info_mst_id), out int left) && left <= 0))
 		{
@@ -576,7 +585,7 @@ public partial class GameApi
 		{
 			return sends;
 		}
-		int sections = m_data.LoadData<BattleData>("battle.json").eneset_list.First(e => e.quest_mst_id == lobby.quest.quest_mst_id).section_list.Length;
+		int sections = RoomEneset(lobby.room_data_id, lobby.quest.quest_mst_id).section_list.Length;
 		var units = reports.SelectMany(r => r.Value.Select(u => (member: r.Key, unit: u))).ToList();
 		var attack = units.OrderByDescending(u => u.unit.attack_point).ToList();
 		var support = units.OrderByDescending(u => u.unit.support_point).ToList();

@@ -278,6 +278,8 @@ public partial class GameApi
 			return BattleContinue(account, Req<HttpBattleContinueReq>(req));
 		case "battle/giveup":
 			return BattleGiveup(account, Req<HttpBattleGiveupReq>(req));
+		case "battle/loading_timeout":
+			return LoadingTimeout(account, Req<HttpBattleReturnUseItemReq>(req));
 		case "tutorial/battle1_result":
 			return TutorialBattleResult(account, TutorialManager.eStep.S001_Intro);
 		case "tutorial/battle2_result":

@@ -1,3 +1,5 @@
+using System.Net.WebSockets;
+using System.Text;
 using Xunit;
 
 /// <summary>The server's battle result rules, asked as the client asks them, for a new user's solo battles (the
@@ -38,5 +40,123 @@ public class BattleRulesTests
 		Assert.Equal(0, UnitRulesTests.Post<HttpBattleGiveupRes>(http, "battle/giveup", new HttpBattleGiveupReq { room_user_data_id = room }, token).result);
 		Assert.NotEqual(0, result(room, 5).result);
 		Assert.Equal(2, clear().clear_count);
+	}
+
+	// an ID lobby of the multiplayer quest 草原の広場 made by one new user and joined by another: each one's session
+	// and room (Data/battle.json has two enemy sets for the quest: its one enemy at 1 s or at 2 s)
+	static ((HttpClient http, string token, daRoomInfo room) host, (HttpClient http, string token, daRoomInfo room) guest) IdRoom(StandInServer server)
+	{
+		var (host, host_token, host_user) = UnitRulesTests.NewUser(server);
+		var (guest, guest_token, guest_user) = UnitRulesTests.NewUser(server, "rules-device-2");
+		daRoomInfo made = UnitRulesTests.Post<daRoomInfo>(host, "battle/make_id_lobby", new HttpMakeIdLobbyReq { quest_mst_id = 100001,
+			schedule_no = 0, deck_data_id = host_user.deck_info[0].deck_data_id, pass = 7 }, host_token);
+		daRoomInfo joined = UnitRulesTests.Post<daRoomInfo>(guest, "battle/join_by_lobby_id", new HttpJoinIdLobbyReq { my_id = host_user.my_id,
+			pass = 7, quest_mst_id = 100001, schedule_no = 0, deck_data_id = guest_user.deck_info[0].deck_data_id }, guest_token);
+		Assert.Equal(made.room_data_id, joined.room_data_id);
+		return ((host, host_token, made), (guest, guest_token, joined));
+	}
+
+	[Fact]
+	public void ARoomsEnemyDrawIsAmongTheQuestsSetsAndTheSameForEveryPlayerOfTheRoom()
+	{
+		using var server = StandInServer.Start();
+		var (host, guest) = IdRoom(server);
+		Func<HttpClient, string, float> appear = (http, token) =>
+			UnitRulesTests.Post<daEneset>(http, "battle/eneset", new WebAPIRequestBase(), token).section_list[0].enemy_list[0].appear_time;
+
+		// each draw gives both players the same set; both of the quest's sets are drawn
+		var drawn = Enumerable.Range(0, 30).Select(_ =>
+		{
+			Assert.Equal(0, UnitRulesTests.Post<WebAPIResponseBase>(host.http, "battle/draw_eneset",
+				new HttpBattleDrawEnesetReq { room_data_id = host.room.room_data_id }, host.token).result);
+			float seen = appear(host.http, host.token);
+			Assert.Equal(seen, appear(guest.http, guest.token));
+			return seen;
+		}).Distinct().Order();
+		Assert.Equal([1f, 2f], drawn);
+
+		// a solo battle's room has no draw
+		long solo = UnitRulesTests.Post<daRoomInfo>(host.http, "battle/solo_battle", new HttpSoloBattleReq { quest_mst_id = 100001,
+			schedule_no = 0, deck_data_id = host.room.last_deck_data_id }, host.token).room_data_id;
+		Assert.NotEqual(0, UnitRulesTests.Post<WebAPIResponseBase>(host.http, "battle/draw_eneset", new HttpBattleDrawEnesetReq { room_data_id = solo }, host.token).result);
+	}
+
+	[Fact]
+	public void ALoadingTimeoutClosesThePlayersRoomAndGivesItsStaminaBackOnce()
+	{
+		using var server = StandInServer.Start();
+		var (host, _) = IdRoom(server);
+		daUser user = server.User(host.room.my_id);
+		int spent = user.stamina;
+		Func<HttpBattleReturnUseItemRes> timeout = () => UnitRulesTests.Post<HttpBattleReturnUseItemRes>(host.http, "battle/loading_timeout",
+			new HttpBattleReturnUseItemReq { room_data_id = host.room.room_data_id }, host.token);
+		// the quest's 3 stamina back; the room is closed, so a second timeout (or its result) is refused
+		HttpBattleReturnUseItemRes back = timeout();
+		Assert.Equal((0, spent + 3, user.ex_ticket), (back.result, back.after_stamina, back.after_ex_ticket));
+		Assert.NotEqual(0, timeout().result);
+		Assert.Equal(spent + 3, user.stamina);
+	}
+
+	// the room's socket of one player, as LobbyPacketManager opens it
+	static ClientWebSocket Connect(daRoomInfo room)
+	{
+		var socket = new ClientWebSocket();
+		socket.ConnectAsync(new Uri(string.Format("{0}:{1}/?room_user_data_id={2}&token={3}", room.ws_uri, room.ws_port, room.room_user_data_id, room.ws_token)),
+			CancellationToken.None).Wait();
+		return socket;
+	}
+
+	static void Send(ClientWebSocket socket, PacketBase packet, string token)
+	{
+		socket.SendAsync(Encoding.UTF8.GetBytes(PacketDataParser.SendFormat(packet, token)), WebSocketMessageType.Text, true, CancellationToken.None).Wait();
+	}
+
+	// the next packet that the socket receives, as the type of its command
+	static T Next<T>(ClientWebSocket socket, string token, string cmd) where T : PacketBase
+	{
+		var buffer = new byte[65536];
+		WebSocketReceiveResult got = socket.ReceiveAsync(buffer, new CancellationTokenSource(10000).Token).Result;
+		SocketResponse packet = PacketDataParser.CmdParse(Encoding.UTF8.GetString(buffer, 0, got.Count), token);
+		Assert.Equal(cmd, packet.m_cmd);
+		return (T)PacketDataParser.Parse(typeof(T), packet.m_data);
+	}
+
+	[Fact]
+	public void TheRoomsSocketTellsEveryPlayerAndEndsTheSectionWhenItsEnemiesAreDownAndTellsTheOthersOfOneWhoLeaves()
+	{
+		using var server = StandInServer.Start();
+		var (host, guest) = IdRoom(server);
+		using var host_socket = Connect(host.room);
+		using var guest_socket = Connect(guest.room);
+		Assert.Equal(guest.room.room_user_data_id, Next<LobbyEnterRetPacket>(host_socket, host.token, "lobbyEnterRes").user_data.room_user_data_id);
+
+		// a flag taken goes to both; the same flag again is refused to the one who asked alone
+		Send(host_socket, new UnitSetPacket { flag_mst_id = 3 }, host.token);
+		Assert.Equal((0, host.room.room_user_data_id), (Next<UnitSetRetPacket>(host_socket, host.token, "unitPositionRes").result,
+			Next<UnitSetRetPacket>(guest_socket, guest.token, "unitPositionRes").room_user_data_id));
+		Send(guest_socket, new UnitSetPacket { flag_mst_id = 3 }, guest.token);
+		Assert.Equal(1, Next<UnitSetRetPacket>(guest_socket, guest.token, "unitPositionRes").result);
+
+		// the section's one enemy (100 HP) takes 60 from each player: the server keeps its HP, and the second blow
+		// ends the section for both, once
+		Func<ClientWebSocket, string, UnitActionRetPacket> blow = (socket, token) =>
+		{
+			var act = new UnitActionPacket { b = 1 };
+			act.Add(new PacketAction { k = (int)ePacketActionType.Damage, h = 60, d = new PacketCommonUnitData { t = (int)ePacketCommonUnitType.Enemy, d = 1, a = 100 } });
+			Send(socket, act, token);
+			UnitActionRetPacket mine = Next<UnitActionRetPacket>(host_socket, host.token, "unitActRes");
+			Assert.Equal(mine.c, Next<UnitActionRetPacket>(guest_socket, guest.token, "unitActRes").c);
+			return mine;
+		};
+		UnitActionRetPacket first = blow(host_socket, host.token);
+		Assert.Equal((0, 40), (first.c, first.a[0].d.h));
+		UnitActionRetPacket second = blow(guest_socket, guest.token);
+		Assert.Equal((1, 0, guest.room.room_user_data_id), (second.c, second.a[0].d.h, second.id));
+		Assert.Equal(0, blow(host_socket, host.token).c);
+
+		// the guest leaves (the server closes its socket): the host is told who
+		Send(guest_socket, new LobbyExitPacket(), guest.token);
+		guest_socket.CloseAsync(WebSocketCloseStatus.NormalClosure, string.Empty, CancellationToken.None).Wait();
+		Assert.Equal(guest.room.room_user_data_id, Next<CloseRetPacket>(host_socket, host.token, "playerCloseRes").room_user_data_id);
 	}
 }

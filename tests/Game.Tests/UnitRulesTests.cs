@@ -13,10 +13,10 @@ public class UnitRulesTests
 	}
 
 	// a new user's session: its token and its user data as the server keeps them
-	internal static (HttpClient, string, daUser) NewUser(StandInServer server)
+	internal static (HttpClient, string, daUser) NewUser(StandInServer server, string uuid = "rules-device")
 	{
 		var http = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() }) { BaseAddress = new Uri(server.Url) };
-		string token = Post<HttpLoginRes>(http, "login/register", new HttpLoginReq { uuid = "rules-device" }, ApePlugin.LoginInterface.HttpLoginToken).token;
+		string token = Post<HttpLoginRes>(http, "login/register", new HttpLoginReq { uuid = uuid }, ApePlugin.LoginInterface.HttpLoginToken).token;
 		return (http, token, server.User(Post<daUser>(http, "game_data/user", new WebAPIRequestBase(), token).my_id));
 	}
 
