@@ -169,7 +169,7 @@ public partial class GameApi
 		QuestEneset set = null;
 		if (m_rooms.TryGetValue(account, out room))
 		{
-			set = RoomEneset(room.room_data_id, room.quest.quest_mst_id);
+			set = RoomEneset(RoomLobby(room.room_data_id), room.quest.quest_mst_id);
 		}
 		daEneset res = new daEneset();
 		if (set == null)
@@ -185,10 +185,9 @@ public partial class GameApi
 		return res;
 	}
 
-	// 部屋の敵セット: マルチの部屋なら battle/draw_eneset が引いたもの、無ければクエストの最初のもの
-	QuestEneset RoomEneset(long room_data_id, int quest_mst_id)
+	// 部屋の敵セット: マルチの部屋 (lobby) なら battle/draw_eneset が引いたもの、無ければクエストの最初のもの
+	QuestEneset RoomEneset(Lobby lobby, int quest_mst_id)
 	{
-		Lobby lobby = m_members.Values.Select(m => m.lobby).FirstOrDefault(l => l.room_data_id == room_data_id);
 		return lobby?.eneset ?? m_data.LoadData<BattleData>("battle.json").eneset_list.FirstOrDefault(e => e.quest_mst_id == quest_mst_id);
 	}
 

@@ -169,7 +169,7 @@ public partial class GameApi
 	{
 		WebAPIResponseBase res = new WebAPIResponseBase();
 		SoloRoom room = Room(account, req.room_data_id);
-		Lobby lobby = m_members.Values.Select(m => m.lobby).FirstOrDefault(l => l.room_data_id == req.room_data_id);
+		Lobby lobby = RoomLobby(req.room_data_id);
 		if (room == null || lobby == null)
 		{
 			return NoRoom(res);
@@ -179,10 +179,16 @@ public partial class GameApi
 		return res;
 	}
 
+	// 部屋の番号のロビー (ソロの部屋や、皆が抜けた部屋なら null)
+	Lobby RoomLobby(long room_data_id)
+	{
+		return m_members.Values.Select(m => m.lobby).FirstOrDefault(l => l.room_data_id == room_data_id);
+	}
+
 	// 部屋の人たち (quest_unit): 番号順. cpu なら抜けた人と代わる CPU を番号ごとに (デッキは空)
 	BattleUserInfo[] LobbyUsers(long room_data_id, bool cpu)
 	{
-		Lobby lobby = m_members.Values.Select(m => m.lobby).FirstOrDefault(l => l.room_data_id == room_data_id);
+		Lobby lobby = RoomLobby(room_data_id);
 		if (lobby == null || !cpu)
 		{
 			return lobby?.members.OrderBy(m => m.no).Select(m => BattleUser(m.account.user, m.room_user_data_id, m.no, m.deck_data_id)).ToArray();
@@ -560,7 +566,7 @@ public partial class GameApi
 		res.id = me.room_user_data_id;
 		res.no = me.no;
 		res.uid = me.account.user.uid;
-		BattleSection[] sections = RoomEneset(lobby.room_data_id, lobby.quest.quest_mst_id).section_list;
+		BattleSection[] sections = RoomEneset(lobby, lobby.quest.quest_mst_id).section_list;
 		if (req.b >= 1 && req.b <= sections.Length && !lobby.cleared.Contains(req.b)
 		&& sections[req.b - 1].enemy_list.All(e => lobby.hp.TryGetValue(((int)ePacketCommonUnitType.Enemy, e.bs_enemy_info_mst_id), out int left) && left <= 0))
 		{
@@ -585,7 +591,7 @@ public partial class GameApi
 		{
 			return sends;
 		}
-		int sections = RoomEneset(lobby.room_data_id, lobby.quest.quest_mst_id).section_list.Length;
+		int sections = RoomEneset(lobby, lobby.quest.quest_mst_id).section_list.Length;
 		var units = reports.SelectMany(r => r.Value.Select(u => (member: r.Key, unit: u))).ToList();
 		var attack = units.OrderByDescending(u => u.unit.attack_point).ToList();
 		var support = units.OrderByDescending(u => u.unit.support_point).ToList();

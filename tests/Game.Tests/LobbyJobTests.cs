@@ -5,36 +5,6 @@ using Xunit;
 /// the player's standby (the host's battle/draw_eneset, then battleStandbyReq) is answered and the battle starts.</summary>
 public class LobbyJobTests
 {
-	[Fact]
-	public void AMadeLobbyShowsThePlayerAndAnswersTheStandby()
-	{
-		using var server = StandInServer.Start();
-		string output = PlayerRun.Run(server, [.. QuestsJobTests.ToStageList,
-			// the stage list's second quest, the data set's multiplayer one
-			"click m_scroll_grid/QuestBattleInfo_new(Clone)#2",
-			"frames 200",
-			"screen",
-			"click StageDetailPopup(Clone)/StartButtonRoomMake OnClickStart",
-			"frames 100",
-			"type LobbyPopup(Clone)/m_make_lobby_pass 123",
-			"click LobbyPopup(Clone) MakeIdLobbyCallback",
-			"frames 300",
-			"screen",
-			"click BattleLobby OnClickReady",
-			"frames 300"]).Replace("\r", "");
-		Assert.Contains("StageDetailPopup(Clone)/QuestBattleInfo_new(Clone)/m_quest_name: 草原の広場", output);
-		Assert.Contains("scene: BattleLobby\n", output);
-		string lobby = output.Substring(output.IndexOf("scene: BattleLobby\n"));
-		// the room's quest, its ID (the host's) and pass
-		Assert.Contains("label BattleLobby/m_stage_name: 草原の広場", lobby);
-		Assert.Contains("label BattleLobby/m_lobby_id: 100,000,001", lobby);
-		Assert.Contains("label BattleLobby/m_lobby_pass: 123", lobby);
-		// the server's lobbyPingRes puts the player in the room's first place
-		Assert.Contains("m_lbPlayerName: 1P: テストユーザー", lobby);
-		// battleStandbyRes: the room's units (battle/quest_unit), then the battle
-		Assert.Contains("scene: Battle\n", lobby);
-	}
-
 	/// <summary>Screens every 40 frames: a battle's players' view lasts two seconds, whenever the room's last player has loaded.</summary>
 	internal static string[] Screens(int count) => [.. Enumerable.Repeat(new[] { "frames 40", "screen" }, count).SelectMany(c => c)];
 
@@ -42,8 +12,10 @@ public class LobbyJobTests
 	static readonly string[] ToIdLobby =
 	[
 		.. QuestsJobTests.ToStageList,
+		// the stage list's second quest, the data set's multiplayer one
 		"click m_scroll_grid/QuestBattleInfo_new(Clone)#2",
 		"frames 200",
+		"screen",
 		"click StageDetailPopup(Clone)/StartButtonRoomMake OnClickStart",
 		"frames 100",
 		"type LobbyPopup(Clone)/m_make_lobby_pass 123",
@@ -103,11 +75,15 @@ public class LobbyJobTests
 		// a pass of two digits leaves the search button off; a wrong pass is refused with the server's message
 		Assert.Contains("disabled LobbyPopup(Clone)/BtnJoinIdLobbyExecute", joiner);
 		Assert.Contains("SystemDialog(Clone)/labelMessage: ロビーが見つかりません。", joiner);
-		// the right one finds the lobby's quest and joins: both lobbies list both players
+		Assert.Contains("StageDetailPopup(Clone)/QuestBattleInfo_new(Clone)/m_quest_name: 草原の広場", hosted);
+		// the right one finds the lobby's quest and joins: both lobbies show the room's quest, its ID (the host's)
+		// and pass, and list both players (the server's pings)
 		foreach (string output in new[] { hosted, joiner })
 		{
 			string lobby = output.Substring(output.IndexOf("scene: BattleLobby\n"));
+			Assert.Contains("label BattleLobby/m_stage_name: 草原の広場", lobby);
 			Assert.Contains("label BattleLobby/m_lobby_id: 100,000,001", lobby);
+			Assert.Contains("label BattleLobby/m_lobby_pass: 123", lobby);
 			Assert.Contains("m_player_list[0]/m_LobbyPlayerInfo/m_lbPlayerName: 1P: テストユーザー", lobby);
 			Assert.Contains("m_player_list[1]/m_LobbyPlayerInfo/m_lbPlayerName: 2P: 進化ユーザー", lobby);
 			// the host's start takes both to the battle, whose players' view shows the room, then its result
