@@ -239,7 +239,7 @@ public static class Program
 		(typeof(StageDetailInfo), "m_buttons", new[] { "StartButtonSingle", "StartButtonMulti", "StartButtonRoomMake", "StartButtonIdLobbyEnter", "StartButtonChallengeRoomMake", "StartButtonChallengeRandom" }),
 	};
 
-	// Script -> its serialized fields that the scene leaves unset, where the code fills them at run time.
+	// Script -> its serialized fields that the scene leaves unset, where the code fills them at run time or counts on their being unset.
 	static readonly (Type script, string[] fields)[] UnsetFieldsTable =
 	{
 		// the guild screen's panels and popups: each one's Create sets its field of GuildTop, and GuildTop.InitSetting
@@ -257,6 +257,9 @@ public static class Program
 		(typeof(StageDetailInfo), new[] { "m_field_stage", "m_field_top", "m_friend", "m_guild" }),
 		// a friend row's screen: Friend and GuildMemberListInfo set the one that made it
 		(typeof(FriendListInfo), new[] { "m_friend", "m_guild" }),
+		// a checkbox's radio group: a checkbox is a radio button (that a click does not uncheck, UICheckbox.isChecked) only
+		// where its prefab gives the group, as the rows of the tabs below do; the guild search's and edit's play times uncheck
+		(typeof(UICheckbox), new[] { "radioButtonRoot" }),
 	};
 
 	// Script field on the object at "Parent/Name" -> the value its prefab gives it, where the code counts on the value.

@@ -202,9 +202,11 @@ namespace UnityEngine
 			{
 				foreach (FieldInfo f in t.GetFields(Members | BindingFlags.DeclaredOnly))
 				{
-					if (!IsSerialized(f) || s_unsetFields.Contains((t, f.Name))) continue;
+					if (!IsSerialized(f)) continue;
 					// (a function gives a value from the owner: an object of the prefab that it refers to)
 					if (s_fieldValues.TryGetValue((t, f.Name, path), out object given)) { f.SetValue(owner, given is Func<Component, object> of ? of(owner) : given); continue; }
+					// a field left unset, but where a value is given for the object (a checkbox's radio group)
+					if (s_unsetFields.Contains((t, f.Name))) continue;
 					if (parts && s_cameras.TryGetValue((t, f.Name), out var camera) && f.GetValue(owner) == null) { f.SetValue(owner, MakeCamera(owner, t, f.Name, camera, depth)); continue; }
 					Type ft = f.FieldType;
 					object value = f.GetValue(owner);

@@ -52,7 +52,8 @@ namespace UnityEngine
 			parts.Add((child, part));
 		}
 
-		// a script's serialized fields that its scene or prefab leaves unset, where the code sets them at run time and counts on their being unset
+		// a script's serialized fields that its scene or prefab leaves unset, where the code sets them at run time or counts on their being unset
+		// (a value given for the field on an object, RegisterFieldValue, is set there)
 		public static void RegisterUnsetFields(Type script, params string[] fields)
 		{
 			foreach (string field in fields) Engine.s_unsetFields.Add((script, field));
