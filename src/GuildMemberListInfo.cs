@@ -2,8 +2,8 @@ using ApePlugin;
 using UnityEngine;
 
 /// <summary>
-/// Member list with count and capacity. The player's own row offers leaving the guild; other rows
-/// are display only.
+/// Member list with count and capacity. The player's own row offers leaving the guild; another
+/// member's row opens the member's profile (FriendListInfo.Call).
 /// </summary>
 public class GuildMemberListInfo : MonoBehaviour
 {

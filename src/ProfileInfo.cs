@@ -139,6 +139,7 @@ public class ProfileInfo : MonoBehaviour
 		if (m_guild_top_disp_info != null)
 		{
 			m_guild_top_disp_info.m_guild_top.m_friend_profile = null;
+			m_guild_top_disp_info.m_guild_top.m_profile.b_open_hero_detail = false;
 			Destroy(gameObject);
 		}
 	}

@@ -21,11 +21,30 @@ public partial class GameApi
 		public List<ActivityHistory> history = new List<ActivityHistory>();
 	}
 
+	// Data/guild.json の各ギルドの活動履歴 (新しい順)
+	class GuildHistoryData
+	{
+		public ActivityHistoryInfo[] guild_list;
+	}
+
 	List<Guild> m_guilds;
 
 	List<Guild> Guilds
 	{
-		get { return m_guilds ??= m_data.LoadData<HttpGuildSearchRes>("guild.json").guild_list.Select(g => new Guild { info = g }).ToList(); }
+		get { return m_guilds ??= DataGuilds(); }
+	}
+
+	// データのギルド: メンバーと履歴の人はデータのアカウント (uid) で、その情報はアカウントから
+	List<Guild> DataGuilds()
+	{
+		ActivityHistoryInfo[] histories = m_data.LoadData<GuildHistoryData>("guild.json").guild_list;
+		return m_data.LoadData<HttpGuildSearchRes>("guild.json").guild_list.Select((info, i) =>
+		{
+			info.guild_member_list = info.guild_member_list.Select(m => Member(m_data.FindUid(m.uid).user)).ToArray();
+			Array.ForEach(info.guild_member_list, m => m_data.FindUid(m.uid).user.guild_info = info);
+			Array.ForEach(histories[i].activity_history_list, h => h.user_data = Member(m_data.FindUid(h.user_data.uid).user));
+			return new Guild { info = info, history = histories[i].activity_history_list.ToList() };
+		}).ToList();
 	}
 
 	Guild FindGuild(int guild_data_id)
@@ -71,6 +90,7 @@ public partial class GameApi
 			: guild.info.guild_member_list.Length >= guild.info.capacity ? "ギルドの人数が上限に達しています。" : null;
 	}
 
+	// ギルドの変更はどれも履歴に残り、ギルドとその履歴の日付 (クライアントが再読込を決める) はその時になる
 	void History(Guild guild, eActivity id, daUser user, string param_1 = null)
 	{
 		ActivityHistory history = new ActivityHistory();
@@ -79,6 +99,7 @@ public partial class GameApi
 		history.create_date = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 		history.user_data = Member(user);
 		guild.history.Insert(0, history);
+		guild.info.last_gained_date = history.create_date;
 	}
 
 	// 加入: 他のギルドへの申請と、このギルドからの招待は無くなる
@@ -131,7 +152,6 @@ public partial class GameApi
 		guild.info.guild_member_list = new FriendInfo[0];
 		guild.info.capacity = GuildCapacity;
 		guild.info.master_uid = account.user.uid;
-		guild.info.last_gained_date = 0;
 		Guilds.Add(guild);
 		AddMember(guild, account.user);
 		guild.history[0].guild_activity_history_mst_id = (int)eActivity.Create;
@@ -392,7 +412,7 @@ public partial class GameApi
 		HttpGuildActivityHistoryRes res = new HttpGuildActivityHistoryRes();
 		res.activity_history_info = new ActivityHistoryInfo();
 		res.activity_history_info.activity_history_list = guild.history.ToArray();
-		res.activity_history_info.last_gained_date = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		res.activity_history_info.last_gained_date = guild.info.last_gained_date;
 		return res;
 	}
 

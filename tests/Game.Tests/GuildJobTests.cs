@@ -1,7 +1,7 @@
 using Xunit;
 
 /// <summary>The guild, with three players taking turns on one server: one creates a guild (a second of the same
-/// name is refused), another finds it and asks to join, the first approves and hands the guild over, the new master
+/// name is refused), another finds it (the data set's guild, of noon and night, not with those boxes unchecked) and asks to join, the first approves and hands the guild over, the new master
 /// edits it and invites a third player by ID, who refuses; the first leaves.</summary>
 public class GuildJobTests
 {
@@ -34,12 +34,12 @@ public class GuildJobTests
 			"type GuildCreatePopUpInfo(Clone)/m_input_name テストギルド",
 			"click GuildCreatePopUpInfo(Clone)/m_btn_create OnClickSendGuildCreate", "frames 100", "screen",
 			"click SystemDialog(Clone) OnClickOk", "click GuildCreatePopUpInfo(Clone) OnClickClose", "frames 60",
-			// the search as it opens (guilds that take members freely), then by name with the switch off
+			// the search as it opens (guilds that take members freely), then with the switch off and the noon and night boxes unchecked
 			"click GuildInitialMenuInfo(Clone)/BtnSearch OnClickInitialMenu", "frames 100",
 			"click GuildSearchInfo(Clone)/BtnSearch OnClickSearch", "frames 150", "screen",
 			"click GuildSearchResultInfo(Clone) OnClickClose", "frames 60",
 			"slide GuildSearchInfo(Clone)/m_auto_accept_toggle 0",
-			"type GuildSearchInfo(Clone)/m_input_guild_name テスト",
+			"click GuildSearchInfo(Clone)/m_playtime[1]", "click GuildSearchInfo(Clone)/m_playtime[2]",
 			"click GuildSearchInfo(Clone)/BtnSearch OnClickSearch", "frames 150",
 			"click m_grid/GuildListInfo(Clone) OnClickCallback", "frames 60",
 			"click GuildCommonPopUpInfo(Clone) OnClickCallback", "frames 100", "screen",
@@ -117,6 +117,76 @@ public class GuildJobTests
 		// the guild's chat is the Lobi SDK's, not here
 		Assert.Contains("Lobi is not available", left);
 		Assert.Null(server.User(100000001).guild_info);
+	}
+
+	/// <summary>The data set's guild (its master 100000004, its member 100000005): the member, at the guild's screen, sees the history and a
+	/// member's profile from it; the master edits the name and a play time and hands the guild over, and the member's screen follows: the
+	/// edited name, the member as master, the history's new lines.</summary>
+	[Fact]
+	public void AMembersScreenFollowsTheMastersEditAndHandOver()
+	{
+		using var server = StandInServer.Start();
+		using var master = new PlayerRun.Session(server);
+		using var member = new PlayerRun.Session(server);
+		string history = member.Step([.. PlayerRun.ToHome("100000005", "random500pass"), Guild, "frames 200",
+			"click m_activity_list/GuildActivityInfo(Clone)#2 OnClickCallback", "frames 30", "screen", "click ProfileInfo(Clone) OnClickClose", "frames 30"]);
+		Assert.Contains("m_body: [00e600]ランダム5[-]さんがギルドに参加しました", history);
+		Assert.Contains("PanelProfile/ProfileInfo(Clone)/m_name: ランダム4", history);
+
+		string edit = master.Step([.. PlayerRun.ToHome("100000004", "random400pass"), Guild, "frames 200", "screen",
+			"click GuildProfileInfo(Clone) OnClickGuildManage", "frames 100",
+			"type GuildEditInfo(Clone)/m_input_guild_name 騎士団二",
+			"click GuildEditInfo(Clone)/m_playtime[1]",
+			"click GuildEditInfo(Clone) OnClickOk", "frames 60", "click SystemDialog(Clone) OnClickOk", "frames 100",
+			"click SystemDialog(Clone) OnClickOk", "frames 150",
+			"click GuildProfileInfo(Clone) OnClickGuildManage", "frames 100",
+			"click GuildEditInfo(Clone)/BtnMasterChange OnClickManage", "frames 100",
+			"click GuildMasterChangeInfo(Clone)/m_grid/FriendListInfo(Clone)", "frames 60",
+			"click CommonDialog(Clone) OnClickOk", "frames 100",
+			"click CommonDialog(Clone) OnClickOk", "frames 200"]);
+		Assert.Contains("m_body: [00e600]ランダム4[-]さんがギルドを設立しました", edit);
+		Assert.Equal((false, true), (server.User(100000004).guild_info.is_play_time_2, server.User(100000004).guild_info.is_play_time_3));
+
+		string follow = member.Step("frames 100");
+		Assert.Contains("GuildProfileInfo(Clone)/m_guild_name: 騎士団二", follow);
+		Assert.Contains("GuildProfileInfo(Clone)/m_master_name: ランダム5", follow);
+		Assert.Contains("m_body: [00e600]ランダム5[-]さんがギルドマスターになりました", follow);
+	}
+
+	/// <summary>The data set's guild's master expels its member, who is at the guild's screen: the member is told and sees the guild menu.</summary>
+	[Fact]
+	public void AnExpelledMemberIsTold()
+	{
+		using var server = StandInServer.Start();
+		using var master = new PlayerRun.Session(server);
+		using var member = new PlayerRun.Session(server);
+		member.Step([.. PlayerRun.ToHome("100000005", "random500pass"), Guild, "frames 200"]);
+		string expel = master.Step([.. PlayerRun.ToHome("100000004", "random400pass"), Guild, "frames 200",
+			"click GuildProfileInfo(Clone) OnClickGuildManage", "frames 100",
+			"click GuildEditInfo(Clone)/BtnMemberManage OnClickManage", "frames 100",
+			"click GuildMemberManageInfo(Clone)/m_grid/FriendListInfo(Clone)", "frames 60", "screen",
+			"click CommonDialog(Clone) OnClickOk", "frames 100"]);
+		Assert.Contains("ランダム5を\n除名しました", expel);
+		string told = member.Step("frames 100", "screen", "click SystemDialog(Clone) OnClickOk", "frames 100");
+		Assert.Contains("labelMessage: " + Message.GetMessageDesc(eMessageCode.GuildNotJoined).message, told);
+		Assert.Contains("GuildInitialMenuInfo(Clone) OnClickGuildCreate", told);
+	}
+
+	/// <summary>The data set's guild is of the data set's accounts and is found by its name; a change (a join) moves its date and its
+	/// history's, which the client compares to decide a reload, to the change's.</summary>
+	[Fact]
+	public void TheDataSetsGuildIsOfAccountsAndItsDateMovesWithEachChange()
+	{
+		using var server = StandInServer.Start();
+		var client = new Client(server);
+		GuildInfo guild = Assert.Single(client.Call<HttpGuildSearchRes>("guild/search", new HttpGuildSearchReq { guild_name = "騎士" }).guild_list);
+		Assert.Equal(new[] { "ランダム4", "ランダム5" }, guild.guild_member_list.Select(m =>
+			client.Call<HttpOtherUserProfileRes>("user/other_user_profile", new HttpOtherUserProfileReq { uid = m.uid }).other_user_info.name));
+		Assert.Equal(0, client.Call<HttpGuildJoinRes>("guild/join", new HttpGuildJoinReq { guild_data_id = guild.guild_data_id }).result);
+		long date = client.Call<HttpGuildDataRes>("guild/guild_data", new HttpGuildDataReq { guild_data_id = guild.guild_data_id }).guild_info.last_gained_date;
+		ActivityHistoryInfo history = client.Call<HttpGuildActivityHistoryRes>("guild/activity_history", new HttpGuildActivityHistoryReq { guild_data_id = guild.guild_data_id }).activity_history_info;
+		Assert.True(date > guild.last_gained_date);
+		Assert.Equal((date, date), (history.last_gained_date, history.activity_history_list[0].create_date));
 	}
 
 	/// <summary>A device on the web API without a screen: registers a new user and sends requests as the client does.</summary>
