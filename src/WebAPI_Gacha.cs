@@ -115,9 +115,14 @@ public class HttpGachaProcessRes : WebAPIResponseBase
 	/// <summary>実行後のマジカルゲージ</summary>
 	public GachaUserInfo user_gacha_info;
 
+	/// <summary>実行後の図鑑と、それで得た図鑑報酬</summary>
+	public int[] catalog_info;
+	public CatalogBonusUserInfo[] catalog_bonus_info;
+
 	/// <summary>
 	/// The result screen looks the drawn units up in the user data (OrbSceneController: their icons, a hold's
-	/// detail), and the gauge and the price labels read it again when the result closes.
+	/// detail), and the gauge and the price labels read it again when the result closes; the heroes' menu reads the
+	/// catalog and its earned rewards (its badge, the catalog's reward list).
 	/// </summary>
 	public override void AutoUpdate()
 	{
@@ -126,5 +131,7 @@ public class HttpGachaProcessRes : WebAPIResponseBase
 		DataManager.user.gacha_point = gacha_point;
 		DataManager.user.used_item_info = used_item_info;
 		DataManager.user.gacha_info = user_gacha_info;
+		DataManager.user.catalog_info = catalog_info;
+		DataManager.user.catalog_bonus_info = catalog_bonus_info;
 	}
 }

@@ -1,8 +1,30 @@
-// Stand-in game server: the hero catalog's rewards (catalog_bonus/receive). A reward that the user has earned
-// (daUser.catalog_bonus_info) is given once: its item (Data/catalog_bonus.json) is added and the reward moves to
-// the user's history.
+// Stand-in game server: the hero catalog and its rewards (catalog_bonus/receive). A hero new to the user's catalog
+// (a draw, an evolution) is added to it, and each reward (Data/catalog_bonus.json) whose hero count the catalog
+// reaches is earned (daUser.catalog_bonus_info); an earned reward is given once: its item is added and the reward
+// moves to the user's history.
 public partial class GameApi
 {
+	// 図鑑に加える: 無かったヒーロー (新規入手) なら true. 図鑑の数が unit_num に届いた報酬で、得ても受け取ってもいない物を得る
+	bool AddToCatalog(daUser user, int unit_player_mst_id)
+	{
+		if (user.catalog_info.Contains(unit_player_mst_id))
+		{
+			return false;
+		}
+		user.catalog_info = user.catalog_info.Append(unit_player_mst_id).ToArray();
+		CatalogBonusUserInfo[] had = user.catalog_bonus_info.Concat(user.catalog_bonus_history ?? new CatalogBonusUserInfo[0]).ToArray();
+		int id = had.Select(b => b.catalog_bonus_data_id).DefaultIfEmpty(0).Max();
+		foreach (CatalogBonusInfo mst in ((daCatalog)m_data.GetMaster("catalog_bonus")).catalog_bonus_list)
+		{
+			if (mst.unit_num <= user.catalog_info.Length && !had.Any(b => b.catalog_bonus_mst_id == mst.catalog_bonus_mst_id))
+			{
+				CatalogBonusUserInfo earned = new CatalogBonusUserInfo { catalog_bonus_data_id = ++id, catalog_bonus_mst_id = mst.catalog_bonus_mst_id, date = DateTimeOffset.UtcNow.ToUnixTimeSeconds() };
+				user.catalog_bonus_info = user.catalog_bonus_info.Append(earned).ToArray();
+			}
+		}
+		return true;
+	}
+
 	WebAPIResponseBase ReceiveCatalogBonus(Account account, HttpCatalogBonusProcessReq req)
 	{
 		daUser user = account.user;

@@ -1,6 +1,7 @@
 // Stand-in game server: the gacha (gacha/gacha_info, gacha/process) from Data/gacha.json. A draw spends its
 // price (crystals, gacha points or an item such as a ticket) and adds the drawn heroes to the user's units as new
-// units; a draw of a gacha with magical points fills the user's magical gauge (up to its max, when it is full).
+// units made from their masters (UnitFromMaster) and to the user's catalog (AddToCatalog); a draw of a gacha with
+// magical points fills the user's magical gauge (up to its max, when it is full).
 
 // Data/gacha.json: 1つのガチャと、その排出ユニット (unit.json の player_info, 等確率)
 public class GachaMst
@@ -67,37 +68,13 @@ public partial class GameApi
 		gauge.magical_gauge = Math.Min(gauge.magical_gauge + price * gacha.gacha_info.magical_point, gauge.magical_gauge_max);
 		gauge.magical_defined_flag = gauge.magical_gauge >= gauge.magical_gauge_max;
 
-		daUnit unit_mst = (daUnit)m_data.GetMaster("unit");
 		ResultOrbInfo[] result = new ResultOrbInfo[req.num];
 		for (int i = 0; i < req.num; i++)
 		{
 			int mst_id = gacha.units[Random.Shared.Next(gacha.units.Length)];
-			PlayerMstUnit mst = unit_mst.player_info.First(u => u.unit_player_mst_id == mst_id);
-
-			// 新しいユニット (レベル1、能力はマスタのまま)
-			UnitDataInfo info = new UnitDataInfo();
-			info.unit_player_data_id = user.unit_info.Length == 0 ? 1 : user.unit_info.Max(u => u.unit_player_data_id) + 1;
-			info.unit_player_mst_id = mst_id;
-			info.attack = mst.unit_info.attack;
-			info.hp = mst.unit_info.hp;
-			info.happiness = 0;
-			info.level = 1;
-			info.skill_level = 1;
-			info.exp = 0;
-			info.levelup_exp = 100;
-			info.price = 100;
-			info.plus_attack = 0;
-			info.plus_hp = 0;
-			info.protect = 0;
-			info.memory_stone_by_exchange = 0;
+			UnitDataInfo info = UnitFromMaster(user, mst_id);
 			user.unit_info = user.unit_info.Append(info).ToArray();
-
-			// 図鑑に無かったユニットは新規入手
-			bool is_new = !user.catalog_info.Contains(mst_id);
-			if (is_new)
-			{
-				user.catalog_info = user.catalog_info.Append(mst_id).ToArray();
-			}
+			bool is_new = AddToCatalog(user, mst_id);
 
 			result[i] = new ResultOrbInfo();
 			result[i].unit_player_mst_id = mst_id;
@@ -115,6 +92,8 @@ public partial class GameApi
 		res.gacha_point = user.gacha_point;
 		res.used_item_info = user.used_item_info ?? new ItemInfo[0];
 		res.user_gacha_info = user.gacha_info;
+		res.catalog_info = user.catalog_info;
+		res.catalog_bonus_info = user.catalog_bonus_info;
 		return res;
 	}
 }

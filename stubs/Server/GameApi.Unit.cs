@@ -19,16 +19,23 @@ public partial class GameApi
 	// 売却も交換も断る時の result (クライアントは err_msg をダイアログに出して選択に戻る)
 	const int UnitRefused = 1;
 
-	// 売却: 売ったユニットは無くなり、その売値 (UnitDataInfo.price) の合計がギルに加わる. 保護 (ロック) したユニットは売れない
+	// どれかのデッキに編成されているユニットがあるか (売却・合成・交換はそれを断り、デッキに無くなったユニットを残さない)
+	static bool InDeck(daUser user, long[] ids)
+	{
+		return user.deck_info.Any(d => d.deck_unit_list.Any(u => ids.Contains(u.unit_player_data_id)));
+	}
+
+	// 売却: 売ったユニットは無くなり、その売値 (UnitDataInfo.price) の合計がギルに加わる. 保護 (ロック) したユニットとデッキのユニットは売れない
 	WebAPIResponseBase SellUnits(Account account, HttpSellReq req)
 	{
 		long[] ids = req.sell_info?.sell_unit_player_data_ids ?? new long[0];
 		UnitDataInfo[] sold = account.user.unit_info.Where(u => ids.Contains(u.unit_player_data_id)).ToArray();
 		HttpSellRes res = new HttpSellRes();
-		if (sold.Any(u => u.protect != 0))
+		bool in_deck = InDeck(account.user, ids);
+		if (in_deck || sold.Any(u => u.protect != 0))
 		{
 			res.result = UnitRefused;
-			res.err_msg = "ロックしたヒーローは売却できません。";
+			res.err_msg = in_deck ? "デッキに編成中のヒーローは売却できません。" : "ロックしたヒーローは売却できません。";
 			return res;
 		}
 		int price = sold.Sum(u => u.price);
@@ -42,7 +49,7 @@ public partial class GameApi
 		return res;
 	}
 
-	// 交換: 交換できるユニット (memory_stone_by_exchange が正) は無くなり、その数のメモリーストーン (アイテム MemoryStoneItem) が付く
+	// 交換: 交換できるユニット (memory_stone_by_exchange が正、デッキに無い) は無くなり、その数のメモリーストーン (アイテム MemoryStoneItem) が付く
 	const int MemoryStoneItem = 4;
 
 	WebAPIResponseBase ExchangeUnits(Account account, HttpSellReq req)
@@ -51,10 +58,11 @@ public partial class GameApi
 		long[] ids = req.exchange_info?.exchange_unit_player_data_ids ?? new long[0];
 		UnitDataInfo[] given = user.unit_info.Where(u => ids.Contains(u.unit_player_data_id)).ToArray();
 		HttpSellRes res = new HttpSellRes();
-		if (given.Length == 0 || given.Any(u => u.protect != 0 || u.memory_stone_by_exchange <= 0))
+		bool in_deck = InDeck(user, ids);
+		if (in_deck || given.Length == 0 || given.Any(u => u.protect != 0 || u.memory_stone_by_exchange <= 0))
 		{
 			res.result = UnitRefused;
-			res.err_msg = "交換できないヒーローがいます。";
+			res.err_msg = in_deck ? "デッキに編成中のヒーローは交換できません。" : "交換できないヒーローがいます。";
 			return res;
 		}
 		user.unit_info = user.unit_info.Except(given).ToArray();
@@ -65,6 +73,43 @@ public partial class GameApi
 		res.sell_price = 0;
 		res.used_item_info = user.used_item_info;
 		return res;
+	}
+
+	// unit.json の player_info のうちサーバーだけが読む値: そのヒーローの新しいユニットの次のレベルまでの経験値、売値、交換で付くメモリーストーン
+	class UnitMstValues
+	{
+		public int unit_player_mst_id;
+		public int levelup_exp;
+		public int price;
+		public int memory_stone_by_exchange;
+	}
+
+	class UnitMstValuesList
+	{
+		public UnitMstValues[] player_info;
+	}
+
+	// マスタから作る新しいユニット (レベル1、能力と経験値・売値・メモリーストーンはマスタの値、ID はユーザーのユニットの続き)
+	UnitDataInfo UnitFromMaster(daUser user, int unit_player_mst_id)
+	{
+		PlayerMstUnit mst = ((daUnit)m_data.GetMaster("unit")).player_info.First(u => u.unit_player_mst_id == unit_player_mst_id);
+		UnitMstValues values = m_data.LoadData<UnitMstValuesList>("unit.json").player_info.First(u => u.unit_player_mst_id == unit_player_mst_id);
+		UnitDataInfo info = new UnitDataInfo();
+		info.unit_player_data_id = user.unit_info.Length == 0 ? 1 : user.unit_info.Max(u => u.unit_player_data_id) + 1;
+		info.unit_player_mst_id = unit_player_mst_id;
+		info.attack = mst.unit_info.attack;
+		info.hp = mst.unit_info.hp;
+		info.happiness = 0;
+		info.level = 1;
+		info.skill_level = 1;
+		info.exp = 0;
+		info.levelup_exp = values.levelup_exp;
+		info.price = values.price;
+		info.plus_attack = 0;
+		info.plus_hp = 0;
+		info.protect = 0;
+		info.memory_stone_by_exchange = values.memory_stone_by_exchange;
+		return info;
 	}
 
 	// ロック: ユニットの保護状態 (0 か 1) を持つ
@@ -122,7 +167,7 @@ public partial class GameApi
 	// 合成 (スタンドインの規則): 素材1体につき経験値 50×素材のレベル, 費用 10×ベースのレベル.
 	// 経験値が levelup_exp に届くごとにレベルが1上がり, HP と攻撃力がマスタの値の1割ずつ上がる (レアリティの上限まで).
 	// ベースと同じ固有スキル (activeskill_set_id, 0 は無し) の素材1体ごとに幸福度が1上がる (レアリティの上限まで、UnitSceneUtil.IsHappinessLimit).
-	// 結果はいつも通常の成功 (merg_result_id 0)
+	// 結果はいつも通常の成功 (merg_result_id 0). デッキに編成中の素材は合成できない
 	const int MergeExpPerLevel = 50;
 	const int MergeCostPerLevel = 10;
 
@@ -143,9 +188,15 @@ public partial class GameApi
 	WebAPIResponseBase Merge(Account account, HttpUnitMergeReq req)
 	{
 		HttpUnitMergeResultRes res = new HttpUnitMergeResultRes();
+		long[] materials = req.merg_info.material_unit_player_data_ids;
+		if (InDeck(account.user, materials))
+		{
+			res.result = UnitRefused;
+			res.err_msg = "デッキに編成中のヒーローは合成できません。";
+			return res;
+		}
 		int cost;
 		UnitDataInfo merged = MergedUnit(account, req.merg_info, out res.merg_info, out cost);
-		long[] materials = req.merg_info.material_unit_player_data_ids;
 		account.user.unit_info = account.user.unit_info
 			.Where(u => !materials.Contains(u.unit_player_data_id))
 			.Select(u => u.unit_player_data_id == merged.unit_player_data_id ? merged : u).ToArray();

@@ -28,11 +28,7 @@ public partial class GameApi
 		res.evol_info.material_unit_player_mst_id_list = user.unit_info
 			.Where(u => materials.Contains(u.unit_player_data_id)).Select(u => u.unit_player_mst_id).ToArray();
 		res.evol_info.unit_player_data_id = unit.unit_player_data_id;
-		res.evol_info.is_new = !user.catalog_info.Contains(unit.unit_player_mst_id);
-		if (res.evol_info.is_new)
-		{
-			user.catalog_info = user.catalog_info.Append(unit.unit_player_mst_id).ToArray();
-		}
+		res.evol_info.is_new = AddToCatalog(user, unit.unit_player_mst_id);
 		user.unit_info = user.unit_info
 			.Where(u => !materials.Contains(u.unit_player_data_id))
 			.Select(u => u.unit_player_data_id == unit.unit_player_data_id ? unit : u).ToArray();

@@ -27,6 +27,8 @@ public class UnitRulesTests
 		var (http, token, user) = NewUser(server);
 		using var _ = http;
 		long id = user.unit_info[0].unit_player_data_id;
+		// out of the deck (a hero of a deck is not sold either)
+		user.deck_info[0].deck_unit_list[0].unit_player_data_id = 0;
 		var sell = new HttpSellReq { sell_info = new SellInfo { sell_unit_player_data_ids = new[] { id } } };
 
 		Assert.Equal(1, Post<HttpSetUnitLockRes>(http, "unit/protect", new HttpSetUnitLockReq { unit_player_data_id = id, protect = 1 }, token).protect);
@@ -37,6 +39,61 @@ public class UnitRulesTests
 		HttpSellRes sold = Post<HttpSellRes>(http, "unit/sell", sell, token);
 		Assert.Equal(0, sold.result);
 		Assert.DoesNotContain(sold.unit_info, u => u.unit_player_data_id == id);
+	}
+
+	[Fact]
+	public void AHeroOfADeckIsNeitherSoldNorMergedNorExchanged()
+	{
+		using var server = StandInServer.Start();
+		var (http, token, user) = NewUser(server);
+		using var _ = http;
+		// the new user's deck holds its three heroes (ids 1 to 3); beside them a ミルダ Lv1 out of the deck, with stones to give
+		user.unit_info = [.. user.unit_info, new UnitDataInfo { unit_player_data_id = 9, unit_player_mst_id = 1003, level = 1, levelup_exp = 100, price = 60, memory_stone_by_exchange = 5 }];
+		long[] both = [9, 3];
+
+		HttpSellRes sold = Post<HttpSellRes>(http, "unit/sell", new HttpSellReq { sell_info = new SellInfo { sell_unit_player_data_ids = both } }, token);
+		Assert.Equal((1, "デッキに編成中のヒーローは売却できません。"), (sold.result, sold.err_msg));
+		HttpUnitMergeResultRes merged = Post<HttpUnitMergeResultRes>(http, "unit_merg/merg",
+			new HttpUnitMergeReq { merg_info = new MergeInfo { base_unit_player_data_id = 9, material_unit_player_data_ids = [3] } }, token);
+		Assert.Equal((1, "デッキに編成中のヒーローは合成できません。"), (merged.result, merged.err_msg));
+		HttpSellRes exchanged = Post<HttpSellRes>(http, "unit/exchange", new HttpSellReq { exchange_info = new ExchangeInfo { exchange_unit_player_data_ids = both } }, token);
+		Assert.Equal((1, "デッキに編成中のヒーローは交換できません。"), (exchanged.result, exchanged.err_msg));
+
+		// nothing sold, merged or exchanged
+		Assert.Equal([1, 2, 3, 9], user.unit_info.Select(u => u.unit_player_data_id));
+		Assert.Equal(1000, user.virtual_money);
+		Assert.Empty(user.used_item_info);
+	}
+
+	[Fact]
+	public void ADrawnHeroHasItsMastersValuesAndTheCatalogItBringsToAFourthHeroEarnsThatRewardOnce()
+	{
+		using var server = StandInServer.Start();
+		var (http, token, user) = NewUser(server);
+		using var _ = http;
+		// the catalog's three heroes with their reward received; a gacha ticket for the ticket gacha (ノエル)
+		user.catalog_info = [1001, 1002, 1003];
+		user.catalog_bonus_history = [new CatalogBonusUserInfo { catalog_bonus_data_id = 1, catalog_bonus_mst_id = 1, date = 1 }];
+		user.used_item_info = [new ItemInfo { type = (int)eItemType.UsedItem, value = 5, num = 2 }];
+		Func<HttpGachaProcessRes> draw = () => Post<HttpGachaProcessRes>(http, "gacha/process", new HttpGachaProcessReq { gacha_mst_id = 3, num = 1 }, token);
+
+		HttpGachaProcessRes res = draw();
+		// ノエル's master: 100 to the next level, price 30, 1 memory stone; its HP and attack
+		UnitDataInfo drawn = res.unit_info.Last();
+		Assert.Equal((1004, 1, 100, 30, 1, 900, 110), (drawn.unit_player_mst_id, drawn.level, drawn.levelup_exp, drawn.price, drawn.memory_stone_by_exchange, drawn.hp, drawn.attack));
+		// the fourth hero earns the reward for four (catalog_bonus_mst_id 2: 30 crystals), which is received once
+		Assert.Equal([1001, 1002, 1003, 1004], res.catalog_info);
+		CatalogBonusUserInfo earned = Assert.Single(res.catalog_bonus_info);
+		Assert.Equal((2, 2), (earned.catalog_bonus_data_id, earned.catalog_bonus_mst_id));
+		Func<HttpCatalogBonusProcessRes> receive = () => Post<HttpCatalogBonusProcessRes>(http, "catalog_bonus/receive", new HttpCatalogBonusProcessReq { catalog_bonus_data_id = 2 }, token);
+		Assert.Equal(30, receive().crystal);
+		Assert.NotEqual(0, receive().result);
+
+		// a second ノエル is not new, and earns nothing
+		res = draw();
+		Assert.False(res.result_orb_info[0].is_new);
+		Assert.Empty(res.catalog_bonus_info);
+		Assert.Equal(30, user.crystal);
 	}
 
 	[Fact]
