@@ -1,7 +1,8 @@
 using Xunit;
 
 /// <summary>The gacha job: from Home's footer, the gachas the server offers, and a draw through its event scenes;
-/// the tab selector, the ticket gacha and the magical gauge that the crystal gacha fills.</summary>
+/// the tab selector, the ticket gacha and the magical gauge that the crystal gacha fills; the ticket's hero, new to the
+/// catalog, sold for its master's price and the catalog reward it earned received.</summary>
 public class GachaJobTests
 {
 	static readonly string[] ToHome = PlayerRun.ToHome();
@@ -94,7 +95,30 @@ public class GachaJobTests
 			"click GachaUIContentRare(Clone) OnGachaButtonSingleClick",
 			"frames 100",
 			.. draw,
-			.. close]);
+			.. close,
+			// the ticket's ノエル (id 6, the second newest) sold, then the catalog's reward for four heroes received
+			"click FooterController/UnitMenu OnClickFooter",
+			"frames 200",
+			"click InMenuObject/null_sell/UnitSell OnClickButton",
+			"frames 200",
+			"click InMenuObject/null_HeroList/UnitHeroSelectController(Clone)/m_goNullScrollListRoot/HeroList(Clone)/MiniIconCtr_001 OnClickIcon",
+			"frames 10",
+			"click InMenuObject OnClickSell",
+			"frames 60",
+			"screen",
+			"click HeroConfirm(Clone) OnClickYes",
+			"frames 100",
+			"click InMenuObject/null_UnitHeader/TitleBarHero(Clone) OnClickReturn",
+			"frames 200",
+			"click InMenuObject/null_list/UnitCatalog OnClickButton",
+			"frames 200",
+			"click InMenuObject OnClickChangeCatalog",
+			"frames 60",
+			"screen",
+			"click InMenuObject/m_UnitCatalogBonusCtr/m_PresentStripScrollList/m_uiGrid/PresentCtr_001/OKButton OnClickGet",
+			"frames 60",
+			"click CommonDialog(Clone) OnClickOk",
+			"frames 90"]);
 		output = output.Replace("\r", "");
 		Assert.Contains("FooterController/m_marquee: ガチャチケットを使って回せるガチャです。", output);
 		Assert.Contains("GachaUIView_Ticket/Grid/GachaUIContentTicket(Clone)/ticketQuantity/Quantity: 2\n", output);
@@ -108,10 +132,18 @@ public class GachaJobTests
 		// a ticket and 5 crystals spent, two heroes drawn; the crystal draw's 5 × 2 points on the account's 40
 		daUser user = server.User(100000001);
 		Assert.Equal(1, user.used_item_info.First(i => i.value == 5).num);
-		Assert.Equal(45, user.crystal);
-		Assert.Equal(heroes + 2, user.unit_info.Length);
-		string drawn = Names[user.unit_info[heroes].unit_player_mst_id];
-		Assert.Contains("label HeroDetailWindow(Clone)/m_HeaderCtr/m_labelName: " + drawn + "\n", output);
+		Assert.Contains("label HeroDetailWindow(Clone)/m_HeaderCtr/m_labelName: ノエル\n", output);
 		Assert.Equal(50, user.gacha_info.magical_gauge);
+
+		// ノエル sold for her master's price (30): the account's 1000 gold, the day's login bonus of 1000 and the 30;
+		// the catalog's fourth hero earned the reward for four (30 crystals), received beside the one for three
+		Assert.Contains("m_labelMessage: 1体を売却します\n売却額: 30\n", output);
+		Assert.Equal(2030, user.virtual_money);
+		Assert.Equal(heroes + 1, user.unit_info.Length);
+		Assert.DoesNotContain(user.unit_info, u => u.unit_player_mst_id == 1004);
+		Assert.Contains("InMenuObject/m_labelTotal: 図鑑総数：4/7\n", output);
+		Assert.Contains("m_uiGrid/PresentCtr_001/m_item_name: 4体収集報酬\n", output);
+		Assert.Equal(45 + 30, user.crystal);
+		Assert.Equal([1], user.catalog_bonus_info.Select(b => b.catalog_bonus_mst_id));
 	}
 }

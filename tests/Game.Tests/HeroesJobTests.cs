@@ -1,7 +1,8 @@
 using Xunit;
 
 /// <summary>The heroes' menu from Home's footer: the hero list, its job tabs and a hero's detail (a long press; its
-/// lock, unit/protect), changing a deck member and the deck (saved with deck/update), selling heroes (unit/sell),
+/// lock, unit/protect), changing a deck member and the deck (saved with deck/update), selling heroes (unit/sell; a hero
+/// of a deck is refused),
 /// merging (unit_merg/confirm, unit_merg/merg and the MergeEvent scene), exchanging (unit/exchange) and the main
 /// hero (user/set_main_unit); the shop's hero box extension (unit/increase_unit_max_num).</summary>
 public class HeroesJobTests
@@ -145,7 +146,8 @@ public class HeroesJobTests
 			"frames 100",
 			Return,
 			"frames 200",
-			// selling the second and third of the list: the locked リーナ is not taken, ミルダ (id 3, price 100) is
+			// selling the second and third of the list: the locked リーナ is not taken, ミルダ (id 3, price 100) is,
+			// and as a hero of the first deck the server refuses her sale
 			"click InMenuObject/null_sell/UnitSell OnClickButton",
 			"frames 200",
 			"click " + List + "MiniIconCtr_001 OnClickIcon",
@@ -154,7 +156,9 @@ public class HeroesJobTests
 			"frames 10",
 			"click InMenuObject OnClickSell",
 			"frames 60",
-			"screen"]);
+			"screen",
+			"click HeroConfirm(Clone) OnClickYes",
+			"frames 100"]);
 		output = output.Replace("\r", "");
 		string[][] names = ListedNames(output);
 		Assert.Equal(["ミルダ", "ミルダ"], names[0]);
@@ -169,6 +173,8 @@ public class HeroesJobTests
 
 		Assert.Equal(1, server.User(100000001).unit_info.First(u => u.unit_player_data_id == 4).protect);
 		Assert.Contains("m_labelMessage: 1体を売却します\n売却額: 100", output);
+		Assert.Contains("SystemDialog(Clone)/labelMessage: デッキに編成中のヒーローは売却できません。\n", output);
+		Assert.Contains(server.User(100000001).unit_info, u => u.unit_player_data_id == 3);
 	}
 
 	[Fact]
@@ -217,7 +223,7 @@ public class HeroesJobTests
 			"screen"]).Replace("\r", "");
 		string[] screens = second.Split("scene Menu\n");
 		Assert.Contains("m_CurrentDeckCtr/m_labelDeckNo: デッキ2", screens[1]);
-		Assert.Contains("m_UnitParty/null_1/0001_5/m_CharacterName: ミルダ", screens[1]);
+		Assert.Contains("m_UnitParty/null_1/0001_2/m_CharacterName: リーナ", screens[1]);
 		Assert.Contains("m_CurrentDeckCtr/m_labelDeckNo: デッキ1", screens[2]);
 		Assert.Contains("m_UnitParty/null_3/0003_5/m_CharacterName: ミルダ", screens[2]);
 		daUser user = server.User(100000001);

@@ -184,10 +184,10 @@ public class UserMenuJobTests
 			"click InMenuObject/m_UnitCatalogBonusCtr/m_PresentStripScrollList/m_uiGrid/PresentCtr_000/OKButton OnClickGet", "frames 60",
 			"click CommonDialog(Clone) OnClickOk", "frames 90", "screen", "click InMenuObject/m_UnitCatalogBonusCtr/Tab/Log", "frames 30", "screen"]);
 		string[] screens = output.Split("scene Menu");
-		// the data set's two rewards: three heroes (earned, 10 crystals), ten heroes (not yet)
+		// the data set's two rewards: three heroes (earned, 10 crystals), four heroes (not yet)
 		Assert.Contains("m_PresentStripScrollList/m_uiGrid/PresentCtr_000/m_item_name: 3体収集報酬", screens[1]);
-		Assert.Contains("m_PresentStripScrollList/m_uiGrid/PresentCtr_001/m_item_name: 10体収集報酬", screens[1]);
-		Assert.Contains("m_PresentStripScrollList/m_uiGrid/PresentCtr_000/m_item_name: 10体収集報酬", screens[2]);
+		Assert.Contains("m_PresentStripScrollList/m_uiGrid/PresentCtr_001/m_item_name: 4体収集報酬", screens[1]);
+		Assert.Contains("m_PresentStripScrollList/m_uiGrid/PresentCtr_000/m_item_name: 4体収集報酬", screens[2]);
 		Assert.DoesNotContain("3体収集報酬", screens[2]);
 		Assert.Contains("m_HistoryStripScrollList/m_uiGrid/PresentCtr_000/m_item_name: 3体収集報酬", screens[3]);
 		daUser user = server.User(100000001);
