@@ -2,8 +2,7 @@ using Xunit;
 
 /// <summary>The heroes' menu from Home's footer: the hero list, its job tabs and a hero's detail (a long press; its
 /// lock, unit/protect), changing a deck member and the deck (saved with deck/update), selling heroes (unit/sell; a hero
-/// of a deck is refused),
-/// merging (unit_merg/confirm, unit_merg/merg and the MergeEvent scene), exchanging (unit/exchange) and the main
+/// of a deck is refused), merging (unit_merg/confirm, unit_merg/merg and the MergeEvent scene), exchanging (unit/exchange) and the main
 /// hero (user/set_main_unit); the shop's hero box extension (unit/increase_unit_max_num).</summary>
 public class HeroesJobTests
 {
