@@ -287,7 +287,8 @@ public partial class GameApi
 		res.used_item_info = user.used_item_info ?? new ItemInfo[0];
 		res.catalog_info = user.catalog_info ?? new int[0];
 		res.catalog_bonus_info = user.catalog_bonus_info ?? new CatalogBonusUserInfo[0];
-		res.summoners_ranking_get_point = 0;
+		// 開催中のランキングのクエストのクリアはそのポイント (報酬の数と次の報酬までも更新される)
+		res.summoners_ranking_get_point = cleared ? RankingClearPoint(account, quest.quest_mst_id) : 0;
 		res.summoners_ranking_reward_count = user.summoners_ranking_reward_count;
 		res.summoners_ranking_next_reward_point = user.summoners_ranking_next_reward_point;
 		res.area_info = area;

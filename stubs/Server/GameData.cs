@@ -114,6 +114,11 @@ public class GameData
 		return m_accounts.Find(a => a.user.my_id == my_id);
 	}
 
+	public IEnumerable<Account> Accounts()
+	{
+		return m_accounts;
+	}
+
 	/// <summary>新規ユーザー (Data/new_user.json: チュートリアルの最初)</summary>
 	public Account NewAccount(string uuid)
 	{

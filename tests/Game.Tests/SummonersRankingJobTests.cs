@@ -1,6 +1,7 @@
 using Xunit;
 
-/// <summary>The summoners ranking: FieldTop's ranking button lists the data set's rankings; a ranking shows its users by points.</summary>
+/// <summary>The summoners ranking: FieldTop's ranking button lists the data set's rankings; a ranking shows the accounts by
+/// their points, which a clear of the running ranking's quest adds to.</summary>
 public class SummonersRankingJobTests
 {
 	static readonly string[] ToHome = PlayerRun.ToHome();
@@ -26,7 +27,33 @@ public class SummonersRankingJobTests
 		Assert.Contains("RankingDetailPopup(Clone)/myRankLabel: 2位", output);
 		Assert.Contains("RankingUserListItem(Clone)/rankingRankLabel: [FFD64A]1[-][FFFFFF]位[-]\n"
 			+ "label InMenuObject/PanelPopup/RankingDetailPopup(Clone)/listPanel/RankingUserListItem(Clone)/rankingPointLabel: 820", output.Replace("\r", ""));
-		Assert.Contains("RankingUserListItem(Clone)/userNameLabel: 召喚士ミナ", output);
+		Assert.Contains("RankingUserListItem(Clone)/userNameLabel: 進化ユーザー", output);
+	}
+
+	[Fact]
+	public void AClearOfTheRunningRankingsQuestMovesTheAccountUp()
+	{
+		using var server = StandInServer.Start();
+		// 封印の間 (opened with the account's key): its stage, left to its one slime, is cleared with the goal's life left
+		string output = PlayerRun.Run(server, [.. ToHome,
+			"click FooterController/FieldTop OnClickFooter", "frames 200", "click InMenuObject OnClickSpecialArea", "frames 60",
+			"click InMenuObject/PanelPopup/BattleModePopupInfo(Clone)/Solo OnClickBattleMode", "frames 300",
+			"click AreaBannerInfo(Clone)#2 AreaBannerCallback", "frames 60", "click CommonDialog(Clone) OnClickOk", "frames 90",
+			"click CommonDialog(Clone) OnClickOk", "frames 60", "click AreaBannerInfo(Clone)#2 AreaBannerCallback", "frames 200",
+			"click m_scroll_grid/QuestBattleInfo_new(Clone)", "frames 200",
+			"click StageDetailPopup(Clone)/StartButtonSingle OnClickStart", "frames 1200",
+			"click BattleResult/btnTouchScreen OnClickReturn", "frames 300",
+			"click BattleResult/btnTouchScreen OnClickReturn", "frames 300",
+			"click FooterController/FieldTop OnClickFooter", "frames 200",
+			"click InMenuObject OnClickSummonersRanking", "frames 200",
+			"click RankingListItem(Clone)/button OnClickListItem", "frames 200",
+			"screen"]).Replace("\r", "");
+		// the stage's 600 points (Data/summoners_ranking_info.json) on the account's 250: first, before the 820
+		const string list = "label InMenuObject/PanelPopup/RankingDetailPopup(Clone)/listPanel/RankingUserListItem(Clone)/";
+		Assert.Contains("RankingDetailPopup(Clone)/myRankLabel: 1位", output);
+		Assert.Contains(list + "userNameLabel: テストユーザー\n", output);
+		Assert.Contains(list + "rankingRankLabel: [FFD64A]1[-][FFFFFF]位[-]\n" + list + "rankingPointLabel: 850", output);
+		Assert.Equal(3, server.User(100000001).summoners_ranking_reward_count);
 	}
 
 	[Fact]
@@ -94,14 +121,21 @@ public class SummonersRankingJobTests
 			"frames 200",
 			"screen",
 			"click RankingListPopup(Clone) OnClickQuestList",
-			"frames 60"]).Replace("\r", "");
+			"frames 60",
+			"click FooterController/Home OnClickFooter",
+			"frames 300",
+			"click HomeIcons(Clone) OnClickPresent",
+			"frames 200"]).Replace("\r", "");
 		// last week's ranking, which the account took part in: its result, then the account's standings, then the list
 		Assert.Contains("RankingResultListPopup(Clone)/resultLabel: 先週の闘神ランキング  1位  300pt", output);
 		Assert.Contains("RankingSummaryPopup(Clone)/summaryLabel: 週間闘神ランキング  3位  90pt\n先週の闘神ランキング  1位  300pt", output);
 		// the second visit goes straight to the list
 		Assert.Single(System.Text.RegularExpressions.Regex.Matches(output, "resultLabel:"));
-		Assert.Contains("openRankingGrid/RankingListItem(Clone)/rankingNameLabel", output.Substring(output.LastIndexOf("scene Menu")));
+		Assert.Contains("openRankingGrid/RankingListItem(Clone)/rankingNameLabel", output.Split("scene Menu\n")[^2]);
 		// the list's quest list button opens the ranking's quests in the web view
 		Assert.Contains("web view: " + server.Url + "/summoners_ranking/quest_list", output);
+		// the 1st's rank reward of the ended ranking, once, in the present box
+		Assert.Contains("PresentPanel(Clone)/m_comment: 先週の闘神ランキング", output);
+		Assert.Contains("PresentRoot(Clone)/m_recieve_num: 1/200", output);
 	}
 }
