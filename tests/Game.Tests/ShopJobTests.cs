@@ -1,6 +1,7 @@
 using Xunit;
 
-/// <summary>The shop job: the footer's Shop lists what the server sells; an item is bought with crystals.</summary>
+/// <summary>The shop job: the footer's Shop lists what the server sells; an item is bought with crystals; the crystal
+/// store lists its packs, whose purchase is never paid.</summary>
 public class ShopJobTests
 {
 	// the route to Home of BootJobTests, then the information web view closed
@@ -32,7 +33,10 @@ public class ShopJobTests
 			"click ShopItemDialog(Clone) OnClickClose",
 			"frames 60",
 			"click InMenuObject OnClickBuyCrystal",
-			"frames 200"]);
+			"frames 200",
+			"screen",
+			"click ShopPurchaseListInfo(Clone)#2 ProductItemCallback",
+			"frames 60"]);
 		output = output.Replace("\r", "").Replace("\0", "");
 		Assert.Contains("m_labelMessage: ここはショップだにゃ！", output);
 		Assert.Contains("m_list_grid/ShopItemListInfo(Clone)/m_shop_item_name: スタミナの実", output);
@@ -40,7 +44,11 @@ public class ShopJobTests
 		Assert.Contains("CommonDialog(Clone)/m_param[1]/m_val: 50 → 40", output);
 		Assert.Contains("CommonDialog(Clone)/labelMessage: アイテムを購入しました。", output);
 		Assert.Contains("label InMenuObject/m_crystal_num: 40", output);
-		// crystals themselves: the store has nothing to sell here, so no purchase completes
-		Assert.Contains(Message.GetMessageDesc(eMessageCode.PurchaseListError).message, output);
+		// crystals themselves: the store's packs, the second with game_data/sale's 4 more; its purchase is not paid
+		const string row = "ShopPurchaseDialog(Clone)/m_list_grid/ShopPurchaseListInfo(Clone)/";
+		Assert.Contains(row + "m_product_item_name: クリスタル 5個", output);
+		Assert.Contains(row + "m_product_item_name: クリスタル 26個(+4個増量!!)\nlabel InMenuObject/m_dialog_node/" + row + "m_price: ￥600", output);
+		Assert.Contains("SystemDialog(Clone)/labelMessage: " + Message.GetMessageDesc(eMessageCode.PurchaseError).message, output);
+		Assert.Equal(40, server.User(100000001).crystal);
 	}
 }

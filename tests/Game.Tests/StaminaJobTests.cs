@@ -53,8 +53,8 @@ public class StaminaJobTests
 		using var server = StandInServer.Start();
 		string output = Run(server, "100000003", "evol500pass", 0);
 		Assert.Contains("クリスタルが[FFFF00]1個[-]必要です。", output);
-		// its "buy" opens the crystal purchase, which has nothing to sell here
-		Assert.Contains(Message.GetMessageDesc(eMessageCode.PurchaseListError).message, output);
+		// its "buy" opens the crystal purchase, which lists the store's packs
+		Assert.Contains("ShopPurchaseListInfo(Clone)/m_product_item_name: クリスタル 5個", output);
 		Assert.DoesNotContain("scene: Battle\n", output);
 		Assert.Equal((0, 2), (server.User(100000003).crystal, server.User(100000003).stamina));
 	}
