@@ -5,6 +5,14 @@ using Xunit;
 /// clear, the summoners ranking the points of its quests' clears, and an ended ranking gives its rank reward.</summary>
 public class RankingRulesTests
 {
+	// a solo battle of the quest, cleared with the goal's life full in the time given
+	static HttpBattleResultRes Clear(HttpClient http, string token, daUser user, int quest, float time)
+	{
+		long room = UnitRulesTests.Post<daRoomInfo>(http, "battle/solo_battle", new HttpSoloBattleReq { quest_mst_id = quest, schedule_no = 0,
+			deck_data_id = user.deck_info[0].deck_data_id }, token).room_data_id;
+		return UnitRulesTests.Post<HttpBattleResultRes>(http, "battle_result/execute", new HttpBattleResultReq { room_data_id = room, goal_life = 5, time_total = time }, token);
+	}
+
 	[Fact]
 	public void AClearTakesItsPlaceInTheQuestsRankingOnlyWhenItIsTheAccountsBest()
 	{
@@ -13,9 +21,7 @@ public class RankingRulesTests
 		using var _ = http;
 		user.name = "新しい召喚士";
 		// 草原の入口 (Data/ranking.json: 88.25, 95.5 and 120.75 s of the data set's accounts)
-		Action<float> clear = time => UnitRulesTests.Post<HttpBattleResultRes>(http, "battle_result/execute", new HttpBattleResultReq { room_data_id =
-			UnitRulesTests.Post<daRoomInfo>(http, "battle/solo_battle", new HttpSoloBattleReq { quest_mst_id = 100011, schedule_no = 0,
-			deck_data_id = user.deck_info[0].deck_data_id }, token).room_data_id, goal_life = 5, time_total = time }, token);
+		Action<float> clear = time => Clear(http, token, user, 100011, time);
 		Func<HttpRankingRes> ranking = () => UnitRulesTests.Post<HttpRankingRes>(http, "game_data/ranking", new HttpRankingReq { quest_mst_id = 100011 }, token);
 
 		clear(100f);
@@ -37,9 +43,7 @@ public class RankingRulesTests
 		using var server = StandInServer.Start();
 		var (http, token, user) = UnitRulesTests.NewUser(server);
 		using var _ = http;
-		Func<int, HttpBattleResultRes> clear = quest => UnitRulesTests.Post<HttpBattleResultRes>(http, "battle_result/execute", new HttpBattleResultReq { room_data_id =
-			UnitRulesTests.Post<daRoomInfo>(http, "battle/solo_battle", new HttpSoloBattleReq { quest_mst_id = quest, schedule_no = 0,
-			deck_data_id = user.deck_info[0].deck_data_id }, token).room_data_id, goal_life = 5, time_total = 30f }, token);
+		Func<int, HttpBattleResultRes> clear = quest => Clear(http, token, user, quest, 30f);
 
 		// 封印の間's stage is this week's ranking's quest (600 points: the 100, 200 and 500 point rewards reached);
 		// 草原の入口 is none

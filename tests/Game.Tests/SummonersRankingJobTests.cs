@@ -35,11 +35,7 @@ public class SummonersRankingJobTests
 	{
 		using var server = StandInServer.Start();
 		// 封印の間 (opened with the account's key): its stage, left to its one slime, is cleared with the goal's life left
-		string output = PlayerRun.Run(server, [.. ToHome,
-			"click FooterController/FieldTop OnClickFooter", "frames 200", "click InMenuObject OnClickSpecialArea", "frames 60",
-			"click InMenuObject/PanelPopup/BattleModePopupInfo(Clone)/Solo OnClickBattleMode", "frames 300",
-			"click AreaBannerInfo(Clone)#2 AreaBannerCallback", "frames 60", "click CommonDialog(Clone) OnClickOk", "frames 90",
-			"click CommonDialog(Clone) OnClickOk", "frames 60", "click AreaBannerInfo(Clone)#2 AreaBannerCallback", "frames 200",
+		string output = PlayerRun.Run(server, [.. UserMenuJobTests.ToSealedStages,
 			"click m_scroll_grid/QuestBattleInfo_new(Clone)", "frames 200",
 			"click StageDetailPopup(Clone)/StartButtonSingle OnClickStart", "frames 1200",
 			"click BattleResult/btnTouchScreen OnClickReturn", "frames 300",

@@ -204,15 +204,18 @@ public class UserMenuJobTests
 		Assert.Contains("OnClickBanner:0\nweb view: " + server.Url + "/information/event", output.Replace("\r", ""));
 	}
 
+	// the special area's locked 封印の間, opened with the account's key (its dialog shown), then its stages
+	internal static readonly string[] ToSealedStages = [.. ToHome,
+		"click FooterController/FieldTop OnClickFooter", "frames 200", "click InMenuObject OnClickSpecialArea", "frames 60",
+		"click InMenuObject/PanelPopup/BattleModePopupInfo(Clone)/Solo OnClickBattleMode", "frames 300",
+		"click AreaBannerInfo(Clone)#2 AreaBannerCallback", "frames 60", "click CommonDialog(Clone) OnClickOk", "frames 90", "screen",
+		"click CommonDialog(Clone) OnClickOk", "frames 60", "click AreaBannerInfo(Clone)#2 AreaBannerCallback", "frames 200"];
+
 	[Fact]
 	public void TheAreaKeyOpensTheLockedSpecialArea()
 	{
 		using var server = StandInServer.Start();
-		string output = PlayerRun.Run(server, [.. ToHome,
-			"click FooterController/FieldTop OnClickFooter", "frames 200", "click InMenuObject OnClickSpecialArea", "frames 60",
-			"click InMenuObject/PanelPopup/BattleModePopupInfo(Clone)/Solo OnClickBattleMode", "frames 300",
-			"click AreaBannerInfo(Clone)#2 AreaBannerCallback", "frames 60", "click CommonDialog(Clone) OnClickOk", "frames 90", "screen",
-			"click CommonDialog(Clone) OnClickOk", "frames 60", "click AreaBannerInfo(Clone)#2 AreaBannerCallback", "frames 200"]);
+		string output = PlayerRun.Run(server, ToSealedStages);
 		// 封印の間 takes one 封印の鍵, the first account's one: open for the key's hour, then its stages
 		Assert.Contains("AreaBannerInfo(Clone)/m_lock_item_possesion: 0", output);
 		Assert.Contains("AreaBannerInfo(Clone)/m_lock_limit_date: エリア開放中！残り [E9C812]あと1時間0分[-]", output);
