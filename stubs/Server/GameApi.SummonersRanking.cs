@@ -151,7 +151,10 @@ public partial class GameApi
 				got += quest.point;
 			}
 		}
-		UpdateRankingRewards(account);
+		if (got > 0)
+		{
+			UpdateRankingRewards(account);
+		}
 		return got;
 	}
 }
