@@ -214,6 +214,8 @@ public static class Program
 		// GuildMemberJoinedEditPopUpInfo.eGuildMemberJoinedTabType)
 		(typeof(GuildJoinedEditPopUpInfo), "m_tab_list", 2),
 		(typeof(GuildMemberJoinedEditPopUpInfo), "m_tab_list", 2),
+		// the present box's two tabs, the box and its history (PresentController.ePresentTab)
+		(typeof(PresentController), "m_PresentTabList", 2),
 	};
 
 	// Script field on the object at "Parent/Name" -> the size of its array there, where that prefab's size is not the script's usual one.
@@ -295,6 +297,12 @@ public static class Program
 			(typeof(UICheckbox), "eventReceiver", path, (Func<Component, object>)(c => c.transform.parent.parent.gameObject)),
 			(typeof(UICheckbox), "functionName", path, "OnClickActivateBonusTab"),
 			(typeof(UICheckbox), "startsChecked", path, path == "Tab/Bonus") }),
+		// the present box's tabs are a radio group that tells PresentController.OnClickActivateBonusTab of a change; the box's starts checked
+		.. new[] { 0, 1 }.SelectMany(i => new (Type, string, string, object)[] {
+			(typeof(UICheckbox), "radioButtonRoot", "PresentRoot(Clone)/m_PresentTabList[" + i + "]", (Func<Component, object>)(c => c.transform.parent)),
+			(typeof(UICheckbox), "eventReceiver", "PresentRoot(Clone)/m_PresentTabList[" + i + "]", (Func<Component, object>)(c => c.transform.parent.gameObject)),
+			(typeof(UICheckbox), "functionName", "PresentRoot(Clone)/m_PresentTabList[" + i + "]", "OnClickActivateBonusTab"),
+			(typeof(UICheckbox), "startsChecked", "PresentRoot(Clone)/m_PresentTabList[" + i + "]", i == 0) }),
 		// the ranking list's second tab starts unchecked: TabController.FixedUpdate moves to the first checked tab
 		(typeof(UICheckbox), "startsChecked", "TabController/TabList[1]", false),
 		// the guild's request lists' tabs (GuildJoinedEditPopUpInfo: requests, invitations; GuildMemberJoinedEditPopUpInfo:
@@ -470,8 +478,7 @@ public static class Program
 			{
 				string method = words.Length > 2 ? words[2] : "OnClick";
 				// PATH#N: the Nth of the objects at PATH (a list's entries share one name), in the order they were made
-				int hash = words[1].LastIndexOf('#');
-				GameObject[] targets = hash > 0 ? FindAll(words[1].Substring(0, hash)).Skip(int.Parse(words[1].Substring(hash + 1)) - 1).Take(1).ToArray() : FindAll(words[1]);
+				GameObject[] targets = words[1].LastIndexOf('#') > 0 ? new[] { Nth(words[1]) }.Where(go => go != null).ToArray() : FindAll(words[1]);
 				// a scene's button that no script field names (UnitMenuSceneController.OnClickButton reads the
 				// sender's name): the placeholder standing for the scene gives it as a blank child
 				if (targets.Length == 0 && BlankChild(words[1]) is GameObject blank) targets = new[] { blank };
@@ -748,7 +755,9 @@ public static class Program
 	static GameObject Nth(string path)
 	{
 		int hash = path.LastIndexOf('#');
-		return hash > 0 ? FindAll(path.Substring(0, hash)).Skip(int.Parse(path.Substring(hash + 1)) - 1).FirstOrDefault() : Find(path);
+		if (hash <= 0) return Find(path);
+		// a number that does not fit (PATH#2/CHILD) finds nothing, which the command reports
+		return int.TryParse(path.Substring(hash + 1), out int n) ? FindAll(path.Substring(0, hash)).Skip(n - 1).FirstOrDefault() : null;
 	}
 
 	// where the object is on the screen, through the camera that shows its layer (none: the object or its camera is gone)

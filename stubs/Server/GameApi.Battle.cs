@@ -226,7 +226,7 @@ public partial class GameApi
 		{
 			if (clear.is_get_reward[i]) continue;
 			clear.is_get_reward[i] = true;
-			Grant(user, quest.reward_list[i].item);
+			Give(user, quest.reward_list[i].item);
 			ResultBonusItem item = new ResultBonusItem();
 			item.item = quest.reward_list[i].item;
 			item.box_type = quest.reward_list[i].box_type;
@@ -318,7 +318,7 @@ public partial class GameApi
 	}
 
 	// マルチのボーナス: クエストのボーナス報酬を、部屋の人数 x 25% で当てるルーレット (当たれば渡す)
-	static MultiBonusInfo MultiBonus(daUser user, QuestInfo quest, int players)
+	MultiBonusInfo MultiBonus(daUser user, QuestInfo quest, int players)
 	{
 		MultiBonusInfo bonus = new MultiBonusInfo();
 		bonus.item = quest.bonus_reward_list[0].item;
@@ -328,7 +328,7 @@ public partial class GameApi
 		bonus.roulette_info.get_item_num = 0;
 		if (bonus.roulette_info.is_success)
 		{
-			Grant(user, bonus.item);
+			Give(user, bonus.item);
 		}
 		return bonus;
 	}

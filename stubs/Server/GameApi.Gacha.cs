@@ -67,37 +67,13 @@ public partial class GameApi
 		gauge.magical_gauge = Math.Min(gauge.magical_gauge + price * gacha.gacha_info.magical_point, gauge.magical_gauge_max);
 		gauge.magical_defined_flag = gauge.magical_gauge >= gauge.magical_gauge_max;
 
-		daUnit unit_mst = (daUnit)m_data.GetMaster("unit");
 		ResultOrbInfo[] result = new ResultOrbInfo[req.num];
 		for (int i = 0; i < req.num; i++)
 		{
 			int mst_id = gacha.units[Random.Shared.Next(gacha.units.Length)];
-			PlayerMstUnit mst = unit_mst.player_info.First(u => u.unit_player_mst_id == mst_id);
-
-			// 新しいユニット (レベル1、能力はマスタのまま)
-			UnitDataInfo info = new UnitDataInfo();
-			info.unit_player_data_id = user.unit_info.Length == 0 ? 1 : user.unit_info.Max(u => u.unit_player_data_id) + 1;
-			info.unit_player_mst_id = mst_id;
-			info.attack = mst.unit_info.attack;
-			info.hp = mst.unit_info.hp;
-			info.happiness = 0;
-			info.level = 1;
-			info.skill_level = 1;
-			info.exp = 0;
-			info.levelup_exp = 100;
-			info.price = 100;
-			info.plus_attack = 0;
-			info.plus_hp = 0;
-			info.protect = 0;
-			info.memory_stone_by_exchange = 0;
-			user.unit_info = user.unit_info.Append(info).ToArray();
-
 			// 図鑑に無かったユニットは新規入手
 			bool is_new = !user.catalog_info.Contains(mst_id);
-			if (is_new)
-			{
-				user.catalog_info = user.catalog_info.Append(mst_id).ToArray();
-			}
+			UnitDataInfo info = AddUnit(user, mst_id);
 
 			result[i] = new ResultOrbInfo();
 			result[i].unit_player_mst_id = mst_id;
@@ -116,5 +92,32 @@ public partial class GameApi
 		res.used_item_info = user.used_item_info ?? new ItemInfo[0];
 		res.user_gacha_info = user.gacha_info;
 		return res;
+	}
+
+	// マスタのユニットを新しいユニット (レベル1、能力はマスタのまま) としてユーザーに加え、図鑑に載せる
+	UnitDataInfo AddUnit(daUser user, int mst_id)
+	{
+		PlayerMstUnit mst = ((daUnit)m_data.GetMaster("unit")).player_info.First(u => u.unit_player_mst_id == mst_id);
+		UnitDataInfo info = new UnitDataInfo();
+		info.unit_player_data_id = user.unit_info.Length == 0 ? 1 : user.unit_info.Max(u => u.unit_player_data_id) + 1;
+		info.unit_player_mst_id = mst_id;
+		info.attack = mst.unit_info.attack;
+		info.hp = mst.unit_info.hp;
+		info.happiness = 0;
+		info.level = 1;
+		info.skill_level = 1;
+		info.exp = 0;
+		info.levelup_exp = 100;
+		info.price = 100;
+		info.plus_attack = 0;
+		info.plus_hp = 0;
+		info.protect = 0;
+		info.memory_stone_by_exchange = 0;
+		user.unit_info = user.unit_info.Append(info).ToArray();
+		if (!user.catalog_info.Contains(mst_id))
+		{
+			user.catalog_info = user.catalog_info.Append(mst_id).ToArray();
+		}
+		return info;
 	}
 }

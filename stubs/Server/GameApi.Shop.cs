@@ -72,23 +72,42 @@ public partial class GameApi
 		return res;
 	}
 
-	// アイテムを付ける: 消費アイテムは所持数 (used_item_info) に足し、ほかは Grant と同じ
-	static void Give(daUser user, ItemInfo item)
+	// 報酬を付ける (プレゼント・ミッション・ログインボーナス・ランキングなどすべての報酬): ゴールド・クリスタル・ガチャポイントは
+	// ユーザーの値に、消費アイテムは所持数 (used_item_info) に足し、ユニットはマスタの値で num 体をユニットに、称号は持っている称号に加える
+	void Give(daUser user, ItemInfo item)
 	{
-		if (item.type != (int)eItemType.UsedItem)
+		switch ((eItemType)item.type)
 		{
-			Grant(user, item);
-			return;
+		case eItemType.VirtualMoney:
+			user.virtual_money += item.num;
+			break;
+		case eItemType.Crystal:
+			user.crystal += item.num;
+			break;
+		case eItemType.GachaPoint:
+			user.gacha_point += item.num;
+			break;
+		case eItemType.Unit:
+			for (int i = 0; i < item.num; i++)
+			{
+				AddUnit(user, item.value);
+			}
+			break;
+		case eItemType.Emblem:
+			Emblems(user).Add(new EmblemMstInfo { emblem_mst_id = item.value });
+			break;
+		case eItemType.UsedItem:
+			List<ItemInfo> items = new List<ItemInfo>(user.used_item_info ?? new ItemInfo[0]);
+			ItemInfo have = items.Find(i => i.type == item.type && i.value == item.value);
+			if (have == null)
+			{
+				have = new ItemInfo { type = item.type, value = item.value };
+				items.Add(have);
+			}
+			have.num += item.num;
+			user.used_item_info = items.ToArray();
+			break;
 		}
-		List<ItemInfo> items = new List<ItemInfo>(user.used_item_info ?? new ItemInfo[0]);
-		ItemInfo have = items.Find(i => i.type == item.type && i.value == item.value);
-		if (have == null)
-		{
-			have = new ItemInfo { type = item.type, value = item.value };
-			items.Add(have);
-		}
-		have.num += item.num;
-		user.used_item_info = items.ToArray();
 	}
 
 	List<ShopItem> ShopItems()

@@ -6,12 +6,17 @@ public partial class GameApi
 	// ユーザー(uid) → 持っている称号
 	readonly Dictionary<int, List<EmblemMstInfo>> m_emblems = new Dictionary<int, List<EmblemMstInfo>>();
 
+	List<EmblemMstInfo> Emblems(daUser user)
+	{
+		return PerUser(m_emblems, user, "emblem.json", "user_emblem", "emblem");
+	}
+
 	// 持っている称号: 初めの称号と、得た物 (マスタの名前・グレード付き)
 	daEmblem UserEmblems(daUser user)
 	{
 		daEmblem mst = (daEmblem)m_data.GetMaster("emblem");
 		daEmblem res = new daEmblem();
-		res.emblem_mst_info = PerUser(m_emblems, user, "emblem.json", "user_emblem", "emblem").Select(e => e.emblem_mst_id)
+		res.emblem_mst_info = Emblems(user).Select(e => e.emblem_mst_id)
 			.Prepend(mst.default_emblem_mst_id).Distinct().Select(mst.GetEmblemInfo).ToArray();
 		res.default_emblem_mst_id = mst.default_emblem_mst_id;
 		return res;

@@ -359,7 +359,7 @@ public partial class GameApi
 		return res;
 	}
 
-	// その日最初の呼び出しならカレンダー (Data/login_bonus.json) の今日の分を渡す. 同じ日の2回目は空のリスト
+	// その日最初の呼び出しならカレンダー (Data/login_bonus.json) の今日の分をプレゼントボックスに入れて渡す. 同じ日の2回目は空のリスト
 	// (空なら Home はそのまま先へ進む). 日付は日本時間で替わる.
 	WebAPIResponseBase GiveLoginBonus(Account account)
 	{
@@ -375,9 +375,10 @@ public partial class GameApi
 			LoginBonusCalenderItem today = res.login_bonus_calender_list[(account.total_login_num - 1) % res.login_bonus_calender_list.Length];
 			res.login_bonus_list = today.daily_bonus;
 			res.total_login_bonus_list = today.total_bonus;
+			// ボーナスはプレゼントボックスへ (受け取った時にユーザーに付く)
 			foreach (LoginBonusItem item in today.daily_bonus.Concat(today.total_bonus))
 			{
-				Grant(account.user, item.item_info);
+				AddPresent(account.user, item.item_info, "ログインボーナス");
 			}
 		}
 		res.last_login_bonus_date = account.last_login_bonus_date;
@@ -401,20 +402,6 @@ public partial class GameApi
 		res.mission_reward_count = account.user.mission_reward_count;
 		res.present_num = account.user.present_num;
 		return res;
-	}
-
-	// ボーナスのアイテムをユーザーに付ける (game_data/user でクライアントが読む)
-	static void Grant(daUser user, ItemInfo item)
-	{
-		switch ((eItemType)item.type)
-		{
-		case eItemType.VirtualMoney:
-			user.virtual_money += item.num;
-			break;
-		case eItemType.Crystal:
-			user.crystal += item.num;
-			break;
-		}
 	}
 
 	// リソース: バージョンファイル flist.fbin は空のリスト (ダウンロードするものは無い).
