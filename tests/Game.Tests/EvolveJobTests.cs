@@ -44,9 +44,9 @@ public class EvolveJobTests
 		Assert.Contains("GetEvent2/NameLabel: 聖騎士ノエル", output);
 		Assert.Contains("HeroDetailWindow(Clone)/m_HeaderCtr/m_labelName: 聖騎士ノエル", output);
 		Assert.Contains("HeroDetailWindow(Clone)/m_DetailLv/m_Lv/m_labelValue: 1", output);
-		// back on the base list: the material is gone; the cost is paid (the account's 3000, the day's
-		// login bonus of 1000, less 2400)
+		// back on the base list: the material is gone; the cost is paid (the account's 3000 less 2400; the
+		// day's login bonus waits in the present box)
 		Assert.Contains("m_labelTotal: 3/50", output);
-		Assert.Contains("m_UnitMoneyCtr/m_labelOwnMoney: 1600", output);
+		Assert.Contains("m_UnitMoneyCtr/m_labelOwnMoney: 600", output);
 	}
 }

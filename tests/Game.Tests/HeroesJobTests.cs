@@ -65,10 +65,10 @@ public class HeroesJobTests
 
 		Assert.Contains("m_labelMessage: 2体を売却します\n売却額: 150", output);
 		Assert.Contains("\"sell_unit_player_data_ids\":[4,3]", output);
-		// the sold heroes are gone; the gold is the server's: the account's 1000, the day's login bonus
-		// of 1000 and the 150 of the sale
+		// the sold heroes are gone; the gold is the server's: the account's 1000 and the 150 of the sale
+		// (the day's login bonus waits in the present box)
 		Assert.Contains("m_labelTotal: 3/50", output);
-		Assert.Contains("m_labelOwnMoney: 2150", output);
+		Assert.Contains("m_labelOwnMoney: 1150", output);
 	}
 
 	[Fact]
@@ -108,9 +108,9 @@ public class HeroesJobTests
 		Assert.Contains("m_labelMessage: アルスに2体を合成します\n費用: 200", output);
 		Assert.Contains("scene: MergeEvent (additive)", output);
 		Assert.Contains("InMenuObject/m_labelGetEXP: +100", output);
-		// back on the base list: the materials are gone, the cost is paid (the account's 1000, the
-		// day's login bonus of 1000, less 200)
-		Assert.Contains("m_UnitMoneyCtr/m_labelOwnMoney: 1800", output);
+		// back on the base list: the materials are gone, the cost is paid (the account's 1000 less 200;
+		// the day's login bonus waits in the present box)
+		Assert.Contains("m_UnitMoneyCtr/m_labelOwnMoney: 800", output);
 		Assert.Contains("m_labelTotal: 3/50", output);
 	}
 

@@ -72,9 +72,9 @@ public class SummonersRankingJobTests
 			+ "label " + popup + "/listPanel/RankingPointRewardListItem(Clone)/rewardLabel: [15B008]クリスタル×10\n"
 			+ "label " + popup + "/listPanel/RankingPointRewardListItem(Clone)/pointLabel: 100pt", output);
 		Assert.Contains("SystemDialog(Clone)/labelMessage: この報酬は受け取れません。", output);
-		// the three presents of the data set, the 100pt reward and the 200pt one; none left to take
+		// the four presents of the data set, the day's login bonus, the 100pt reward and the 200pt one; none left to take
 		daUser user = server.User(100000001);
-		Assert.Equal((5, 0), (user.present_num, user.summoners_ranking_reward_count));
+		Assert.Equal((7, 0), (user.present_num, user.summoners_ranking_reward_count));
 	}
 
 	[Fact]
