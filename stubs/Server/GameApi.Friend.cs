@@ -93,10 +93,7 @@ public partial class GameApi
 			res.err_msg = "フレンドポイントが足りません。";
 			return res;
 		}
-		List<PresentInfo> presents = Presents(user);
-		int id = presents.Concat(user.present_history ?? new PresentInfo[0]).Select(p => p.present_data_id).DefaultIfEmpty(0).Max() + 1;
-		presents.Add(new PresentInfo { present_data_id = id, item_info = reward.item_info, comment = "フレンドポイント報酬 (" + friend.name + ")", date = DateTimeOffset.UtcNow.ToUnixTimeSeconds() });
-		user.present_num = presents.Count;
+		AddPresent(user, reward.item_info, "フレンドポイント報酬 (" + friend.name + ")");
 		m_friend_points[(user.uid, friend.uid)] = (0, friend.repeat_count + 1);
 		return res;
 	}

@@ -73,7 +73,7 @@ public partial class GameApi
 	}
 
 	// 報酬を付ける (プレゼント・ミッション・ログインボーナス・ランキングなどすべての報酬): ゴールド・クリスタル・ガチャポイントは
-	// ユーザーの値に、消費アイテムは所持数 (used_item_info) に足し、ユニットはマスタの値で num 体をユニットに、称号は持っている称号に加える
+	// ユーザーの値に、消費アイテムは所持数 (used_item_info) に足し、ユニットはマスタの値 (報酬のプラス値と親愛度付き) で num 体をユニットに、称号は持っている称号に加える
 	void Give(daUser user, ItemInfo item)
 	{
 		switch ((eItemType)item.type)
@@ -90,7 +90,10 @@ public partial class GameApi
 		case eItemType.Unit:
 			for (int i = 0; i < item.num; i++)
 			{
-				AddUnit(user, item.value);
+				UnitDataInfo unit = AddUnit(user, item.value);
+				unit.plus_attack = item.plus_attack;
+				unit.plus_hp = item.plus_hp;
+				unit.happiness = item.happiness;
 			}
 			break;
 		case eItemType.Emblem:
