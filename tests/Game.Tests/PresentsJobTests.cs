@@ -17,6 +17,8 @@ public class PresentsJobTests
 			"screen",
 			"click SystemDialog(Clone) OnClickOk",
 			"frames 60",
+			// a path that does not fit after PATH#N: reported, and the run goes on
+			"click PresentPanel(Clone)#2/OKButton",
 			"click PresentRoot(Clone) OnClickProcessAll",
 			"frames 100",
 			"screen",
@@ -43,6 +45,7 @@ public class PresentsJobTests
 		Assert.Contains("PresentPanel(Clone)/m_item_name: 1000ギル\nlabel InMenuObject/m_PresentRoot/PresentRoot(Clone)/m_ScrollRoot/PresentPanel(Clone)/m_comment: ログインボーナス", output);
 		Assert.Contains("labelMessage: プレゼントを1件受け取りました!!", output);
 		Assert.Contains("PresentRoot(Clone)/m_recieve_num: 4/200", output);
+		Assert.Contains("no active object PresentPanel(Clone)#2/OKButton", output);
 		Assert.Contains("labelMessage: プレゼントを4件受け取りました!!", output);
 		Assert.Contains("PresentRoot(Clone)/m_recieve_num: 0/200", output);
 		// the history tab: the first present received, with its time
