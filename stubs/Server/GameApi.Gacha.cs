@@ -72,9 +72,9 @@ public partial class GameApi
 		for (int i = 0; i < req.num; i++)
 		{
 			int mst_id = gacha.units[Random.Shared.Next(gacha.units.Length)];
-			UnitDataInfo info = UnitFromMaster(user, mst_id);
-			user.unit_info = user.unit_info.Append(info).ToArray();
-			bool is_new = AddToCatalog(user, mst_id);
+			// 図鑑に無かったユニットは新規入手
+			bool is_new = !user.catalog_info.Contains(mst_id);
+			UnitDataInfo info = AddUnit(user, mst_id);
 
 			result[i] = new ResultOrbInfo();
 			result[i].unit_player_mst_id = mst_id;
@@ -95,5 +95,14 @@ public partial class GameApi
 		res.catalog_info = user.catalog_info;
 		res.catalog_bonus_info = user.catalog_bonus_info;
 		return res;
+	}
+
+	// マスタのユニットを新しいユニット (UnitFromMaster) としてユーザーに加え、図鑑に載せる (AddToCatalog)
+	UnitDataInfo AddUnit(daUser user, int mst_id)
+	{
+		UnitDataInfo info = UnitFromMaster(user, mst_id);
+		user.unit_info = user.unit_info.Append(info).ToArray();
+		AddToCatalog(user, mst_id);
+		return info;
 	}
 }
