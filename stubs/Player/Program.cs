@@ -365,6 +365,8 @@ public static class Program
 		// the lobby ID popup's inputs show their text on the labels that LobbyPopUpInfo.checkNumber and SearchIdLobbyCallback read
 		(typeof(LobbyPopUpInfo), "m_join_lobby_myid", "label", "m_join_enter_my_id"),
 		(typeof(LobbyPopUpInfo), "m_join_lobby_pass", "label", "m_join_enter_pass"),
+		// the lobby's chat input shows its text on the label that LobbyManager.OnClickChatEnter sends and UpdateChatText counts
+		(typeof(LobbyManager), "m_input", "label", "lblChatText"),
 	};
 
 	// Animation clip -> its length in seconds, where the code waits for a scene's animation to end (the clips
@@ -433,6 +435,7 @@ public static class Program
 		foreach (var (script, field, names) in ArrayNamesTable) Host.RegisterArrayNames(script, field, names);
 		foreach (var (script, fields) in UnsetFieldsTable) Host.RegisterUnsetFields(script, fields);
 		foreach (var (script, field, path, value) in FieldValueTable) Host.RegisterFieldValue(script, field, path, value);
+		foreach (var (script, field, member, source) in LinkTable) Host.RegisterLink(script, field, member, source);
 		foreach (var (clip, seconds) in ClipTable) Host.RegisterClipLength(clip, seconds);
 		foreach (var (trigger, events) in AnimatorEventTable) Host.RegisterAnimatorEvents(trigger, events);
 		Application.LoadLevel(SceneDefine.SceneAppInit);
@@ -554,7 +557,7 @@ public static class Program
 
 	static readonly HashSet<MonoBehaviour> s_wired = new HashSet<MonoBehaviour>();
 
-	/// <summary>The wiring that the missing prefabs hold: the tables' messages and links, and a script with a
+	/// <summary>The wiring that the missing prefabs hold: the tables' messages, and a script with a
 	/// TweenEventReceiver(UITweener) handler is the receiver of the tweens in its own fields, as its prefab sets them.</summary>
 	static void Wire()
 	{
@@ -588,12 +591,6 @@ public static class Program
 					message.trigger = UIButtonMessage.Trigger.OnPress;
 					message.functionName = method;
 				}
-			}
-			foreach (var (owner, name, member, source) in LinkTable)
-			{
-				if (owner != type) continue;
-				object part = type.GetField(name, All).GetValue(script);
-				part.GetType().GetField(member, All).SetValue(part, type.GetField(source, All).GetValue(script));
 			}
 			// a base class's private handler too (CommonDialog's is SystemDialog's)
 			bool receiver = false;

@@ -269,6 +269,13 @@ namespace UnityEngine
 					}
 				}
 			}
+			// the prefab's links between the objects it holds (Host.RegisterLink), once they are all there
+			foreach (var (script, field, member, source) in s_links)
+			{
+				if (!parts || script != owner.GetType()) continue;
+				object part = script.GetField(field, Members).GetValue(owner);
+				part.GetType().GetField(member, Members).SetValue(part, script.GetField(source, Members).GetValue(owner));
+			}
 		}
 
 		static bool Plain(Type type)

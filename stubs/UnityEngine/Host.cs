@@ -71,6 +71,13 @@ namespace UnityEngine
 			Engine.s_fieldValues[(script, field, path)] = value;
 		}
 
+		// the member of the object in a script's serialized field that its prefab points at another field's object (an input
+		// that shows its text on another label), set when the script's fields are filled
+		public static void RegisterLink(Type script, string field, string member, string source)
+		{
+			Engine.s_links.Add((script, field, member, source));
+		}
+
 		// a prefab's collider and layer, where the code casts rays for it: the prefab holds its script (Host.RegisterPrefab)
 		// and a box collider of that size on that layer, and nothing else on its top object
 		public static void RegisterCollider(string path, string layer, Vector3 size)

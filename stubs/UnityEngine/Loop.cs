@@ -103,6 +103,7 @@ namespace UnityEngine
 		internal static readonly HashSet<(Type, string)> s_unsetFields = new HashSet<(Type, string)>();
 		internal static readonly HashSet<(Type, Type)> s_absent = new HashSet<(Type, Type)>();
 		internal static readonly Dictionary<(Type, string, string), object> s_fieldValues = new Dictionary<(Type, string, string), object>();
+		internal static readonly List<(Type, string, string, string)> s_links = new List<(Type, string, string, string)>();
 		internal static readonly Dictionary<string, float> s_clipLengths = new Dictionary<string, float>();
 		internal static readonly HashSet<(Type, string)> s_inactive = new HashSet<(Type, string)>();
 		internal static readonly Dictionary<Type, string> s_layers = new Dictionary<Type, string>();

@@ -153,7 +153,7 @@ public class LobbyJobTests
 	}
 
 	[Fact]
-	public void APlayerWhoLeavesALobbyLeavesTheOthersPlaces()
+	public void APlayerWhoLeavesALobbyLeavesTheOthersPlacesAndJoinsItAgainWithoutTyping()
 	{
 		using var server = StandInServer.Start();
 		int stamina = server.User(100000001).stamina;
@@ -165,16 +165,33 @@ public class LobbyJobTests
 			"click InMenuObject OnClickJoinIdLobby",
 			"frames 60",
 			.. JoinIdLobby,
+			// a chat line (lbVoiceReq), to the room's other players
+			"type BattleLobby/m_input またあとで",
+			"click BattleLobby OnClickChatEnter",
 			"frames 100",
 			"click BattleLobby OnClickReturn",
-			"frames 200"]).Replace("\r", "");
+			"frames 200",
+			// back at the field top (with the lobby's detail): the join popup remembers the last lobby's ID and pass
+			"click StageDetailPopup(Clone) OnClickClose",
+			"frames 60",
+			"click InMenuObject OnClickJoinIdLobby",
+			"frames 60",
+			"click LobbyPopup(Clone)/BtnJoinIdLobbyExecute SearchIdLobbyCallback",
+			"frames 200",
+			"click StageDetailPopup(Clone)/StartButtonIdLobbyEnter OnClickStart",
+			"frames 300",
+			"screen"]).Replace("\r", "");
 		string hosted = host.Result;
-		// the second player is in the host's lobby (lobbyEnterRes, then the pings), then gone from it (playerCloseRes);
-		// the one who left is back at the field top, and the room is the host's alone
-		Assert.Contains("m_player_list[1]/m_LobbyPlayerInfo/m_lbPlayerName: 2P: 進化ユーザー", hosted);
-		string last = hosted.Substring(hosted.LastIndexOf("scene BattleLobby\n"));
-		Assert.Contains("m_player_list[0]/m_LobbyPlayerInfo/m_lbPlayerName: 1P: テストユーザー", last);
-		Assert.DoesNotContain("進化ユーザー", last);
-		Assert.Contains("scene: FieldTop (additive)", joiner.Substring(joiner.IndexOf("scene: BattleLobby\n")));
+		// the second player is in the host's lobby (lobbyEnterRes, then the pings), its chat line shows at its place,
+		// then it is gone from it (playerCloseRes): a screen of the host's alone
+		string joined = hosted.Substring(hosted.IndexOf("m_player_list[1]/m_LobbyPlayerInfo/m_lbPlayerName: 2P: 進化ユーザー"));
+		Assert.Contains("m_player_list[1]/m_LobbyPlayerInfo/m_lbComment: またあとで", joined);
+		Assert.Contains(joined.Substring(joined.IndexOf("m_lbComment: またあとで")).Split("scene BattleLobby\n"),
+			screen => screen.Contains("m_player_list[0]/m_LobbyPlayerInfo/m_lbPlayerName: 1P: テストユーザー") && !screen.Contains("進化ユーザー"));
+		// the one who left is back at the field top, and joins again with the popup's last ID and pass
+		string back = joiner.Substring(joiner.IndexOf("scene: FieldTop (additive)", joiner.IndexOf("scene: BattleLobby\n")));
+		Assert.DoesNotContain("disabled LobbyPopup(Clone)/BtnJoinIdLobbyExecute", back);
+		Assert.Contains("scene: BattleLobby\n", back);
+		Assert.Contains("m_player_list[1]/m_LobbyPlayerInfo/m_lbPlayerName: 2P: 進化ユーザー", back);
 	}
 }
