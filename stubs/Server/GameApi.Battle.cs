@@ -209,17 +209,7 @@ public partial class GameApi
 
 		// クリア情報: 回数を数え、初めて取った報酬箱に印を付ける
 		AreaClearInfo area = AreaClear(user, quest.area_mst_id);
-		QuestClearInfo clear = area.quest_info.FirstOrDefault(q => q.quest_mst_id == quest.quest_mst_id && q.schedule_no == quest.schedule_no);
-		if (clear == null)
-		{
-			clear = new QuestClearInfo();
-			clear.quest_mst_id = quest.quest_mst_id;
-			clear.schedule_no = quest.schedule_no;
-			clear.play_count = 0;
-			clear.clear_count = 0;
-			clear.is_get_reward = new bool[quest.reward_list.Length];
-			area.quest_info = area.quest_info.Append(clear).ToArray();
-		}
+		QuestClearInfo clear = QuestClear(user, quest);
 		clear.play_count++;
 		List<ResultBonusItem> rewards = new List<ResultBonusItem>();
 		for (int i = 0; cleared && i < quest.reward_list.Length; i++)
@@ -234,6 +224,8 @@ public partial class GameApi
 			rewards.Add(item);
 		}
 		if (cleared) clear.clear_count++;
+		// 初めてのクリアで次のクエストが開く (クリア無しの記録)
+		if (cleared && clear.clear_count == 1 && quest.next_quest_mst_id > 0) QuestClear(user, FindQuest(quest.next_quest_mst_id));
 
 		// タイム: クリアの合計時間が今までの記録より短ければ記録する
 		RecordTimeInfo record = user.record_time_info?.FirstOrDefault(r => r.quest_mst_id == quest.quest_mst_id);
@@ -420,6 +412,24 @@ public partial class GameApi
 			user.area_info = (user.area_info ?? new AreaClearInfo[0]).Append(area).ToArray();
 		}
 		return area;
+	}
+
+	// クエストの記録 (無ければクリア無しで作る: 開いたクエスト. クライアントはバトル前の記録と結果を比べて初回クリアの演出をする)
+	static QuestClearInfo QuestClear(daUser user, QuestInfo quest)
+	{
+		AreaClearInfo area = AreaClear(user, quest.area_mst_id);
+		QuestClearInfo clear = area.quest_info.FirstOrDefault(q => q.quest_mst_id == quest.quest_mst_id && q.schedule_no == quest.schedule_no);
+		if (clear == null)
+		{
+			clear = new QuestClearInfo();
+			clear.quest_mst_id = quest.quest_mst_id;
+			clear.schedule_no = quest.schedule_no;
+			clear.play_count = 0;
+			clear.clear_count = 0;
+			clear.is_get_reward = new bool[quest.reward_list.Length];
+			area.quest_info = area.quest_info.Append(clear).ToArray();
+		}
+		return clear;
 	}
 
 	// コンティニューに使う復活の書 (消費アイテム 2, PanelStageLose.InitDialog)

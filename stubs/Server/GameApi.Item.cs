@@ -2,7 +2,7 @@
 // stamina recovery dialog. The item's effect comes from the item master (Data/item.json): a stamina item adds a
 // full bar of stamina, crystals fill it, an item with an effect time starts its effect; the user's count of the
 // item (or of crystals) falls by what was used. A locked area's key (user/use_open_area_item) opens the area for
-// the key's effect time.
+// the key's effect time, and its first quest gets its record with no clears.
 public partial class GameApi
 {
 	WebAPIResponseBase UseItem(Account account, HttpUseItemReq req)
@@ -71,6 +71,9 @@ public partial class GameApi
 		have.num -= area.open_item_use_num;
 		ItemEffectInfo effect = new ItemEffectInfo { effect_type = (int)eItemEffectType.AreaRelease, effect_value = key.effect_value, target_id = area.area_mst_id, start_time = now, end_time = now + key.effect_time };
 		user.used_item_effect_info = (user.used_item_effect_info ?? new ItemEffectInfo[0]).Where(e => e.effect_type != effect.effect_type || e.target_id != effect.target_id).Append(effect).ToArray();
+		// 開いたエリアの最初のクエスト (エリアのどのクエストの次でもないもの) の記録
+		QuestInfo[] quests = ((daField)m_data.GetMaster("field")).field_quest_list.Where(q => q.area_mst_id == area.area_mst_id).ToArray();
+		foreach (QuestInfo first in quests.Where(q => !quests.Any(p => p.next_quest_mst_id == q.quest_mst_id))) QuestClear(user, first);
 
 		res.used_item_info = user.used_item_info;
 		res.used_item_effect_info = user.used_item_effect_info;

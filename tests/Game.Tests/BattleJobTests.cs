@@ -77,6 +77,10 @@ public class BattleJobTests
 		// the first clear: 60 of the rank's 100 experience, the first-clear reward (1 crystal)
 		Assert.Contains("label BattleResult/battlePtPanel/m_exp_bar/m_labelNext: 次のランクまで40", first);
 		Assert.Contains("m_CrystalText: 51", first);
+		// the stage list's first-clear animation: its reward box holds the menu's mask on while its step sets it (FieldStage.UpdateStageAnim);
+		// the replay's list has none
+		Assert.Contains("warning: SetEnableMask:すでにEnable状態だけど大丈夫？", first.Substring(first.IndexOf("scene: BattleResult\n")));
+		Assert.DoesNotContain("warning: SetEnableMask:すでにEnable状態だけど大丈夫？", replay);
 		// the replay: no reward again, but 120 experience is rank 13 (the level-up panel, stamina full)
 		Assert.Contains("label BattleResult/battlePtPanel/m_rank: 13", replay);
 		Assert.Contains("label BattleResult/levelUpPanel/lblMaxStamina: 21", replay);

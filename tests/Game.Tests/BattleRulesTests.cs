@@ -23,12 +23,15 @@ public class BattleRulesTests
 		// the goal fell and no continue gave its life back: played, not cleared, nothing given
 		HttpBattleResultRes lost = result(start(), 0);
 		Assert.Equal((0, 1, 0, 10, 0, false), (lost.result, clear().play_count, clear().clear_count, lost.crystal, lost.exp, clear().is_get_reward[0]));
+		Assert.Null(user.GetQuestClearInfo(100012, 0));
 
 		// a continue (a crystal) and then the clear: the first clear's reward crystal and the quest's experience
 		long room = start();
 		Assert.Equal(9, UnitRulesTests.Post<HttpBattleContinueRes>(http, "battle/battle_continue", new HttpBattleContinueReq { room_data_id = room, type = 0 }, token).crystal);
 		HttpBattleResultRes first = result(room, 0);
 		Assert.Equal((1, 10, 60, 1, true), (clear().clear_count, first.crystal, first.exp, first.level, first.is_record_time));
+		// the first clear opens the quest's next one, 草原の奥: its record, with no plays and no clears, in the result's clear info
+		Assert.Contains(first.area_info.quest_info, q => (q.quest_mst_id, q.play_count, q.clear_count) == (100012, 0, 0));
 
 		// the replay: no reward again; 120 experience is a rank up (20 over, 110 to the next, one more stamina, all of it)
 		HttpBattleResultRes replay = result(start(), 5);
@@ -40,6 +43,24 @@ public class BattleRulesTests
 		Assert.Equal(0, UnitRulesTests.Post<HttpBattleGiveupRes>(http, "battle/giveup", new HttpBattleGiveupReq { room_user_data_id = room }, token).result);
 		Assert.NotEqual(0, result(room, 5).result);
 		Assert.Equal(2, clear().clear_count);
+	}
+
+	[Fact]
+	public void AnAreasKeyOpensItsFirstQuestWithNoClears()
+	{
+		using var server = StandInServer.Start();
+		var (http, token, user) = UnitRulesTests.NewUser(server);
+		using var _ = http;
+		// 封印の間 (area 301) opens with one 封印の鍵 (item 6): its one quest 封印の間 一階 gets its record, which the
+		// quest's units give at the battle's start
+		user.used_item_info = [new ItemInfo { type = (int)eItemType.UsedItem, value = 6, num = 1 }];
+		Assert.Null(user.GetQuestClearInfo(301010, 0));
+		Assert.Equal(0, UnitRulesTests.Post<HttpUseOpenAreaItemRes>(http, "user/use_open_area_item", new HttpUseOpenAreaItemReq { area_mst_id = 301 }, token).result);
+		Assert.Equal((0, 0), (user.GetQuestClearInfo(301010, 0).play_count, user.GetQuestClearInfo(301010, 0).clear_count));
+		long room = UnitRulesTests.Post<daRoomInfo>(http, "battle/solo_battle",
+			new HttpSoloBattleReq { quest_mst_id = 301010, schedule_no = 0, deck_data_id = user.deck_info[0].deck_data_id }, token).room_data_id;
+		daBattleInfo units = UnitRulesTests.Post<daBattleInfo>(http, "battle/quest_unit", new HttpBattleInfoReq { room_data_id = room }, token);
+		Assert.Contains(units.area_info.quest_info, q => (q.quest_mst_id, q.clear_count) == (301010, 0));
 	}
 
 	// an ID lobby of the multiplayer quest 草原の広場 made by one new user and joined by another: each one's session

@@ -212,12 +212,22 @@ public class UserMenuJobTests
 			"click FooterController/FieldTop OnClickFooter", "frames 200", "click InMenuObject OnClickSpecialArea", "frames 60",
 			"click InMenuObject/PanelPopup/BattleModePopupInfo(Clone)/Solo OnClickBattleMode", "frames 300",
 			"click AreaBannerInfo(Clone)#2 AreaBannerCallback", "frames 60", "click CommonDialog(Clone) OnClickOk", "frames 90", "screen",
-			"click CommonDialog(Clone) OnClickOk", "frames 60", "click AreaBannerInfo(Clone)#2 AreaBannerCallback", "frames 200"]);
+			"click CommonDialog(Clone) OnClickOk", "frames 60", "click AreaBannerInfo(Clone)#2 AreaBannerCallback", "frames 200",
+			// its first quest, 封印の間 一階 (one slime, which walks into the goal), to its result and back
+			"click m_scroll_grid/QuestBattleInfo_new(Clone)", "frames 200", "click StageDetailPopup(Clone)/StartButtonSingle OnClickStart", "frames 1800",
+			"click BattleResult/btnTouchScreen OnClickReturn", "frames 300", "click BattleResult/btnTouchScreen OnClickReturn", "frames 300"]);
+		output = output.Replace("\r", "");
 		// 封印の間 takes one 封印の鍵, the first account's one: open for the key's hour, then its stages
 		Assert.Contains("AreaBannerInfo(Clone)/m_lock_item_possesion: 0", output);
 		Assert.Contains("AreaBannerInfo(Clone)/m_lock_limit_date: エリア開放中！残り [E9C812]あと1時間0分[-]", output);
 		Assert.Contains("CommonDialog(Clone)/labelMessage: 封印の間", output);
 		Assert.Contains("scene: FieldStage (additive)", output);
+		// the key opened its first quest (its record, no clears): the first clear's result (BattleResult's clear info from
+		// before the battle) has the stage list play the first-clear animation, whose reward box holds the menu's mask on
+		// while its step sets it (FieldStage.UpdateStageAnim, Menu's warning), as 草原の入口's does
+		string back = output.Substring(output.IndexOf("scene: BattleResult\n"));
+		Assert.Contains("scene: FieldStage (additive)\n", back);
+		Assert.Contains("warning: SetEnableMask:すでにEnable状態だけど大丈夫？", back.Substring(back.IndexOf("scene: FieldStage (additive)\n")));
 		Assert.Equal(0, server.User(100000001).used_item_info.Single(i => i.value == 6).num);
 	}
 }
