@@ -239,7 +239,7 @@ public partial class GameApi
 		res.quest_time_info = record;
 
 		// 経験値: levelup_exp に届くごとにランクが上がり、スタミナの上限が1増えて全回復する. 次のランクまでは10ずつ増える
-		user.exp += cleared ? m_data.LoadData<BattleData>("battle.json").eneset_list.First(e => e.quest_mst_id == quest.quest_mst_id).exp : 0;
+		user.exp += (cleared ? m_data.LoadData<BattleData>("battle.json").eneset_list.First(e => e.quest_mst_id == quest.quest_mst_id).exp : 0) * ExpRate(user) / 100;
 		while (user.exp >= user.levelup_exp)
 		{
 			user.exp -= user.levelup_exp;
@@ -430,6 +430,14 @@ public partial class GameApi
 			area.quest_info = area.quest_info.Append(clear).ToArray();
 		}
 		return clear;
+	}
+
+	// クエストの経験値の率 (%): 経験値の書 (プレイヤー経験値の効果) が効いている間はその効果の率
+	static int ExpRate(daUser user)
+	{
+		long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		ItemEffectInfo book = user.used_item_effect_info?.FirstOrDefault(e => e.effect_type == (int)eItemEffectType.PlayerExpRate && e.start_time <= now && now <= e.end_time);
+		return book != null ? book.effect_value : 100;
 	}
 
 	// コンティニューに使う復活の書 (消費アイテム 2, PanelStageLose.InitDialog)

@@ -106,8 +106,8 @@ public class BattleJobTests
 			"frames 1200",
 			"screen",
 		];
-		// 試練の塔 一階: six slimes walk into the goal (5 life)
-		string output = PlayerRun.Run(server, [.. QuestsJobTests.ToHome,
+		string[] toQuest =
+		[
 			"click FooterController/FieldTop OnClickFooter",
 			"frames 300",
 			"click InMenuObject OnClickSpecialArea",
@@ -117,6 +117,14 @@ public class BattleJobTests
 			"click AreaBannerInfo(Clone) AreaBannerCallback",
 			"frames 300",
 			.. lose,
+		];
+		// the third account holds a 復活の書, the continue ticket: the lose panel offers it, and the continue spends it
+		var ticket = Task.Run(() => PlayerRun.Run(server, [.. PlayerRun.ToHome("100000003", "evol500pass"), .. toQuest,
+			"click BattleStageLose(Clone) OnClickOK",
+			"frames 60"]).Replace("\r", ""));
+		// 試練の塔 一階: six slimes walk into the goal (5 life)
+		string output = PlayerRun.Run(server, [.. QuestsJobTests.ToHome,
+			.. toQuest,
 			// give up: battle/giveup closes the room, the retire dialog goes back to the stages
 			"click BattleStageLose(Clone) OnClickNG",
 			"frames 100",
@@ -144,5 +152,10 @@ public class BattleJobTests
 		// the continue's crystal spent (the clear's first reward is gold); the two battles' stamina (3 each of 20)
 		Assert.Contains("m_Header/PlayerStatusInfo(Clone)/m_CrystalText: 49", cont);
 		Assert.Contains("m_Header/PlayerStatusInfo(Clone)/m_StpText:   14", cont);
+		// the first account holds no continue ticket: crystals are offered, never the ticket
+		Assert.DoesNotContain("復活の書", output);
+		Assert.Contains("BattleStageLose(Clone)/lblIconNum: 1→0", ticket.Result);
+		Assert.Contains("BattleStageLose(Clone)/lblTitle: 復活の書を使ってコンティニューしますか？", ticket.Result);
+		Assert.Equal((0, 50), (server.User(100000003).GetItemNum(2), server.User(100000003).crystal));
 	}
 }

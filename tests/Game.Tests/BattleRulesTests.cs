@@ -46,6 +46,38 @@ public class BattleRulesTests
 	}
 
 	[Fact]
+	public void AContinueTicketIsSpentOnlyWhereHeldAndAnExperienceBookDoublesTheQuestsExperienceWhileItRuns()
+	{
+		using var server = StandInServer.Start();
+		var (http, token, user) = UnitRulesTests.NewUser(server);
+		using var _ = http;
+		(user.stamina, user.stamina_max, user.crystal, user.level, user.exp, user.levelup_exp) = (20, 20, 10, 1, 0, 1000);
+		// a 復活の書 (item 2, the continue ticket) and a 経験値の書 (item 7: the player's experience at 200% for an hour, Data/item.json)
+		user.used_item_info = [new ItemInfo { type = (int)eItemType.UsedItem, value = 2, num = 1 }, new ItemInfo { type = (int)eItemType.UsedItem, value = 7, num = 1 }];
+		Func<long> start = () => UnitRulesTests.Post<daRoomInfo>(http, "battle/solo_battle",
+			new HttpSoloBattleReq { quest_mst_id = 100011, schedule_no = 0, deck_data_id = user.deck_info[0].deck_data_id }, token).room_data_id;
+		Func<long, HttpBattleContinueRes> ticket = room => UnitRulesTests.Post<HttpBattleContinueRes>(http, "battle/battle_continue",
+			new HttpBattleContinueReq { room_data_id = room, type = 1 }, token);
+
+		// the ticket continues once (no crystal spent); a second one is refused with the client's message
+		long room = start();
+		HttpBattleContinueRes continued = ticket(room);
+		Assert.Equal((0, 10, 0), (continued.result, continued.crystal, user.GetItemNum(2)));
+		HttpBattleContinueRes refused = ticket(room);
+		Assert.NotEqual(0, refused.result);
+		Assert.NotEmpty(refused.err_msg);
+
+		// the book used: the quest's 60 experience is 120; once its effect has run out, 60 again
+		Assert.Equal(0, UnitRulesTests.Post<HttpUseItemRes>(http, "user/use_item", new HttpUseItemReq { item_effect_type = eItemEffectType.PlayerExpRate,
+			item_info = new ItemInfo { type = (int)eItemType.UsedItem, value = 7, num = 1 } }, token).result);
+		Func<long, HttpBattleResultRes> result = r => UnitRulesTests.Post<HttpBattleResultRes>(http, "battle_result/execute",
+			new HttpBattleResultReq { room_data_id = r, goal_life = 5, time_total = 30f }, token);
+		Assert.Equal(120, result(room).exp);
+		user.used_item_effect_info.Single().end_time = DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 1;
+		Assert.Equal(180, result(start()).exp);
+	}
+
+	[Fact]
 	public void AnAreasKeyOpensItsFirstQuestWithNoClears()
 	{
 		using var server = StandInServer.Start();
