@@ -38,43 +38,27 @@ public class BattleRulesTests
 		Assert.Equal((2, 10, 2, 20, 110), (clear().clear_count, replay.crystal, replay.level, replay.exp, replay.levelup_exp));
 		Assert.Equal((21, 21), (replay.stamina, replay.stamina_max));
 
+		// a 復活の書 (item 2, the continue ticket) continues once, no crystal spent; a second one is refused with the client's message
+		user.used_item_info = [new ItemInfo { type = (int)eItemType.UsedItem, value = 2, num = 1 }, new ItemInfo { type = (int)eItemType.UsedItem, value = 7, num = 1 }];
+		Func<long, HttpBattleContinueRes> ticket = r => UnitRulesTests.Post<HttpBattleContinueRes>(http, "battle/battle_continue", new HttpBattleContinueReq { room_data_id = r, type = 1 }, token);
+		room = start();
+		Assert.Equal((0, 10, 0), (ticket(room).result, user.crystal, user.GetItemNum(2)));
+		HttpBattleContinueRes refused = ticket(room);
+		Assert.NotEqual(0, refused.result);
+		Assert.NotEmpty(refused.err_msg);
+		// a 経験値の書 (item 7: the player's experience at 200% for an hour, Data/item.json) used: the quest's 60 is 120
+		// (140, a rank up: 30 over, 120 to the next); once its effect has run out, 60 again
+		Assert.Equal(0, UnitRulesTests.Post<HttpUseItemRes>(http, "user/use_item", new HttpUseItemReq { item_effect_type = eItemEffectType.PlayerExpRate,
+			item_info = new ItemInfo { type = (int)eItemType.UsedItem, value = 7, num = 1 } }, token).result);
+		Assert.Equal((3, 30), (result(room, 0).level, user.exp));
+		user.used_item_effect_info.Single().end_time = DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 1;
+		Assert.Equal(90, result(start(), 5).exp);
+
 		// a given-up battle's room is closed: its result is refused
 		room = start();
 		Assert.Equal(0, UnitRulesTests.Post<HttpBattleGiveupRes>(http, "battle/giveup", new HttpBattleGiveupReq { room_user_data_id = room }, token).result);
 		Assert.NotEqual(0, result(room, 5).result);
-		Assert.Equal(2, clear().clear_count);
-	}
-
-	[Fact]
-	public void AContinueTicketIsSpentOnlyWhereHeldAndAnExperienceBookDoublesTheQuestsExperienceWhileItRuns()
-	{
-		using var server = StandInServer.Start();
-		var (http, token, user) = UnitRulesTests.NewUser(server);
-		using var _ = http;
-		(user.stamina, user.stamina_max, user.crystal, user.level, user.exp, user.levelup_exp) = (20, 20, 10, 1, 0, 1000);
-		// a 復活の書 (item 2, the continue ticket) and a 経験値の書 (item 7: the player's experience at 200% for an hour, Data/item.json)
-		user.used_item_info = [new ItemInfo { type = (int)eItemType.UsedItem, value = 2, num = 1 }, new ItemInfo { type = (int)eItemType.UsedItem, value = 7, num = 1 }];
-		Func<long> start = () => UnitRulesTests.Post<daRoomInfo>(http, "battle/solo_battle",
-			new HttpSoloBattleReq { quest_mst_id = 100011, schedule_no = 0, deck_data_id = user.deck_info[0].deck_data_id }, token).room_data_id;
-		Func<long, HttpBattleContinueRes> ticket = room => UnitRulesTests.Post<HttpBattleContinueRes>(http, "battle/battle_continue",
-			new HttpBattleContinueReq { room_data_id = room, type = 1 }, token);
-
-		// the ticket continues once (no crystal spent); a second one is refused with the client's message
-		long room = start();
-		HttpBattleContinueRes continued = ticket(room);
-		Assert.Equal((0, 10, 0), (continued.result, continued.crystal, user.GetItemNum(2)));
-		HttpBattleContinueRes refused = ticket(room);
-		Assert.NotEqual(0, refused.result);
-		Assert.NotEmpty(refused.err_msg);
-
-		// the book used: the quest's 60 experience is 120; once its effect has run out, 60 again
-		Assert.Equal(0, UnitRulesTests.Post<HttpUseItemRes>(http, "user/use_item", new HttpUseItemReq { item_effect_type = eItemEffectType.PlayerExpRate,
-			item_info = new ItemInfo { type = (int)eItemType.UsedItem, value = 7, num = 1 } }, token).result);
-		Func<long, HttpBattleResultRes> result = r => UnitRulesTests.Post<HttpBattleResultRes>(http, "battle_result/execute",
-			new HttpBattleResultReq { room_data_id = r, goal_life = 5, time_total = 30f }, token);
-		Assert.Equal(120, result(room).exp);
-		user.used_item_effect_info.Single().end_time = DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 1;
-		Assert.Equal(180, result(start()).exp);
+		Assert.Equal(4, clear().clear_count);
 	}
 
 	[Fact]
