@@ -209,17 +209,7 @@ public partial class GameApi
 
 		// クリア情報: 回数を数え、初めて取った報酬箱に印を付ける
 		AreaClearInfo area = AreaClear(user, quest.area_mst_id);
-		QuestClearInfo clear = area.quest_info.FirstOrDefault(q => q.quest_mst_id == quest.quest_mst_id && q.schedule_no == quest.schedule_no);
-		if (clear == null)
-		{
-			clear = new QuestClearInfo();
-			clear.quest_mst_id = quest.quest_mst_id;
-			clear.schedule_no = quest.schedule_no;
-			clear.play_count = 0;
-			clear.clear_count = 0;
-			clear.is_get_reward = new bool[quest.reward_list.Length];
-			area.quest_info = area.quest_info.Append(clear).ToArray();
-		}
+		QuestClearInfo clear = QuestClear(user, quest);
 		clear.play_count++;
 		List<ResultBonusItem> rewards = new List<ResultBonusItem>();
 		for (int i = 0; cleared && i < quest.reward_list.Length; i++)
@@ -234,6 +224,8 @@ public partial class GameApi
 			rewards.Add(item);
 		}
 		if (cleared) clear.clear_count++;
+		// 初めてのクリアで次のクエストが開く (クリア無しの記録)
+		if (cleared && clear.clear_count == 1 && quest.next_quest_mst_id > 0) QuestClear(user, FindQuest(quest.next_quest_mst_id));
 
 		// タイム: クリアの合計時間が今までの記録より短ければ記録する
 		RecordTimeInfo record = user.record_time_info?.FirstOrDefault(r => r.quest_mst_id == quest.quest_mst_id);
@@ -247,7 +239,7 @@ public partial class GameApi
 		res.quest_time_info = record;
 
 		// 経験値: levelup_exp に届くごとにランクが上がり、スタミナの上限が1増えて全回復する. 次のランクまでは10ずつ増える
-		user.exp += cleared ? m_data.LoadData<BattleData>("battle.json").eneset_list.First(e => e.quest_mst_id == quest.quest_mst_id).exp : 0;
+		user.exp += (cleared ? m_data.LoadData<BattleData>("battle.json").eneset_list.First(e => e.quest_mst_id == quest.quest_mst_id).exp : 0) * ExpRate(user) / 100;
 		while (user.exp >= user.levelup_exp)
 		{
 			user.exp -= user.levelup_exp;
@@ -421,6 +413,32 @@ public partial class GameApi
 			user.area_info = (user.area_info ?? new AreaClearInfo[0]).Append(area).ToArray();
 		}
 		return area;
+	}
+
+	// クエストの記録 (無ければクリア無しで作る: 開いたクエスト. クライアントはバトル前の記録と結果を比べて初回クリアの演出をする)
+	static QuestClearInfo QuestClear(daUser user, QuestInfo quest)
+	{
+		AreaClearInfo area = AreaClear(user, quest.area_mst_id);
+		QuestClearInfo clear = area.quest_info.FirstOrDefault(q => q.quest_mst_id == quest.quest_mst_id && q.schedule_no == quest.schedule_no);
+		if (clear == null)
+		{
+			clear = new QuestClearInfo();
+			clear.quest_mst_id = quest.quest_mst_id;
+			clear.schedule_no = quest.schedule_no;
+			clear.play_count = 0;
+			clear.clear_count = 0;
+			clear.is_get_reward = new bool[quest.reward_list.Length];
+			area.quest_info = area.quest_info.Append(clear).ToArray();
+		}
+		return clear;
+	}
+
+	// クエストの経験値の率 (%): 経験値の書 (プレイヤー経験値の効果) が効いている間はその効果の率
+	static int ExpRate(daUser user)
+	{
+		long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		ItemEffectInfo book = user.used_item_effect_info?.FirstOrDefault(e => e.effect_type == (int)eItemEffectType.PlayerExpRate && e.start_time <= now && now <= e.end_time);
+		return book != null ? book.effect_value : 100;
 	}
 
 	// コンティニューに使う復活の書 (消費アイテム 2, PanelStageLose.InitDialog)
