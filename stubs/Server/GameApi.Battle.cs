@@ -1,9 +1,10 @@
 // Stand-in game server: the solo battle. battle/solo_battle opens a room for a quest (the stamina is
-// spent), battle/quest_unit gives the room's units, battle/battle_map and battle/eneset the quest's map
+// spent; an EX campaign's quest spends an EX ticket at battle/quest_unit instead), battle/quest_unit gives the
+// room's units, battle/battle_map and battle/eneset the quest's map
 // and enemies (Data/battle.json), and battle_result/execute closes the room with what the client reports:
-// the clear, its first-clear rewards, the time record, the experience and the missions' progress; a lost
+// the clear, its first-clear rewards (an EX quest's EX reward), the time record, the experience and the missions' progress; a lost
 // battle's battle/battle_continue spends a continue ticket or a crystal, battle/giveup closes the room, and a
-// multiplayer battle whose loading timed out (battle/loading_timeout) closes it and gives its stamina back.
+// multiplayer battle whose loading timed out (battle/loading_timeout) closes it and gives its stamina (or EX ticket) back.
 public partial class GameApi
 {
 	// ソロバトルの部屋: アカウント → 今の部屋 (battle_map / eneset / 結果はパラメータ無しでこれを読む)
@@ -25,12 +26,19 @@ public partial class GameApi
 		public string[] effect_bundles;
 		public daStageInfo[] battle_map_list;
 		public QuestEneset[] eneset_list;
+		public ExReward[] ex_reward_list;
 	}
 
 	class QuestEneset : daEneset
 	{
 		public int quest_mst_id;
 		public int exp;
+	}
+
+	// EXキャンペーンのクエストのクリアで渡すEX報酬
+	class ExReward : ExRewardInfo
+	{
+		public int quest_ex_campaign_mst_id;
 	}
 
 	readonly Dictionary<Account, SoloRoom> m_rooms = new Dictionary<Account, SoloRoom>();
@@ -57,6 +65,12 @@ public partial class GameApi
 		return field.field_quest_list.FirstOrDefault(q => q.quest_mst_id == quest_mst_id);
 	}
 
+	// クエストのエリアのEXキャンペーン (無ければ null): そのクエストはスタミナでなくEXチケットで遊ぶ
+	QuestExCampaignInfo ExCampaign(QuestInfo quest)
+	{
+		return ((daField)m_data.GetMaster("field")).GetExArea(quest.area_mst_id);
+	}
+
 	// 部屋を作ってスタミナを使う
 	WebAPIResponseBase SoloBattle(Account account, HttpSoloBattleReq req)
 	{
@@ -71,16 +85,17 @@ public partial class GameApi
 			return res;
 		}
 
-		// スタミナ: 今の値 (時間で回復した分を含む) から使う
+		// スタミナ: 今の値 (時間で回復した分を含む) から使う (EXクエストは使わず、battle/quest_unit がEXチケットを使う)
 		long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 		int stamina = daUser.GetStaminaInfo(user.stamina, user.stamina_max, user.stamina_updated).m_stamina;
-		if (stamina < quest.stamina)
+		int cost = ExCampaign(quest) != null ? 0 : quest.stamina;
+		if (stamina < cost)
 		{
 			res.result = BattleRefused;
 			res.err_msg = "スタミナが足りません。";
 			return res;
 		}
-		user.stamina = stamina - quest.stamina;
+		user.stamina = stamina - cost;
 		user.stamina_updated = now;
 		user.last_deck_data_id = deck.deck_data_id;
 
@@ -104,7 +119,7 @@ public partial class GameApi
 		return res;
 	}
 
-	// 部屋のユニット: 自分のデッキ (CPU 無し) とスタミナ、エリアのクリア情報
+	// 部屋のユニット: 自分のデッキ (CPU 無し) とスタミナ、エリアのクリア情報. EXクエストはここでEXチケットを1枚使う
 	WebAPIResponseBase QuestUnit(Account account, HttpBattleInfoReq req)
 	{
 		daBattleInfo res = new daBattleInfo();
@@ -114,6 +129,19 @@ public partial class GameApi
 			return NoRoom(res);
 		}
 		daUser user = account.user;
+		if (ExCampaign(room.quest) != null)
+		{
+			// 今の枚数 (日ごとの回復を含む) から使う
+			int tickets = daUser.GetExTicketInfo(user.ex_ticket, user.ex_ticket_updated).m_ex_ticket;
+			if (tickets < 1)
+			{
+				res.result = BattleRefused;
+				res.err_msg = "EXチケットがありません。";
+				return res;
+			}
+			user.ex_ticket = tickets - 1;
+			user.ex_ticket_updated = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		}
 
 		res.hint = "";
 		res.goal_hp = m_data.LoadData<BattleData>("battle.json").goal_hp;
@@ -271,6 +299,14 @@ public partial class GameApi
 		}
 		user.mission_reward_count = missions.Count(m => m.is_complete && !m.is_reward_received);
 
+		// EXクエストのクリア: キャンペーンのEX報酬 (Data/battle.json) を渡す
+		QuestExCampaignInfo campaign = cleared ? ExCampaign(quest) : null;
+		ExReward ex = campaign == null ? null : m_data.LoadData<BattleData>("battle.json").ex_reward_list.FirstOrDefault(r => r.quest_ex_campaign_mst_id == campaign.quest_ex_campaign_mst_id);
+		if (ex != null)
+		{
+			Give(user, ex.item);
+		}
+
 		res.virtual_money = user.virtual_money;
 		res.stamina = user.stamina;
 		res.stamina_max = user.stamina_max;
@@ -297,7 +333,7 @@ public partial class GameApi
 		res.first_battle_bonus = new FirstBattleBonus[0];
 		res.bonus_rate = new int[0];
 		res.multi_bonus_info = room.room_uids != null && quest.bonus_reward_list.Length > 0 ? new[] { MultiBonus(user, quest, room.room_uids.Length) } : new MultiBonusInfo[0];
-		res.ex_reward_info = new ExRewardInfo[0];
+		res.ex_reward_info = ex != null ? new[] { new ExRewardInfo { item = ex.item, ex_info = ex.ex_info } } : new ExRewardInfo[0];
 		res.reward_item = rewards.ToArray();
 		res.special_reward_item = new ResultBonusItem[0];
 		// マルチ: 一緒にバトルを始めた部屋の人 (先に終えてソケットを閉じた人もクライアントでは CPU に代わるので、
@@ -376,7 +412,7 @@ public partial class GameApi
 		return res;
 	}
 
-	// マルチのロード待ちタイムアウト: 部屋を閉じ、使ったスタミナを返す (EXチケットは使っていないのでそのまま)
+	// マルチのロード待ちタイムアウト: 部屋を閉じ、使ったスタミナ (EXクエストは battle/quest_unit が使ったEXチケット) を返す
 	WebAPIResponseBase LoadingTimeout(Account account, HttpBattleReturnUseItemReq req)
 	{
 		HttpBattleReturnUseItemRes res = new HttpBattleReturnUseItemRes();
@@ -387,8 +423,15 @@ public partial class GameApi
 		}
 		m_rooms.Remove(account);
 		daUser user = account.user;
-		user.stamina = daUser.GetStaminaInfo(user.stamina, user.stamina_max, user.stamina_updated).m_stamina + room.quest.stamina;
-		user.stamina_updated = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		if (ExCampaign(room.quest) != null)
+		{
+			user.ex_ticket++;
+		}
+		else
+		{
+			user.stamina = daUser.GetStaminaInfo(user.stamina, user.stamina_max, user.stamina_updated).m_stamina + room.quest.stamina;
+			user.stamina_updated = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		}
 		res.after_stamina = user.stamina;
 		res.stamina_updated = user.stamina_updated;
 		res.after_ex_ticket = user.ex_ticket;

@@ -362,6 +362,8 @@ public partial class GameApi
 		data.room_user_no = member.no;
 		data.uid = user.uid;
 		data.name = user.name;
+		data.ex_ticket = user.ex_ticket;
+		data.ex_ticket_updated = user.ex_ticket_updated;
 		data.item_effect_data_list = new PacketLbItemEffectData[0];
 		return data;
 	}
