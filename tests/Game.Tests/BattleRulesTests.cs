@@ -97,6 +97,36 @@ public class BattleRulesTests
 		Assert.Equal(spent + 3, user.stamina);
 	}
 
+	[Fact]
+	public void AnExQuestsBattleTakesAnExTicketNotStaminaGivesItBackOnALoadingTimeoutAndItsClearGivesTheExReward()
+	{
+		using var server = StandInServer.Start();
+		var (http, token, user) = UnitRulesTests.NewUser(server);
+		using var _ = http;
+		// 闘神の試練, 闘神の砦's EX quest (Data/field.json's EX campaign): its room's make takes no stamina
+		Func<long> make = () => UnitRulesTests.Post<daRoomInfo>(http, "battle/make_id_lobby", new HttpMakeIdLobbyReq { quest_mst_id = 102001,
+			schedule_no = 0, deck_data_id = user.deck_info[0].deck_data_id, pass = 7 }, token).room_data_id;
+		Func<long, daBattleInfo> start = room => UnitRulesTests.Post<daBattleInfo>(http, "battle/quest_unit", new HttpBattleInfoReq { room_data_id = room }, token);
+		int stamina = user.stamina;
+
+		// the battle's start takes one of the new user's three tickets; a loading timeout gives it back
+		long room = make();
+		Assert.Equal((stamina, 2), (user.stamina, start(room).ex_ticket));
+		Assert.Equal(3, UnitRulesTests.Post<HttpBattleReturnUseItemRes>(http, "battle/loading_timeout", new HttpBattleReturnUseItemReq { room_data_id = room }, token).after_ex_ticket);
+
+		// without a ticket the start is refused with the server's message; with the last one, the clear gives the campaign's
+		// EX reward (Data/battle.json: a ガチャチケット on the silver tablet), into the account's items
+		room = make();
+		user.ex_ticket = 0;
+		Assert.Equal("EXチケットがありません。", start(room).err_msg);
+		user.ex_ticket = 1;
+		Assert.Equal(0, start(room).ex_ticket);
+		ExRewardInfo ex = UnitRulesTests.Post<HttpBattleResultRes>(http, "battle_result/execute", new HttpBattleResultReq { room_data_id = room, goal_life = 5,
+			time_total = 30f }, token).ex_reward_info.Single();
+		Assert.Equal(((int)eItemType.UsedItem, 5, 1, 2), (ex.item.type, ex.item.value, ex.item.num, ex.ex_info.ex_effect_type));
+		Assert.Equal((stamina, 1), (user.stamina, user.used_item_info.Single(i => i.value == 5).num));
+	}
+
 	// the room's socket of one player, as LobbyPacketManager opens it
 	static ClientWebSocket Connect(daRoomInfo room)
 	{

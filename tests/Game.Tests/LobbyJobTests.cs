@@ -16,7 +16,13 @@ public class LobbyJobTests
 		"click m_scroll_grid/QuestBattleInfo_new(Clone)#2",
 		"frames 200",
 		"screen",
-		"click StageDetailPopup(Clone)/StartButtonRoomMake OnClickStart",
+		.. MakeLobby("StartButtonRoomMake"),
+	];
+
+	/// <summary>From a multiplayer quest's detail: its lobby made by the detail's button with the pass 123.</summary>
+	internal static string[] MakeLobby(string button) =>
+	[
+		"click StageDetailPopup(Clone)/" + button + " OnClickStart",
 		"frames 100",
 		"type LobbyPopup(Clone)/m_make_lobby_pass 123",
 		"click LobbyPopup(Clone) MakeIdLobbyCallback",

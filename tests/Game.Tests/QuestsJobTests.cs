@@ -31,7 +31,7 @@ public class QuestsJobTests
 			"click StageDetailPopup(Clone)/StartButtonSingle OnClickStart",
 			"frames 200"]).Replace("\r", "");
 		Assert.Contains("scene: FieldArea (additive)", output);
-		// the data set's one normal area, whose quests are on in the schedule
+		// the data set's first normal area, whose quests are on in the schedule
 		Assert.Contains("FieldAreaDispInfo(Clone)/AreaBtn(Clone): はじまりの草原", output);
 		Assert.Contains("scene: FieldStage (additive)", output);
 		// its normal-mode quest (100011; 100012 is a hard one) with the complete reward of 2000 gold

@@ -45,9 +45,9 @@ public class RankingRulesTests
 		using var _ = http;
 		Func<int, HttpBattleResultRes> clear = quest => Clear(http, token, user, quest, 30f);
 
-		// 封印の間's stage is this week's ranking's quest (600 points: the 100, 200 and 500 point rewards reached);
+		// 闘神の砦's EX quest 闘神の試練 is this week's ranking's quest (600 points: the 100, 200 and 500 point rewards reached);
 		// 草原の入口 is none
-		HttpBattleResultRes ranked = clear(301010);
+		HttpBattleResultRes ranked = clear(102001);
 		Assert.Equal((600, 3, 0), (ranked.summoners_ranking_get_point, ranked.summoners_ranking_reward_count, ranked.summoners_ranking_next_reward_point));
 		Assert.Equal(0, clear(100011).summoners_ranking_get_point);
 		Ranking week = UnitRulesTests.Post<RankingInfoResponse>(http, "summoners_ranking/ranking_info", new RankingInfoRequest(), token).ranking_list[0];

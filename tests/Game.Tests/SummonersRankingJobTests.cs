@@ -31,25 +31,36 @@ public class SummonersRankingJobTests
 	}
 
 	[Fact]
-	public void AClearOfTheRunningRankingsQuestMovesTheAccountUp()
+	public void AChallengeRoomsClearOfTheRunningRankingsQuestShowsItsExRewardAndPointsAndMovesTheAccountUp()
 	{
 		using var server = StandInServer.Start();
-		// 封印の間 (opened with the account's key): its stage, left to its one slime, is cleared with the goal's life left
-		string output = PlayerRun.Run(server, [.. UserMenuJobTests.ToSealedStages,
+		// 闘神の砦 (the normal world's second area), its EX quest 闘神の試練: the host's challenge room, started alone; its one
+		// slime walks into the goal, which keeps life; then the result's taps: the battle points, the EX reward's two
+		string output = PlayerRun.Run(server, [.. QuestsJobTests.ToStageList.SkipLast(3),
+			"click AreaBtn(Clone)#2", "frames 300",
 			"click m_scroll_grid/QuestBattleInfo_new(Clone)", "frames 200",
-			"click StageDetailPopup(Clone)/StartButtonSingle OnClickStart", "frames 1200",
-			"click BattleResult/btnTouchScreen OnClickReturn", "frames 300",
-			"click BattleResult/btnTouchScreen OnClickReturn", "frames 300",
+			.. LobbyJobTests.MakeLobby("StartButtonChallengeRoomMake"), "frames 600",
+			"click BattleLobby OnClickReady", "frames 1200",
+			"click BattleResult/btnTouchScreen OnClickReturn", "frames 100",
+			"click BattleResult/btnTouchScreen OnClick", "frames 100",
+			"click BattleResult/btnTouchScreen OnClick", "frames 100",
+			"screen",
+			"click BattleResultSummonersRanking(Clone) OnClickOk", "frames 200",
 			"click FooterController/FieldTop OnClickFooter", "frames 200",
 			"click InMenuObject OnClickSummonersRanking", "frames 200",
 			"click RankingListItem(Clone)/button OnClickListItem", "frames 200",
 			"screen"]).Replace("\r", "");
-		// the stage's 600 points (Data/summoners_ranking_info.json) on the account's 250: first, before the 820
+		// the campaign's EX reward (Data/battle.json), then the quest's 600 points (Data/summoners_ranking_info.json)
+		Assert.Contains("ExBonusPanel/BattleResultExRewardInfo(Clone)/m_NormalGetItemLb: ガチャチケット × 1 GET", output);
+		Assert.Contains("BattleResultSummonersRanking(Clone)/pointLabel: [FFFF00]600[-]pt", output);
+		// on the account's 250: first, before the 820
 		const string list = "label InMenuObject/PanelPopup/RankingDetailPopup(Clone)/listPanel/RankingUserListItem(Clone)/";
 		Assert.Contains("RankingDetailPopup(Clone)/myRankLabel: 1位", output);
 		Assert.Contains(list + "userNameLabel: テストユーザー\n", output);
 		Assert.Contains(list + "rankingRankLabel: [FFD64A]1[-][FFFFFF]位[-]\n" + list + "rankingPointLabel: 850", output);
-		Assert.Equal(3, server.User(100000001).summoners_ranking_reward_count);
+		// the EX ticket paid for it (the day's three, one spent), not the stamina; the reward's ticket is the account's third
+		daUser user = server.User(100000001);
+		Assert.Equal((2, 20, 3, 3), (user.ex_ticket, user.stamina, user.used_item_info.Single(i => i.value == 5).num, user.summoners_ranking_reward_count));
 	}
 
 	[Fact]
