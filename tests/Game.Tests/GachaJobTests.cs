@@ -135,10 +135,10 @@ public class GachaJobTests
 		Assert.Contains("label HeroDetailWindow(Clone)/m_HeaderCtr/m_labelName: ノエル\n", output);
 		Assert.Equal(50, user.gacha_info.magical_gauge);
 
-		// ノエル sold for her master's price (30): the account's 1000 gold, the day's login bonus of 1000 and the 30;
+		// ノエル sold for her master's price (30): the account's 1000 gold and the 30 (the day's login bonus waits in the present box);
 		// the catalog's fourth hero earned the reward for four (30 crystals), received beside the one for three
 		Assert.Contains("m_labelMessage: 1体を売却します\n売却額: 30\n", output);
-		Assert.Equal(2030, user.virtual_money);
+		Assert.Equal(1030, user.virtual_money);
 		Assert.Equal(heroes + 1, user.unit_info.Length);
 		Assert.DoesNotContain(user.unit_info, u => u.unit_player_mst_id == 1004);
 		Assert.Contains("InMenuObject/m_labelTotal: 図鑑総数：4/7\n", output);

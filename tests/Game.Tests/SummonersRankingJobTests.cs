@@ -141,8 +141,8 @@ public class SummonersRankingJobTests
 		Assert.Contains("openRankingGrid/RankingListItem(Clone)/rankingNameLabel", output.Split("scene Menu\n")[^2]);
 		// the list's quest list button opens the ranking's quests in the web view
 		Assert.Contains("web view: " + server.Url + "/summoners_ranking/quest_list", output);
-		// the 1st's rank reward of the ended ranking, once, in the present box
+		// the 1st's rank reward of the ended ranking, once, in the present box beside the day's login bonus
 		Assert.Contains("PresentPanel(Clone)/m_comment: 先週の闘神ランキング", output);
-		Assert.Contains("PresentRoot(Clone)/m_recieve_num: 1/200", output);
+		Assert.Contains("PresentRoot(Clone)/m_recieve_num: 2/200", output);
 	}
 }
