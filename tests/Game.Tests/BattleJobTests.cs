@@ -91,6 +91,28 @@ public class BattleJobTests
 	}
 
 	[Fact]
+	public void AHeroDraggedOntoADeployedHeroFiresItsSkillAtTheEnemiesInItsRange()
+	{
+		using var server = StandInServer.Start();
+		string output = PlayerRun.Run(server, [.. QuestsJobTests.ToStageList,
+			"click m_scroll_grid/QuestBattleInfo_new(Clone)",
+			"frames 200",
+			"click StageDetailPopup(Clone)/StartButtonSingle OnClickStart",
+			"frames 360",
+			"drag BattleSlot(Clone)#1 StageFlag/FlagObject(Clone)#1",
+			"frames 60",
+			// the second hero (アローレイン: 4 mana, range 6, power 1.2) dragged onto the first
+			"drag BattleSlot(Clone)#2 StageFlag/FlagObject(Clone)#1",
+			"frames 120",
+			"screen"]).Replace("\r", "");
+		string battle = output.Substring(output.IndexOf("scene: Battle\n"));
+		string shown = battle.Substring(battle.IndexOf("\nscene Battle\n"));
+		// the skill hits both slimes: they are down within 120 frames, where the hero on the flag alone takes
+		// some 430 frames after this drag to shoot the second down
+		Assert.Equal(2, battle.Substring(0, battle.Length - shown.Length).Split("NotifyDeadUnit").Length - 1);
+	}
+
+	[Fact]
 	public void ABattleLeftToTheEnemiesIsLostThenGivenUpOrContinued()
 	{
 		using var server = StandInServer.Start();
