@@ -318,13 +318,13 @@ public partial class GameApi
 	}
 
 	// マルチのボーナス: クエストのボーナス報酬を、部屋の人数 x 25% で当てるルーレット (当たれば渡す)
-	static MultiBonusInfo MultiBonus(daUser user, QuestInfo quest, int players)
+	MultiBonusInfo MultiBonus(daUser user, QuestInfo quest, int players)
 	{
 		MultiBonusInfo bonus = new MultiBonusInfo();
 		bonus.item = quest.bonus_reward_list[0].item;
 		bonus.roulette_info = new RouletteInfo();
 		bonus.roulette_info.rate = Math.Min(100, players * MultiBonusRatePerPlayer);
-		bonus.roulette_info.is_success = Random.Shared.Next(100) < bonus.roulette_info.rate;
+		bonus.roulette_info.is_success = Roulette.Next(100) < bonus.roulette_info.rate;
 		bonus.roulette_info.get_item_num = 0;
 		if (bonus.roulette_info.is_success)
 		{

@@ -21,6 +21,9 @@ public partial class GameApi
 	// true の間はすべてのAPIにメンテナンス (503) を返す
 	public bool Maintenance;
 
+	// 結果のルーレットの抽選 (テストは種を決めたものを渡す: StandInServer.RouletteSeed)
+	public Random Roulette = Random.Shared;
+
 	readonly object m_lock = new object();
 	GameData m_data;
 

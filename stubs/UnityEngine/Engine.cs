@@ -355,7 +355,9 @@ namespace UnityEngine
 
 		static Object MakePart(Component owner, string fieldName, Type type, int depth)
 		{
-			GameObject go = new GameObject(fieldName, owner.gameObject.m_asset);
+			// a part that the host registered under the field's name (Fill makes those first) is the field's own object
+			Transform registered = owner.transform.m_children.Find(c => c.name == fieldName);
+			GameObject go = registered != null ? registered.gameObject : new GameObject(fieldName, owner.gameObject.m_asset);
 			go.m_placeholder = true;
 			// on its owner's layer, as a prefab's or a screen's objects are
 			go.layer = owner.gameObject.layer;

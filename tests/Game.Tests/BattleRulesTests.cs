@@ -97,6 +97,34 @@ public class BattleRulesTests
 		Assert.Equal(spent + 3, user.stamina);
 	}
 
+	[Fact]
+	public void ARoomsResultDrawsItsRouletteAtAQuarterAPlayerAndOffersTheOthersWhetherItHitsOrMisses()
+	{
+		using var server = StandInServer.Start();
+		// the seed's first two draws of 100: 29, then 69
+		server.RouletteSeed = 3;
+		var (host, guest) = IdRoom(server);
+		using var host_socket = Connect(host.room);
+		using var guest_socket = Connect(guest.room);
+		Next<LobbyEnterRetPacket>(host_socket, host.token, "lobbyEnterRes");
+		// the host's start puts the two in the room's battle
+		Send(host_socket, new BattleStandbyPacket(), host.token);
+		Next<BattleStandbyRetPacket>(host_socket, host.token, "battleStandbyRes");
+		Func<HttpClient, string, long, HttpBattleResultRes> result = (http, token, room) => UnitRulesTests.Post<HttpBattleResultRes>(http,
+			"battle_result/execute", new HttpBattleResultReq { room_data_id = room, goal_life = 5, time_total = 30f }, token);
+
+		// two players: 50%; the host's draw (29) hits, the guest's (69) misses; either result offers the other, who is
+		// no friend, as a friend request
+		HttpBattleResultRes hit = result(host.http, host.token, host.room.room_data_id);
+		HttpBattleResultRes miss = result(guest.http, guest.token, guest.room.room_data_id);
+		Assert.Equal((50, true), (hit.multi_bonus_info[0].roulette_info.rate, hit.multi_bonus_info[0].roulette_info.is_success));
+		Assert.Equal((50, false), (miss.multi_bonus_info[0].roulette_info.rate, miss.multi_bonus_info[0].roulette_info.is_success));
+		daUser host_user = server.User(host.room.my_id), guest_user = server.User(Assert.Single(hit.req_friend_list).my_id);
+		Assert.Equal(host_user.uid, Assert.Single(miss.req_friend_list).uid);
+		// the same start and the same clear: the hit alone gives the quest's bonus, 500 gold
+		Assert.Equal(500, host_user.virtual_money - guest_user.virtual_money);
+	}
+
 	// the room's socket of one player, as LobbyPacketManager opens it
 	static ClientWebSocket Connect(daRoomInfo room)
 	{
