@@ -459,6 +459,8 @@ public class Friend : MonoBehaviour {
 						MessageHandle.Handle(eMessageCode.FriendRequest, delegate(bool result) {
 							this.OnClickBtnRequest();
 						}, null, null);
+					} else {
+						WebAPIResultHandle.Handle(res);
 					}
 				});
 			}

@@ -7,7 +7,7 @@ using MiniJSON;
 
 public partial class GameApi
 {
-	// 申請が受けられない時の result (クライアントは IsOk でないなら何もしない)
+	// 申請が受けられない時の result (クライアントは err_msg をダイアログに出す)
 	const int FriendRefused = 1;
 
 	// フレンド同士 (uid の小さい方, 大きい方) と申請 (申請した uid, された uid)
@@ -115,9 +115,12 @@ public partial class GameApi
 	WebAPIResponseBase ApplyFriend(Account account, HttpFriendReq req)
 	{
 		int uid = account.user.uid;
-		if (req.friend_uid == uid || m_data.FindUid(req.friend_uid) == null || Friendships().Contains(Pair(uid, req.friend_uid)) || m_applications.Contains((uid, req.friend_uid)))
+		string refusal = req.friend_uid == uid || m_data.FindUid(req.friend_uid) == null ? "フレンド申請できません。"
+			: Friendships().Contains(Pair(uid, req.friend_uid)) ? "すでにフレンドです。"
+			: m_applications.Contains((uid, req.friend_uid)) ? "すでにフレンド申請をしています。" : null;
+		if (refusal != null)
 		{
-			return FriendError(account);
+			return FriendError(account, refusal);
 		}
 		if (m_applications.Contains((req.friend_uid, uid)))
 		{
@@ -132,7 +135,7 @@ public partial class GameApi
 	{
 		if (!m_applications.Contains((req.friend_uid, account.user.uid)) || FriendsFull(account.user.uid) || FriendsFull(req.friend_uid))
 		{
-			return FriendError(account);
+			return FriendError(account, m_applications.Contains((req.friend_uid, account.user.uid)) ? "フレンドの人数が上限に達しています。" : "フレンド申請がありません。");
 		}
 		m_applications.Remove((req.friend_uid, account.user.uid));
 		Friendships().Add(Pair(account.user.uid, req.friend_uid));
@@ -142,13 +145,14 @@ public partial class GameApi
 	// 拒否 (相手からの申請を消す), 取り消し (自分の申請を消す), 解除 (両方のフレンドから消す)
 	WebAPIResponseBase RemoveFriend(Account account, bool removed)
 	{
-		return removed ? FriendData(account) : FriendError(account);
+		return removed ? FriendData(account) : FriendError(account, "対象のプレイヤーが見つかりませんでした。");
 	}
 
-	daFriend FriendError(Account account)
+	daFriend FriendError(Account account, string message)
 	{
 		daFriend res = FriendData(account);
 		res.result = FriendRefused;
+		res.err_msg = message;
 		return res;
 	}
 }

@@ -64,10 +64,12 @@ public class UserMenuJobTests
 		string first = PlayerRun.Run(server, [.. ToHome, .. ToFriends,
 			"click InMenuObject/m_tab_list[2]", "frames 60", "type InMenuObject/SearchInput 100000009", "click InMenuObject OnClickSearchExecute", "frames 90",
 			"screen", "click SystemDialog(Clone) OnClickOk", "frames 30",
-			.. Apply("100000003"), .. NewPassword]);
+			.. Apply("100000003"), .. Apply("100000003"), .. NewPassword]);
 		Assert.Contains("SystemDialog(Clone)/labelMessage: 該当するプレイヤーが見つかりませんでした。", first);
 		Assert.Contains("m_NodeInfoSearch/FriendListInfo(Clone)/m_name: 進化ユーザー", first);
 		Assert.Contains("SystemDialog(Clone)/labelMessage: フレンド申請をしました。", first);
+		// a second application to the same player is refused with the server's message
+		Assert.Contains("SystemDialog(Clone)/labelMessage: すでにフレンド申請をしています。", first);
 
 		// the third account sees the application on its second tab and accepts it
 		string third = PlayerRun.Run(server, [.. PlayerRun.ToHome("100000003", "evol500pass"), .. ToFriends,
