@@ -375,6 +375,8 @@ public static class Program
 		("Tutorial_Op1", 10f),
 		("Tutorial_Op2", 10f),
 		("Tutorial_Op3", 10f),
+		// a hero's coming into the battle (CutInUnit.Update ends its cut-in when the clip ends, or sooner for the next one)
+		("BattleCutInUnit02", 1.5f),
 	};
 
 	// Animator trigger -> the animation events of the clip it starts (seconds, method, argument), where the code

@@ -94,12 +94,8 @@ public class BattleJobTests
 	public void AHeroDraggedOntoADeployedHeroFiresItsSkillAtTheEnemiesInItsRange()
 	{
 		using var server = StandInServer.Start();
-		string output = PlayerRun.Run(server, [.. QuestsJobTests.ToStageList,
-			"click m_scroll_grid/QuestBattleInfo_new(Clone)",
-			"frames 200",
-			"click StageDetailPopup(Clone)/StartButtonSingle OnClickStart",
-			"frames 360",
-			"drag BattleSlot(Clone)#1 StageFlag/FlagObject(Clone)#1",
+		// the fight's first hero onto the first flag
+		string output = PlayerRun.Run(server, [.. QuestsJobTests.ToStageList, .. Fight[..5],
 			"frames 60",
 			// the second hero (アローレイン: 4 mana, range 6, power 1.2) dragged onto the first
 			"drag BattleSlot(Clone)#2 StageFlag/FlagObject(Clone)#1",

@@ -40,18 +40,25 @@ public class LobbyJobTests
 		while (server.User(100000001).stamina == stamina && !host.IsCompleted) Thread.Sleep(200);
 	}
 
+	/// <summary>The result's taps: the points, the roulette's, the friend points' close.</summary>
+	static readonly string[] ResultTaps = [.. Enumerable.Repeat(new[] { "click BattleResult/btnTouchScreen OnClickReturn", "click BattleResult/RoulettePanel touchEvent",
+		"click BattleResult/FriendPointPanel/BattleResultFriendPoint(Clone) OnClickClose", "frames 60", "screen" }, 25).SelectMany(c => c)];
+
 	[Fact]
 	public void ASecondPlayerJoinsByIdAndPassAndBothPlayTheRoomsBattleToTheResult()
 	{
 		using var server = StandInServer.Start();
+		// the roulette's first two draws of 100 (95, 75) both miss the room's 50%
+		server.RouletteSeed = 10;
 		int stamina = server.User(100000001).stamina;
 		// the host makes the lobby and waits in it for the second player, then starts
 		var host = Task.Run(() => PlayerRun.Run(server, [.. ToIdLobby,
 			"frames 1500",
 			"screen",
 			"click BattleLobby OnClickReady",
-			// (a screen every 10 frames: the other player's hero's cut-in shows for less than a second)
-			.. Enumerable.Repeat(new[] { "frames 10", "screen" }, 300).SelectMany(c => c)]).Replace("\r", ""));
+			// in the battle (whenever its slots are up), a hero onto the second flag
+			.. Enumerable.Repeat(new[] { "frames 10", "screen", "drag BattleSlot(Clone)#1 StageFlag/FlagObject(Clone)#2", "screen" }, 120).SelectMany(c => c),
+			.. ResultTaps]).Replace("\r", ""));
 		// the second player, once the lobby is there (the host's stamina spent), finds it from the field top
 		WaitForTheLobby(server, host, stamina);
 		string joiner = PlayerRun.Run(server, [.. PlayerRun.ToHome("100000003", "evol500pass"),
@@ -70,7 +77,8 @@ public class LobbyJobTests
 			"frames 60",
 			.. JoinIdLobby,
 			// in the battle (whenever its slots are up), a hero onto the first flag
-			.. Enumerable.Repeat<string[]>([.. Screens(1), "drag BattleSlot(Clone)#1 StageFlag/FlagObject(Clone)#1"], 100).SelectMany(c => c)]).Replace("\r", "");
+			.. Enumerable.Repeat(new[] { "frames 10", "screen", "drag BattleSlot(Clone)#1 StageFlag/FlagObject(Clone)#1", "screen" }, 150).SelectMany(c => c),
+			.. ResultTaps]).Replace("\r", "");
 		string hosted = host.Result;
 		// a pass of two digits leaves the search button off; a wrong pass is refused with the server's message
 		Assert.Contains("disabled LobbyPopup(Clone)/BtnJoinIdLobbyExecute", joiner);
@@ -92,8 +100,17 @@ public class LobbyJobTests
 			Assert.Contains("BattleUserView(Clone)/m_user_list[1]/m_lblName: :進化ユーザー", battle);
 			Assert.Contains("scene: BattleResult\n", battle);
 		}
-		// the second player's hero comes into the host's battle too
+		// each player's hero comes into the other's battle too
 		Assert.Contains("BattleCutInUnit(Clone)/lbText[0]: ノエル!", hosted);
+		Assert.Contains("BattleCutInUnit(Clone)/lbText[0]: アルス!", joiner);
+		// each one's roulette misses (its panel shows the bonus missed), and the result goes on to the other player,
+		// who is no friend, offered as a friend request
+		foreach (var (output, other) in new[] { (hosted, "進化ユーザー"), (joiner, "テストユーザー") })
+		{
+			string result = output.Substring(output.IndexOf("scene: BattleResult\n"));
+			Assert.Contains("BattleResult/uiRoot/BonusItemFail/m_RewardCompIteminfo/m_num: ×500", result);
+			Assert.Contains("BattleResult/friendListGrid/FriendListInfo(Clone)/m_name: " + other, result);
+		}
 		// the section's clear (its enemy down on the server) gives both the room's ranks: the same top attacker
 		string top = System.Text.RegularExpressions.Regex.Match(hosted, "BattleStageClear\\(Clone\\)/resultData\\[0\\]/lblUserName: .+").Value;
 		Assert.NotEmpty(top);
@@ -119,8 +136,7 @@ public class LobbyJobTests
 			"frames 200",
 			"click StageDetailPopup(Clone)/StartButtonMulti OnClickStart",
 			.. Screens(70),
-			.. Enumerable.Repeat(new[] { "click BattleResult/btnTouchScreen OnClickReturn", "click BattleResult/RoulettePanel touchEvent",
-				"click BattleResult/FriendPointPanel/BattleResultFriendPoint(Clone) OnClickClose", "frames 60", "screen" }, 25).SelectMany(c => c),
+			.. ResultTaps,
 			.. (string[])(a.id == "100000001" ? ["click BattleResult/friendListGrid/FriendListInfo(Clone)#1 OnClick", "frames 30",
 				"click SystemDialog(Clone) OnClickOk", "frames 90", "screen", "frames 60", "click SystemDialog(Clone) OnClickOk", "frames 90"] : []),
 			"click BattleResult OnClickFinish",
