@@ -158,12 +158,19 @@ public class BattleRulesTests
 		using var guest_socket = Connect(guest.room);
 		Assert.Equal(guest.room.room_user_data_id, Next<LobbyEnterRetPacket>(host_socket, host.token, "lobbyEnterRes").user_data.room_user_data_id);
 
-		// a flag taken goes to both; the same flag again is refused to the one who asked alone
+		// the quest's map has a flag for each of a room's four players
+		daStageInfo map = UnitRulesTests.Post<daStageInfo>(host.http, "battle/battle_map", new WebAPIRequestBase(), host.token);
+		Assert.Equal([1, 2, 3, 4], map.flag_list.Select(f => f.flag_mst_id).Order());
+
+		// a flag taken goes to both; the same flag again is refused to the one who asked alone, another one is the other's
 		Send(host_socket, new UnitSetPacket { flag_mst_id = 3 }, host.token);
 		Assert.Equal((0, host.room.room_user_data_id), (Next<UnitSetRetPacket>(host_socket, host.token, "unitPositionRes").result,
 			Next<UnitSetRetPacket>(guest_socket, guest.token, "unitPositionRes").room_user_data_id));
 		Send(guest_socket, new UnitSetPacket { flag_mst_id = 3 }, guest.token);
 		Assert.Equal(1, Next<UnitSetRetPacket>(guest_socket, guest.token, "unitPositionRes").result);
+		Send(guest_socket, new UnitSetPacket { flag_mst_id = 4 }, guest.token);
+		Assert.Equal((0, guest.room.room_user_data_id), (Next<UnitSetRetPacket>(guest_socket, guest.token, "unitPositionRes").result,
+			Next<UnitSetRetPacket>(host_socket, host.token, "unitPositionRes").room_user_data_id));
 
 		// the section's one enemy (100 HP) takes 60 from each player: the server keeps its HP, and the second blow
 		// ends the section for both, once
