@@ -1,13 +1,13 @@
 // Stand-in game server: friends (game_data/friend, friend/*). Each account's friends and the applications
-// between accounts live in memory; the data set's friendships (Data/friend.json, pairs of uids) and friend
-// points are read once. A friendship counts for both accounts, an application waits on the account applied
+// between accounts live in memory; the data set's friendships (Data/friend.json, pairs of uids), applications and
+// friend points are read once. A friendship counts for both accounts, an application waits on the account applied
 // to. Friend points count per account and friend towards the rewards of the friend point campaign
 // (Data/friend_point_campaign_mst.json); a reward reached goes to the present box.
 using MiniJSON;
 
 public partial class GameApi
 {
-	// 申請が受けられない時の result (クライアントは IsOk でないなら何もしない)
+	// 申請が受けられない時の result (クライアントは err_msg をダイアログに出す)
 	const int FriendRefused = 1;
 
 	// フレンド同士 (uid の小さい方, 大きい方) と申請 (申請した uid, された uid)
@@ -25,6 +25,10 @@ public partial class GameApi
 			foreach (List<object> pair in (List<object>)data["friendships"])
 			{
 				m_friendships.Add(Pair(Convert.ToInt32(pair[0]), Convert.ToInt32(pair[1])));
+			}
+			foreach (List<object> application in (List<object>)data["applications"])
+			{
+				m_applications.Add((Convert.ToInt32(application[0]), Convert.ToInt32(application[1])));
 			}
 			foreach (Dictionary<string, object> point in (List<object>)data["friend_points"])
 			{
@@ -112,9 +116,12 @@ public partial class GameApi
 	WebAPIResponseBase ApplyFriend(Account account, HttpFriendReq req)
 	{
 		int uid = account.user.uid;
-		if (req.friend_uid == uid || m_data.FindUid(req.friend_uid) == null || Friendships().Contains(Pair(uid, req.friend_uid)) || m_applications.Contains((uid, req.friend_uid)))
+		string refusal = req.friend_uid == uid || m_data.FindUid(req.friend_uid) == null ? "フレンド申請できません。"
+			: Friendships().Contains(Pair(uid, req.friend_uid)) ? "すでにフレンドです。"
+			: m_applications.Contains((uid, req.friend_uid)) ? "すでにフレンド申請をしています。" : null;
+		if (refusal != null)
 		{
-			return FriendError(account);
+			return FriendError(account, refusal);
 		}
 		if (m_applications.Contains((req.friend_uid, uid)))
 		{
@@ -129,7 +136,7 @@ public partial class GameApi
 	{
 		if (!m_applications.Contains((req.friend_uid, account.user.uid)) || FriendsFull(account.user.uid) || FriendsFull(req.friend_uid))
 		{
-			return FriendError(account);
+			return FriendError(account, m_applications.Contains((req.friend_uid, account.user.uid)) ? "フレンドの人数が上限に達しています。" : "フレンド申請がありません。");
 		}
 		m_applications.Remove((req.friend_uid, account.user.uid));
 		Friendships().Add(Pair(account.user.uid, req.friend_uid));
@@ -139,13 +146,14 @@ public partial class GameApi
 	// 拒否 (相手からの申請を消す), 取り消し (自分の申請を消す), 解除 (両方のフレンドから消す)
 	WebAPIResponseBase RemoveFriend(Account account, bool removed)
 	{
-		return removed ? FriendData(account) : FriendError(account);
+		return removed ? FriendData(account) : FriendError(account, "対象のプレイヤーが見つかりませんでした。");
 	}
 
-	daFriend FriendError(Account account)
+	daFriend FriendError(Account account, string message)
 	{
 		daFriend res = FriendData(account);
 		res.result = FriendRefused;
+		res.err_msg = message;
 		return res;
 	}
 }
