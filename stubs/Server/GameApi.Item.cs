@@ -1,6 +1,7 @@
 // Stand-in game server: using an item (user/use_item), from the item list, or crystals or a stamina item from the
 // stamina recovery dialog. The item's effect comes from the item master (Data/item.json): a stamina item adds a
-// full bar of stamina, crystals fill it, an item with an effect time starts its effect; the user's count of the
+// full bar of stamina, crystals fill it, an EX ticket item adds its effect_value of EX tickets (up to their max,
+// from the count after the day's reset), an item with an effect time starts its effect; the user's count of the
 // item (or of crystals) falls by what was used. A locked area's key (user/use_open_area_item) opens the area for
 // the key's effect time, and its first quest gets its record with no clears.
 public partial class GameApi
@@ -13,7 +14,7 @@ public partial class GameApi
 		ItemInfo have = user.used_item_info?.FirstOrDefault(i => i.type == req.item_info.type && i.value == req.item_info.value);
 		eItemEffectType effect = crystal ? eItemEffectType.STAMINA : mst == null ? eItemEffectType.None : (eItemEffectType)mst.effect_type;
 		int count = crystal ? user.crystal : have == null ? 0 : have.num;
-		if (req.item_info.num <= 0 || count < req.item_info.num || (effect != eItemEffectType.STAMINA && !daItem.IsShowEffectTimeItemType(effect)))
+		if (req.item_info.num <= 0 || count < req.item_info.num || (effect != eItemEffectType.STAMINA && effect != eItemEffectType.ExTicketRecovery && !daItem.IsShowEffectTimeItemType(effect)))
 		{
 			HttpUseItemRes fail = new HttpUseItemRes();
 			fail.result = 1;
@@ -34,6 +35,12 @@ public partial class GameApi
 		{
 			user.stamina = crystal ? user.stamina_max : user.GetStaminaInfo().m_stamina + user.stamina_max * req.item_info.num;
 			user.stamina_updated = now;
+		}
+		else if (effect == eItemEffectType.ExTicketRecovery)
+		{
+			ExTicketInfo tickets = daUser.GetExTicketInfo(user.ex_ticket, user.ex_ticket_updated);
+			user.ex_ticket = Math.Min(tickets.m_ex_ticket + mst.effect_value * req.item_info.num, tickets.ExTicketMax);
+			user.ex_ticket_updated = now;
 		}
 		else
 		{

@@ -364,7 +364,10 @@ public partial class GameApi
 		data.name = user.name;
 		data.ex_ticket = user.ex_ticket;
 		data.ex_ticket_updated = user.ex_ticket_updated;
-		data.item_effect_data_list = new PacketLbItemEffectData[0];
+		// 効果中のアイテム (ドロップ率など)
+		long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		data.item_effect_data_list = (user.used_item_effect_info ?? new ItemEffectInfo[0]).Where(e => e.start_time <= now && now <= e.end_time)
+			.Select(e => new PacketLbItemEffectData { effect_type = e.effect_type, effect_value = e.effect_value, start_date = e.start_time, end_date = e.end_time }).ToArray();
 		return data;
 	}
 

@@ -4,7 +4,7 @@ using MiniJSON;
 public partial class GameApi
 {
 	// 進化 (スタンドインの規則): ベースは同じIDのまま evol_unit_mst_id のユニットになり, レベル1から
-	// (HP と攻撃力は進化後マスタの値に今までのプラス値), 素材は無くなり, 費用はクライアントと同じ
+	// (HP, 攻撃力, 次のレベルまでの経験値, 売値, メモリーストーンは進化後マスタの値 (UnitFromMaster) に今までのプラス値), 素材は無くなり, 費用はクライアントと同じ
 	// UnitSceneUtil.getEvolUseMoney (進化前のレアリティ)
 	WebAPIResponseBase Evolve(Account account, HttpUnitEvolReq req)
 	{
@@ -20,8 +20,12 @@ public partial class GameApi
 		unit.unit_player_mst_id = evol_mst.unit_player_mst_id;
 		unit.level = 1;
 		unit.exp = 0;
-		unit.hp = evol_mst.unit_info.hp;
-		unit.attack = evol_mst.unit_info.attack;
+		UnitDataInfo from_mst = UnitFromMaster(user, evol_mst.unit_player_mst_id);
+		unit.hp = from_mst.hp;
+		unit.attack = from_mst.attack;
+		unit.levelup_exp = from_mst.levelup_exp;
+		unit.price = from_mst.price;
+		unit.memory_stone_by_exchange = from_mst.memory_stone_by_exchange;
 
 		HttpUnitEvolRes res = new HttpUnitEvolRes();
 		res.evol_info = new EvolResultInfo();

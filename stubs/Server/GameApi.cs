@@ -163,7 +163,7 @@ public partial class GameApi
 		case "user/set_main_unit":
 			return SetMainUnit(account, Req<HttpSetMainUnitReq>(req));
 		case "gacha/gacha_info":
-			return GachaTop();
+			return GachaTop(account);
 		case "gacha/process":
 			return GachaProcess(account, Req<HttpGachaProcessReq>(req));
 		case "guild/get_joined_guild_id":

@@ -12,6 +12,8 @@ public class Account
 	// ログインボーナス: 最後に受けた日時と受けた日数
 	public long last_login_bonus_date;
 	public int total_login_num;
+	// ガチャごとの、続けてレアを外した回数 (gacha_mst_id → 回数)
+	public Dictionary<int, int> rare_miss_count = new Dictionary<int, int>();
 }
 
 public class GameData

@@ -39,6 +39,12 @@ public sealed class StandInServer : IDisposable
 		return m_api.Friends(my_id);
 	}
 
+	/// <summary>The gacha draws from a generator of this seed (for tests: draws that they know).</summary>
+	public int GachaSeed
+	{
+		set { m_api.GachaDraw = new Random(value); }
+	}
+
 	/// <summary>Starts the server on a free loopback port (or the one given).</summary>
 	public static StandInServer Start(int port = 0)
 	{
