@@ -36,7 +36,18 @@ public class EvolveJobTests
 			"click InMenuObject/null_UnitHeader/TitleBarHero(Clone) OnClickReturn",
 			"frames 200",
 			"click InMenuObject/null_merge/UnitMerge OnClickButton",
-			"frames 200"]).Replace("\r", "");
+			"frames 200",
+			"screen",
+			// the evolved hero's price is its own master's (unit.json: 40)
+			"click InMenuObject/null_UnitHeader/TitleBarHero(Clone) OnClickReturn",
+			"frames 200",
+			"click InMenuObject/null_sell/UnitSell OnClickButton",
+			"frames 200",
+			"click " + List + "MiniIconCtr_002 OnClickIcon",
+			"frames 10",
+			"click InMenuObject OnClickSell",
+			"frames 60",
+			"screen"]).Replace("\r", "");
 		Assert.Contains("m_AfterUnitStripCtr/m_CharacterName: 聖騎士ノエル", output);
 		Assert.Contains("m_MoneyCtr/m_labelAddMoney: －2400", output);
 		Assert.Contains("m_labelMessage: ノエルを進化させます\nリーナ", output);
@@ -48,5 +59,6 @@ public class EvolveJobTests
 		// day's login bonus waits in the present box)
 		Assert.Contains("m_labelTotal: 3/50", output);
 		Assert.Contains("m_UnitMoneyCtr/m_labelOwnMoney: 600", output);
+		Assert.Contains("m_labelMessage: 1体を売却します\n売却額: 40\n", output);
 	}
 }
