@@ -1,8 +1,8 @@
 using Xunit;
 
-/// <summary>Items and gachas that the client shows from the server's data: the EX ticket item at an EX quest's start
-/// without tickets, a running drop-rate item's icon in the lobby, the orb gacha's draw for memory stones and the rare
-/// gacha's guarantee after its count of draws without a rare.</summary>
+/// <summary>Items, gachas and a boss that the client shows from the server's data: the EX ticket item at an EX quest's
+/// start without tickets, a running drop-rate item's icon in the lobby, the orb gacha's draw for memory stones, the rare
+/// gacha's guarantee after its count of draws without a rare and a boss's warning before its special.</summary>
 public class HeroItemsJobTests
 {
 	// the fifth account: its EX tickets spent today, an EX許可証 (item 8) and a 宝探しの香 (item 9, drop rate) held
@@ -108,5 +108,24 @@ public class HeroItemsJobTests
 		Assert.DoesNotContain("no active object " + Rare + "SRKakuteiIcon", output.Substring(draw));
 		Assert.Equal([1003, 1001, 1001, 1002, 1001, 1001, 1002, 1001, 1001, 1002],
 			server.User(100000001).unit_info.TakeLast(10).Select(u => u.unit_player_mst_id));
+	}
+
+	[Fact]
+	public void TheBossWarnsOfItsSpecial()
+	{
+		using var server = StandInServer.Start();
+		// 試練の塔 王の間: its boss キングスライム (Data/battle.json boss_type 1) takes its special のしかかり 3 s after it
+		// comes (Data/reaction.json, its reaction set), after 5 s of warning
+		string output = PlayerRun.Run(server, [.. QuestsJobTests.ToHome,
+			"click FooterController/FieldTop OnClickFooter", "frames 300",
+			"click InMenuObject OnClickSpecialArea", "frames 100",
+			"click InMenuObject/PanelPopup/BattleModePopupInfo(Clone)/Solo OnClickBattleMode", "frames 300",
+			"click AreaBannerInfo(Clone) AreaBannerCallback", "frames 300",
+			"click m_scroll_grid/QuestBattleInfo_new(Clone)#2", "frames 200",
+			"screen",
+			"click StageDetailPopup(Clone)/StartButtonSingle OnClickStart", "frames 300",
+			.. Enumerable.Repeat(new[] { "frames 60", "screen" }, 6).SelectMany(s => s)]).Replace("\r", "");
+		Assert.Contains("StageDetailPopup(Clone)/QuestBattleInfo_new(Clone)/m_quest_name: 試練の塔 王の間", output);
+		Assert.Contains("InterfaceManager/panelIndicator/BattleBossWarning(Clone)/skillNameList: のしかかり", output);
 	}
 }
