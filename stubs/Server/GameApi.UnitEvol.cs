@@ -4,7 +4,8 @@ using MiniJSON;
 public partial class GameApi
 {
 	// 進化 (スタンドインの規則): ベースは同じIDのまま evol_unit_mst_id のユニットになり, レベル1から
-	// (HP, 攻撃力, 次のレベルまでの経験値, 売値, メモリーストーンは進化後マスタの値 (UnitFromMaster) に今までのプラス値), 素材は無くなり, 費用はクライアントと同じ
+	// (HP, 攻撃力, 次のレベルまでの経験値, 売値, メモリーストーンは進化後マスタの値 (UnitFromMaster), プラス値は今までのまま),
+	// 素材は無くなり, 費用はクライアントと同じ
 	// UnitSceneUtil.getEvolUseMoney (進化前のレアリティ)
 	WebAPIResponseBase Evolve(Account account, HttpUnitEvolReq req)
 	{
