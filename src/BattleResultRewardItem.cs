@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// リザルトの獲得アイテム一覧。報酬(通常・特別)の宝箱を並べて順にスライドインさせ、
-/// 全部届いたら終了コールバックを呼ぶ。タップで全部の演出を最後まで飛ばせる。
+/// 届いた箱から開き (タップと同じく中身と数を出す)、全部届いたら終了コールバックを呼ぶ。タップで全部の演出を最後まで飛ばせる。
 /// </summary>
 public class BattleResultRewardItem : MonoBehaviour
 {
@@ -44,6 +44,7 @@ public class BattleResultRewardItem : MonoBehaviour
 			BattleResultRewardBox box = m_box_list[i];
 			box.ChangeSprite();
 			box.PlayAnimation(BOX_DELAY * i, BOX_DURATION, () => {
+				box.SetAnimationFrameEnd();
 				box.SetupHeroIcon();
 				OnArrive();
 			});

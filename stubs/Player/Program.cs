@@ -216,6 +216,11 @@ public static class Program
 		(typeof(GuildMemberJoinedEditPopUpInfo), "m_tab_list", 2),
 		// the present box's two tabs, the box and its history (PresentController.ePresentTab)
 		(typeof(PresentController), "m_PresentTabList", 2),
+		// the merge event's three outcomes, by merg_result_id (UnitMergeEventController.OnActiveResultEffect), and its skill
+		// level-ups, from level 2 to the skills' highest, 5 (OnActiveSkillLvUp: m_SkillLvUpArr[skill_level - 2]; OnActiveSkillEmblem)
+		(typeof(UnitMergeEventController), "m_SuccessArr", 3),
+		(typeof(UnitMergeEventController), "m_SkillLvUpArr", 4),
+		(typeof(UnitMergeEventController), "m_SkillAwakeEmblemArr", 4),
 	};
 
 	// Script field on the object at "Parent/Name" -> the size of its array there, where that prefab's size is not the script's usual one.

@@ -15,6 +15,8 @@ public partial class GameApi
 		public int deck_data_id;
 		public int[] room_uids;	// マルチ: バトルを始めた部屋の人たち
 		public int continues;
+		public UnitDataInfo share_unit;	// ソロ: 借りたフレンドのシェアヒーローと、それが入るデッキの枠 (deck_unit_data_id)
+		public int share_slot;
 	}
 
 	// Data/battle.json
@@ -27,6 +29,15 @@ public partial class GameApi
 		public daStageInfo[] battle_map_list;
 		public QuestEneset[] eneset_list;
 		public ExReward[] ex_reward_list;
+		public QuestHint[] hint_list;
+		public int giveup_repayment_rate;
+	}
+
+	// クエストのヒント (負けた時のリタイアのダイアログに出る)
+	class QuestHint
+	{
+		public int quest_mst_id;
+		public string hint;
 	}
 
 	class QuestEneset : daEneset
@@ -104,6 +115,15 @@ public partial class GameApi
 		room.quest = quest;
 		room.deck_data_id = deck.deck_data_id;
 		m_rooms[account] = room;
+		// フレンドのシェアヒーロー: 選んだ枠に入り、使われた回数は持ち主の次のホームで conf のガチャポイントと一緒に知らされる
+		Account owner = Friendships().Contains(Pair(user.uid, req.share_uid)) ? m_data.FindUid(req.share_uid) : null;
+		room.share_unit = owner?.user.unit_info.FirstOrDefault(u => u.unit_player_data_id == req.share_unit_player_data_id);
+		room.share_slot = req.select_deck_unit_data_id;
+		if (room.share_unit != null)
+		{
+			owner.share_count++;
+			owner.user.gacha_point += ((daConfig)m_data.GetMaster("conf")).friend_conf.share_gacha_point;
+		}
 
 		res.room_data_id = room.room_data_id;
 		res.room_user_data_id = room.room_data_id;
@@ -143,7 +163,7 @@ public partial class GameApi
 			user.ex_ticket_updated = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 		}
 
-		res.hint = "";
+		res.hint = m_data.LoadData<BattleData>("battle.json").hint_list.FirstOrDefault(h => h.quest_mst_id == room.quest.quest_mst_id)?.hint ?? "";
 		res.goal_hp = m_data.LoadData<BattleData>("battle.json").goal_hp;
 		res.initial_mana = room.quest.initial_mana;
 		res.stamina = user.stamina;
@@ -154,6 +174,11 @@ public partial class GameApi
 		// マルチは部屋の全員
 		res.battle_user_info = LobbyUsers(room.room_data_id, false) ?? new[] { BattleUser(user, room.room_data_id, 1, room.deck_data_id) };
 		res.battle_cpu_info = LobbyUsers(room.room_data_id, true) ?? new BattleUserInfo[0];
+		int share_slot = Array.FindIndex(user.deck_info.First(d => d.deck_data_id == room.deck_data_id).deck_unit_list, u => u.deck_unit_data_id == room.share_slot);
+		if (room.share_unit != null && share_slot >= 0)
+		{
+			res.battle_user_info[0].deck_info[share_slot] = room.share_unit;
+		}
 		res.area_info = AreaClear(user, room.quest.area_mst_id);
 		return res;
 	}
@@ -251,6 +276,13 @@ public partial class GameApi
 			item.unit_player_data_id = 0;
 			rewards.Add(item);
 		}
+		// 最後の報酬箱を取ったクリアはクエストのコンプリート報酬 (reward_comp) を特別報酬として渡す
+		List<ResultBonusItem> special = new List<ResultBonusItem>();
+		if (rewards.Count > 0 && clear.is_get_reward.All(got => got))
+		{
+			Give(user, quest.reward_comp.item);
+			special.Add(new ResultBonusItem { item = quest.reward_comp.item, box_type = quest.reward_comp.box_type, unit_player_data_id = 0 });
+		}
 		if (cleared) clear.clear_count++;
 		// 初めてのクリアで次のクエストが開く (クリア無しの記録)
 		if (cleared && clear.clear_count == 1 && quest.next_quest_mst_id > 0) QuestClear(user, FindQuest(quest.next_quest_mst_id));
@@ -323,11 +355,12 @@ public partial class GameApi
 		res.goal_life_damage = m_data.LoadData<BattleData>("battle.json").goal_hp - req.goal_life;
 		res.mission_reward_count = user.mission_reward_count;
 		res.first_battle_bonus = new FirstBattleBonus[0];
-		res.bonus_rate = new int[0];
+		// サーバーが掛けたボーナスの率 (経験値の書の分)
+		res.bonus_rate = ExpRate(user) > 100 ? new[] { ExpRate(user) - 100 } : new int[0];
 		res.multi_bonus_info = room.room_uids != null && quest.bonus_reward_list.Length > 0 ? new[] { MultiBonus(user, quest, room.room_uids.Length) } : new MultiBonusInfo[0];
 		res.ex_reward_info = ex != null ? new[] { new ExRewardInfo { item = ex.item, ex_info = ex.ex_info } } : new ExRewardInfo[0];
 		res.reward_item = rewards.ToArray();
-		res.special_reward_item = new ResultBonusItem[0];
+		res.special_reward_item = special.ToArray();
 		// マルチ: 一緒にバトルを始めた部屋の人 (先に終えてソケットを閉じた人もクライアントでは CPU に代わるので、
 		// 部屋の記録から). フレンドとはフレンドポイントが貯まり、フレンドでない人はフレンド申請の候補
 		int[] others = (room.room_uids ?? new int[0]).Where(uid => uid != user.uid).ToArray();
@@ -388,7 +421,7 @@ public partial class GameApi
 		return res;
 	}
 
-	// ギブアップ: 部屋を閉じる (クリアは無く、スタミナは戻らない)
+	// ギブアップ: 部屋を閉じ (クリアは無い)、使ったスタミナを返還率 (Data/battle.json) の分だけ返す
 	WebAPIResponseBase BattleGiveup(Account account, HttpBattleGiveupReq req)
 	{
 		HttpBattleGiveupRes res = new HttpBattleGiveupRes();
@@ -398,7 +431,10 @@ public partial class GameApi
 			return NoRoom(res);
 		}
 		m_rooms.Remove(account);
-		res.repayment_rate = 0;
+		daUser user = account.user;
+		res.repayment_rate = m_data.LoadData<BattleData>("battle.json").giveup_repayment_rate;
+		user.stamina = daUser.GetStaminaInfo(user.stamina, user.stamina_max, user.stamina_updated).m_stamina + (ExCampaign(room.quest) != null ? 0 : room.quest.stamina) * res.repayment_rate / 100;
+		user.stamina_updated = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 		res.after_stamina = account.user.stamina;
 		res.stamina_updated = account.user.stamina_updated;
 		return res;

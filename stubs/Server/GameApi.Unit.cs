@@ -167,7 +167,8 @@ public partial class GameApi
 	// 合成 (スタンドインの規則): 素材1体につき経験値 50×素材のレベル, 費用 10×ベースのレベル.
 	// 経験値が levelup_exp に届くごとにレベルが1上がり, HP と攻撃力がマスタの値の1割ずつ上がる (レアリティの上限まで).
 	// ベースと同じ固有スキル (activeskill_set_id, 0 は無し) の素材1体ごとに幸福度が1上がる (レアリティの上限まで、UnitSceneUtil.IsHappinessLimit).
-	// 結果はいつも通常の成功 (merg_result_id 0). デッキに編成中の素材は合成できない
+	// 合成の結果 (通常・大成功・超成功: 経験値がその倍率) と、同じ固有スキルの素材1体ごとのスキルレベルの上昇 (マスタにあるレベルまで)
+	// は unit_merg/merg でサーバーが Data/merge.json の確率で引く (確認の unit_merg/confirm は通常の成功の見込み). デッキに編成中の素材は合成できない
 	const int MergeExpPerLevel = 50;
 	const int MergeCostPerLevel = 10;
 
@@ -175,7 +176,7 @@ public partial class GameApi
 	{
 		HttpUnitMergeConfirmRes res = new HttpUnitMergeConfirmRes();
 		MergeResultInfo info;
-		res.merg_unit = MergedUnit(account, req.merg_info, out info, out res.merg_money);
+		res.merg_unit = MergedUnit(account, req.merg_info, out info, out res.merg_money, false);
 		res.up_exp = info.up_exp;
 		res.up_level = info.up_level;
 		res.up_hp = info.up_hp;
@@ -196,7 +197,7 @@ public partial class GameApi
 			return res;
 		}
 		int cost;
-		UnitDataInfo merged = MergedUnit(account, req.merg_info, out res.merg_info, out cost);
+		UnitDataInfo merged = MergedUnit(account, req.merg_info, out res.merg_info, out cost, true);
 		account.user.unit_info = account.user.unit_info
 			.Where(u => !materials.Contains(u.unit_player_data_id))
 			.Select(u => u.unit_player_data_id == merged.unit_player_data_id ? merged : u).ToArray();
@@ -209,8 +210,25 @@ public partial class GameApi
 		return res;
 	}
 
-	// ベースに素材を合成した後のユニット (ユーザーの持ち物はまだ変えない)
-	UnitDataInfo MergedUnit(Account account, MergeInfo merge, out MergeResultInfo info, out int cost)
+	// Data/merge.json: 結果ごとの経験値の倍率と確率 (%)、同じスキルの素材1体がスキルレベルを上げる確率 (%)
+	class MergeData
+	{
+		public MergeOutcome[] result_list;
+		public int skill_up_rate;
+	}
+
+	class MergeOutcome
+	{
+		public int merg_result_id;
+		public float ratio;
+		public int rate;
+	}
+
+	// 合成の抽選 (テストは種を決めたものを渡す: StandInServer.MergeSeed)
+	public Random MergeDraw = Random.Shared;
+
+	// ベースに素材を合成した後のユニット (ユーザーの持ち物はまだ変えない). draw なら結果とスキルの上昇を引く
+	UnitDataInfo MergedUnit(Account account, MergeInfo merge, out MergeResultInfo info, out int cost, bool draw)
 	{
 		UnitDataInfo base_unit = account.user.unit_info.First(u => u.unit_player_data_id == merge.base_unit_player_data_id);
 		UnitDataInfo[] materials = account.user.unit_info.Where(u => merge.material_unit_player_data_ids.Contains(u.unit_player_data_id)).ToArray();
@@ -222,7 +240,19 @@ public partial class GameApi
 		info = new MergeResultInfo();
 		info.material_unit_player_mst_id_list = materials.Select(u => u.unit_player_mst_id).ToArray();
 		info.unit_player_data_id = unit.unit_player_data_id;
-		info.up_exp = materials.Sum(u => u.level * MergeExpPerLevel);
+		MergeData data = m_data.LoadData<MergeData>("merge.json");
+		MergeOutcome outcome = data.result_list[0];
+		int roll = draw ? MergeDraw.Next(100) : 0;
+		foreach (MergeOutcome drawn in draw ? data.result_list : new MergeOutcome[0])
+		{
+			if (roll < drawn.rate)
+			{
+				outcome = drawn;
+				break;
+			}
+			roll -= drawn.rate;
+		}
+		info.up_exp = (int)(materials.Sum(u => u.level * MergeExpPerLevel) * outcome.ratio);
 		unit.exp += info.up_exp;
 		while (unit.exp >= unit.levelup_exp && unit.level < base_mst.GetMaxLv())
 		{
@@ -234,13 +264,18 @@ public partial class GameApi
 		int set_id = base_mst.unit_info.activeskill_set_id;
 		int same = set_id <= 0 ? 0 : materials.Count(u => mst.player_info.First(p => p.unit_player_mst_id == u.unit_player_mst_id).unit_info.activeskill_set_id == set_id);
 		unit.happiness = Math.Min(base_unit.happiness + same, Math.Max(base_unit.happiness, base_mst.GetMaxHappiness()));
+		int max_skill_level = ((daSkill)m_data.GetMaster("skill")).activeskill_info.Where(a => a.set_id == set_id).Select(a => a.level).DefaultIfEmpty(0).Max();
+		for (int i = 0; draw && i < same; i++)
+		{
+			if (MergeDraw.Next(100) < data.skill_up_rate && unit.skill_level < max_skill_level) unit.skill_level++;
+		}
 		info.up_level = unit.level - base_unit.level;
 		info.up_hp = unit.hp - base_unit.hp;
 		info.up_attack = unit.attack - base_unit.attack;
 		info.up_plus_hp = 0;
 		info.up_plus_attack = 0;
-		info.merg_result_id = 0;
-		info.merg_result_ratio = 1.0f;
+		info.merg_result_id = outcome.merg_result_id;
+		info.merg_result_ratio = outcome.ratio;
 		cost = MergeCostPerLevel * base_unit.level * materials.Length;
 		return unit;
 	}

@@ -142,6 +142,10 @@ public partial class GameApi
 		case "home/info":
 			daHome home = m_data.LoadData<daHome>("home.json");
 			home.present_num = account.user.present_num;
+			// フレンドがシェアヒーローを使った回数と、それで貰ったガチャポイント (一度だけ知らせる)
+			home.share_count = account.share_count;
+			home.add_gacha_point = account.share_count * ((daConfig)m_data.GetMaster("conf")).friend_conf.share_gacha_point;
+			account.share_count = 0;
 			return home;
 		case "tutorial/intro":
 			// 利用規約に同意: チュートリアルは導入から

@@ -12,6 +12,8 @@ public class Account
 	// ログインボーナス: 最後に受けた日時と受けた日数
 	public long last_login_bonus_date;
 	public int total_login_num;
+	// フレンドにシェアヒーローを使われた回数 (次のホームで知らせて0に戻す)
+	public int share_count;
 }
 
 public class GameData

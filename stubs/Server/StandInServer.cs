@@ -27,6 +27,12 @@ public sealed class StandInServer : IDisposable
 		set { m_api.Roulette = new Random(value); }
 	}
 
+	/// <summary>The merge's outcome and skill rise draw from a generator of this seed (for tests: a draw that they know).</summary>
+	public int MergeSeed
+	{
+		set { m_api.MergeDraw = new Random(value); }
+	}
+
 	/// <summary>The user's state as the server keeps it, by the ID shown to the player (for tests).</summary>
 	public daUser User(int my_id)
 	{
