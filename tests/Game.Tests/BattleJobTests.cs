@@ -143,9 +143,14 @@ public class BattleJobTests
 		// 試練の塔 一階: six slimes walk into the goal (5 life)
 		string output = PlayerRun.Run(server, [.. QuestsJobTests.ToHome,
 			.. toQuest,
-			// give up: battle/giveup closes the room, the retire dialog goes back to the stages
+			// give up: battle/giveup closes the room and returns half the stamina (the dialog says so), the retire dialog
+			// (with the quest's hint) goes back to the stages
 			"click BattleStageLose(Clone) OnClickNG",
 			"frames 100",
+			"screen",
+			"click SystemDialog(Clone) OnClickOk",
+			"frames 60",
+			"screen",
 			"click SystemDialog(Clone) OnClickCancel",
 			"frames 300",
 			"screen",
@@ -162,14 +167,17 @@ public class BattleJobTests
 		string giveUp = output.Substring(output.IndexOf("scene: Battle\n"), output.LastIndexOf("scene: Battle\n") - output.IndexOf("scene: Battle\n"));
 		string cont = output.Substring(output.LastIndexOf("scene: Battle\n"));
 		Assert.Contains("BattleStageLose(Clone)/lblIconNum: 50→49", giveUp);
+		Assert.Contains("スタミナが50%戻ります", giveUp);
+		Assert.Contains("スライムは数で押してくる。旗を埋めて早めに倒そう！", giveUp);
 		Assert.Contains("scene: FieldStage (additive)", giveUp);
 		Assert.Contains("m_quest_name: 試練の塔 一階", giveUp);
 		Assert.DoesNotContain("scene: BattleResult", giveUp);
 		Assert.Contains("BattleStageLose(Clone)/lblIconNum: 50→49", cont);
 		Assert.Contains("scene: BattleResult\n", cont);
-		// the continue's crystal spent (the clear's first reward is gold); the two battles' stamina (3 each of 20)
+		// the continue's crystal spent (the clear's first reward is gold); the two battles' stamina (3 each of 20, 1 of the
+		// given-up one's returned)
 		Assert.Contains("m_Header/PlayerStatusInfo(Clone)/m_CrystalText: 49", cont);
-		Assert.Contains("m_Header/PlayerStatusInfo(Clone)/m_StpText:   14", cont);
+		Assert.Contains("m_Header/PlayerStatusInfo(Clone)/m_StpText:   15", cont);
 		// the first account holds no continue ticket: crystals are offered, never the ticket
 		Assert.DoesNotContain("復活の書", output);
 		Assert.Contains("BattleStageLose(Clone)/lblIconNum: 1→0", ticket.Result);

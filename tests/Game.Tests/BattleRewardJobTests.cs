@@ -51,4 +51,71 @@ public class BattleRewardJobTests
 		Assert.Contains("GachaPointDialog(Clone)/m_labelGachaPoint: +10", home);
 		Assert.Equal(210, server.User(100000005).gacha_point);
 	}
+
+	[Fact]
+	public void TheResultsBoxesOpenWithoutATapTheLastBoxGivesTheCompleteRewardAndTheExperienceBookShowsItsRate()
+	{
+		using var server = StandInServer.Start();
+		// the first account's 経験値の書 runs (the player's experience at 200%)
+		long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		server.User(100000001).used_item_effect_info = [new ItemEffectInfo { effect_type = (int)eItemEffectType.PlayerExpRate, effect_value = 200,
+			start_time = now, end_time = now + 3600 }];
+		string output = PlayerRun.Run(server, [.. PlayerRun.ToHome(), .. ToDetail,
+			"click StageDetailPopup(Clone)/StartButtonSingle OnClickStart",
+			"frames 360",
+			"drag BattleSlot(Clone)#1 StageFlag/FlagObject(Clone)#1",
+			"frames 30",
+			"drag BattleSlot(Clone)#2 StageFlag/FlagObject(Clone)#2",
+			"frames 1200",
+			"screen",
+			// the battle points, then the reward boxes, left untapped
+			"click BattleResult/btnTouchScreen OnClickReturn",
+			"frames 60",
+			"screen"]).Replace("\r", "");
+		string result = output.Substring(output.IndexOf("scene: BattleResult\n"));
+		// the bonus panel: the book's 100% over the quest's experience
+		Assert.Contains("BattleResult/BonusPanel/m_total_rate: 100%", result);
+		Assert.Matches("BattleResult/BonusPanel/.*: \\+100%", result);
+		// 草原の入口's one box (a crystal) and, the last box taken, its complete reward: 2000 gold, whose box shows its
+		// amount once it has slid in
+		string boxes = result.Substring(result.LastIndexOf("scene BattleResult\n"));
+		Assert.Contains("RewardItemPanel/BattleResultRewardItem(Clone)/m_grid/BattleResultRewardBox(Clone)/label: 2000", boxes);
+		Assert.Equal(1000 + 2000, server.User(100000001).virtual_money);
+	}
+
+	[Fact]
+	public void AMergeDrawnAsAGreatSuccessPlaysItWithHalfAgainTheExperience()
+	{
+		const string Base = "InMenuObject/null_HeroListBase/UnitHeroSelectController(Clone)/m_goNullScrollListRoot/HeroList(Clone)/";
+		const string Items = "InMenuObject/null_HeroListItem/UnitHeroSelectController(Clone)/m_goNullScrollListRoot/HeroList(Clone)/";
+		using var server = StandInServer.Start();
+		// the seed's first draw of 100 is 81: a great success (80 to 94, Data/merge.json)
+		server.MergeSeed = 4;
+		string output = PlayerRun.Run(server, [.. PlayerRun.ToHome(),
+			"click FooterController/UnitMenu OnClickFooter",
+			"frames 200",
+			"click InMenuObject/null_merge/UnitMerge OnClickButton",
+			"frames 200",
+			// アルス with the two Lv1 heroes, as HeroesJobTests merges them (100 experience for a normal success)
+			"click " + Base + "MiniIconCtr_004 OnClickIcon",
+			"frames 100",
+			"click InMenuObject/m_UnitMergeBaseHeroCtr/m_MiniIconRoot/UnitHeroMiniIcon(Clone) OnClickIcon",
+			"frames 100",
+			"click " + Items + "MiniIconCtr_000 OnClickIcon",
+			"frames 10",
+			"click " + Items + "MiniIconCtr_001 OnClickIcon",
+			"frames 10",
+			"click InMenuObject OnClickItemSelectOK",
+			"frames 100",
+			"click InMenuObject/m_UnitMergeBaseHeroCtr OnClickMerge",
+			"frames 60",
+			"click HeroConfirm(Clone) OnClickYes",
+			"frames 300",
+			"click InMenuObject OnClickSkip",
+			"frames 30",
+			"screen"]).Replace("\r", "");
+		string merged = output.Substring(output.IndexOf("scene: MergeEvent (additive)"));
+		Assert.Contains("InMenuObject/m_labelGetEXP: +150", merged);
+		Assert.DoesNotContain("xception", merged);
+	}
 }
