@@ -15,8 +15,9 @@ public partial class GameApi
 		public int deck_data_id;
 		public int[] room_uids;	// マルチ: バトルを始めた部屋の人たち
 		public int continues;
-		public UnitDataInfo share_unit;	// ソロ: 借りたフレンドのシェアヒーローと、それが入るデッキの枠 (deck_unit_data_id)
+		public UnitDataInfo share_unit;	// ソロ: 借りたフレンドのシェアヒーローと、それが入るデッキの枠 (deck_unit_data_id)、その持ち主
 		public int share_slot;
+		public int share_uid;
 	}
 
 	// Data/battle.json
@@ -31,7 +32,18 @@ public partial class GameApi
 		public ExReward[] ex_reward_list;
 		public QuestHint[] hint_list;
 		public int giveup_repayment_rate;
+		public QuestFirstBattleBonus[] first_battle_bonus_list;
 	}
+
+	// クエストの初めての共闘のボーナス (一緒に戦った人ごとに一度)
+	class QuestFirstBattleBonus
+	{
+		public int quest_mst_id;
+		public ItemInfo item;
+	}
+
+	// 共闘したことのある二人 (uid, 相手の uid)
+	readonly HashSet<(int, int)> m_battled_together = new HashSet<(int, int)>();
 
 	// クエストのヒント (負けた時のリタイアのダイアログに出る)
 	class QuestHint
@@ -119,6 +131,7 @@ public partial class GameApi
 		Account owner = Friendships().Contains(Pair(user.uid, req.share_uid)) ? m_data.FindUid(req.share_uid) : null;
 		room.share_unit = owner?.user.unit_info.FirstOrDefault(u => u.unit_player_data_id == req.share_unit_player_data_id);
 		room.share_slot = req.select_deck_unit_data_id;
+		room.share_uid = req.share_uid;
 		if (room.share_unit != null)
 		{
 			owner.share_count++;
@@ -354,7 +367,14 @@ public partial class GameApi
 		res.area_info = area;
 		res.goal_life_damage = m_data.LoadData<BattleData>("battle.json").goal_hp - req.goal_life;
 		res.mission_reward_count = user.mission_reward_count;
-		res.first_battle_bonus = new FirstBattleBonus[0];
+		// 初めての共闘のボーナス: クエストにあれば、シェアヒーローの持ち主 (マルチは部屋の人) のうち初めて一緒に戦った人ごとに
+		QuestFirstBattleBonus first = m_data.LoadData<BattleData>("battle.json").first_battle_bonus_list.FirstOrDefault(b => b.quest_mst_id == quest.quest_mst_id);
+		int[] partners = (room.room_uids ?? (room.share_unit != null ? new[] { room.share_uid } : new int[0])).Where(uid => uid != user.uid).ToArray();
+		res.first_battle_bonus = partners.Where(uid => m_battled_together.Add((user.uid, uid)) && first != null).Select(uid =>
+		{
+			Give(user, first.item);
+			return new FirstBattleBonus { name = m_data.FindUid(uid).user.name, item = first.item };
+		}).ToArray();
 		// サーバーが掛けたボーナスの率 (経験値の書の分)
 		res.bonus_rate = ExpRate(user) > 100 ? new[] { ExpRate(user) - 100 } : new int[0];
 		res.multi_bonus_info = room.room_uids != null && quest.bonus_reward_list.Length > 0 ? new[] { MultiBonus(user, quest, room.room_uids.Length) } : new MultiBonusInfo[0];

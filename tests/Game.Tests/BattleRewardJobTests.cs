@@ -19,7 +19,7 @@ public class BattleRewardJobTests
 	];
 
 	[Fact]
-	public void AFriendsShareHeroFightsInTheChosenSlotAndItsOwnersHomeShowsTheUseAndItsPoints()
+	public void AFriendsShareHeroFightsInTheChosenSlotGivesTheFirstBattleBonusAndItsOwnersHomeShowsTheUseAndItsPoints()
 	{
 		using var server = StandInServer.Start();
 		// the fourth account takes its friend's (the fifth's) main hero, Lv10, into its deck's second slot (a Lv8 of 4 mana)
@@ -36,7 +36,11 @@ public class BattleRewardJobTests
 			"screen",
 			// the friend's hero alone onto a flag
 			"drag BattleSlot(Clone)#2 StageFlag/FlagObject(Clone)#1",
-			"frames 900"]).Replace("\r", "");
+			"frames 900",
+			// the result: the battle points (the quest was cleared before: no boxes), then the first battle with the friend
+			"click BattleResult/btnTouchScreen OnClickReturn",
+			"frames 300",
+			"screen"]).Replace("\r", "");
 		Assert.Contains("m_select_deck/m_deck_list/1/m_Level: Lv.10", output);
 		// the battle's second slot is the friend's hero (3 mana), deployed, and it shoots both slimes down
 		string battle = output.Substring(output.IndexOf("scene: Battle\n"));
@@ -44,6 +48,9 @@ public class BattleRewardJobTests
 		Assert.Single(battle.Split("mySlot is Null.").Skip(1));
 		Assert.Equal(2, battle.Split("NotifyDeadUnit").Length - 1);
 		Assert.Contains("scene: BattleResult\n", battle);
+		// the quest's first-battle bonus (Data/battle.json: 50 gacha points) for the first battle with the friend
+		Assert.Contains("FirstBattleBonusInfo(Clone)/m_lblName: ランダム5さん\nと初めて共闘したプレゼントだよ♪", battle);
+		Assert.Equal(250, server.User(100000004).gacha_point);
 
 		// the friend's next Home: one use, the configuration's 10 gacha points (200 before)
 		string home = PlayerRun.Run(server, [.. PlayerRun.ToHome("100000005", "random500pass")[..13], "screen"]).Replace("\r", "");
