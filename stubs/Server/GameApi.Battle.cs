@@ -187,8 +187,9 @@ public partial class GameApi
 		// マルチは部屋の全員
 		res.battle_user_info = LobbyUsers(room.room_data_id, false) ?? new[] { BattleUser(user, room.room_data_id, 1, room.deck_data_id) };
 		res.battle_cpu_info = LobbyUsers(room.room_data_id, true) ?? new BattleUserInfo[0];
-		int share_slot = Array.FindIndex(user.deck_info.First(d => d.deck_data_id == room.deck_data_id).deck_unit_list, u => u.deck_unit_data_id == room.share_slot);
-		if (room.share_unit != null && share_slot >= 0)
+		// ソロで借りたシェアヒーローは選んだ枠に
+		int share_slot = room.share_unit == null ? -1 : Array.FindIndex(user.deck_info.First(d => d.deck_data_id == room.deck_data_id).deck_unit_list, u => u.deck_unit_data_id == room.share_slot);
+		if (share_slot >= 0)
 		{
 			res.battle_user_info[0].deck_info[share_slot] = room.share_unit;
 		}
