@@ -14,6 +14,8 @@ public class Account
 	public int total_login_num;
 	// ガチャごとの、続けてレアを外した回数 (gacha_mst_id → 回数)
 	public Dictionary<int, int> rare_miss_count = new Dictionary<int, int>();
+	// フレンドにシェアヒーローを使われた回数 (次のホームで知らせて0に戻す)
+	public int share_count;
 }
 
 public class GameData
