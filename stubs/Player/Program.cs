@@ -229,7 +229,7 @@ public static class Program
 	// hero detail's two tabs are named alike)
 	static readonly string[] RankingTabs = ["TabController/TabList[0]", "TabController/TabList[1]", .. Enumerable.Range(0, 3).Select(i => "tabController/TabList[" + i + "]")];
 
-	// Script field -> the names of its array's elements, where the code reads them.
+	// Script field -> the names of its array's elements (or of its object), where the code reads them.
 	static readonly (Type script, string field, string[] names)[] ArrayNamesTable =
 	{
 		// the footer's entries are named after the scenes they open, in TutorialFooterBtnController.FooterType's order
@@ -239,6 +239,8 @@ public static class Program
 			SceneDefine.SceneItemCatalog, SceneDefine.SceneUserPassword, SceneDefine.SceneHelp, SceneDefine.SceneCredit, SceneDefine.SceneSupport }),
 		// the stage detail's start buttons, in StageDetailInfo.eButtonType's order: OnClickStart tells them by name
 		(typeof(StageDetailInfo), "m_buttons", new[] { "StartButtonSingle", "StartButtonMulti", "StartButtonRoomMake", "StartButtonIdLobbyEnter", "StartButtonChallengeRoomMake", "StartButtonChallengeRandom" }),
+		// Home's shop icon is named after the scene it opens (HomeMenuController.OnClickIcon changes to sender.name)
+		(typeof(HomeMenuController), "m_objShop", new[] { SceneDefine.SceneShop }),
 	};
 
 	// Script -> its serialized fields that the scene leaves unset, where the code fills them at run time or counts on their being unset.
@@ -320,6 +322,8 @@ public static class Program
 		.. new[] { 0, 1, 2 }.SelectMany(i => new (Type, string, string, object)[] {
 			(typeof(UICheckbox), "radioButtonRoot", "GuildEditInfo(Clone)/m_guild_policy[" + i + "]", (Func<Component, object>)(c => c.transform.parent)),
 			(typeof(UICheckbox), "startsChecked", "GuildEditInfo(Clone)/m_guild_policy[" + i + "]", false) }),
+		// the banner hero's collider (HomeBannerUnit.Init aims its message at the HomeBannerUnit) tells OnClickLeftUnit of a tap
+		(typeof(UIButtonMessage), "functionName", "HomeIcons(Clone)/m_CharacterColli[" + (int)HomeController.eUnit.LeftUnit + "]", "OnClickLeftUnit"),
 		// the length limits of the inputs whose checks read maxChars: a player ID has 9 digits (DataTransition.checkNumber,
 		// Friend.checkNumber, GuildScoutInfo, LobbyPopUpInfo.checkNumber), a lobby pass 3 (InputUtil.SupplyNumberLength(.., 3)),
 		// a guild name up to 10 characters (GuildCreatePopUpInfo.CheckText; the stand-in's own number)

@@ -71,6 +71,16 @@ public partial class GameApi
 		return ((daField)m_data.GetMaster("field")).GetExArea(quest.area_mst_id);
 	}
 
+	// クエストのスタミナ: エリアのスタミナキャンペーン (Data/home.json、ホームで client が受け取るもの) が 1/2 なら半分、1/3 なら
+	// 3分の1 に、切り上げて (FieldComm.GetBattleStamina が示す通り)
+	int StaminaCost(QuestInfo quest)
+	{
+		List<AreaCampaignInfo> campaign = m_data.LoadData<daHome>("home.json").GetAreaCampaignInfo(quest.area_mst_id, eCampaignType.Stamina);
+		eCampaignRateType rate = campaign.Count > 0 ? campaign[0].rate_type : eCampaignRateType.None;
+		double divisor = rate == eCampaignRateType.Third ? 2.0 : rate == eCampaignRateType.fourth ? 3.0 : 1.0;
+		return (int)Math.Ceiling(quest.stamina / divisor);
+	}
+
 	// 部屋を作ってスタミナを使う
 	WebAPIResponseBase SoloBattle(Account account, HttpSoloBattleReq req)
 	{
@@ -88,7 +98,7 @@ public partial class GameApi
 		// スタミナ: 今の値 (時間で回復した分を含む) から使う (EXクエストは使わず、battle/quest_unit がEXチケットを使う)
 		long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 		int stamina = daUser.GetStaminaInfo(user.stamina, user.stamina_max, user.stamina_updated).m_stamina;
-		int cost = ExCampaign(quest) != null ? 0 : quest.stamina;
+		int cost = ExCampaign(quest) != null ? 0 : StaminaCost(quest);
 		if (stamina < cost)
 		{
 			res.result = BattleRefused;

@@ -1,5 +1,7 @@
 // Stand-in game server: missions. Each user's missions come from Data/mission.json (by uid) the first time
-// they are asked for, then live in memory; the reward of a done mission goes to the user's present box.
+// they are asked for, then live in memory; the reward of a done mission goes to the user's present box, and the mission
+// that follows it (Data/mission.json's next_missions) joins the user's missions.
+using MiniJSON;
 
 public partial class GameApi
 {
@@ -23,7 +25,14 @@ public partial class GameApi
 		return MissionRes(missions, missions.ToArray());
 	}
 
-	// 達成したミッションの報酬を受け取る: 報酬はプレゼントボックスへ. 続きのミッションは無い
+	// 受け取ったミッションに続くミッション (Data/mission.json の next_missions: after はそのミッションの mission_mst_id)
+	class NextMission
+	{
+		public int after;
+		public MissionResponseSingle mission;
+	}
+
+	// 達成したミッションの報酬を受け取る: 報酬はプレゼントボックスへ. 続くミッションがあればユーザーのミッションに加えて答える
 	WebAPIResponseBase MissionReward(Account account, HttpMissionRewardProcessReq req)
 	{
 		daUser user = account.user;
@@ -39,8 +48,19 @@ public partial class GameApi
 
 		mission.is_reward_received = true;
 		AddPresent(user, mission.item_info, mission.mission_name);
+		List<MissionResponseSingle> next = new List<MissionResponseSingle>();
+		Dictionary<string, object> data = (Dictionary<string, object>)Json.Deserialize(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", "mission.json")));
+		foreach (object o in (List<object>)data["next_missions"])
+		{
+			NextMission row = new NextMission();
+			Json.ToObject(row, o);
+			if (row.after != mission.mission_mst_id) continue;
+			row.mission.user_mission_data_id = missions.Max(m => m.user_mission_data_id) + 1;
+			missions.Add(row.mission);
+			next.Add(row.mission);
+		}
 		user.mission_reward_count = missions.Count(m => m.is_complete && !m.is_reward_received);
-		return MissionRes(missions, new MissionResponseSingle[0]);
+		return MissionRes(missions, next.ToArray());
 	}
 
 	static HttpMissionProcessRes MissionRes(List<MissionResponseSingle> missions, MissionResponseSingle[] array)

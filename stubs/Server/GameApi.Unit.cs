@@ -167,7 +167,8 @@ public partial class GameApi
 	// 合成 (スタンドインの規則): 素材1体につき経験値 50×素材のレベル, 費用 10×ベースのレベル.
 	// 経験値が levelup_exp に届くごとにレベルが1上がり, HP と攻撃力がマスタの値の1割ずつ上がる (レアリティの上限まで).
 	// ベースと同じ固有スキル (activeskill_set_id, 0 は無し) の素材1体ごとに幸福度が1上がる (レアリティの上限まで、UnitSceneUtil.IsHappinessLimit).
-	// 結果はいつも通常の成功 (merg_result_id 0). デッキに編成中の素材は合成できない
+	// 確認はいつも通常の成功 (merg_result_id 0). 合成は大成功・超成功をそれぞれの確率 (Data/unit_merge.json、開催中の合成キャンペーンの
+	// 倍率を掛けたもの) で抽選し、経験値にその倍率を掛ける. デッキに編成中の素材は合成できない
 	const int MergeExpPerLevel = 50;
 	const int MergeCostPerLevel = 10;
 
@@ -175,7 +176,7 @@ public partial class GameApi
 	{
 		HttpUnitMergeConfirmRes res = new HttpUnitMergeConfirmRes();
 		MergeResultInfo info;
-		res.merg_unit = MergedUnit(account, req.merg_info, out info, out res.merg_money);
+		res.merg_unit = MergedUnit(account, req.merg_info, out info, out res.merg_money, new MergeOutcome());
 		res.up_exp = info.up_exp;
 		res.up_level = info.up_level;
 		res.up_hp = info.up_hp;
@@ -196,7 +197,7 @@ public partial class GameApi
 			return res;
 		}
 		int cost;
-		UnitDataInfo merged = MergedUnit(account, req.merg_info, out res.merg_info, out cost);
+		UnitDataInfo merged = MergedUnit(account, req.merg_info, out res.merg_info, out cost, DrawMergeOutcome());
 		account.user.unit_info = account.user.unit_info
 			.Where(u => !materials.Contains(u.unit_player_data_id))
 			.Select(u => u.unit_player_data_id == merged.unit_player_data_id ? merged : u).ToArray();
@@ -210,7 +211,7 @@ public partial class GameApi
 	}
 
 	// ベースに素材を合成した後のユニット (ユーザーの持ち物はまだ変えない)
-	UnitDataInfo MergedUnit(Account account, MergeInfo merge, out MergeResultInfo info, out int cost)
+	UnitDataInfo MergedUnit(Account account, MergeInfo merge, out MergeResultInfo info, out int cost, MergeOutcome outcome)
 	{
 		UnitDataInfo base_unit = account.user.unit_info.First(u => u.unit_player_data_id == merge.base_unit_player_data_id);
 		UnitDataInfo[] materials = account.user.unit_info.Where(u => merge.material_unit_player_data_ids.Contains(u.unit_player_data_id)).ToArray();
@@ -222,7 +223,7 @@ public partial class GameApi
 		info = new MergeResultInfo();
 		info.material_unit_player_mst_id_list = materials.Select(u => u.unit_player_mst_id).ToArray();
 		info.unit_player_data_id = unit.unit_player_data_id;
-		info.up_exp = materials.Sum(u => u.level * MergeExpPerLevel);
+		info.up_exp = (int)(materials.Sum(u => u.level * MergeExpPerLevel) * outcome.ratio);
 		unit.exp += info.up_exp;
 		while (unit.exp >= unit.levelup_exp && unit.level < base_mst.GetMaxLv())
 		{
@@ -239,9 +240,39 @@ public partial class GameApi
 		info.up_attack = unit.attack - base_unit.attack;
 		info.up_plus_hp = 0;
 		info.up_plus_attack = 0;
-		info.merg_result_id = 0;
-		info.merg_result_ratio = 1.0f;
+		info.merg_result_id = outcome.merg_result_id;
+		info.merg_result_ratio = outcome.ratio;
 		cost = MergeCostPerLevel * base_unit.level * materials.Length;
 		return unit;
+	}
+
+	// 合成の結果 (Data/unit_merge.json の merge_results: rate はパーセントの確率, ratio は経験値の倍率). 通常の成功は 0 と 1 倍
+	class MergeOutcome
+	{
+		public int merg_result_id;
+		public int rate;
+		public float ratio = 1.0f;
+	}
+
+	class MergeData
+	{
+		public MergeOutcome[] merge_results;
+	}
+
+	// 合成の結果の抽選: 開催中の合成キャンペーン (Data/home.json) があれば、ユニットメニューが示す倍率 (daHome.GetCamaignRateStr) を確率に掛ける
+	MergeOutcome DrawMergeOutcome()
+	{
+		long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		UnitCampaignInfo campaign = (m_data.LoadData<daHome>("home.json").unit_campaign_list ?? new UnitCampaignInfo[0])
+			.FirstOrDefault(c => c.type == eUnitCampaignType.Merge && c.start_time <= now && now <= c.end_time);
+		double boost = campaign == null ? 1.0 : double.Parse(daHome.GetCamaignRateStr(campaign.rate_type), System.Globalization.CultureInfo.InvariantCulture);
+		int draw = Roulette.Next(100);
+		double sum = 0;
+		foreach (MergeOutcome outcome in m_data.LoadData<MergeData>("unit_merge.json").merge_results)
+		{
+			sum += outcome.rate * boost;
+			if (draw < sum) return outcome;
+		}
+		return new MergeOutcome();
 	}
 }

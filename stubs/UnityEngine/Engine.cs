@@ -238,7 +238,9 @@ namespace UnityEngine
 					else if (parts && value == null && Fillable(ft))
 					{
 						// a scene's own script lives only in its scene: a field of that type refers to the one above, or stays unset
-						f.SetValue(owner, Ancestor(owner, ft) ?? (SceneScript(ft) ? null : MakePart(owner, f.Name, ft, depth)));
+						// (named as its prefab names it, where the host gives the name: Host.RegisterArrayNames)
+						string name = s_arrayNames.TryGetValue((t, f.Name), out string[] named) ? named[0] : f.Name;
+						f.SetValue(owner, Ancestor(owner, ft) ?? (SceneScript(ft) ? null : MakePart(owner, name, ft, depth)));
 						if (s_inactive.Contains((t, f.Name)) && f.GetValue(owner) is Object part) (part as GameObject ?? ((Component)part).gameObject).m_activeSelf = false;
 					}
 					else if (value == null && ft.IsArray && ft.GetArrayRank() == 1 && (element.IsPrimitive || element.IsEnum || element == typeof(string)))

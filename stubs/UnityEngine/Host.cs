@@ -37,7 +37,7 @@ namespace UnityEngine
 			Engine.s_arraySizes[(script, field, path)] = size;
 		}
 
-		// the elements' names of a script's serialized array (or list) field, where the code reads them
+		// the elements' names of a script's serialized array (or list) field (or the name of a single object's field), where the code reads them
 		public static void RegisterArrayNames(Type script, string field, params string[] names)
 		{
 			Engine.s_arraySizes[(script, field, null)] = names.Length;
