@@ -77,6 +77,8 @@ public class HeroesJobTests
 		const string Base = "InMenuObject/null_HeroListBase/UnitHeroSelectController(Clone)/m_goNullScrollListRoot/HeroList(Clone)/";
 		const string Items = "InMenuObject/null_HeroListItem/UnitHeroSelectController(Clone)/m_goNullScrollListRoot/HeroList(Clone)/";
 		using var server = StandInServer.Start();
+		// the merge's draw (72 of 100) is a normal success
+		server.RouletteSeed = 0;
 		string output = PlayerRun.Run(server, [.. ToHeroesMenu,
 			"click InMenuObject/null_merge/UnitMerge OnClickButton",
 			"frames 200",

@@ -1,0 +1,77 @@
+using Xunit;
+
+/// <summary>Home's campaigns and sales: the shop icon opens the item shop with its sale, the mission list's event tab and a
+/// received mission's successor, the area campaign's icon and discounted stamina, the hero menu's merge campaign.</summary>
+public class CampaignJobTests
+{
+	[Fact]
+	public void HomesShopIconOpensTheItemShopWithItsSale()
+	{
+		using var server = StandInServer.Start();
+		string output = PlayerRun.Run(server, [.. ShopJobTests.Home, "click HomeIcons(Clone)/Shop OnClickIcon", "frames 300", "screen"]);
+		output = output.Replace("\r", "");
+		// the products (Data/shop.json) are on sale until 2033: the icon takes the tap and the shop opens its item dialog
+		Assert.DoesNotContain("disabled HomeIcons(Clone)/Shop", output);
+		Assert.Contains("label InMenuObject/m_limit_label: セール終了まで、あと", output);
+		Assert.Contains("ShopItemDialog(Clone)/m_list_grid/ShopItemListInfo(Clone)/m_shop_item_name: スタミナの実", output);
+	}
+
+	[Fact]
+	public void TheMissionListShowsItsEventTabAndAReceivedMissionsSuccessor()
+	{
+		// the player's own server, whose log shows the banners loaded
+		string output = PlayerRun.Run(null, [.. ShopJobTests.Home,
+			"click HomeIcons(Clone) OnClickMission", "frames 200",
+			"click MissionCatalogInfo(Clone) OnClickReward", "frames 100",
+			"click MissionSuccessPopup(Clone) OnClickScreen", "frames 200"]);
+		output = output.Replace("\r", "");
+		// the event tab (Data/mission.json's type 4): its missions, the one in progress and the one received, and its banner
+		const string Event = "MissionCatalogDialog(Clone)/m_EventGrid/MissionCatalogInfo(Clone)/";
+		Assert.Contains(Event + "m_lblTitle: イベント期間中にバトルを30回プレイしよう\n", output);
+		Assert.Contains(Event + "m_lblProgress: 達成度：3/30\n", output);
+		Assert.Contains(Event + "m_lblTitle: イベント期間中にバトルをプレイしよう\n", output);
+		Assert.Contains("no resource bundle4.6.0f1/bundle_android/Image/mission_banner.bin", output);
+		// ステージを5回クリアしよう received: ステージを10回クリアしよう follows it in the list (one of three normal ones done)
+		Assert.Contains("MissionCatalogDialog(Clone)/m_NormalGrid/MissionCatalogInfo(Clone)/m_lblTitle: ステージを10回クリアしよう\n", output);
+		Assert.Contains("MissionCatalogDialog(Clone)/m_lblTotalNum: 1/3", output);
+	}
+
+	[Fact]
+	public void TheAreaCampaignShowsItsIconAndItsQuestCostsTheDiscountedStamina()
+	{
+		using var server = StandInServer.Start();
+		string output = PlayerRun.Run(server, [.. UserMenuJobTests.ToSealedStages,
+			"click m_scroll_grid/QuestBattleInfo_new(Clone)", "frames 200", "click StageDetailPopup(Clone)/StartButtonSingle OnClickStart", "frames 200"]);
+		output = output.Replace("\r", "");
+		// 封印の間's stamina campaign (Data/home.json: 1/2): its quest's 3 stamina cost 2 of 20
+		Assert.Contains("scene: Battle", output);
+		Assert.Equal(18, server.User(100000001).stamina);
+	}
+
+	[Fact]
+	public void TheHeroMenuShowsItsCampaignAndAMergeAppliesIt()
+	{
+		const string Base = "InMenuObject/null_HeroListBase/UnitHeroSelectController(Clone)/m_goNullScrollListRoot/HeroList(Clone)/";
+		const string Items = "InMenuObject/null_HeroListItem/UnitHeroSelectController(Clone)/m_goNullScrollListRoot/HeroList(Clone)/";
+		using var server = StandInServer.Start();
+		// the merge's draw is 12 of 100: past the great success's 10 (and the super success's 2) before them, within the campaign's twice that
+		server.RouletteSeed = 18;
+		string output = PlayerRun.Run(server, [.. ShopJobTests.Home,
+			"click FooterController/UnitMenu OnClickFooter", "frames 200", "screen",
+			// HeroesJobTests' merge: アルス with two Lv1 heroes, 100 experience
+			"click InMenuObject/null_merge/UnitMerge OnClickButton", "frames 200",
+			"click " + Base + "MiniIconCtr_004 OnClickIcon", "frames 100",
+			"click InMenuObject/m_UnitMergeBaseHeroCtr/m_MiniIconRoot/UnitHeroMiniIcon(Clone) OnClickIcon", "frames 100",
+			"click " + Items + "MiniIconCtr_000 OnClickIcon", "frames 10",
+			"click " + Items + "MiniIconCtr_001 OnClickIcon", "frames 10",
+			"click InMenuObject OnClickItemSelectOK", "frames 100", "screen",
+			"click InMenuObject/m_UnitMergeBaseHeroCtr OnClickMerge", "frames 60",
+			"click HeroConfirm(Clone) OnClickYes", "frames 300", "screen"]);
+		output = output.Replace("\r", "");
+		// the merge campaign (Data/home.json: great success twice as likely) on the heroes' menu and the merge
+		Assert.Contains("_goCampaign/Label: キャンペーンあと", output);
+		Assert.Contains("Label: 強化大成功確率\n2倍中！！", output);
+		// the great success: 1.5 times the experience
+		Assert.Contains("InMenuObject/m_labelGetEXP: +150", output);
+	}
+}
