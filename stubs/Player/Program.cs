@@ -384,7 +384,7 @@ public static class Program
 		(typeof(LobbyManager), "m_input", "label", "lblChatText"),
 	};
 
-	// Animation clip -> its length in seconds, where the code waits for a scene's animation to end (the clips
+	// Animation clip -> its length in seconds, where the code waits for a scene's animation to end or to play (the clips
 	// are not here; the lengths are the stand-in's own).
 	static readonly (string clip, float seconds)[] ClipTable =
 	{
@@ -394,6 +394,9 @@ public static class Program
 		("Tutorial_Op3", 10f),
 		// a hero's coming into the battle (CutInUnit.Update ends its cut-in when the clip ends, or sooner for the next one)
 		("BattleCutInUnit02", 1.5f),
+		// a hero's ready motion (Data/unit.json's motion 1, the bundle Motion/root_ready): Home's banner hero, thrown in, shows
+		// its balloon once the motion plays (HomeBannerUnit.UpdateAction waits for it; HomeThrow plays it once, the battle loops it)
+		("root_ready", 1f),
 	};
 
 	// Animator trigger -> the animation events of the clip it starts (seconds, method, argument), where the code

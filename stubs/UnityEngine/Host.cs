@@ -111,7 +111,7 @@ namespace UnityEngine
 			get { return WWW.s_loading > 0; }
 		}
 
-		// the length of an animation clip of that name, where the code waits for a scene's animation to end
+		// the length of an animation clip of that name (a state's clip, or a bundle's clip of that name), where the code waits for an animation
 		public static void RegisterClipLength(string clip, float seconds)
 		{
 			Engine.s_clipLengths[clip] = seconds;

@@ -63,6 +63,11 @@ namespace UnityEngine
 			{
 				asset = new Material((Shader)null);
 			}
+			else if (type == typeof(AnimationClip))
+			{
+				// a clip: the length that the host gives its name (Host.RegisterClipLength), else none
+				asset = new AnimationClip { length = Engine.s_clipLengths.GetValueOrDefault(name) };
+			}
 			else
 			{
 				asset = (Object)Activator.CreateInstance(type, true);

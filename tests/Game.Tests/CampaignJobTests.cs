@@ -74,4 +74,22 @@ public class CampaignJobTests
 		// the great success: 1.5 times the experience
 		Assert.Contains("InMenuObject/m_labelGetEXP: +150", output);
 	}
+
+	[Fact]
+	public void TheBannersHeroComesOnAndATapOpensIt()
+	{
+		using var server = StandInServer.Start();
+		string output = PlayerRun.Run(server, [.. ShopJobTests.Home, "frames 200", "screen", "click HomeIcons(Clone)/0", "frames 30"]);
+		output = output.Replace("\r", "");
+		// the banner's hero (Data/home.json: ミルダ; its most HP and attack from its master) is thrown in with its balloon
+		const string Balloon = "HomeBanner(Clone)/m_BannerUnit/m_Panel/HomeUnitSimpleInfo(Clone)/";
+		Assert.Contains(Balloon + "m_lbName: ミルダ\n", output);
+		Assert.Contains(Balloon + "m_lbHp: 4130\n", output);
+		Assert.Contains(Balloon + "m_lbAtk: 1180\n", output);
+		// a tap on it opens its information again, over the mask that closes it
+		const string Mask = "click InMenuObject/m_BannerRoot/HomeBanner(Clone)/m_BannerUnit/m_Mask OnClick";
+		int tapped = output.LastIndexOf("scene Menu");
+		Assert.DoesNotContain(Mask, output.Substring(0, tapped));
+		Assert.Contains(Mask, output.Substring(tapped));
+	}
 }
