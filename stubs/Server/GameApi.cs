@@ -145,7 +145,7 @@ public partial class GameApi
 			// アイテムショップの商品 (Data/shop.json): 販売期間中のものがあればホームのショップアイコンが開く
 			home.shop_list = ((HttpShopDataRes)ShopData()).shop_info;
 			// バナーのヒーロー (Data/home.json) の最大の体力と攻撃力: マスタの値から、合成の規則 (1レベルにマスタの値の1割) で最大レベルまで
-			foreach (BannerUnitInfo hero in home.banner_list.SelectMany(b => b.unit_info))
+			foreach (BannerUnitInfo hero in home.banner_list.SelectMany(b => b.unit_info ?? new BannerUnitInfo[0]))
 			{
 				PlayerMstUnit hero_mst = ((daUnit)m_data.GetMaster("unit")).player_info.First(p => p.unit_player_mst_id == hero.unit_player_mst_id);
 				hero.max_hp = hero_mst.unit_info.hp + (hero_mst.GetMaxLv() - 1) * (hero_mst.unit_info.hp / 10);
