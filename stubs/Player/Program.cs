@@ -234,7 +234,7 @@ public static class Program
 	// hero detail's two tabs are named alike)
 	static readonly string[] RankingTabs = ["TabController/TabList[0]", "TabController/TabList[1]", .. Enumerable.Range(0, 3).Select(i => "tabController/TabList[" + i + "]")];
 
-	// Script field -> the names of its array's elements, where the code reads them.
+	// Script field -> the names of its array's elements (or of its object), where the code reads them.
 	static readonly (Type script, string field, string[] names)[] ArrayNamesTable =
 	{
 		// the footer's entries are named after the scenes they open, in TutorialFooterBtnController.FooterType's order
@@ -244,6 +244,8 @@ public static class Program
 			SceneDefine.SceneItemCatalog, SceneDefine.SceneUserPassword, SceneDefine.SceneHelp, SceneDefine.SceneCredit, SceneDefine.SceneSupport }),
 		// the stage detail's start buttons, in StageDetailInfo.eButtonType's order: OnClickStart tells them by name
 		(typeof(StageDetailInfo), "m_buttons", new[] { "StartButtonSingle", "StartButtonMulti", "StartButtonRoomMake", "StartButtonIdLobbyEnter", "StartButtonChallengeRoomMake", "StartButtonChallengeRandom" }),
+		// Home's shop icon is named after the scene it opens (HomeMenuController.OnClickIcon changes to sender.name)
+		(typeof(HomeMenuController), "m_objShop", new[] { SceneDefine.SceneShop }),
 	};
 
 	// Script -> its serialized fields that the scene leaves unset, where the code fills them at run time or counts on their being unset.
@@ -325,6 +327,8 @@ public static class Program
 		.. new[] { 0, 1, 2 }.SelectMany(i => new (Type, string, string, object)[] {
 			(typeof(UICheckbox), "radioButtonRoot", "GuildEditInfo(Clone)/m_guild_policy[" + i + "]", (Func<Component, object>)(c => c.transform.parent)),
 			(typeof(UICheckbox), "startsChecked", "GuildEditInfo(Clone)/m_guild_policy[" + i + "]", false) }),
+		// the banner hero's collider (HomeBannerUnit.Init aims its message at the HomeBannerUnit) tells OnClickLeftUnit of a tap
+		(typeof(UIButtonMessage), "functionName", "HomeIcons(Clone)/m_CharacterColli[" + (int)HomeController.eUnit.LeftUnit + "]", "OnClickLeftUnit"),
 		// the length limits of the inputs whose checks read maxChars: a player ID has 9 digits (DataTransition.checkNumber,
 		// Friend.checkNumber, GuildScoutInfo, LobbyPopUpInfo.checkNumber), a lobby pass 3 (InputUtil.SupplyNumberLength(.., 3)),
 		// a guild name up to 10 characters (GuildCreatePopUpInfo.CheckText; the stand-in's own number)
@@ -385,7 +389,7 @@ public static class Program
 		(typeof(LobbyManager), "m_input", "label", "lblChatText"),
 	};
 
-	// Animation clip -> its length in seconds, where the code waits for a scene's animation to end (the clips
+	// Animation clip -> its length in seconds, where the code waits for a scene's animation to end or to play (the clips
 	// are not here; the lengths are the stand-in's own).
 	static readonly (string clip, float seconds)[] ClipTable =
 	{
@@ -395,6 +399,9 @@ public static class Program
 		("Tutorial_Op3", 10f),
 		// a hero's coming into the battle (CutInUnit.Update ends its cut-in when the clip ends, or sooner for the next one)
 		("BattleCutInUnit02", 1.5f),
+		// a hero's ready motion (Data/unit.json's motion 1, the bundle Motion/root_ready): Home's banner hero, thrown in, shows
+		// its balloon once the motion plays (HomeBannerUnit.UpdateAction waits for it; HomeThrow plays it once, the battle loops it)
+		("root_ready", 1f),
 	};
 
 	// Animator trigger -> the animation events of the clip it starts (seconds, method, argument), where the code

@@ -168,7 +168,8 @@ public partial class GameApi
 	// 経験値が levelup_exp に届くごとにレベルが1上がり, HP と攻撃力がマスタの値の1割ずつ上がる (レアリティの上限まで).
 	// ベースと同じ固有スキル (activeskill_set_id, 0 は無し) の素材1体ごとに幸福度が1上がる (レアリティの上限まで、UnitSceneUtil.IsHappinessLimit).
 	// 合成の結果 (通常・大成功・超成功: 経験値がその倍率) と、同じ固有スキルの素材1体ごとのスキルレベルの上昇 (マスタにあるレベルまで)
-	// は unit_merg/merg でサーバーが Data/merge.json の確率で引く (確認の unit_merg/confirm は通常の成功の見込み). デッキに編成中の素材は合成できない
+	// は unit_merg/merg でサーバーが Data/merge.json の確率で引く (大成功・超成功の確率には開催中の合成キャンペーンの倍率を掛ける.
+	// 確認の unit_merg/confirm は通常の成功の見込み). デッキに編成中の素材は合成できない
 	const int MergeExpPerLevel = 50;
 	const int MergeCostPerLevel = 10;
 
@@ -242,15 +243,16 @@ public partial class GameApi
 		info.unit_player_data_id = unit.unit_player_data_id;
 		MergeData data = m_data.LoadData<MergeData>("merge.json");
 		MergeOutcome outcome = data.result_list[0];
-		int roll = draw ? MergeDraw.Next(100) : 0;
-		foreach (MergeOutcome drawn in draw ? data.result_list : new MergeOutcome[0])
+		// 通常の成功 (result_list[0]) の他の結果を順に、確率に合成キャンペーンの倍率を掛けて引く. 残りは通常の成功
+		double roll = draw ? MergeDraw.Next(100) : 100;
+		foreach (MergeOutcome drawn in data.result_list.Skip(1))
 		{
-			if (roll < drawn.rate)
+			roll -= drawn.rate * MergeCampaignRate();
+			if (roll < 0)
 			{
 				outcome = drawn;
 				break;
 			}
-			roll -= drawn.rate;
 		}
 		info.up_exp = (int)(materials.Sum(u => u.level * MergeExpPerLevel) * outcome.ratio);
 		unit.exp += info.up_exp;
@@ -278,5 +280,14 @@ public partial class GameApi
 		info.merg_result_ratio = outcome.ratio;
 		cost = MergeCostPerLevel * base_unit.level * materials.Length;
 		return unit;
+	}
+
+	// 開催中の合成キャンペーン (Data/home.json) の、ユニットメニューが示す倍率 (daHome.GetCamaignRateStr). 無ければ 1
+	double MergeCampaignRate()
+	{
+		long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		UnitCampaignInfo campaign = (m_data.LoadData<daHome>("home.json").unit_campaign_list ?? new UnitCampaignInfo[0])
+			.FirstOrDefault(c => c.type == eUnitCampaignType.Merge && c.start_time <= now && now <= c.end_time);
+		return campaign == null ? 1.0 : double.Parse(daHome.GetCamaignRateStr(campaign.rate_type), System.Globalization.CultureInfo.InvariantCulture);
 	}
 }

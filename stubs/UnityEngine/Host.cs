@@ -37,7 +37,7 @@ namespace UnityEngine
 			Engine.s_arraySizes[(script, field, path)] = size;
 		}
 
-		// the elements' names of a script's serialized array (or list) field, where the code reads them
+		// the elements' names of a script's serialized array (or list) field (or the name of a single object's field), where the code reads them
 		public static void RegisterArrayNames(Type script, string field, params string[] names)
 		{
 			Engine.s_arraySizes[(script, field, null)] = names.Length;
@@ -111,7 +111,7 @@ namespace UnityEngine
 			get { return WWW.s_loading > 0; }
 		}
 
-		// the length of an animation clip of that name, where the code waits for a scene's animation to end
+		// the length of an animation clip of that name (a state's clip, or a bundle's clip of that name), where the code waits for an animation
 		public static void RegisterClipLength(string clip, float seconds)
 		{
 			Engine.s_clipLengths[clip] = seconds;

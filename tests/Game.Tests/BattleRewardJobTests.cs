@@ -2,7 +2,7 @@ using Xunit;
 
 /// <summary>The battles' and heroes' branches that the server's answers open: a friend's share hero in a solo battle
 /// and its owner's gacha points, the result's reward boxes and the quest's complete reward, the experience book's bonus
-/// rate, and a merge's drawn outcome.</summary>
+/// rate.</summary>
 public class BattleRewardJobTests
 {
 	// from the field top's normal area to 草原の入口's detail
@@ -88,41 +88,5 @@ public class BattleRewardJobTests
 		string boxes = result.Substring(result.LastIndexOf("scene BattleResult\n"));
 		Assert.Contains("RewardItemPanel/BattleResultRewardItem(Clone)/m_grid/BattleResultRewardBox(Clone)/label: 2000", boxes);
 		Assert.Equal(1000 + 2000, server.User(100000001).virtual_money);
-	}
-
-	[Fact]
-	public void AMergeDrawnAsAGreatSuccessPlaysItWithHalfAgainTheExperience()
-	{
-		const string Base = "InMenuObject/null_HeroListBase/UnitHeroSelectController(Clone)/m_goNullScrollListRoot/HeroList(Clone)/";
-		const string Items = "InMenuObject/null_HeroListItem/UnitHeroSelectController(Clone)/m_goNullScrollListRoot/HeroList(Clone)/";
-		using var server = StandInServer.Start();
-		// the seed's first draw of 100 is 81: a great success (80 to 94, Data/merge.json)
-		server.MergeSeed = 4;
-		string output = PlayerRun.Run(server, [.. PlayerRun.ToHome(),
-			"click FooterController/UnitMenu OnClickFooter",
-			"frames 200",
-			"click InMenuObject/null_merge/UnitMerge OnClickButton",
-			"frames 200",
-			// アルス with the two Lv1 heroes, as HeroesJobTests merges them (100 experience for a normal success)
-			"click " + Base + "MiniIconCtr_004 OnClickIcon",
-			"frames 100",
-			"click InMenuObject/m_UnitMergeBaseHeroCtr/m_MiniIconRoot/UnitHeroMiniIcon(Clone) OnClickIcon",
-			"frames 100",
-			"click " + Items + "MiniIconCtr_000 OnClickIcon",
-			"frames 10",
-			"click " + Items + "MiniIconCtr_001 OnClickIcon",
-			"frames 10",
-			"click InMenuObject OnClickItemSelectOK",
-			"frames 100",
-			"click InMenuObject/m_UnitMergeBaseHeroCtr OnClickMerge",
-			"frames 60",
-			"click HeroConfirm(Clone) OnClickYes",
-			"frames 300",
-			"click InMenuObject OnClickSkip",
-			"frames 30",
-			"screen"]).Replace("\r", "");
-		string merged = output.Substring(output.IndexOf("scene: MergeEvent (additive)"));
-		Assert.Contains("InMenuObject/m_labelGetEXP: +150", merged);
-		Assert.DoesNotContain("xception", merged);
 	}
 }

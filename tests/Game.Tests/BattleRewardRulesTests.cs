@@ -104,10 +104,11 @@ public class BattleRewardRulesTests
 		};
 		Func<int> skill = () => user.unit_info.Single(u => u.unit_player_data_id == base_id).skill_level;
 
-		// a ミルダ (another skill) a merge: the seeds' first draws of 100, 72, 81 and 95, are a normal, a great and a
-		// super success (Data/merge.json: 80, 15 and 5 in 100), 50 experience at 1, 1.5 and 2 times; the confirm draws none
-		Assert.Equal(50, merge("unit_merg/confirm", 4, [hero(1003)]).up_exp);
-		Assert.Equal([(0, 50), (1, 75), (2, 100)], new[] { 0, 4, 10 }.Select(seed => merge("unit_merg/merg", seed, [hero(1003)])).Select(m => (m.merg_result_id, m.up_exp)));
+		// a ミルダ (another skill) a merge: the seeds' first draws of 100, 72, 29 and 38, are a normal, a great and a
+		// super success (Data/merge.json's great 15 and super 5 in 100, twice that in the running merge campaign:
+		// 0 to 29 and 30 to 39), 50 experience at 1, 1.5 and 2 times; the confirm draws none
+		Assert.Equal(50, merge("unit_merg/confirm", 3, [hero(1003)]).up_exp);
+		Assert.Equal([(0, 50), (1, 75), (2, 100)], new[] { 0, 3, 7 }.Select(seed => merge("unit_merg/merg", seed, [hero(1003)])).Select(m => (m.merg_result_id, m.up_exp)));
 		Assert.Equal(1, skill());
 		// アルス materials: a draw under 50 raises the skill a level each, up to the master's highest (2): seed 0 draws 81
 		// (none), seed 1 draws 11 (up) and 46 (up, but at the highest)
