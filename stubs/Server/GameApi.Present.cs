@@ -22,7 +22,9 @@ public partial class GameApi
 			Dictionary<string, object> data = (Dictionary<string, object>)Json.Deserialize(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", file)));
 			foreach (Dictionary<string, object> entry in (List<object>)data[list_key])
 			{
-				if (Convert.ToInt32(entry["uid"]) != user.uid) continue;
+				// uid 0: どのユーザーにもその写し
+				int uid = Convert.ToInt32(entry["uid"]);
+				if (uid != user.uid && uid != 0) continue;
 				T item = new T();
 				Json.ToObject(item, entry[item_key]);
 				list.Add(item);

@@ -362,15 +362,25 @@ public partial class GameApi
 		return res;
 	}
 
-	// その日最初の呼び出しならカレンダー (Data/login_bonus.json) の今日の分をプレゼントボックスに入れて渡す. 同じ日の2回目は空のリスト
-	// (空なら Home はそのまま先へ進む). 日付は日本時間で替わる.
+	// ログインボーナスキャンペーンの期間 (Data/login_bonus.json: ボーナスは campaign_bonus_list)
+	class LoginBonusCampaign
+	{
+		public long campaign_start_date;
+		public long campaign_end_date;
+	}
+
+	// その日最初の呼び出しならカレンダー (Data/login_bonus.json) の今日の分と開催中のキャンペーンの分をプレゼントボックスに入れて渡す.
+	// 同じ日の2回目は空のリスト (空なら Home はそのまま先へ進む). 日付は日本時間で替わる.
 	WebAPIResponseBase GiveLoginBonus(Account account)
 	{
 		HttpLoginBonusProcessRes res = m_data.LoadData<HttpLoginBonusProcessRes>("login_bonus.json");
+		LoginBonusCampaign campaign = m_data.LoadData<LoginBonusCampaign>("login_bonus.json");
+		LoginBonusItem[] campaign_bonus = res.campaign_bonus_list;
 		DateTimeOffset now = DateTimeOffset.UtcNow;
 		TimeSpan jst = TimeSpan.FromHours(9);
 		bool given = DateTimeOffset.FromUnixTimeSeconds(account.last_login_bonus_date).ToOffset(jst).Date == now.ToOffset(jst).Date;
 		res.login_bonus_list = res.total_login_bonus_list = res.campaign_bonus_list = new LoginBonusItem[0];
+		List<MissionResponseSingle> missions = Missions(account.user);
 		if (!given)
 		{
 			account.last_login_bonus_date = now.ToUnixTimeSeconds();
@@ -378,11 +388,33 @@ public partial class GameApi
 			LoginBonusCalenderItem today = res.login_bonus_calender_list[(account.total_login_num - 1) % res.login_bonus_calender_list.Length];
 			res.login_bonus_list = today.daily_bonus;
 			res.total_login_bonus_list = today.total_bonus;
+			if (campaign.campaign_start_date <= now.ToUnixTimeSeconds() && now.ToUnixTimeSeconds() < campaign.campaign_end_date)
+			{
+				res.campaign_bonus_list = campaign_bonus;
+			}
 			// ボーナスはプレゼントボックスへ (受け取った時にユーザーに付く)
 			foreach (LoginBonusItem item in today.daily_bonus.Concat(today.total_bonus))
 			{
 				AddPresent(account.user, item.item_info, "ログインボーナス");
 			}
+			foreach (LoginBonusItem item in res.campaign_bonus_list)
+			{
+				AddPresent(account.user, item.item_info, "ログインボーナスキャンペーン");
+			}
+
+			// 期間の終わったデイリー (次の日まで) とウィークリー (次の月曜まで) のミッションは新しい期間でやり直す
+			DateTimeOffset day = new DateTimeOffset(now.ToOffset(jst).Date, jst);
+			foreach (MissionResponseSingle mission in missions.Where(m => m.end_date <= now.ToUnixTimeSeconds()))
+			{
+				DateTimeOffset end = mission.mission_type_mst_id == (int)daMission.eType.DailyMission ? day.AddDays(1)
+					: mission.mission_type_mst_id == (int)daMission.eType.WeeklyMission ? day.AddDays(7 - ((int)day.DayOfWeek + 6) % 7) : DateTimeOffset.MinValue;
+				if (end == DateTimeOffset.MinValue) continue;
+				mission.start_date = day.ToUnixTimeSeconds();
+				mission.end_date = mission.limit_date = end.ToUnixTimeSeconds();
+				mission.progress = 0;
+				mission.is_complete = mission.is_reward_received = mission.is_read = false;
+			}
+			account.user.mission_reward_count = missions.Count(m => m.is_complete && !m.is_reward_received);
 		}
 		res.last_login_bonus_date = account.last_login_bonus_date;
 		res.total_login_num = account.total_login_num;
@@ -400,8 +432,9 @@ public partial class GameApi
 			}
 		}
 
-		// ミッションは無し
-		res.daily_missions = new MissionResponseSingle[0];
+		// 今のデイリーミッションとウィークリーミッション
+		res.daily_missions = missions.Where(m => m.mission_type_mst_id == (int)daMission.eType.DailyMission).ToArray();
+		res.weekly_mission = missions.FirstOrDefault(m => m.mission_type_mst_id == (int)daMission.eType.WeeklyMission);
 		res.mission_reward_count = account.user.mission_reward_count;
 		res.present_num = account.user.present_num;
 		return res;

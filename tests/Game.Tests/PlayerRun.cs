@@ -6,7 +6,8 @@ using System.Diagnostics;
 public static class PlayerRun
 {
 	/// <summary>The typed commands that take a data-set account over from the title and open Home, with the
-	/// day's login bonus and information closed.</summary>
+	/// day's login bonus, mission announcement and information closed, then the beginner campaign (or, for an account that
+	/// bought its pack, the appeal).</summary>
 	public static string[] ToHome(string id = "100000001", string password = "transfer123") =>
 	[
 		"frames 100",
@@ -22,7 +23,12 @@ public static class PlayerRun
 		"frames 1500",
 		"click LoginBonusDialog2(Clone) OnClickClose",
 		"frames 100",
+		"click MissionAnnounceDialog(Clone) OnClickClose",
+		"frames 60",
 		"click WebViewDialog(Clone) OnClickClose",
+		"frames 60",
+		"click CampaignDialog(Clone) OnClickClose",
+		"click AppealDialog(Clone) OnClickClose",
 		"frames 60",
 	];
 
