@@ -37,16 +37,16 @@ public class PresentsJobTests
 			"click InMenuObject/null_list/UnitList OnClickButton",
 			"frames 200"]);
 		output = output.Replace("\r", "");
-		// the data set's four presents and the day's login bonus (the calendar's first day: 1000 gold)
-		Assert.Contains("HomeIcons(Clone)/m_objPresentNum: 5", output);
-		Assert.Contains("PresentRoot(Clone)/m_recieve_num: 5/200", output);
+		// the data set's four presents, the day's login bonus (the calendar's first day: 1000 gold) and its campaign's
+		Assert.Contains("HomeIcons(Clone)/m_objPresentNum: 6", output);
+		Assert.Contains("PresentRoot(Clone)/m_recieve_num: 6/200", output);
 		Assert.Contains("PresentPanel(Clone)/m_comment: メンテナンスのお詫び", output);
 		Assert.Contains("PresentPanel(Clone)/m_item_name: ノエル", output);
 		Assert.Contains("PresentPanel(Clone)/m_item_name: 1000ギル\nlabel InMenuObject/m_PresentRoot/PresentRoot(Clone)/m_ScrollRoot/PresentPanel(Clone)/m_comment: ログインボーナス", output);
 		Assert.Contains("labelMessage: プレゼントを1件受け取りました!!", output);
-		Assert.Contains("PresentRoot(Clone)/m_recieve_num: 4/200", output);
+		Assert.Contains("PresentRoot(Clone)/m_recieve_num: 5/200", output);
 		Assert.Contains("no active object PresentPanel(Clone)#2/OKButton", output);
-		Assert.Contains("labelMessage: プレゼントを4件受け取りました!!", output);
+		Assert.Contains("labelMessage: プレゼントを5件受け取りました!!", output);
 		Assert.Contains("PresentRoot(Clone)/m_recieve_num: 0/200", output);
 		// the history tab: the first present received, with its time
 		Assert.Matches("PresentPanel\\(Clone\\)/m_date: 受け取り日時 \\d{4}/\\d\\d/\\d\\d \\d\\d:\\d\\d\nlabel [^\n]*/m_comment: メンテナンスのお詫び", output);

@@ -106,9 +106,9 @@ public class SummonersRankingJobTests
 			+ "label " + popup + "/listPanel/RankingPointRewardListItem(Clone)/rewardLabel: [15B008]クリスタル×10\n"
 			+ "label " + popup + "/listPanel/RankingPointRewardListItem(Clone)/pointLabel: 100pt", output);
 		Assert.Contains("SystemDialog(Clone)/labelMessage: この報酬は受け取れません。", output);
-		// the four presents of the data set, the day's login bonus, the 100pt reward and the 200pt one; none left to take
+		// the four presents of the data set, the day's login bonus and its campaign's, the 100pt reward and the 200pt one; none left to take
 		daUser user = server.User(100000001);
-		Assert.Equal((7, 0), (user.present_num, user.summoners_ranking_reward_count));
+		Assert.Equal((8, 0), (user.present_num, user.summoners_ranking_reward_count));
 	}
 
 	[Fact]
@@ -141,8 +141,8 @@ public class SummonersRankingJobTests
 		Assert.Contains("openRankingGrid/RankingListItem(Clone)/rankingNameLabel", output.Split("scene Menu\n")[^2]);
 		// the list's quest list button opens the ranking's quests in the web view
 		Assert.Contains("web view: " + server.Url + "/summoners_ranking/quest_list", output);
-		// the 1st's rank reward of the ended ranking, once, in the present box beside the day's login bonus
+		// the 1st's rank reward of the ended ranking, once, in the present box beside the day's login bonus and its campaign's
 		Assert.Contains("PresentPanel(Clone)/m_comment: 先週の闘神ランキング", output);
-		Assert.Contains("PresentRoot(Clone)/m_recieve_num: 2/200", output);
+		Assert.Contains("PresentRoot(Clone)/m_recieve_num: 3/200", output);
 	}
 }

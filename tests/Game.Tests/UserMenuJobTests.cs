@@ -44,8 +44,8 @@ public class UserMenuJobTests
 		Assert.Contains("FriendListInfo(Clone)/m_level: 2", output);
 		Assert.Contains("FriendPointRewardDialog(Clone)/m_CurrentRewardLabel: [15B008]クリスタル×5", output);
 		Assert.Contains("SystemDialog(Clone)/labelMessage: " + Message.GetMessageDesc(eMessageCode.GetFriendPointBonus).message, output);
-		// the friend points' reward in the present box, after the data set's four and the day's login bonus
-		Assert.Equal(6, server.User(100000001).present_num);
+		// the friend points' reward in the present box, after the data set's four and the day's login bonus and its campaign's
+		Assert.Equal(7, server.User(100000001).present_num);
 		Assert.Equal(0, server.Friends(100000001).friend_list[0].friend_point);
 		// the profile of the account itself
 		Assert.Contains("scene: Profile (additive)", output);
