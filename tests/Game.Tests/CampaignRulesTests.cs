@@ -36,10 +36,10 @@ public class CampaignRulesTests
 		Func<int, HttpMissionProcessRes> reward = id => UnitRulesTests.Post<HttpMissionProcessRes>(http, "mission/reward",
 			new HttpMissionRewardProcessReq { user_id = user.uid, user_mission_data_id = id }, token);
 
-		// ステージを5回クリアしよう (101) is followed by ステージを10回クリアしよう (103), the user's next mission (after its 12)
+		// ステージを5回クリアしよう (101) is followed by ステージを10回クリアしよう (103), the user's next mission (after its 42)
 		HttpMissionProcessRes first = reward(1);
 		MissionResponseSingle next = first.mission_array.Single();
-		Assert.Equal((103, 13, false, 1, 3), (next.mission_mst_id, next.user_mission_data_id, next.is_complete, first.complete_normal_mission, first.all_normal_mission));
+		Assert.Equal((103, 43, false, 1, 3), (next.mission_mst_id, next.user_mission_data_id, next.is_complete, first.complete_normal_mission, first.all_normal_mission));
 		// 101 is received once, so it is followed once; the successor, not done, gives nothing yet
 		Assert.NotEqual(0, reward(1).result);
 		Assert.NotEqual(0, reward(13).result);
