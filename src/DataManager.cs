@@ -716,9 +716,8 @@ public class DataManager
 
 		if(mst_version != null)
 		{
-			// Types before BootDataBgn are passed in as well and fall through to the default case,
-			// which asserts.
-			for(int i = 0; i < (int)eDataType.MstResourceInfo; i++)
+			// Only the masters (BootDataBgn up to MstResourceInfo) are compared.
+			for(int i = (int)eDataType.BootDataBgn; i < (int)eDataType.MstResourceInfo; i++)
 			{
 				long version_version = GetMasterVersion((eDataType)i, mst_version);
 				bool equal = CheckMstDataVersion((eDataType)i, version_version);
