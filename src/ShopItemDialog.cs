@@ -219,15 +219,15 @@ public class ShopItemDialog : MonoBehaviour
 				WebAPIResultHandle.Handle((eWebAPIResultCode)res.result,res.err_msg);
 				return;
 			}
-			// The server's balance, purchase history and used items replace local values; the success
-			// message then closes the dialog, so its list is not rebuilt.
+			// The server's balance, purchase history and used items replace local values before
+			// the list is rebuilt, so limits and affordability come from the response.
 			DataManager.user.crystal = res.crystal;
 			DataManager.user.shop_info = res.shop_info;
 			DataManager.user.used_item_info = res.used_item_info;
 
 			MessageExDesc desc = new MessageExDesc();
 			MessageHandle.Handle(eMessageCode.ShopItemBuySuccess,delegate(bool result){
-				Close(eShopItemState.BuyItem);
+				RefreshList();
 			},desc,m_dialog_node);
 		});
 	}
