@@ -97,6 +97,7 @@ public class PresentDetailInfo : MonoBehaviour
 		ts.delay += index * 0.05f;
 
 		m_callback = callback;
+		m_ItemType = (eItemType)item.type;
 		m_item_name.text = show_str;
 		m_comment.text = present.comment;
 	}
@@ -156,8 +157,8 @@ public class PresentDetailInfo : MonoBehaviour
 
 	/// <summary>
 	/// The window animation check blocks claims while the box is opening or closing. m_uid stays -1
-	/// and m_ItemType is never assigned here, so the passed id and the unit check rely on those
-	/// defaults.
+	/// (the box's callback claims its own present's id); m_ItemType is the row's present's type
+	/// (SetPresentDetailInfo), so a hero into a full hero box shows the box's limit dialog.
 	/// </summary>
 	void PresentSelectCallback()
 	{

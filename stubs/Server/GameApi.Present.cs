@@ -55,6 +55,15 @@ public partial class GameApi
 		daUser user = account.user;
 		List<PresentInfo> presents = Presents(user);
 		List<PresentInfo> accepted = presents.FindAll(p => present_data_id == -1 || p.present_data_id == present_data_id);
+		HttpPresentAcceptProcessRes res = new HttpPresentAcceptProcessRes();
+		// クライアントの決まり (PresentHeroLimit.IsOverUnit) どおり: ヒーローボックスが満杯なら、ヒーローを含む受け取り
+		// (全部なら一覧の先頭20件にヒーローがあるもの) は断る
+		if (user.max_unit_num <= user.unit_info.Length && accepted.Take(20).Any(p => p.item_info.type == (int)eItemType.Unit))
+		{
+			res.result = UnitRefused;
+			res.err_msg = "ヒーローボックスがいっぱいです。";
+			return res;
+		}
 		List<PresentInfo> history = new List<PresentInfo>(user.present_history ?? new PresentInfo[0]);
 		foreach (PresentInfo present in accepted)
 		{
@@ -67,7 +76,6 @@ public partial class GameApi
 		user.present_history = history.ToArray();
 		user.present_num = presents.Count;
 
-		HttpPresentAcceptProcessRes res = new HttpPresentAcceptProcessRes();
 		res.crystal = user.crystal;
 		res.virtual_money = user.virtual_money;
 		res.gacha_point = user.gacha_point;
