@@ -145,7 +145,7 @@ public class InputController : MonoBehaviour
 					}
 				}
 
-				// Slots with status None or InSlotWaiting cannot be dragged; the tap then falls
+				// Slots with status Empty or InSlotWaiting cannot be dragged; the tap then falls
 				// through to the voice check.
 				if( dragSlot != null && dragSlot.GetStatus() != PanelSlotInfo.eStatus.Empty && dragSlot.GetStatus() != PanelSlotInfo.eStatus.InSlotWaiting ){
 					SetMode(eMode.DragUnit);

@@ -141,7 +141,7 @@ public class InterfaceManager :MonoBehaviour
 
 		// 序盤のシーケンスでは処理抜け
 		if(BattleManager.Get().GetSequence() <= BattleManager.eSeq.StageView){
-			// Everything up to and including Finish counts as the early sequence, so voice, menu
+			// Everything up to and including StageView counts as the early sequence, so voice, menu
 			// state and the timer are not updated until the sequence passes it.
 			return;
 		}
