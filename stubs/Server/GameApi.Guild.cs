@@ -177,14 +177,14 @@ public partial class GameApi
 	}
 
 	// 名前 (を含む)、方針 (どれかに印があればそのどれか)、活動時間 (同じく)、自動承認 (印があれば自動承認のギルドだけ) で探す.
-	// 方針・活動時間を決めていないギルドはそれでは絞らない
+	// 方針 (三つのどれでもないもの) ・活動時間を決めていないギルドはそれでは絞らない
 	WebAPIResponseBase SearchGuild(HttpGuildSearchReq req)
 	{
 		bool[] policy = { req.is_guild_policy_type_1, req.is_guild_policy_type_2, req.is_guild_policy_type_3 };
 		bool[] time = { req.is_play_time_1, req.is_play_time_2, req.is_play_time_3 };
 		HttpGuildSearchRes res = new HttpGuildSearchRes();
 		res.guild_list = Guilds.Select(g => g.info).Where(g => g.guild_name.Contains(req.guild_name ?? "")
-			&& (!policy.Contains(true) || g.guild_policy_type < 0 || policy[(int)g.guild_policy_type])
+			&& (!policy.Contains(true) || g.guild_policy_type is < eGuildPolicy.Policy_1 or > eGuildPolicy.Policy_3 || policy[(int)g.guild_policy_type])
 			&& (!time.Contains(true) || !(g.is_play_time_1 || g.is_play_time_2 || g.is_play_time_3)
 				|| time[0] && g.is_play_time_1 || time[1] && g.is_play_time_2 || time[2] && g.is_play_time_3)
 			&& (!req.is_auto_accept || g.is_auto_accept)).ToArray();
