@@ -27,12 +27,13 @@ public partial class GameApi
 			.GroupBy(t => t.uid).Select(g => g.MinBy(t => t.quest_time)).OrderBy(t => t.quest_time);
 	}
 
-	// 全体とフレンドのランキング (順位付き)
+	// 全体とフレンドのランキング (どちらも全体での順位付き)
 	WebAPIResponseBase QuestRanking(Account account, HttpRankingReq req)
 	{
 		HttpRankingRes res = new HttpRankingRes();
 		res.global_ranking_info = Ranked(Times(req.quest_mst_id, account, false));
-		res.friend_ranking_info = Ranked(Times(req.quest_mst_id, account, true));
+		// フレンドの行も全体での順位 (クライアントは自分の行の順位を全体の一覧の横に出す)
+		res.friend_ranking_info = Times(req.quest_mst_id, account, true).Select(t => res.global_ranking_info.First(g => g.uid == t.uid)).ToArray();
 		return res;
 	}
 
