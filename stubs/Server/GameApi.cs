@@ -118,6 +118,8 @@ public partial class GameApi
 		case "data_shift/regist_data_shift":
 			return RegistDataShift(account, Req<HttpUserPasswordReq>(req));
 		case "game_data/user":
+			// サモナーズランキングの報酬の数と次の報酬までは、そのアカウントのポイントから
+			UpdateRankingRewards(account);
 			return account.user;
 		case "game_data/friend":
 			return FriendData(account);
