@@ -299,6 +299,9 @@ public partial class GameApi
 			Give(user, ex.item);
 		}
 
+		// マルチのボーナス (ルーレット) も渡してから、ユーザーの値を応答へ
+		MultiBonusInfo[] multi_bonus = room.room_uids != null && quest.bonus_reward_list.Length > 0 ? new[] { MultiBonus(user, quest, room.room_uids.Length) } : new MultiBonusInfo[0];
+
 		res.virtual_money = user.virtual_money;
 		res.stamina = user.stamina;
 		res.stamina_max = user.stamina_max;
@@ -324,7 +327,7 @@ public partial class GameApi
 		res.mission_reward_count = user.mission_reward_count;
 		res.first_battle_bonus = new FirstBattleBonus[0];
 		res.bonus_rate = new int[0];
-		res.multi_bonus_info = room.room_uids != null && quest.bonus_reward_list.Length > 0 ? new[] { MultiBonus(user, quest, room.room_uids.Length) } : new MultiBonusInfo[0];
+		res.multi_bonus_info = multi_bonus;
 		res.ex_reward_info = ex != null ? new[] { new ExRewardInfo { item = ex.item, ex_info = ex.ex_info } } : new ExRewardInfo[0];
 		res.reward_item = rewards.ToArray();
 		res.special_reward_item = new ResultBonusItem[0];
