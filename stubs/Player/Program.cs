@@ -758,8 +758,8 @@ public static class Program
 	{
 		int hash = path.LastIndexOf('#');
 		if (hash <= 0) return Find(path);
-		// a number that does not fit (PATH#2/CHILD) finds nothing, which the command reports
-		return int.TryParse(path.Substring(hash + 1), out int n) ? FindAll(path.Substring(0, hash)).Skip(n - 1).FirstOrDefault() : null;
+		// a number that does not fit (PATH#2/CHILD, PATH#0, a negative one) finds nothing, which the command reports
+		return int.TryParse(path.Substring(hash + 1), out int n) && n > 0 ? FindAll(path.Substring(0, hash)).Skip(n - 1).FirstOrDefault() : null;
 	}
 
 	// where the object is on the screen, through the camera that shows its layer (none: the object or its camera is gone)
