@@ -147,7 +147,9 @@ public class LobbyJobTests
 			.. (a.id == "100000001" ? new[] { 3, 2, 1 }.SelectMany(n => new[] { "click BattleResult/friendListGrid/FriendListInfo(Clone)#" + n + " OnClick", "frames 30",
 				"click SystemDialog(Clone) OnClickOk", "frames 90", "screen", "frames 60", "click SystemDialog(Clone) OnClickOk", "frames 90" }) : []),
 			"click BattleResult OnClickFinish",
-			"frames 200"]).Replace("\r", "")))).Result;
+			"frames 200",
+			"click Menu/m_Header/PlayerStatusInfo(Clone) OnClickStatus",
+			"frames 60"]).Replace("\r", "")))).Result;
 		foreach (string output in outputs)
 		{
 			// the random lobby fills with the four (the first one in is the room's host and starts it), and the
@@ -164,6 +166,8 @@ public class LobbyJobTests
 			Assert.Contains("BonusItemPanel/m_RewardCompIteminfo/m_num: ×500", result);
 			Assert.Contains("scene: FieldStage (additive)", result);
 		}
+		// each one's status after the result shows the money that the account holds, the roulette's 500 in it
+		Assert.All(accounts.Zip(outputs), a => Assert.Contains("m_Status/m_MoneyText: " + server.User(int.Parse(a.First.id)).virtual_money + "\n", a.Second));
 		// the two friends of the room get friend points with each other; the others are offered as friend requests
 		Assert.Contains("BattleResultFriendPoint(Clone)/m_list_grid/FriendListInfo(Clone)/m_name: ランダム5", outputs[2]);
 		Assert.Contains("BattleResultFriendPoint(Clone)/m_list_grid/FriendListInfo(Clone)/m_name: ランダム4", outputs[3]);
