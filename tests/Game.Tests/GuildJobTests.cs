@@ -160,14 +160,15 @@ public class GuildJobTests
 		using var server = StandInServer.Start();
 		using var master = new PlayerRun.Session(server);
 		using var member = new PlayerRun.Session(server);
-		member.Step([.. PlayerRun.ToHome("100000005", "random500pass"), Guild, "frames 200"]);
+		// the member waits with the guild menu open (the screen's reloads paused, the last one answered), then closes it
+		member.Step([.. PlayerRun.ToHome("100000005", "random500pass"), Guild, "frames 200", Menu, "frames 200"]);
 		string expel = master.Step([.. PlayerRun.ToHome("100000004", "random400pass"), Guild, "frames 200",
 			"click GuildProfileInfo(Clone) OnClickGuildManage", "frames 100",
 			"click GuildEditInfo(Clone)/BtnMemberManage OnClickManage", "frames 100",
 			"click GuildMemberManageInfo(Clone)/m_grid/FriendListInfo(Clone)", "frames 60", "screen",
 			"click CommonDialog(Clone) OnClickOk", "frames 100"]);
 		Assert.Contains("ランダム5を\n除名しました", expel);
-		string told = member.Step("frames 100", "screen", "click SystemDialog(Clone) OnClickOk", "frames 100");
+		string told = member.Step("click GuildMenuPopUpInfo(Clone) OnClickClose", "frames 100", "screen", "click SystemDialog(Clone) OnClickOk", "frames 100");
 		Assert.Contains("labelMessage: " + Message.GetMessageDesc(eMessageCode.GuildNotJoined).message, told);
 		Assert.Contains("GuildInitialMenuInfo(Clone) OnClickGuildCreate", told);
 	}

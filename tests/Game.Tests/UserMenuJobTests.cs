@@ -115,9 +115,10 @@ public class UserMenuJobTests
 			"click FooterController/UserMenu OnClickFooter", "frames 100", "click InMenuObject/ItemCatalog OnClickButton", "frames 200",
 			"click ItemListInfo(Clone)/m_useButton OnClickUse", "frames 60", "click CommonDialog(Clone) OnClickOk", "frames 90", "screen",
 			"click CommonDialog(Clone) OnClickOk", "frames 60",
-			// the list's shop dialog: one bought, the dialog closes and the list shows the new count
+			// the list's shop dialog: one bought (its list built again), then × closes it and the list shows the new count
 			"click ItemCatalog(Clone) OnClickBuyItem", "frames 100", "click ShopItemListInfo(Clone) ShopItemCallback", "frames 60",
-			"click CommonDialog(Clone) OnClickOk", "frames 100", "click CommonDialog(Clone) OnClickOk", "frames 100", "screen",
+			"click CommonDialog(Clone) OnClickOk", "frames 100", "click CommonDialog(Clone) OnClickOk", "frames 100",
+			"click ShopItemDialog(Clone) OnClickClose", "frames 100", "screen",
 			"click FooterController/Home OnClickFooter", "frames 200"]);
 		string[] screens = output.Replace("\r", "").Split("scene Menu");
 		// two スタミナの実: one used (a full bar on top of the full stamina), one bought back
