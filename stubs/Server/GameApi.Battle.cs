@@ -355,6 +355,17 @@ public partial class GameApi
 			Give(user, ex.item);
 		}
 
+		// 初めての共闘のボーナス: クエストにあれば、シェアヒーローの持ち主 (マルチは部屋の人) のうち初めて一緒に戦った人ごとに
+		QuestFirstBattleBonus first = m_data.LoadData<BattleData>("battle.json").first_battle_bonus_list.FirstOrDefault(b => b.quest_mst_id == quest.quest_mst_id);
+		int[] partners = (room.room_uids ?? (room.share_unit != null ? new[] { room.share_uid } : new int[0])).Where(uid => uid != user.uid).ToArray();
+		FirstBattleBonus[] first_bonus = partners.Where(uid => m_battled_together.Add((user.uid, uid)) && first != null).Select(uid =>
+		{
+			Give(user, first.item);
+			return new FirstBattleBonus { name = m_data.FindUid(uid).user.name, item = first.item };
+		}).ToArray();
+		// マルチのボーナス (ルーレット) も渡してから、ユーザーの値を応答へ
+		MultiBonusInfo[] multi_bonus = room.room_uids != null && quest.bonus_reward_list.Length > 0 ? new[] { MultiBonus(user, quest, room.room_uids.Length) } : new MultiBonusInfo[0];
+
 		res.virtual_money = user.virtual_money;
 		res.stamina = user.stamina;
 		res.stamina_max = user.stamina_max;
@@ -378,17 +389,10 @@ public partial class GameApi
 		res.area_info = area;
 		res.goal_life_damage = m_data.LoadData<BattleData>("battle.json").goal_hp - req.goal_life;
 		res.mission_reward_count = user.mission_reward_count;
-		// 初めての共闘のボーナス: クエストにあれば、シェアヒーローの持ち主 (マルチは部屋の人) のうち初めて一緒に戦った人ごとに
-		QuestFirstBattleBonus first = m_data.LoadData<BattleData>("battle.json").first_battle_bonus_list.FirstOrDefault(b => b.quest_mst_id == quest.quest_mst_id);
-		int[] partners = (room.room_uids ?? (room.share_unit != null ? new[] { room.share_uid } : new int[0])).Where(uid => uid != user.uid).ToArray();
-		res.first_battle_bonus = partners.Where(uid => m_battled_together.Add((user.uid, uid)) && first != null).Select(uid =>
-		{
-			Give(user, first.item);
-			return new FirstBattleBonus { name = m_data.FindUid(uid).user.name, item = first.item };
-		}).ToArray();
+		res.first_battle_bonus = first_bonus;
 		// サーバーが掛けたボーナスの率 (経験値の書の分)
 		res.bonus_rate = ExpRate(user) > 100 ? new[] { ExpRate(user) - 100 } : new int[0];
-		res.multi_bonus_info = room.room_uids != null && quest.bonus_reward_list.Length > 0 ? new[] { MultiBonus(user, quest, room.room_uids.Length) } : new MultiBonusInfo[0];
+		res.multi_bonus_info = multi_bonus;
 		res.ex_reward_info = ex != null ? new[] { new ExRewardInfo { item = ex.item, ex_info = ex.ex_info } } : new ExRewardInfo[0];
 		res.reward_item = rewards.ToArray();
 		res.special_reward_item = special.ToArray();
