@@ -262,6 +262,9 @@ public static class Program
 		// a checkbox's radio group: a checkbox is a radio button (that a click does not uncheck, UICheckbox.isChecked) only
 		// where its prefab gives the group, as the rows of the tabs below do; the guild search's and edit's play times uncheck
 		(typeof(UICheckbox), new[] { "radioButtonRoot" }),
+		// a tween's receiver: the code that plays a tween sets it (UITweener.Begin clears it); a placeholder receiver would be a
+		// child of the tweened object, and FieldStage builds a mode's stage grid, which slides in by its tween, only while it has none
+		(typeof(UITweener), new[] { "eventReceiver" }),
 	};
 
 	// Script field on the object at "Parent/Name" -> the value its prefab gives it, where the code counts on the value.

@@ -104,6 +104,9 @@ public partial class GameApi
 		room.quest = quest;
 		room.deck_data_id = deck.deck_data_id;
 		m_rooms[account] = room;
+		// 遊べるクエストはバトルの前に記録を持つ (無ければクリア無しで作る). battle/quest_unit のエリア情報で
+		// クライアントに渡り、結果はそれと比べて初回クリアの演出をする
+		QuestClear(user, quest);
 
 		res.room_data_id = room.room_data_id;
 		res.room_user_data_id = room.room_data_id;
@@ -310,6 +313,8 @@ public partial class GameApi
 		res.gacha_point = user.gacha_point;
 		res.crystal = user.crystal;
 		res.present_num = user.present_num;
+		// 魔王討伐戦「初級」を遊んだら、もう導かない
+		if (quest.area_mst_id == FieldDefine.ShamBattleAreaMstId) user.extension_bit_flg &= ~(int)daUser.eExtensionBit.LeadShamBattle;
 		res.extension_bit_flg = user.extension_bit_flg;
 		res.unit_info = user.unit_info;
 		res.used_item_info = user.used_item_info ?? new ItemInfo[0];

@@ -130,6 +130,8 @@ public class GameData
 		long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 		account.user.stamina_updated = now;
 		account.user.ex_ticket_updated = now;
+		// 新規ユーザーは魔王討伐戦「初級」(共闘のモックバトル) へ導かれる (チュートリアル中はクライアントが見ない). 遊べば結果が消す
+		account.user.extension_bit_flg |= (int)daUser.eExtensionBit.LeadShamBattle;
 		m_accounts.Add(account);
 		return account;
 	}
