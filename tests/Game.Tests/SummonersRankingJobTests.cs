@@ -46,6 +46,8 @@ public class SummonersRankingJobTests
 			"click BattleResult/btnTouchScreen OnClick", "frames 100",
 			"screen",
 			"click BattleResultSummonersRanking(Clone) OnClickOk", "frames 200",
+			// the first clear of the area's last Normal quest (its record from the battle's start): the mode's dialog
+			"click SystemDialog(Clone) OnClickOk", "frames 60",
 			"click FooterController/FieldTop OnClickFooter", "frames 200",
 			"click InMenuObject OnClickSummonersRanking", "frames 200",
 			"click RankingListItem(Clone)/button OnClickListItem", "frames 200",
