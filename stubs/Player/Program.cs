@@ -363,6 +363,8 @@ public static class Program
 		(typeof(MessageWindowController), "m_uiTweener", "OnTweenEnd"),
 		// "Expected to be wired as the TweenPosition finish callback" (PictureController.OnTweenPosEnd)
 		(typeof(PictureController), null, "OnTweenPosEnd"),
+		// the login bonus's opening scale tween shows its campaign panel when it ends (LoginBonusDialog2.OnTweenEndScale)
+		(typeof(LoginBonusDialog2), "m_twScale", "OnTweenEndScale"),
 	};
 
 	// Script field (a plain class's member after a dot; null: the script's own object) -> the message that the

@@ -147,7 +147,13 @@ public class LobbyJobTests
 			.. (a.id == "100000001" ? new[] { 3, 2, 1 }.SelectMany(n => new[] { "click BattleResult/friendListGrid/FriendListInfo(Clone)#" + n + " OnClick", "frames 30",
 				"click SystemDialog(Clone) OnClickOk", "frames 90", "screen", "frames 60", "click SystemDialog(Clone) OnClickOk", "frames 90" }) : []),
 			"click BattleResult OnClickFinish",
-			"frames 200",
+			// the stage list's first-clear animation (the header made small), then the hard mode's dialog: the area's last
+			// Normal stage's first clear
+			"frames 350",
+			"click SystemDialog(Clone) OnClickOk",
+			"frames 30",
+			"click Menu/m_Header/PlayerStatusInfo(Clone) OnClickArrow",
+			"frames 30",
 			"click Menu/m_Header/PlayerStatusInfo(Clone) OnClickStatus",
 			"frames 60"]).Replace("\r", "")))).Result;
 		foreach (string output in outputs)
