@@ -40,9 +40,13 @@ public class CampaignJobTests
 	public void TheAreaCampaignShowsItsIconAndItsQuestCostsTheDiscountedStamina()
 	{
 		using var server = StandInServer.Start();
-		string output = PlayerRun.Run(server, [.. UserMenuJobTests.ToSealedStages,
+		// the special areas' list, where 封印の間's banner carries the campaign's icon, then its stages
+		string[] route = UserMenuJobTests.ToSealedStages;
+		string output = PlayerRun.Run(server, [.. route[..^2], "press CampaignIcon(Clone)/m_icon 0", .. route[^2..],
 			"click m_scroll_grid/QuestBattleInfo_new(Clone)", "frames 200", "click StageDetailPopup(Clone)/StartButtonSingle OnClickStart", "frames 200"]);
 		output = output.Replace("\r", "");
+		// the icon is up (a press on a hidden one finds no active object)
+		Assert.DoesNotContain("no active object CampaignIcon(Clone)", output);
 		// 封印の間's stamina campaign (Data/home.json: 1/2): its quest's 3 stamina cost 2 of 20
 		Assert.Contains("scene: Battle", output);
 		Assert.Equal(18, server.User(100000001).stamina);
