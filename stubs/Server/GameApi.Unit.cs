@@ -245,9 +245,10 @@ public partial class GameApi
 		MergeOutcome outcome = data.result_list[0];
 		// 通常の成功 (result_list[0]) の他の結果を順に、確率に合成キャンペーンの倍率を掛けて引く. 残りは通常の成功
 		double roll = draw ? MergeDraw.Next(100) : 100;
+		double campaign_rate = MergeCampaignRate();
 		foreach (MergeOutcome drawn in data.result_list.Skip(1))
 		{
-			roll -= drawn.rate * MergeCampaignRate();
+			roll -= drawn.rate * campaign_rate;
 			if (roll < 0)
 			{
 				outcome = drawn;

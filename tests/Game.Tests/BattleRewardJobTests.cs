@@ -8,12 +8,7 @@ public class BattleRewardJobTests
 	// from the field top's normal area to 草原の入口's detail
 	static readonly string[] ToDetail =
 	[
-		"click FooterController/FieldTop OnClickFooter",
-		"frames 300",
-		"click InMenuObject OnClickNormalArea",
-		"frames 300",
-		"click AreaBtn(Clone)",
-		"frames 300",
+		.. QuestsJobTests.ToStageList.Skip(QuestsJobTests.ToHome.Length),
 		"click m_scroll_grid/QuestBattleInfo_new(Clone)",
 		"frames 200",
 	];

@@ -6,21 +6,8 @@ using Xunit;
 public class FieldJobTests
 {
 	// the data set's sixth account: past the tutorial, the first quest not played, led to the sham battle; the title
-	// sends it to the field's areas
-	static readonly string[] ToLedUsersAreas =
-	[
-		"frames 100",
-		"click Title OnClickDataTransition",
-		"frames 60",
-		"type DataTransition/m_id 100000006",
-		"type DataTransition/m_password lead600pass",
-		"click DataTransition OnClickStart",
-		"frames 300",
-		"click SystemDialog(Clone) OnClickOk",
-		"frames 100",
-		"click Title OnClickLogin",
-		"frames 1500",
-	];
+	// sends it to the field's areas (the route to Home up to the login)
+	static readonly string[] ToLedUsersAreas = PlayerRun.ToHome("100000006", "lead600pass").TakeWhile(c => c != "click LoginBonusDialog2(Clone) OnClickClose").ToArray();
 
 	static readonly string[] ToTheResultsStages =
 	[
