@@ -31,7 +31,11 @@ public class FieldArea : MonoBehaviour
 		var tutorial_mgr = Singleton<TutorialManager>.GetInstance();
 		if (!tutorial_mgr.IsTutorial())
 		{
-			// ワールド情報獲得 (最後に選んだワールド)
+			// ワールド情報獲得 (最後に選んだワールド、チュートリアルのワールドからは最初のワールド)
+			if (DataManager.worldId == FieldDefine.TutorialWorldID)
+			{
+				DataManager.worldId = FieldDefine.FirstWorldId;
+			}
 			Dictionary<int, BattleWorldInfo> world_list = DataManager.field.GetBattleWorldInfoList();
 			world_list.TryGetValue(DataManager.worldId, out m_world_info);
 

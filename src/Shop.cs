@@ -509,8 +509,8 @@ public class Shop : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Fetches fresh shop data and opens the item dialog from another screen; callback runs only
-	/// after an item is bought.
+	/// Fetches fresh shop data and opens the item dialog from another screen; callback runs when
+	/// the dialog is closed (a purchase rebuilds its list, and BuyItem has Cancel's value).
 	/// </summary>
 	public static void CreateShopItemDialog(GameObject parent, GameObject dialogNode, System.Action callback)
 	{

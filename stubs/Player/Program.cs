@@ -136,6 +136,8 @@ public static class Program
 		(typeof(UnitEvoMover), "null_character", typeof(TweenPosition)), (typeof(UnitEvoMover), "null_other", typeof(TweenPosition)),
 		// the result's roulette miss: BattleResult.InitBonusItemFail takes uiRoot.GetComponentsInChildren<BattleResultRouletteFailItem>(true)[0]
 		(typeof(BattleResult), "uiRoot/BonusItemFail", typeof(BattleResultRouletteFailItem)),
+		// the mission list's grids lie in their tabs' roots, which MissionCatalogDialog.SetActiveTab shows one at a time
+		(typeof(MissionCatalogDialog), "m_NormalRoot/m_NormalGrid", typeof(Transform)), (typeof(MissionCatalogDialog), "m_EventRoot/m_EventGrid", typeof(Transform)),
 	};
 
 	// Script -> a script that its prefab object does not hold, where the code probes for it and counts on finding none.
@@ -259,6 +261,8 @@ public static class Program
 		(typeof(UnitController), new[] { "mySlot", "healUnit", "targetUnit", "throwingUnit", "gauge", "gaugeSlot", "curFlag" }),
 		// Home's banner: HomeController.Start sets it to the HomeBanner it creates (HomeBannerController.Create)
 		(typeof(HomeController), new[] { "m_BannerController" }),
+		// the mission list's chosen row: MissionCatalogDialog.DispDetail sets it to the row that a click opens
+		(typeof(MissionCatalogDialog), new[] { "m_MissionInfo" }),
 		// the unit set on a flag (FlagController.Initialize clears it; PlayerManager sets it)
 		(typeof(FlagController), new[] { "controller" }),
 		// the stage detail's screen: the one that opens it sets its field (FieldStage, FieldTop, Friend, GuildMemberListInfo), and
@@ -316,6 +320,11 @@ public static class Program
 			(typeof(UICheckbox), "eventReceiver", "PresentRoot(Clone)/m_PresentTabList[" + i + "]", (Func<Component, object>)(c => c.transform.parent.gameObject)),
 			(typeof(UICheckbox), "functionName", "PresentRoot(Clone)/m_PresentTabList[" + i + "]", "OnClickActivateBonusTab"),
 			(typeof(UICheckbox), "startsChecked", "PresentRoot(Clone)/m_PresentTabList[" + i + "]", i == 0) }),
+		// the mission list's tabs (MissionCatalogDialog.eMissionTab: normal, event) are a radio group under their tab controller,
+		// whose FixedUpdate follows the checked one and whose index MissionCatalogDialog.Update reads; the normal one starts checked
+		.. new[] { 0, 1 }.SelectMany(i => new (Type, string, string, object)[] {
+			(typeof(UICheckbox), "radioButtonRoot", "m_Tab/TabList[" + i + "]", (Func<Component, object>)(c => c.transform.parent)),
+			(typeof(UICheckbox), "startsChecked", "m_Tab/TabList[" + i + "]", i == 0) }),
 		// the ranking list's second tab starts unchecked: TabController.FixedUpdate moves to the first checked tab
 		(typeof(UICheckbox), "startsChecked", "TabController/TabList[1]", false),
 		// the guild's request lists' tabs (GuildJoinedEditPopUpInfo: requests, invitations; GuildMemberJoinedEditPopUpInfo:

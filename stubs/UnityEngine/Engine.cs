@@ -366,13 +366,17 @@ namespace UnityEngine
 
 		static Object MakePart(Component owner, string fieldName, Type type, int depth)
 		{
-			// a part that the host registered under the field's name (Fill makes those first) is the field's own object
+			// a part that the host registered under the field's name (Fill makes those first), here or deeper inside, is the field's own object
 			Transform registered = owner.transform.m_children.Find(c => c.name == fieldName);
+			if (registered == null && s_parts.TryGetValue(owner.GetType(), out var parts) && parts.Find(p => p.Item1.EndsWith("/" + fieldName)).Item1 is string inside)
+			{
+				registered = owner.transform.Find(inside);
+			}
 			GameObject go = registered != null ? registered.gameObject : new GameObject(fieldName, owner.gameObject.m_asset);
 			go.m_placeholder = true;
 			// on its owner's layer, as a prefab's or a screen's objects are
 			go.layer = owner.gameObject.layer;
-			go.transform.SetParent(owner.transform, false);
+			if (registered == null) go.transform.SetParent(owner.transform, false);
 			if (type == typeof(GameObject)) return go;
 			if (type == typeof(Transform)) return go.transform;
 			Component c = go.AddComponent(type);

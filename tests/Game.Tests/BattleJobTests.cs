@@ -9,7 +9,7 @@ public class BattleJobTests
 	{
 		using var server = StandInServer.Start();
 		string output = PlayerRun.Run(server, [.. QuestsJobTests.ToStageList,
-			"click m_scroll_grid/QuestBattleInfo_new(Clone)",
+			"click m_scroll_grid/QuestBattleInfo_new(Clone)#2",
 			"frames 200",
 			"click StageDetailPopup(Clone)/StartButtonSingle OnClickStart",
 			"frames 1800",
@@ -35,7 +35,7 @@ public class BattleJobTests
 	// a quest's battle with two heroes dragged onto the map's two flags (mana 3 and 4 of the quest's 8)
 	static readonly string[] Fight =
 	[
-		"click m_scroll_grid/QuestBattleInfo_new(Clone)",
+		"click m_scroll_grid/QuestBattleInfo_new(Clone)#2",
 		"frames 200",
 		"click StageDetailPopup(Clone)/StartButtonSingle OnClickStart",
 		"frames 360",

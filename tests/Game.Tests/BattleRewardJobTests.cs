@@ -9,7 +9,7 @@ public class BattleRewardJobTests
 	static readonly string[] ToDetail =
 	[
 		.. QuestsJobTests.ToStageList.Skip(QuestsJobTests.ToHome.Length),
-		"click m_scroll_grid/QuestBattleInfo_new(Clone)",
+		"click m_scroll_grid/QuestBattleInfo_new(Clone)#2",
 		"frames 200",
 	];
 

@@ -23,7 +23,7 @@ public class BattleRulesTests
 		// the goal fell and no continue gave its life back: played, not cleared, nothing given
 		HttpBattleResultRes lost = result(start(), 0);
 		Assert.Equal((0, 1, 0, 10, 0, false), (lost.result, clear().play_count, clear().clear_count, lost.crystal, lost.exp, clear().is_get_reward[0]));
-		Assert.Null(user.GetQuestClearInfo(100012, 0));
+		Assert.Null(user.GetQuestClearInfo(100021, 0));
 
 		// a continue (a crystal) and then the clear: the first clear's reward crystal and the quest's experience
 		long room = start();
@@ -31,7 +31,7 @@ public class BattleRulesTests
 		HttpBattleResultRes first = result(room, 0);
 		Assert.Equal((1, 10, 60, 1, true), (clear().clear_count, first.crystal, first.exp, first.level, first.is_record_time));
 		// the first clear opens the quest's next one, 草原の奥: its record, with no plays and no clears, in the result's clear info
-		Assert.Contains(first.area_info.quest_info, q => (q.quest_mst_id, q.play_count, q.clear_count) == (100012, 0, 0));
+		Assert.Contains(first.area_info.quest_info, q => (q.quest_mst_id, q.play_count, q.clear_count) == (100021, 0, 0));
 
 		// the replay: no reward again; 120 experience is a rank up (20 over, 110 to the next, one more stamina, all of it)
 		HttpBattleResultRes replay = result(start(), 5);

@@ -23,17 +23,24 @@ public class CampaignJobTests
 		string output = PlayerRun.Run(null, [.. ShopJobTests.Home,
 			"click HomeIcons(Clone) OnClickMission", "frames 200",
 			"click MissionCatalogInfo(Clone) OnClickReward", "frames 100",
-			"click MissionSuccessPopup(Clone) OnClickScreen", "frames 200"]);
-		output = output.Replace("\r", "");
-		// the event tab (Data/mission.json's type 4): its missions, the one in progress and the one received, and its banner
-		const string Event = "MissionCatalogDialog(Clone)/m_EventGrid/MissionCatalogInfo(Clone)/";
-		Assert.Contains(Event + "m_lblTitle: イベント期間中にバトルを30回プレイしよう\n", output);
-		Assert.Contains(Event + "m_lblProgress: 達成度：3/30\n", output);
-		Assert.Contains(Event + "m_lblTitle: イベント期間中にバトルをプレイしよう\n", output);
+			"click MissionSuccessPopup(Clone) OnClickScreen", "frames 200", "screen",
+			// a row's detail, then the event tab
+			"click MissionCatalogInfo(Clone)#2 OnClickItem", "frames 100", "screen",
+			"click MissionCatalogDialog(Clone)/m_Tab/TabList[1]", "frames 100", "screen"]);
+		string[] screens = output.Replace("\r", "").Split("scene Menu\n");
+		// the list opens on its normal missions: ステージを5回クリアしよう received, ステージを10回クリアしよう follows it (one of three done)
+		Assert.Contains("MissionCatalogDialog(Clone)/m_NormalRoot/m_NormalGrid/MissionCatalogInfo(Clone)/m_lblTitle: ステージを10回クリアしよう\n", screens[1]);
+		Assert.Contains("MissionCatalogDialog(Clone)/m_lblTotalNum: 1/3", screens[1]);
+		Assert.DoesNotContain("m_EventGrid", screens[1]);
+		// the row's detail stays open
+		Assert.Contains("MissionCatalogDialog(Clone)/m_Detail/m_lblText: ", screens[2]);
+		// the event tab (Data/mission.json's type 4) lists its missions alone, the one in progress and the one received, and its banner
+		const string Event = "MissionCatalogDialog(Clone)/m_EventRoot/m_EventGrid/MissionCatalogInfo(Clone)/";
+		Assert.Contains(Event + "m_lblTitle: イベント期間中にバトルを30回プレイしよう\n", screens[3]);
+		Assert.Contains(Event + "m_lblProgress: 達成度：3/30\n", screens[3]);
+		Assert.Contains(Event + "m_lblTitle: イベント期間中にバトルをプレイしよう\n", screens[3]);
+		Assert.DoesNotContain("m_NormalGrid", screens[3]);
 		Assert.Contains("no resource bundle4.6.0f1/bundle_android/Image/mission_banner.bin", output);
-		// ステージを5回クリアしよう received: ステージを10回クリアしよう follows it in the list (one of three normal ones done)
-		Assert.Contains("MissionCatalogDialog(Clone)/m_NormalGrid/MissionCatalogInfo(Clone)/m_lblTitle: ステージを10回クリアしよう\n", output);
-		Assert.Contains("MissionCatalogDialog(Clone)/m_lblTotalNum: 1/3", output);
 	}
 
 	[Fact]

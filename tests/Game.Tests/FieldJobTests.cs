@@ -1,7 +1,7 @@
 using Xunit;
 
 /// <summary>The field's jobs: the first area's guide for a new user, the area that opens its quests by clears and its
-/// difficulty modes, a first clear's animation in an area open from the start, the special areas' multiplayer page with
+/// difficulty modes with their complete rewards, a first clear's animation in an area open from the start, the special areas' multiplayer page with
 /// the challenge area's guide, and the lead to the sham battle.</summary>
 public class FieldJobTests
 {
@@ -27,10 +27,16 @@ public class FieldJobTests
 			"screen",
 			.. TutorialJobTests.NextMessage,
 			"screen",
-			"click m_scroll_grid/QuestBattleInfo_new(Clone)",
+			"click m_scroll_grid/QuestBattleInfo_new(Clone)#2",
 			"frames 100",
 			"screen",
 			.. TutorialJobTests.NextMessage,
+			"click StageDetailPopup(Clone)/StartButtonSingle OnClickStart",
+			"frames 1900",
+			.. ToTheResultsStages,
+			// its next quest, 草原の奥, at the top of the stages
+			"click m_scroll_grid/QuestBattleInfo_new(Clone)",
+			"frames 100",
 			"click StageDetailPopup(Clone)/StartButtonSingle OnClickStart",
 			"frames 1900",
 			.. ToTheResultsStages]).Replace("\r", "");
@@ -44,6 +50,8 @@ public class FieldJobTests
 		Assert.Contains("scene: Battle\n", guide);
 		Assert.Contains("scene: BattleResult\n", guide);
 		Assert.True(server.User(100000006).IsPlayedFirstQuest());
+		// 草原の奥 is played after it
+		Assert.Equal(1, server.User(100000006).GetQuestClearInfo(100021, 0).play_count);
 	}
 
 	[Fact]
@@ -55,7 +63,11 @@ public class FieldJobTests
 			"frames 100",
 			"click StageDetailPopup(Clone)/StartButtonSingle OnClickStart",
 			"frames 1900",
-			.. ToTheResultsStages,
+			"click BattleResult/btnTouchScreen OnClickReturn",
+			"frames 300",
+			"screen",
+			"click BattleResult/btnTouchScreen OnClickReturn",
+			"frames 300",
 			// the dialog that tells of the mode that opened
 			"screen",
 			"click SystemDialog(Clone) OnClickOk",
@@ -63,6 +75,7 @@ public class FieldJobTests
 			"click InMenuObject OnClickModeChange",
 			"frames 60",
 		];
+		int money = server.User(100000001).virtual_money;
 		string output = PlayerRun.Run(server, [.. QuestsJobTests.ToHome,
 			"click FooterController/FieldTop OnClickFooter",
 			"frames 200",
@@ -95,6 +108,8 @@ public class FieldJobTests
 		// 風の谷の奥's clear opens Hard (its dialog): the popup's Hard takes the click and its stage is listed
 		string hard = output.Substring(output.IndexOf("scene: Battle\n"), output.LastIndexOf("scene: Battle\n") - output.IndexOf("scene: Battle\n"));
 		Assert.Contains("SystemDialog(Clone)/labelMessage: ハードモードが開放されました。", hard);
+		// its clear takes its one box (300 gold), the last: the result shows the quest's complete reward, 2000 gold
+		Assert.Contains("BattleResultRewardBox(Clone)/label: 2000\n", hard);
 		Assert.DoesNotContain("disabled ModeBtn(Clone)#2", hard);
 		Assert.Contains("InMenuObject/m_hard_scroll_grid/QuestBattleInfo_new(Clone)/m_quest_name: 嵐の谷", hard);
 		Assert.Contains("disabled ModeBtn(Clone)#3", hard);
@@ -102,6 +117,8 @@ public class FieldJobTests
 		string hell = output.Substring(output.LastIndexOf("scene: Battle\n"));
 		Assert.DoesNotContain("disabled ModeBtn(Clone)#3", hell);
 		Assert.Contains("InMenuObject/m_hell_scroll_grid/QuestBattleInfo_new(Clone)/m_quest_name: 竜巻の谷", hell);
+		// the account holds both quests' box and complete reward
+		Assert.Equal(money + 2 * (300 + 2000), server.User(100000001).virtual_money);
 	}
 
 	[Fact]

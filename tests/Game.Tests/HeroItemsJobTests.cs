@@ -45,7 +45,7 @@ public class HeroItemsJobTests
 			"click CommonDialog(Clone) OnClickOk", "frames 60",
 			"click FooterController/FieldTop OnClickFooter", "frames 300", "click InMenuObject OnClickNormalArea", "frames 300",
 			"click AreaBtn(Clone)", "frames 300",
-			"click m_scroll_grid/QuestBattleInfo_new(Clone)#2", "frames 200",
+			"click m_scroll_grid/QuestBattleInfo_new(Clone)#3", "frames 200",
 			.. LobbyJobTests.MakeLobby("StartButtonRoomMake"), "frames 300",
 			"press BattleLobby/m_player_list[0]/m_LobbyPlayerInfo/m_tresureIcon 0",
 			"screen"]).Replace("\r", "");

@@ -56,8 +56,9 @@ public class HomeDayJobTests
 			"click InMenuObject OnClickNormalArea",
 			"frames 300",
 			"screen",
-			"click AppealDialog(Clone) OnClickClose",
-			"frames 30",
+			"click AppealDialog(Clone) OnClickAppeal",
+			"frames 300",
+			"screen",
 			"click FooterController/FieldTop OnClickFooter",
 			"frames 300",
 			"click InMenuObject OnClickSpecialArea",
@@ -71,6 +72,8 @@ public class HomeDayJobTests
 		// its button goes where it says
 		Assert.Contains("scene: Gacha (additive)", output);
 		Assert.Contains("AppealDialog(Clone)/m_lblBtnText: 試練の山脈へ", screens[2]);
-		Assert.Contains("AppealDialog(Clone)/m_lblBtnText: 楽園へ", screens[3]);
+		// the field's opens the challenge area's EX campaign, 宝の洞窟, with its stage
+		Assert.Contains("InMenuObject/m_scroll_grid/QuestBattleInfo_new(Clone)/m_quest_name: 宝の洞窟 一層", screens[3]);
+		Assert.Contains("AppealDialog(Clone)/m_lblBtnText: 楽園へ", screens[4]);
 	}
 }

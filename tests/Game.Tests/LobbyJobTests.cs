@@ -13,7 +13,7 @@ public class LobbyJobTests
 	[
 		.. QuestsJobTests.ToStageList,
 		// the stage list's second quest, the data set's multiplayer one
-		"click m_scroll_grid/QuestBattleInfo_new(Clone)#2",
+		"click m_scroll_grid/QuestBattleInfo_new(Clone)#3",
 		"frames 200",
 		"screen",
 		.. MakeLobby("StartButtonRoomMake"),
@@ -139,7 +139,7 @@ public class LobbyJobTests
 		// last row up (a request sent takes its row away; the one refused, to ランダム5 whom it has asked already, stays)
 		string[] outputs = Task.WhenAll(accounts.Select(a => Task.Run(() => PlayerRun.Run(server, [.. PlayerRun.ToHome(a.id, a.password),
 			.. QuestsJobTests.ToStageList.Skip(PlayerRun.ToHome().Length),
-			"click m_scroll_grid/QuestBattleInfo_new(Clone)#2",
+			"click m_scroll_grid/QuestBattleInfo_new(Clone)#3",
 			"frames 200",
 			"click StageDetailPopup(Clone)/StartButtonMulti OnClickStart",
 			.. Screens(70),

@@ -9,7 +9,7 @@ public class QuestRankingJobTests
 	{
 		using var server = StandInServer.Start();
 		string output = PlayerRun.Run(server, [.. QuestsJobTests.ToStageList,
-			"click m_scroll_grid/QuestBattleInfo_new(Clone)",
+			"click m_scroll_grid/QuestBattleInfo_new(Clone)#2",
 			"frames 200",
 			"click StageDetailPopup(Clone)/StartButtonSingle OnClickStart",
 			"frames 1800",
@@ -17,7 +17,7 @@ public class QuestRankingJobTests
 			"frames 300",
 			"click BattleResult/btnTouchScreen OnClickReturn",
 			"frames 300",
-			"click m_scroll_grid/QuestBattleInfo_new(Clone)",
+			"click m_scroll_grid/QuestBattleInfo_new(Clone)#2",
 			"frames 200",
 			"click StageDetailPopup(Clone)/m_select_deck OnClickRanking",
 			"frames 200",

@@ -25,7 +25,7 @@ public class QuestsJobTests
 	{
 		using var server = StandInServer.Start();
 		string output = PlayerRun.Run(server, [.. ToStageList,
-			"click m_scroll_grid/QuestBattleInfo_new(Clone)",
+			"click m_scroll_grid/QuestBattleInfo_new(Clone)#2",
 			"frames 200",
 			"screen",
 			"click StageDetailPopup(Clone)/StartButtonSingle OnClickStart",
@@ -34,7 +34,7 @@ public class QuestsJobTests
 		// the data set's first normal area, whose quests are on in the schedule
 		Assert.Contains("FieldAreaDispInfo(Clone)/AreaBtn(Clone): はじまりの草原", output);
 		Assert.Contains("scene: FieldStage (additive)", output);
-		// its normal-mode quest (100011; 100012 is a hard one) with the complete reward of 2000 gold
+		// its second normal-mode quest, 草原の入口 (100011), with the complete reward of 2000 gold
 		Assert.Contains("m_scroll_grid/QuestBattleInfo_new(Clone)/m_quest_name: 草原の入口", output);
 		Assert.Contains("m_reward_controller/m_lbCompRewardValue: ×2000", output);
 		// the quest's detail with the deck to go with

@@ -99,7 +99,7 @@ public class SlipsJobTests
 	{
 		using var server = StandInServer.Start();
 		string output = PlayerRun.Run(server, [.. QuestsJobTests.ToStageList,
-			"click m_scroll_grid/QuestBattleInfo_new(Clone)", "frames 200",
+			"click m_scroll_grid/QuestBattleInfo_new(Clone)#2", "frames 200",
 			"click StageDetailPopup(Clone)/m_select_deck OnClickRanking", "frames 200"]).Replace("\r", "");
 		const string popup = "label InMenuObject/m_panel_dialog/FieldRankingPopUp(Clone)/";
 		Assert.Contains(popup + "m_grid_global/FieldRankingListInfo(Clone)/m_time_ranking: 3位\n" + popup + "m_grid_global/FieldRankingListInfo(Clone)/m_time_score: 02:00.75", output);

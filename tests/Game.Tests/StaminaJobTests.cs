@@ -17,7 +17,7 @@ public class StaminaJobTests
 			"frames 300",
 			"click AreaBtn(Clone)",
 			"frames 300",
-			"click m_scroll_grid/QuestBattleInfo_new(Clone)",
+			"click m_scroll_grid/QuestBattleInfo_new(Clone)#2",
 			"frames 200",
 			"click StageDetailPopup(Clone)/StartButtonSingle OnClickStart",
 			"frames 60",

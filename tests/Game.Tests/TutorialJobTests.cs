@@ -166,7 +166,11 @@ public class TutorialJobTests
 			"frames 100",
 			"type TutorialNameEntryPopUp(Clone)/m_input ゆうしゃ",
 			"click TutorialNameEntryPopUp(Clone) OnClickOk",
-			"frames 600"]);
+			"frames 600",
+			// the first normal area
+			"screen",
+			"click AreaBtn(Clone)",
+			"frames 300"]);
 		string text = output.Replace("\r", "");
 		// Home's hero step plays its drama and points at the footer's hero button; the heroes' menu plays its
 		// own and points at the merge button, which opens the merge
@@ -218,6 +222,9 @@ public class TutorialJobTests
 		string end = deck.Substring(deck.IndexOf("ドラマデータ取得成功 dramaID=" + DramaDefine.DramaID_S900_SoloField + "\n"));
 		Assert.Contains("scene: FieldArea (additive)\n", end);
 		Assert.Contains("click InMenuObject/AreaRoot/FieldAreaDispInfo(Clone)/AreaBtn(Clone) OnClick", end);
+		// they are the first world's normal areas: はじまりの草原's button opens its stages with its guide (drama 913)
+		Assert.Contains("FieldAreaDispInfo(Clone)/AreaBtn(Clone): はじまりの草原\n", end);
+		Assert.Contains("ドラマデータ取得成功 dramaID=" + DramaDefine.DramaID_SoloStage_Lead_FirstStage + "\n", end);
 		daUser user = server.User(100000002);
 		Assert.Equal("ゆうしゃ", user.name);
 		Assert.Equal((int)TutorialManager.eStep.None, user.tutorial_step);
