@@ -63,11 +63,10 @@ public class FieldJobTests
 			"frames 100",
 			"click StageDetailPopup(Clone)/StartButtonSingle OnClickStart",
 			"frames 1900",
-			"click BattleResult/btnTouchScreen OnClickReturn",
-			"frames 300",
+			// the result's boxes shown between its two returns
+			.. ToTheResultsStages[..2],
 			"screen",
-			"click BattleResult/btnTouchScreen OnClickReturn",
-			"frames 300",
+			.. ToTheResultsStages[2..],
 			// the dialog that tells of the mode that opened
 			"screen",
 			"click SystemDialog(Clone) OnClickOk",
