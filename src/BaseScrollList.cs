@@ -182,7 +182,7 @@ public abstract class BaseScrollList : MonoBehaviour {
 
 			// At most one row is recycled per frame, so a very fast drag catches up over several
 			// frames.
-			if( m_BtmMostRowIdx < m_VirtualElemTotal-1 && posAnchor > m_borderTop ) {		// 下にまだスクロールできるか & 上部境界を突破した時
+			if( m_BtmMostRowIdx < (m_VirtualElemTotal-1) / _iRealElemCol && posAnchor > m_borderTop ) {		// 下にまだスクロールできるか & 上部境界を突破した時
 				m_TopMostRowIdx ++;
 				m_BtmMostRowIdx ++;
 
