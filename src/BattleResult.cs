@@ -911,7 +911,6 @@ public class BattleResult : MonoBehaviour {
 			// Assumes the bonus view exists; a tap can only arrive after the prompt above was
 			// shown, which needs that view.
 			m_firstBattleBonusInfo.SetPopOut();
-			FirstBattleBonusPanel.SetActive(false);
 			InitStartFriend();
 		}
 	}
@@ -993,6 +992,7 @@ public class BattleResult : MonoBehaviour {
 				FirstBattleBonusPanel.SetActive(false);
 				ReqFriendsPanel.SetActive(true);
 			}
+			else return;
 		}
 		else
 		{
@@ -1000,8 +1000,8 @@ public class BattleResult : MonoBehaviour {
 			ReqFriendsPanel.SetActive(true);
 		}
 
-		// Runs every time, so the switch to ReqFriend happens in this same frame even when the
-		// bonus animation is still playing.
+		// Reached only once the request panel is shown, so the switch to ReqFriend waits until
+		// the bonus animation has stopped.
 		InitReqFriend();
 	}
 
