@@ -145,16 +145,15 @@ public class BattleResultRoulette : MonoBehaviour
 
 		int beStop = 0;
 
-		if( elected == true )
+		if( elected == true && atariBoxList.Count > 0 )
 		{
-			// Next(n) returns 0..n-1, so the last slot in the list is never picked. With exactly
-			// one entry Next(0) returns 0.
-			int atariBox = rnBox.Next( atariBoxList.Count - 1 );
+			// Next(n) returns 0..n-1, so every slot in the list can be picked.
+			int atariBox = rnBox.Next( atariBoxList.Count );
 			beStop = atariBoxList[atariBox];
 		}
 		else
 		{
-			int hazureBox = rnBox.Next( hazureBoxList.Count - 1 );
+			int hazureBox = rnBox.Next( hazureBoxList.Count );
 			beStop = hazureBoxList[hazureBox];
 		}
 	
