@@ -245,8 +245,8 @@ public class BattleTutorial
 							// Ready is reached only when both requests succeed.
 							mode = eMode.Ready;
 						} else {
-							// Passes the room response, not resInfo, to the error handler.
-							WebAPIResultHandle.Handle(roomInfo, null);
+							// Passes the unit response to the error handler.
+							WebAPIResultHandle.Handle(resInfo, null);
 						}
 					});
 				} else {
