@@ -55,7 +55,7 @@ public class BonusItem : MonoBehaviour
 		//DailyBonus が Kirara と スタックアイテムの場合
 		//判定が効かないのでその対策.
 		bool coinOrKirara = daily_bonus.Select( bonus => bonus.item_info.type ).All( bonusType => bonusType == 1 || bonusType == 2 );
-		bool isTotalCoinOrkirara = total_bonus.Select( bonus => bonus.item_info.type ).All( bonusType => bonusType == 1 || bonusType == 2 );
+		bool isTotalCoinOrkirara = total_bonus.Length > 0 && total_bonus.Select( bonus => bonus.item_info.type ).All( bonusType => bonusType == 1 || bonusType == 2 );
 
 		// Total bonuses take priority over daily ones; types 1 and 2 show the coin graphic with no
 		// count, others show the first item's icon and its quantity.
