@@ -37,6 +37,11 @@ public class Clipboard
         {
             PropertyInfo copy_buffer_prop = GetCopyBufferProperty();
 
+            if (copy_buffer_prop == null)
+            {
+                return string.Empty;
+            }
+
             // The property is static, so no target object is passed.
             return (string)copy_buffer_prop.GetValue(null, null);
         }
@@ -44,6 +49,11 @@ public class Clipboard
         set
         {
             PropertyInfo copy_buffer_prop = GetCopyBufferProperty();
+
+            if (copy_buffer_prop == null)
+            {
+                return;
+            }
 
             copy_buffer_prop.SetValue(null, value, null);
         }
