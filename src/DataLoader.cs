@@ -105,9 +105,8 @@ public class DataLoader : MonoBehaviour
 	{
 		switch (m_status)
 		{
-		// The loader object destroys itself once loading ends, whether by success (End) or server
-		// error (Invalid); an Error status set by LoadResourceInfo keeps the object alive, as do
-		// Wait and IsLoading.
+		// The loader object destroys itself once loading ends, whether by success (End) or
+		// error (Invalid); an Error status keeps the object alive, as do Wait and IsLoading.
 		case LoadStatus.End:
 		case LoadStatus.Invalid:
 			Object.Destroy(gameObject);
@@ -492,10 +491,12 @@ public class DataLoader : MonoBehaviour
 					// as the bundled one.
 					data = ResourceObfuscation.ConvertFlistToRaw(data);
 
-					// A failed conversion leaves m_is_ready false and DataManager.resource null,
-					// and the Error status is not one that Update destroys.
+					// A failed conversion reports an error with DataManager.resource left null,
+					// and the Invalid status lets Update destroy the loader object.
 					if (data == null) {
-						loader.m_status = LoadStatus.Error;
+						loader.m_data.m_is_error	= true;
+						loader.m_data.m_is_ready	= true;
+						loader.m_status = LoadStatus.Invalid;
 						return;
 					}
 
@@ -658,6 +659,7 @@ public class DataLoader : MonoBehaviour
 					m_data.m_err_msg	= data.err_msg;
 					m_data.m_result		= data.result;
 					m_data.m_is_error	= true;
+					m_data.m_is_ready	= true;
 					m_status			= LoadStatus.Invalid;
 				}
 			}
