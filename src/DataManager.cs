@@ -654,7 +654,7 @@ public class DataManager
 				break;
 
 			case eDataType.MstItem:
-				ret.item = catalog.mst_version.item;
+				ret.item = item.mst_version.item;
 				break;
 
 			case eDataType.MstResourceInfo:
