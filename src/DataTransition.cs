@@ -40,9 +40,11 @@ public class DataTransition : MonoBehaviour {
 		}
 
 		if(controller.GetLoginInfoStatus()==eLoginInfo.Fail){
-			MessageHandle.Handle(eMessageCode.FailToDataTransition);
-			// Scene input stays disabled here, because OnClickStart turned it off and only the
-			// request's failure path turns it back on.
+			// Scene input, turned off by OnClickStart, is turned back on once the error dialog
+			// closes.
+			MessageHandle.Handle(eMessageCode.FailToDataTransition,(result)=>{
+				Singleton<SceneManager>.GetInstance().EnableInput(true);
+			});
 			yield break;
 		}
 
