@@ -500,7 +500,7 @@ public class DramaInterpreter : MonoBehaviour
 		int speedID = m_intParamArr[2];
 
 		float duration = MOVE_DURATION;
-		_PictureMgr.Move( 0, CHAR_POSX_OUT, 0, 0, duration, UITweener.Method.EaseOut );
+		_PictureMgr.Move( picID, (dirID == 0) ? -CHAR_POSX_OUT : CHAR_POSX_OUT, 0, 0, duration, UITweener.Method.EaseOut );
 		m_StateFuncs.SetState( ST_WaitPicMove );
 
 		return BREAK_LOOP;
