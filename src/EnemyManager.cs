@@ -277,8 +277,8 @@ public class EnemyManager : MonoBehaviour {
 		if (DataManager.eneset == null) {// ゲームを抜けた可能性あり
 			return;
 		}
-		// Nothing is cancelled when the id is at most the section count.
-		if ( DataManager.eneset.section_list.Length >= enemy_data_id ) {
+		// Nothing is cancelled when the current section is past the last one.
+		if ( sectionCnt >= DataManager.eneset.section_list.Length ) {
 			return;
 		}
 		BattleSection section = DataManager.eneset.section_list[ sectionCnt ];
