@@ -65,8 +65,8 @@ public class FieldRankingListInfo : MonoBehaviour {
 			WindowColorUpdate();
 
 		TweenScale ts = GetComponent<TweenScale>();
-		// Each row starts 0.05 s after the one before; index 4 waits an extra 0.2 s.
-		ts.delay += index * 0.05f;
+		// Each row starts 0.05 s after the one before on its page; index 4 waits an extra 0.2 s.
+		ts.delay += (index % Pager.ROW_MAX) * 0.05f;
 		ts.eventReceiver = gameObject;
 	}
 
@@ -84,7 +84,7 @@ public class FieldRankingListInfo : MonoBehaviour {
 
 		m_time_score.text  	= FieldComm.GetTimeAttackStr(friend_ranking_info.quest_time);
 		TweenScale ts = GetComponent<TweenScale>();
-		ts.delay += index * 0.05f;
+		ts.delay += (index % Pager.ROW_MAX) * 0.05f;
 		ts.eventReceiver = gameObject;
 	}
 

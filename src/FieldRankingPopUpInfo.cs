@@ -273,7 +273,8 @@ public class FieldRankingPopUpInfo : MonoBehaviour
 
         // start and end come from the Pager as array indices for the current page, e.g. page 2
         // with 20 rows gives 20 to 40, capped at the array length. index restarts at 0 for each
-        // page and sets the row's place in the grid.
+        // page and sets the row's place in the grid; friend rows pass i, their place in the
+        // whole list, which gives their rank.
         for (int i = start; i < end ; i++, index++){
             // ランキング詳細作成処理(タブごと)
             switch (tab_type)
@@ -287,7 +288,7 @@ public class FieldRankingPopUpInfo : MonoBehaviour
             case eRankingTabType.Friend:// フレンド
                 if (m_friend_ranking != null && m_friend_ranking.Length > 0)
                 {
-                    FieldRankingListInfo.Create(index, m_friend_ranking[i], null, true, m_grid_friend.gameObject);
+                    FieldRankingListInfo.Create(i, m_friend_ranking[i], null, true, m_grid_friend.gameObject);
                 }
                 break;
             }

@@ -147,16 +147,14 @@ public class FriendRankingPopUpInfo : MonoBehaviour
             m_lbl_empty.gameObject.SetActive(true);
         }
 
-        int index = 0;
         int start	= m_Pager.getStartPage();
         int end		= m_Pager.getEndPage();
 
-        // start and end are array indices for the current page as given by the Pager; index is the
-        // row slot within the page.
+        // start and end are array indices for the current page as given by the Pager; i, the
+        // row's place in the whole list, gives its rank.
         for (int i = start; i < end; i++)
         {
-            FieldRankingListInfo.Create(index, null, m_ranking[i], false, m_grid.gameObject);
-            index++;
+            FieldRankingListInfo.Create(i, null, m_ranking[i], false, m_grid.gameObject);
         }
 
         m_grid.repositionNow = true;
