@@ -143,6 +143,7 @@ public class FieldStage : MonoBehaviour
 			}
 			m_reset_time = TimeUtil.GetUnixtime(next_reset);
 			m_check_ticket_update = true;
+			m_world_id = m_world_info.world_id;
 			SettingBg();
 			// データ取得リクエストが終わるまで待つ
 			while( Singleton<ResourceManager>.GetInstance().IsDataRequest() ) {
