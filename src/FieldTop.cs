@@ -86,10 +86,13 @@ public class FieldTop : MonoBehaviour
 				m_world_info = DataManager.field.GetWorldByAreaMstId(DataManager.areaMstId);
 				if (m_world_id < 0) m_world_id = FieldDefine.FirstWorldId;
 
-				// 半透明ウィンドウ
-				this.b_open_detail = true;
-				var detail = StageDetailInfo.Create(true, m_world_info, DataManager.questMstId, null, PanelStageDetail, delegate { this.b_open_detail = false; });
-				detail.m_field_top = this;
+				if (m_world_info != null)
+				{
+					// 半透明ウィンドウ
+					this.b_open_detail = true;
+					var detail = StageDetailInfo.Create(true, m_world_info, DataManager.questMstId, null, PanelStageDetail, delegate { this.b_open_detail = false; });
+					detail.m_field_top = this;
+				}
 			}
 		}
 
