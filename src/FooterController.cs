@@ -79,8 +79,10 @@ public class FooterController : MonoBehaviour
 		if (DataManager.friend != null)
 		{
 			// The friend badge shows for an incoming request or for a friend whose point count has
-			// reached its maximum.
-			bool show = DataManager.friend.IsCommingFriendRequest() || DataManager.friend.IsExistFriendPointMaxFriend();
+			// reached its maximum. It shares its sprite with the guild badge, so the guild
+			// conditions are included here as well.
+			bool show = DataManager.friend.IsCommingFriendRequest() || DataManager.friend.IsExistFriendPointMaxFriend()
+				|| (DataManager.user != null && (DataManager.user.IsCommingGuildJoinRequest() || DataManager.user.IsCommingGuildInvitationRequest()));
 			m_spriteBadgeFriend.cachedGameObject.SetActive(show);
 		}
 	}
@@ -90,9 +92,10 @@ public class FooterController : MonoBehaviour
 		DebugUtils.Assert(DataManager.user != null, "DataManager.user is null why?");
 		if (DataManager.user != null)
 		{
-			// This writes to the same sprite as the friend badge, so whichever of the two refresh
-			// calls runs last decides its state.
-			bool show = DataManager.user.IsCommingGuildJoinRequest() || DataManager.user.IsCommingGuildInvitationRequest();
+			// This writes to the same sprite as the friend badge, so the friend conditions are
+			// included here as well.
+			bool show = DataManager.user.IsCommingGuildJoinRequest() || DataManager.user.IsCommingGuildInvitationRequest()
+				|| (DataManager.friend != null && (DataManager.friend.IsCommingFriendRequest() || DataManager.friend.IsExistFriendPointMaxFriend()));
 			m_spriteBadgeFriend.cachedGameObject.SetActive(show);
 		}
 	}

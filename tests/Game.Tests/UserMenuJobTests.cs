@@ -70,11 +70,12 @@ public class UserMenuJobTests
 		Assert.Contains("m_NodeInfoSearch/FriendListInfo(Clone)/m_name: 進化ユーザー", first);
 		Assert.Contains("SystemDialog(Clone)/labelMessage: フレンド申請をしました。", first);
 
-		// the third account sees the application on its second tab and accepts it
-		string third = PlayerRun.Run(server, [.. PlayerRun.ToHome("100000003", "evol500pass"), .. ToFriends,
+		// the third account sees the application (the footer's badge, then its second tab) and accepts it
+		string third = PlayerRun.Run(server, [.. PlayerRun.ToHome("100000003", "evol500pass"), "press FooterController/m_spriteBadgeFriend 0", .. ToFriends,
 			"click InMenuObject/m_tab_list[1]", "frames 90", "screen",
 			"click InMenuObject/m_Grid/FriendListInfo(Clone) OnClickAccept", "frames 30", "click SystemDialog(Clone) OnClickOk", "frames 90",
 			"click SystemDialog(Clone) OnClickOk", "frames 90", "click InMenuObject/m_tab_list[0]", "frames 90", "screen"]);
+		Assert.DoesNotContain("no active object FooterController/m_spriteBadgeFriend", third);
 		Assert.Contains("m_Grid/FriendListInfo(Clone)/m_name: テストユーザー", third);
 		Assert.Contains("label InMenuObject/m_friendNum: 1/20", third);
 
