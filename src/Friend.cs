@@ -441,11 +441,15 @@ public class Friend : MonoBehaviour {
 		MessageHandle.Handle(eMessageCode.FriendAcceptConfirm, delegate(bool confirm_result) {
 			if (confirm_result) {
 				FriendComm.FriendAccept(friend_uid, delegate(daFriend res) {
-					// Unlike release, reject and request, the success message is shown here
-					// whether or not res.IsOk() is true.
-					MessageHandle.Handle(eMessageCode.FriendAccept, delegate(bool result) {
-						this.OnClickBtnAccept();
-					}, null, null);
+					// As with release, reject and request, the success message is shown here
+					// only when res.IsOk() is true; otherwise the server's error is shown.
+					if (res.IsOk()) {
+						MessageHandle.Handle(eMessageCode.FriendAccept, delegate(bool result) {
+							this.OnClickBtnAccept();
+						}, null, null);
+					} else {
+						WebAPIResultHandle.Handle(res);
+					}
 				});
 			}
 		}, null, null);
