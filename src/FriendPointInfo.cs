@@ -307,9 +307,9 @@ public class FriendPointInfo : MonoBehaviour
 
 		Singleton<SoundManager>.GetInstance().PlaySE(eSound.BUTTON_1);
 
-        // The reward can be claimed only on exact equality with the limit, so a count above the
-        // limit does not enable the claim.
-        bool is_can_get_reward = m_point_limit == m_point_current;			// 最大容量かそうでないか 
+        // The reward can be claimed once the count reaches the limit, including a count above the
+        // limit.
+        bool is_can_get_reward = m_point_current >= m_point_limit;			// 最大容量かそうでないか 
         FriendPointRewardDialog.Create(m_popup_parent, m_friend_info, is_can_get_reward, OnCallbackFriendPointRewardDialog);
     }
 

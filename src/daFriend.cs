@@ -117,7 +117,7 @@ public class daFriend : WebAPIResponseBase
 			}
 			foreach (FriendPointRewardInfo rewardInfo in campaign.reward)
 			{
-				if (rewardInfo.repeat_count == info.repeat_count && rewardInfo.required_point == info.friend_point)
+				if (rewardInfo.repeat_count == info.repeat_count && info.friend_point >= rewardInfo.required_point)
 				{
 					return true;
 				}
