@@ -151,9 +151,9 @@ public class GachaEvent : MonoBehaviour
 
     private void setBallModel(Transform parent)
     {
-        // Range with ints excludes the max, so the top rarity in the current range is never drawn.
+        // Range with ints excludes the max, so one is added to include the top rarity in the current range.
         // When min equals max, the min value is returned.
-        int resultNumber = UnityEngine.Random.Range(m_InBallMinRarity, m_InBallMaxRarity);
+        int resultNumber = UnityEngine.Random.Range(m_InBallMinRarity, m_InBallMaxRarity + 1);
         eOrbType getRarity = (eOrbType)resultNumber;
 
         switch (getRarity)
