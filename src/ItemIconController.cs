@@ -100,8 +100,8 @@ public class ItemIconController : MonoBehaviour
         GameObject prefab = Resources.Load("2D/Prefab/Common/ItemIcon") as GameObject;
         GameObject go = NGUITools.AddChild(parent, prefab);
 
-        // The layer is set on the loaded prefab asset, not on the spawned instance go.
-        WidgetUtil.Set.Layer(prefab.transform, parent.layer);
+        // The layer is set on the spawned instance go.
+        WidgetUtil.Set.Layer(go.transform, parent.layer);
 
         ItemIconController icon = go.GetComponent<ItemIconController>();
         return icon;
@@ -192,6 +192,7 @@ public class ItemIconController : MonoBehaviour
             case eItemType.Unit:                    // ユニ?
                 m_Texture.gameObject.SetActive(false);
                 m_Sprite.gameObject.SetActive(false);
+                m_ResourceData = null;
                 break;
         }
     }
@@ -238,6 +239,7 @@ public class ItemIconController : MonoBehaviour
 
             case eItemType.Unit:                    // ユニ?
                 m_Texture.gameObject.SetActive(false);
+                m_ResourceData = null;
 
                 // 生?
                 m_UnitIcon = HeroSimpleIconController.Create();
@@ -290,12 +292,12 @@ public class ItemIconController : MonoBehaviour
 
                 // Happiness is shown only for units whose type is 0 and whose happiness is
                 // positive.
-                if (info.happiness > 0 && tmpUnit.type == 0)
+                if (info.happiness > 0 && tmpUnit != null && tmpUnit.type == 0)
                 {
                     m_UnitIcon.SetHappiness(info.happiness);
                 }
 
-                if (label != null)
+                if (label != null && tmpUnit != null)
                 {
                     label.text = tmpUnit.unit_info.name + " × " + info.num.ToString() + " GET";
                 }
@@ -391,6 +393,7 @@ public class ItemIconController : MonoBehaviour
 
             case eItemType.Unit:                    // ユニ?
                 m_Texture.gameObject.SetActive(false);
+                m_ResourceData = null;
                 m_Sprite.gameObject.SetActive(false);
 
                 // 生?
