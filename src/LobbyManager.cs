@@ -651,7 +651,7 @@ public class LobbyManager : MonoBehaviour
             {
                 StartCoroutine(pl.EnterSEPlay());
 
-                if (pl.m_user_data != null)
+                if (packet.user_data != null)
                 {
                     while(pl == null)
                     {
