@@ -409,6 +409,7 @@ public class LobbyRandomManager : MonoBehaviour {
 				NetworkManager network = Singleton<NetworkManager>.GetInstance();
 				network.CloseSocket();
 				network.SocketConnection = false;
+				mode = eLobbyRandomMode.Wait;
 				
 				// 解散メッセージ
 				MessageHandle.Handle( eMessageCode.BattleRandomLobbyDissolution, delegate(bool result) {
