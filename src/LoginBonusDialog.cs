@@ -59,6 +59,7 @@ public class LoginBonusDialog : MonoBehaviour
         ApePlugin.ButtonInterface.SetBackBtnCallback(OnClickClose);
 
         m_HomeController = parent_controller;
+        SettingBonusList(info);
 
         gameObject.SetActive(true);
         // An empty handler name means the open animation calls nothing when it ends.
