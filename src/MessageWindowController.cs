@@ -38,8 +38,8 @@ public class MessageWindowController : MonoBehaviour
 	#endregion
 
 	/// <summary>
-	/// Upper bound on the processed message length; text longer than 256 characters overflows the
-	/// display buffer in State_Show.
+	/// Initial capacity for the processed message; ShowMessage enlarges the display buffer for
+	/// longer text.
 	/// </summary>
 	const int MESSAGE_CAPACITY = 256;
 
@@ -229,6 +229,10 @@ public class MessageWindowController : MonoBehaviour
 		
 		// temporary
 		m_szTrimMessage = m_CurMessage.ToString();
+		if(m_DisplayMessageArr.Length < m_szTrimMessage.Length)
+		{
+			m_DisplayMessageArr = new char[m_szTrimMessage.Length];
+		}
 		
 		// 速度は固定
 		
