@@ -81,11 +81,10 @@ public class MissionCatalogInfo
 		res = NGUITools.AddChild(parent,res);
 		WidgetUtil.Set.Layer( res.transform, parent.layer );
 		MissionCatalogInfo info = res.GetComponent<MissionCatalogInfo>();
-		info.SetMissionInfo(mission);
-		// SetMissionInfo reads its argument, but SetComplete and CheckJumpButton read m_mission,
-		// so it must be assigned before CheckJumpButton runs; it is also reassigned on every
-		// SetDisplay.
 		info.m_mission = mission;
+		// SetMissionInfo reads its argument, but SetComplete (called inside it) and CheckJumpButton
+		// read m_mission, so it must be assigned before SetMissionInfo runs.
+		info.SetMissionInfo(mission);
 		info.m_Panel = parent.GetComponentInParent<UIPanel>();
 		info.m_Draggable = parent.GetComponentInParent<UIDraggablePanel>();
 		info.m_Dialog = dialog.GetComponent<MissionCatalogDialog>();
@@ -358,9 +357,9 @@ public class MissionCatalogInfo
 
 	public void	SetDisplay(bool bDisplay)
 	{
-		// Deactivating first lets SetComplete reset the animation while hidden, before the row is
-		// shown again.
-		this.gameObject.SetActive(false);
+		// Activating first lets SetComplete reset the animation, which does not play on an
+		// inactive object, before the row is shown or hidden.
+		this.gameObject.SetActive(true);
 		SetComplete();
 		this.gameObject.SetActive(bDisplay);
 	}
