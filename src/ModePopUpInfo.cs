@@ -61,8 +61,9 @@ public class ModePopUpInfo : MonoBehaviour
 
   private void OnClickMode(ModeBtnInfo btn, eQuestDifficultMode selected_mode)
   {
-    // m_is_playing allows one selection only; later taps are ignored while the close runs.
-    if (this.m_is_playing)
+    // m_is_playing allows one selection only; later taps are ignored while the close runs, and
+    // taps are ignored while a tween is still running.
+    if (this.m_is_playing || this.m_tw.enabled)
       return;
     this.m_is_playing = true;
     if (this.m_mode == selected_mode)

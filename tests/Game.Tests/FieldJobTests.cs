@@ -72,7 +72,10 @@ public class FieldJobTests
 			"click SystemDialog(Clone) OnClickOk",
 			"frames 60",
 			"click InMenuObject OnClickModeChange",
-			"frames 60",
+			// a tap while the popup still opens is let go
+			"frames 5",
+			"click ModeBtn(Clone)#2 ModeBtnCallback",
+			"frames 55",
 		];
 		int money = server.User(100000001).virtual_money;
 		string output = PlayerRun.Run(server, [.. QuestsJobTests.ToHome,
