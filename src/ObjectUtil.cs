@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Reflection;
 using UnityEngine;
 
@@ -23,9 +24,10 @@ public class ObjectUtil<T> where T : new()
 
         // Only public fields are copied; properties and private fields are left at their
         // constructor defaults.
-        ObjectUtil<T>.SetData(dupli, this);
+        object boxed = dupli;
+        ObjectUtil<T>.SetData(boxed, this);
 
-        return dupli;
+        return (T)boxed;
     }
 
     /// <summary>
@@ -36,9 +38,10 @@ public class ObjectUtil<T> where T : new()
     {
         T dupli = default(T) != null ? default(T) : new T();			// 複製先
 
-        ObjectUtil<T>.SetData(dupli, obj);
+        object boxed = dupli;
+        ObjectUtil<T>.SetData(boxed, obj);
 
-        return dupli;
+        return (T)boxed;
     }
 
     /// <summary>
@@ -49,9 +52,10 @@ public class ObjectUtil<T> where T : new()
     {
         T dupli = default(T) != null ? default(T) : new T();			// 複製先
 
-        ObjectUtil<T>.SetData(dupli, obj);
+        object boxed = dupli;
+        ObjectUtil<T>.SetData(boxed, obj);
 
-        return dupli;
+        return (T)boxed;
     }
 
     /// <summary>
@@ -80,10 +84,17 @@ public class ObjectUtil<T> where T : new()
         {
             if (setField.FieldType.IsArray)
             {
+                Array raw_elem = setField.GetValue(set_data) as Array;
+                if (raw_elem != null && !(raw_elem is object[]))
+                {
+                    setField.SetValue(src1, raw_elem.Clone());
+                    continue;
+                }
+
                 object[] src_elem = null;
 
                 // The "as object[]" cast gives null for arrays of value types such as int[], so
-                // those arrays are set to null rather than copied.
+                // those arrays are cloned above instead.
                 object[] get_elem = setField.GetValue(set_data) as object[];
 
                 if (get_elem != null)
@@ -106,14 +117,14 @@ public class ObjectUtil<T> where T : new()
 
                     if (set_elem[cnt] != null)
                     {
-                        if (set_elem[cnt].GetType().IsClass && setField.FieldType != typeof(string) && setField.FieldType != typeof(UnityEngine.Object))
+                        if (set_elem[cnt].GetType().IsClass && set_elem[cnt].GetType() != typeof(string) && set_elem[cnt].GetType() != typeof(UnityEngine.Object))
                         {
                             object new_data = Activator.CreateInstance(set_elem[cnt].GetType());
                         src_elem[cnt] = new_data;
+                            // Class elements are copied into these new objects; strings and other
+                            // elements stay shared with the source.
+                            ObjectUtil<T>.SetData(src1_elem[cnt], set_elem[cnt]);
                         }
-                        // Elements are copied into the objects already held by the target array,
-                        // which are the shared ones from the shallow clone.
-                        ObjectUtil<T>.SetData(src1_elem[cnt], set_elem[cnt]);
                     }
                 }
             }
@@ -124,6 +135,13 @@ public class ObjectUtil<T> where T : new()
                 object new_data = Activator.CreateInstance(setField.FieldType);
 
                 setField.SetValue(src1, new_data);
+
+                if (new_data is IDictionary && setField.GetValue(set_data) is IDictionary)
+                    foreach (DictionaryEntry entry in (IDictionary)setField.GetValue(set_data))
+                        ((IDictionary)new_data).Add(entry.Key, entry.Value);
+                else if (new_data is IList && setField.GetValue(set_data) is IList)
+                    foreach (var item in (IList)setField.GetValue(set_data))
+                        ((IList)new_data).Add(item);
 
                 // The recursion follows references with no cycle tracking, so a self-referencing
                 // graph never terminates.
@@ -201,10 +219,20 @@ public class ObjectUtil<T> where T : new()
                 object[] src_elem = field.GetValue(src1) as object[];
                 object[] set_elem = field.GetValue(src2) as object[];
 
+                if (src_elem == null || set_elem == null)
+                    continue;
+
                 // Lengths are not compared; iteration follows the second array, so a shorter first
                 // array throws and extra elements in it are ignored.
                 for (var cnt = 0; cnt < set_elem.Length; cnt++)
                 {
+                    if (set_elem[cnt] is string || src_elem[cnt] is string)
+                    {
+                        if (!Equals(src_elem[cnt], set_elem[cnt]))
+                            return true;
+                        continue;
+                    }
+
                     bool ret = CheckObjectModyfied(src_elem[cnt], set_elem[cnt]);
 
                     // 変更があったら処理を抜ける
