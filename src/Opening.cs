@@ -277,8 +277,7 @@ public class Opening : MonoBehaviour
         if (IsPlayingAnimation(ANIM_3) == false)
         {
             m_StateFuncs.SetState(ST_End);
-            var sm = Singleton<SceneManager>.GetInstance();
-            sm.ChangeScene("Home");
+            ProcNextScene();
             return;
         }
 
