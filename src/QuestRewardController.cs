@@ -46,6 +46,7 @@ public class QuestRewardController : MonoBehaviour
     public IEnumerator ClearReward(QuestInfo quest, QuestClearInfo quest_clear_info, GameObject scrollPanel, QuestBattleInfo parent , int questListNo )
     {
         WidgetUtil.Destroy.Children(m_gridReward.gameObject);
+        m_reward_item_list.Clear();
 
         gameObject.SetActive(true);
 
