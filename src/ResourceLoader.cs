@@ -127,6 +127,7 @@ public class ResourceLoader : MonoBehaviour
 		{
 			// Any failure while unpacking reports null to the caller and tears the loader down, so
 			// the callback always fires exactly once.
+			m_load_seq = eLoadSeq.UnpackResourceComplete;
 			if (m_arg.m_callback != null)
 			{
 				m_arg.m_callback (null, m_arg.m_from_cache);
