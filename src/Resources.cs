@@ -31,14 +31,15 @@ public class Resources
 	//(systemtype version)のキャッシュ付き読み込み
 	public static Object Load(string path,System.Type systemTypeInstance)
 	{
+		string key = path + "\0" + systemTypeInstance;
 		//キャッシュに無かったら読み込ませる
-		if(cache.ContainsKey(path)==false)
+		if(cache.ContainsKey(key)==false)
 		{
-			// The cache key is only the path, so a later call with a different type gets whatever
-			// object was cached first.
-			cache[path] = UnityEngine.Resources.Load(path,systemTypeInstance);
+			// The cache key combines the path and the type, so each type requested for a path
+			// is cached separately.
+			cache[key] = UnityEngine.Resources.Load(path,systemTypeInstance);
 		}
-		return cache[path];
+		return cache[key];
 	}
 	
 	public static ResourceRequest LoadAsync(string path)
