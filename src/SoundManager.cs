@@ -72,9 +72,9 @@ public class SoundManager : Singleton<SoundManager> , SoundCV.ICvAccessManager
         // 同じBGMの場合は変更しない
         if (m_bgm != null)
         {
-            // Asking again for the same track while it plays returns the current BGM and does not
-            // restart it.
-            if (m_bgm.GetFileName() == file_name && m_bgm.IsPlaying())
+            // Asking again for the same track while it plays and no other track is pending returns
+            // the current BGM and does not restart it.
+            if (m_bgm.GetFileName() == file_name && m_bgm.IsPlaying() && m_next_bgm == null)
             {
                 return m_bgm;
             }
