@@ -101,7 +101,7 @@ public class StageRewardItemInfo : MonoBehaviour
 				if (questListNo >= 4)
 				{
 					var y = 560 + ((questListNo - 3.5f) * 210f);
-					scrollPanel.transform.localPosition = new Vector3(scrollPanel.transform.position.x, y,scrollPanel.transform.position.z);
+					scrollPanel.transform.localPosition = new Vector3(scrollPanel.transform.localPosition.x, y,scrollPanel.transform.localPosition.z);
 				}
 
 				m_is_playing = true;																			//再生中にしまーす
