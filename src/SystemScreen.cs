@@ -132,6 +132,7 @@ public class SystemScreen : MonoBehaviour
 		case eFadeType.FadeIn:	// 通常
 		case eFadeType.FadeOut:
 			m_fade_target.gameObject.SetActive( true );
+			StopCoroutine( "ExecuteFade" );
 			StartCoroutine( "ExecuteFade" );
 			break;
 		}
