@@ -57,9 +57,9 @@ public class UIDraggablePanelCustom : UIDraggablePanel
             {
                 Vector4 clip = panel.clipRange;
 
-                // The horizontal value uses clip.y against a fixed width of 5100, with a fixed bar
+                // The horizontal value uses clip.x against a fixed width of 5100, with a fixed bar
                 // size of 0.1.
-                float min_x = Mathf.Abs(clip.y);
+                float min_x = Mathf.Abs(clip.x);
 
                 const float max_x = 5100f;
 
