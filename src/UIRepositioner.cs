@@ -28,8 +28,8 @@ public class UIRepositioner : MonoBehaviour
         float hideCount = (transform.childCount - childList.Count()) / 2f;
 
         // Pitch divides the span by all children, visible or not, so spacing stays fixed; with
-        // only one child this divides by zero.
-        Vector3 pitch = (terminalTo - terminalFrom) / (transform.childCount - 1);
+        // only one child the divisor is kept at one.
+        Vector3 pitch = (terminalTo - terminalFrom) / Mathf.Max(1, transform.childCount - 1);
         
         List<Vector3> posList = new List<Vector3>();
         for ( int i = 0;i < childList.Count(); ++i)
