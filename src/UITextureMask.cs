@@ -17,12 +17,12 @@ public class UITextureMask : UITexture
 	public Texture maskTexture { get { return mMaskTexture; } set { mMaskTexture = value; mMat.SetTexture("_MaskTex", mMaskTexture); } }
 	
     [HideInInspector][SerializeField] private Vector2       mMaskTexOffset;
-    public Vector2      maskTexOffset { get { return mMaskTexOffset; } set { mMaskTexOffset = value; mMat.SetTextureOffset("_MainTex", mMaskTexOffset); } }
+    public Vector2      maskTexOffset { get { return mMaskTexOffset; } set { mMaskTexOffset = value; mMat.SetTextureOffset("_MaskTex", mMaskTexOffset); } }
 
 	protected override void OnStart()
 	{
 		base.OnStart();
 		material.SetTexture("_MaskTex", mMaskTexture);
-        material.SetTextureOffset("_MainTex", mMaskTexOffset);
+        material.SetTextureOffset("_MaskTex", mMaskTexOffset);
 	}
 }
