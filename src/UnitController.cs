@@ -917,8 +917,8 @@ public partial class UnitController : MonoBehaviour
 	public int Attacked(AttackDesc desc, UnitController attacker, bool isOwner)
 	{
 		bool bSpecialAttacked = false;
-		// The working copy is changed, while resistance masks edit desc.atkHitFlag on the caller's
-		// object. Some flag checks below read desc and others read the copy.
+		// The working copy is changed, including the resistance masks on its atkHitFlag, and the
+		// flag checks below read the copy.
 		AttackDesc attackDesc = (AttackDesc)desc.Clone();
 
 
@@ -936,12 +936,12 @@ public partial class UnitController : MonoBehaviour
 			for (int i = 0; i < resistList.Count; i++)
 			{
 				var info = resistList[i];
-				desc.atkHitFlag &= ~info.param_i2;
+				attackDesc.atkHitFlag &= ~info.param_i2;
 			}
 		}
 
 		// 防御無視
-		if (!BattleDefine.IsAttackHitFlag(desc.atkHitFlag, eAttackHitFlag.IgnoreDef))
+		if (!BattleDefine.IsAttackHitFlag(attackDesc.atkHitFlag, eAttackHitFlag.IgnoreDef))
 		{
 			// 防御力でダメージ調整
 			float defense = parameter.GetDefense(attacker, attackDesc.attackType);
@@ -968,7 +968,7 @@ public partial class UnitController : MonoBehaviour
 		}
 
 		// 即死
-		if (BattleDefine.IsAttackHitFlag(desc.atkHitFlag, eAttackHitFlag.Death))
+		if (BattleDefine.IsAttackHitFlag(attackDesc.atkHitFlag, eAttackHitFlag.Death))
 		{
 			// Instant death sets damage to the current real HP and is exempt from the 99999 cap
 			// below.
@@ -999,7 +999,7 @@ public partial class UnitController : MonoBehaviour
 		}
 
 		//上限より大きいダメージ防止
-		if (!BattleDefine.IsAttackHitFlag(desc.atkHitFlag, eAttackHitFlag.Death))	//即死攻撃はダメージを減らさない
+		if (!BattleDefine.IsAttackHitFlag(attackDesc.atkHitFlag, eAttackHitFlag.Death))	//即死攻撃はダメージを減らさない
 		{
 			// Damage is capped at c_DAMAGELIMIT after the critical and guard multipliers, so a
 			// critical cannot exceed it.
@@ -1045,7 +1045,7 @@ public partial class UnitController : MonoBehaviour
 			{
 				desc_EFCT.filename = "Effect/Prefabs/BtlEff_hit_drain";
 			}
-			if (BattleDefine.IsAttackHitFlag(desc.atkHitFlag, eAttackHitFlag.Death))
+			if (BattleDefine.IsAttackHitFlag(attackDesc.atkHitFlag, eAttackHitFlag.Death))
 			{
 				desc_EFCT.filename = "Effect/Prefabs/BtlEff_hit_death";
 				desc_EFCT.dir = eUnitDirection.Left;
