@@ -72,6 +72,7 @@ public class UnitDeckPositionController : MonoBehaviour
         else if (current > 0.2f)
         {
             nextX = m_CenterPosition * (1f - current);
+            m_AbsoluteX++;
         }
         // Divided by 568 because Translate moves in world units while the offset is in local
         // units.
