@@ -378,8 +378,7 @@ public class UnitReaction
 		case eReactionTriggerType.LifeRate:
 		{
 			float rate = (float)this.myUnit.parameter.hpReal / (float)this.myUnit.parameter.hpMax;
-			// The value is compared with prevHp, the unit's own hp ratio, even when the current
-			// ratio is a hitbox ratio.
+			// The value is compared with prevHp, the unit's own hp ratio.
 			if (rate <= trigger.param_f1 && trigger.param_f1 < this.prevHp)
 			{
 				return true;
@@ -453,7 +452,7 @@ public class UnitReaction
 			{
 				UnitCollision unitCollision = this.myUnit.parameter.collision_list[trigger.param_i1];
 				float rate = (float)unitCollision.hp / (float)unitCollision.hp_max;
-				if (rate <= trigger.param_f1 && trigger.param_f1 < this.prevHp)
+				if (rate <= trigger.param_f1 && trigger.param_f1 < trigger.work_f1)
 				{
 					return true;
 				}
