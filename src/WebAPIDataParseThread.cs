@@ -45,7 +45,10 @@ public class WebAPIDataParseThread : WorkerThread
 		task.m_obj_type = obj_type;
 		task.m_http_data = response;
 		task.m_callback = callback;
-		taskQueue.Enqueue(task);
+		lock (m_lock_obj)
+		{
+			taskQueue.Enqueue(task);
+		}
 	}
 
 	override protected void Work()
