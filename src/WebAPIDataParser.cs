@@ -102,11 +102,12 @@ public class WebAPIDataParser
 				
 					// MessagePackから復元
 					MsgPack.ObjectPacker packer = new MsgPack.ObjectPacker();
-					// If Unpack returns null, the cast in the next line throws. The catch then
-					// sets result on a null reference.
-					api_response = packer.Unpack(type, text_bin);
+					// If Unpack returns null, the next line throws. The catch then
+					// sets result on the object created above.
+					object unpacked = packer.Unpack(type, text_bin);
 
-					log_json = (api_response as WebAPIResponseBase).GetJson();
+					log_json = (unpacked as WebAPIResponseBase).GetJson();
+					api_response = unpacked;
 				}
 			}
 			catch (Exception e)
