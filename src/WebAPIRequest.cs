@@ -223,7 +223,7 @@ public class WebAPIRequest : MonoBehaviour
 			Debug.Log(message);
 			
 			if (!string.IsNullOrEmpty(data.must_version) && 
-				GlobalDefine.GetAppVersion() != data.must_version)
+				CompareVersion(GlobalDefine.GetAppVersion(), data.must_version) < 0)
 			{
 				next_version = true;
 			}
@@ -332,6 +332,29 @@ public class WebAPIRequest : MonoBehaviour
 
 		// 自殺
 		GameObject.Destroy(gameObject);
+	}
+
+	/// <summary>
+	/// バージョン文字列の比較（a が古ければ負、同じなら0、新しければ正）
+	/// </summary>
+	private static int CompareVersion(string a, string b)
+	{
+		if (a == b) { return 0; }
+		string[] pa = a.Split('.');
+		string[] pb = b.Split('.');
+		int n = Math.Max(pa.Length, pb.Length);
+		for (int i = 0; i < n; i++)
+		{
+			int va = 0;
+			int vb = 0;
+			if ((i < pa.Length && !int.TryParse(pa[i], out va)) ||
+				(i < pb.Length && !int.TryParse(pb[i], out vb)))
+			{
+				return -1;
+			}
+			if (va != vb) { return va.CompareTo(vb); }
+		}
+		return 0;
 	}
 	
 	/// <summary>
