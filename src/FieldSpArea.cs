@@ -636,9 +636,8 @@ public class FieldSpArea : MonoBehaviour {
 		}
 		itemEffectInfoList.Sort((a, b) =>
 		{
-			// end_time is cast to int after the subtraction, so differences beyond the int range
-			// can overflow and flip the order.
-			return (int)(a.end_time - b.end_time);
+			// end_time is compared as long, so distant times keep their order.
+			return a.end_time.CompareTo(b.end_time);
 		});
 		List<BattleAreaInfo> areaSortByItem = new List<BattleAreaInfo>();
 		foreach (var itemEffect in itemEffectInfoList)

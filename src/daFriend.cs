@@ -64,12 +64,12 @@ public class daFriend : WebAPIResponseBase
 				Array.Sort(result_list, delegate (FriendInfo a, FriendInfo b) { return a.level - b.level; });
 				break;
 			case eFriendSortType.LoginDesc:
-				// last_play is stored at 1000 times precision. The long difference cast to int can
-				// overflow and flip the order for distant times.
-				Array.Sort(result_list, delegate (FriendInfo a, FriendInfo b) { return (int)(b.last_play - a.last_play); });
+				// last_play is stored at 1000 times precision. The values are compared as long so
+				// distant times keep their order.
+				Array.Sort(result_list, delegate (FriendInfo a, FriendInfo b) { return b.last_play.CompareTo(a.last_play); });
 				break;
 			case eFriendSortType.LoginAsc:
-				Array.Sort(result_list, delegate (FriendInfo a, FriendInfo b) { return (int)(a.last_play - b.last_play); });
+				Array.Sort(result_list, delegate (FriendInfo a, FriendInfo b) { return a.last_play.CompareTo(b.last_play); });
 				break;
 		}
 
