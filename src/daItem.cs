@@ -350,7 +350,7 @@ public class daItem : WebAPIResponseBase
 		string ret = "Image/";
 		
 		foreach ( UsedItemMstInfo mstInfo in this.item_info ) {
-			if ( mstInfo.effect_type == ( int )eItemEffectType.StaminaReductionRate &&
+			if ( mstInfo.effect_type == ( int )eItemEffectType.DropRate &&
 			     mstInfo.effect_value == used_item_mst_id &&
 			     mstInfo.icon_image_url.Length > 0 ) {
 				ret += mstInfo.icon_image_url;
@@ -390,8 +390,9 @@ public class daItem : WebAPIResponseBase
 			return null;
 		}
 		foreach (var item_info in DataManager.user.used_item_info) {
-			// Throws if an owned item has no master entry.
-			if  ( ( this.GetItemMstInfo( (eItemType)item_info.type, item_info.value ).effect_type ) == (int)eItemEffectType.ExTicketRecovery)
+			// Owned items with no master entry are skipped.
+			ItemMstInfo mstInfo = this.GetItemMstInfo( (eItemType)item_info.type, item_info.value );
+			if  ( mstInfo != null && mstInfo.effect_type == (int)eItemEffectType.ExTicketRecovery)
 			{
 				returnItemInfoList.Add(item_info);
 			}

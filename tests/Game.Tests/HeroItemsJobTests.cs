@@ -48,11 +48,14 @@ public class HeroItemsJobTests
 			"click m_scroll_grid/QuestBattleInfo_new(Clone)#3", "frames 200",
 			.. LobbyJobTests.MakeLobby("StartButtonRoomMake"), "frames 300",
 			"press BattleLobby/m_player_list[0]/m_LobbyPlayerInfo/m_tresureIcon 0",
+			"press BattleLobby/m_player_list[0]/m_LobbyPlayerInfo/m_tresureIcon/m_Texture 0",
 			"screen"]).Replace("\r", "");
 		Assert.Contains("CommonDialog(Clone)/labelMessage: 宝探しの香", output);
 		Assert.Contains("BattleLobby/m_player_list[0]/m_LobbyPlayerInfo/m_lbPlayerName: 1P: ランダム5", output);
 		// the host's drop-rate icon is up (a press on a hidden one finds no active object)
 		Assert.DoesNotContain("no active object BattleLobby/m_player_list[0]/m_LobbyPlayerInfo/m_tresureIcon", output);
+		// and shows the drop-rate item's image
+		Assert.DoesNotContain("no active object BattleLobby/m_player_list[0]/m_LobbyPlayerInfo/m_tresureIcon/m_Texture", output);
 		Assert.Contains(server.User(100000005).used_item_effect_info, e => (e.effect_type, e.effect_value) == ((int)eItemEffectType.DropRate, 200));
 	}
 
