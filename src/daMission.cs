@@ -377,7 +377,7 @@ public class daMission
 	public bool IsOpen()
 	{
 		long now_time = TimeUtil.GetUnixtime( TimeUtil.Now );
-		if( sStart_date <= now_time && now_time > sEnd_date )
+		if( sStart_date > now_time || now_time > sEnd_date )
 		{
 			return false;
 		}
