@@ -316,10 +316,10 @@ public class daUser : WebAPIResponseBase
 
         AreaClearInfo areaClearInfo = GetAreaClearInfo(FieldDefine.FirstAreaMstId);
         QuestClearInfo questClearInfo = null;
-        if (areaClearInfo != null)
+        if (areaClearInfo != null && areaClearInfo.quest_info != null)
         {
-            // This loop assumes quest_info is non-null once the first area exists.
-            // GetQuestClearInfo skips null lists, but nothing here does.
+            // This loop runs only when the first area exists and its quest_info is non-null.
+            // GetQuestClearInfo skips null lists, and so does the check above.
             foreach (QuestClearInfo element in areaClearInfo.quest_info)
             {
                 if( FieldDefine.FirstQuestMstId == element.quest_mst_id )
