@@ -1,6 +1,6 @@
 using UnityEngine;
 
-// UnitController の残り(ルート上の位置計算).
+// UnitController のルート上の位置計算.
 public partial class UnitController
 {
 	/// <summary>
