@@ -203,7 +203,7 @@ public class OptionInfo : MonoBehaviour
 
     private void setSliderValueNum(OptionSliderData osd, float value)
     {
-		// Scales 0..1 to a display number: 1.0 gives 102 and 0.5 gives 51.
+		// Scales 0..1 to a display number from 0 to 10: 1.0 gives 10 and 0.5 gives 5.
 		osd.label.text = ((int)(value * 10.2f)).ToString();
     }
 

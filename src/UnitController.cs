@@ -233,7 +233,7 @@ public partial class UnitController : MonoBehaviour
 	// =============================================
 	public void UpdateMain()
 	{
-		// 4938:パッシブスキル66仕様変更に伴う変更開始============================
+		// パッシブスキル66仕様変更に伴う変更開始============================
 		// 味方ユニットの回復開始
 		BattleManager.Get().RegisterAutoHealFromPassiveSkill66(this);
 		// ===========================================================================
@@ -1288,7 +1288,6 @@ public partial class UnitController : MonoBehaviour
 	}
 
 
-	// 4930:ここから追加
 	/// <summary>
 	/// リアルHPを反映する.
 	/// 死亡時には撃破ボーナスの計算と他ユニットへの死亡通知を行う。
@@ -1423,7 +1422,6 @@ public partial class UnitController : MonoBehaviour
 			parameter.AddAtkedCount(attacker, bMyself);
 		}
 	}
-	// 4930:ここまで追加
 
 	//エンコードメモ
 	//浮動少数点からサーバー用少数点にするために。
@@ -1453,8 +1451,8 @@ public partial class UnitController : MonoBehaviour
 		float range,
 		float regene_rate,
 		float regene_time,
-		UnitController pAtkTarget,                  //:4938:アタックステータスを防御するか
-		bool is_passive = false,                    //:4938:パッシブから発動したATKステータスかどうか
+		UnitController pAtkTarget,                  //アタックステータスを防御するか
+		bool is_passive = false,                    //パッシブから発動したATKステータスかどうか
 		float atk_tribe = 1f,						//種族。
 		float defnear_tribe = 1f,					//種族
 		float deffar_tribe = 1f,					//種族。
@@ -1467,7 +1465,6 @@ public partial class UnitController : MonoBehaviour
 		//このターンの状態
 		bool isEndChecked = false;
 
-		//4938:
 		if (pAtkTarget != null)
 		{
 			int flag = atkStatFlag;
@@ -1506,7 +1503,7 @@ public partial class UnitController : MonoBehaviour
 
 				int pinfo_param_i1 = 0;
 
-				//4938:確率判定チェック:味方
+				//確率判定チェック:味方
 				for (int cnt = 0; cnt < pinfoList.Count; cnt++)
 				{
 					PassiveSkillInfo pinfo = pinfoList[cnt];
@@ -1514,7 +1511,7 @@ public partial class UnitController : MonoBehaviour
 					// ステータスマスク
 					pinfo_param_i1 |= pinfo.param_i1;
 
-					//4938:確率判定チェック
+					//確率判定チェック
 					pinfo_param_f1_all += pinfo.param_f1;
 					pinfo_param_f2_all += pinfo.param_f2;
 					pinfo_param_f3_all += pinfo.param_f3;
@@ -1523,7 +1520,7 @@ public partial class UnitController : MonoBehaviour
 					pinfo_param_def += pinfo.param_def;
 				}
 
-				//4938:確率判定チェック
+				//確率判定チェック
 				if (!BattleDefine.CheckHitChance(pinfo_param_f1_all))
 				{
 					pinfo_param_i1 = BattleDefine.DelAttackStatusFlag(pinfo_param_i1, eAttackStatusFlag.Poison);
@@ -1654,7 +1651,7 @@ public partial class UnitController : MonoBehaviour
 			param_list.Add(0);
 		}
 
-		//終了判定があるときは立ててる。ログ用:4938
+		//終了判定があるときは立ててる。ログ用
 		if (isEndChecked == true)
 		{
 			// 防御によって、マスクされたフラグかどうか
@@ -1797,7 +1794,7 @@ public partial class UnitController : MonoBehaviour
 				}
 			}
 
-			//4938:パッシブから送られたステータスかどうか
+			//パッシブから送られたステータスかどうか
 			int isPassive_i = param_list[cnt++];
 			bool isPassive = isPassive_i > 0 ? true : false;
 
