@@ -29,6 +29,8 @@ public class HomeDayJobTests
 		// the calendar's first day and the running campaign's 100 gacha points, both in the present box (the data set's four before)
 		Assert.Contains("LoginBonusDialog2(Clone)/m_lblText: [320f00]ログインボーナス\n[BA2222]1000ギル\n[320f00]キャンペーンボーナス\n[ed2222][BA2222]100絆pt", screens[1]);
 		Assert.Contains("HomeIcons(Clone)/m_objPresentNum: 6", screens[1]);
+		// the calendar's crystal days with no total bonus show their count, not the gold coin
+		Assert.Contains("LoginBonusDialog2(Clone)/m_Grid/BonusItem(Clone)/countLabel: x5", screens[1]);
 		// its campaign panel, up once the dialog has opened (a press on a hidden one finds no active object)
 		Assert.DoesNotContain("no active object LoginBonusDialog2(Clone)/m_CampainPanel", output);
 		// the day's two daily missions and the week's mission
