@@ -21,10 +21,10 @@ public class BulletHoming : Bullet {
 		m_save_pos = startPos;
 
 		// Starts facing 0 rad if the target is to the right, π otherwise.
-		bool isLeftDir = ( targetPos - startPos).x > 0 ? true : false;
+		bool isRightDir = ( targetPos - startPos).x > 0 ? true : false;
 
 		m_rot.Value = 0;
-		if( isLeftDir == false ){
+		if( isRightDir == false ){
 			m_rot.Value = Mathf.PI;
 		}
 

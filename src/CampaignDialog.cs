@@ -28,9 +28,9 @@ public class CampaignDialog : MonoBehaviour
 		WidgetUtil.Set.Layer( prefab.transform, parent.layer );
 		
 		// Keeps the current back button handler so it can be restored once this dialog closes.
-		System.Action log = ApePlugin.ButtonInterface.GetBackBtnCallback();
+		System.Action android_back = ApePlugin.ButtonInterface.GetBackBtnCallback();
 		CampaignDialog dialog = prefab.GetComponent<CampaignDialog>();
-		dialog.m_android_back_callback = log;
+		dialog.m_android_back_callback = android_back;
 		dialog.m_callback = callback;
 		dialog.m_WindowAnime = prefab.GetComponent<UIWindowAnimation>();
 

@@ -169,7 +169,7 @@ public class CutInUnit : MonoBehaviour
 		//ユニット名前
 		unit_name = unit.unit_info.name;
 		//レアリティ枠
-		int hoge = 0;
+		int starCount = 0;
 
         if (unit.IsComUnit())
         {
@@ -188,12 +188,12 @@ public class CutInUnit : MonoBehaviour
                 sprUnitRarity.gameObject.SetActive( false );
             }
 
-            hoge = UnitSceneUtil.GetUnitRarityStarNum((UnitRarity) unit.rarity);
+            starCount = UnitSceneUtil.GetUnitRarityStarNum((UnitRarity) unit.rarity);
 		}
 
 		// Hides the star objects from the star count up to index 6. COM units have a star count of
 		// 0, so all seven stars are hidden; objRarityStar needs at least 7 entries.
-		for (int i = hoge; i < 7; ++i)
+		for (int i = starCount; i < 7; ++i)
 		{
 			objRarityStar[i].SetActive(false);
 		}

@@ -8,8 +8,8 @@ public class GachaUIContentTicket : GachaUIContent {
         ShowCommonGachaInfo(gachaInfo);
         gachaCountMax = 10;
         UpdateGachaButton();
-        UILabel a = ((UnityEngine.Component)ticketQuantity.transform.Find("Quantity")).GetComponent<UILabel>();
-        a.text = string.Empty +DataManager.user.GetItemNum(m_gachaInfo.purchase_item.value);
+        UILabel quantityLabel = ((UnityEngine.Component)ticketQuantity.transform.Find("Quantity")).GetComponent<UILabel>();
+        quantityLabel.text = string.Empty +DataManager.user.GetItemNum(m_gachaInfo.purchase_item.value);
         StartLoadAssetBundle();
     }
 
@@ -26,14 +26,14 @@ public class GachaUIContentTicket : GachaUIContent {
     }
 
     public override int GetGachaEnableCount() {
-        ItemInfo a = m_gachaInfo.purchase_item;
+        ItemInfo purchaseItem = m_gachaInfo.purchase_item;
         // Integer division floors, e.g. 25 tickets at 10 per draw gives 2 draws. A zero num here
         // would throw.
-        int b = DataManager.user.GetItemNum(a.value) / a.num;
-        if (b > gachaCountMax) {
-            b = gachaCountMax;
+        int enableCount = DataManager.user.GetItemNum(purchaseItem.value) / purchaseItem.num;
+        if (enableCount > gachaCountMax) {
+            enableCount = gachaCountMax;
         }
-        return b;
+        return enableCount;
     }
 
     public override eMessageCode GetConfirmMessage() {
@@ -41,20 +41,20 @@ public class GachaUIContentTicket : GachaUIContent {
     }
 
     public override MessageExDesc GetConfirmItemText(int gachaCount) {
-        MessageExDesc a = new MessageExDesc();
-        ItemInfo b = m_gachaInfo.purchase_item;
-        a.param_1 = DataManager.user.GetItemNum(b.value);
-        a.param_3 = b.num * gachaCount;
+        MessageExDesc messageExDesc = new MessageExDesc();
+        ItemInfo purchaseItem = m_gachaInfo.purchase_item;
+        messageExDesc.param_1 = DataManager.user.GetItemNum(purchaseItem.value);
+        messageExDesc.param_3 = purchaseItem.num * gachaCount;
         // param_2 is the balance left after the draws and can go negative when the cost exceeds
         // the held count.
-        a.param_2 = a.param_1 - a.param_3;
-        a.param_4 = gachaCount;
-        a.itemType = b.type;
-        a.itemValue = b.value;
-        ItemMstInfo c = DataManager.item.GetItemMstInfo((eItemType)b.type, b.value);
-        if (c != null) {
-            a.itemName = c.name;
+        messageExDesc.param_2 = messageExDesc.param_1 - messageExDesc.param_3;
+        messageExDesc.param_4 = gachaCount;
+        messageExDesc.itemType = purchaseItem.type;
+        messageExDesc.itemValue = purchaseItem.value;
+        ItemMstInfo itemMstInfo = DataManager.item.GetItemMstInfo((eItemType)purchaseItem.type, purchaseItem.value);
+        if (itemMstInfo != null) {
+            messageExDesc.itemName = itemMstInfo.name;
         }
-        return a;
+        return messageExDesc;
     }
 }

@@ -43,29 +43,29 @@ public class GachaUIMain : UnityEngine.MonoBehaviour {
     }
 
     public void SetGachaInfos(GachaInfo[] gachaInfos) {
-        List<GachaInfo> a = new List<GachaInfo>();
-        List<GachaInfo> b = new List<GachaInfo>();
-        List<GachaInfo> c = new List<GachaInfo>();
-        List<GachaInfo> d = new List<GachaInfo>();
+        List<GachaInfo> rareList = new List<GachaInfo>();
+        List<GachaInfo> kizunaList = new List<GachaInfo>();
+        List<GachaInfo> orbList = new List<GachaInfo>();
+        List<GachaInfo> ticketList = new List<GachaInfo>();
         // Offers whose category matches none of the four tabs are logged and dropped.
         foreach (GachaInfo info in gachaInfos) {
             eGachaCategoryType tabCategoryId = info.tab_category_id;
             switch (tabCategoryId)
             {
                 case eGachaCategoryType.Rare:
-                    a.Add(info);
+                    rareList.Add(info);
                     break;
 
                 case eGachaCategoryType.Kizuna:
-                    b.Add(info);
+                    kizunaList.Add(info);
                     break;
 
                 case eGachaCategoryType.Orb:
-                    c.Add(info);
+                    orbList.Add(info);
                     break;
 
                 case eGachaCategoryType.Ticket:
-                    d.Add(info);
+                    ticketList.Add(info);
                     break;
 
                 default:
@@ -73,14 +73,14 @@ public class GachaUIMain : UnityEngine.MonoBehaviour {
                     break;
             }
         }
-        a.Sort(new System.Comparison<GachaInfo>(CompareGachaInfo));
-        b.Sort(new System.Comparison<GachaInfo>(CompareGachaInfo));
-        c.Sort(new System.Comparison<GachaInfo>(CompareGachaInfo));
-        d.Sort(new System.Comparison<GachaInfo>(CompareGachaInfo));
-        gachaUIViewRare.ShowGachaUIContent(a);
-        gachaUIViewKizuna.ShowGachaUIContent(b);
-        gachaUIViewOrb.ShowGachaUIContent(c);
-        gachaUIViewTicket.ShowGachaUIContent(d);
+        rareList.Sort(new System.Comparison<GachaInfo>(CompareGachaInfo));
+        kizunaList.Sort(new System.Comparison<GachaInfo>(CompareGachaInfo));
+        orbList.Sort(new System.Comparison<GachaInfo>(CompareGachaInfo));
+        ticketList.Sort(new System.Comparison<GachaInfo>(CompareGachaInfo));
+        gachaUIViewRare.ShowGachaUIContent(rareList);
+        gachaUIViewKizuna.ShowGachaUIContent(kizunaList);
+        gachaUIViewOrb.ShowGachaUIContent(orbList);
+        gachaUIViewTicket.ShowGachaUIContent(ticketList);
         // Re-enables input once every tab has been filled.
         GetInstance().SetUIDisableCollider(false);
     }
