@@ -89,7 +89,7 @@ public class AreaBannerInfo : MonoBehaviour
 		if( ex_info != null )
 		{
 			// Always three ticket slots; only as many as the player's ex_ticket count are lit.
-			for( int i = 0 ; i < 3 ; i++ )
+			for( int i = 0 ; i < FieldConst.ExTicketMaxNum ; i++ )
 			{
 				var tck = TreasureExTicketItemInfo.Create( this.TicketGrid.gameObject );
 				this.m_ticket_obj_list.Add( tck.Ticket );

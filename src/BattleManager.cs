@@ -1169,7 +1169,7 @@ public class BattleManager : MonoBehaviour
 					bool inRange = false;
 					// Only this pairing uses <= on x, so a target exactly on the horizontal edge
 					// still counts.
-					if( own == eUnitType.Player && target.parameter.type == default(eUnitType) )
+					if( own == eUnitType.Player && target.parameter.type == eUnitType.Player )
 					{
 						if( Mathf.Abs(diff.x) <= param0 + rad && Mathf.Abs(diff.y) < param1 + rad )
 						{

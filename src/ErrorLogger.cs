@@ -14,9 +14,9 @@ public class ErrorLogger : Logger
 	{
 		string header = "os_type:";
 		// Any os_type other than 0 or 1 is reported as Android, including 99.
-		if (DataManager.login.os_type == 0)
+		if (DataManager.login.os_type == (int)eOSType.Editor)
 			header += "Editor\n";
-		else if (DataManager.login.os_type == 1)
+		else if (DataManager.login.os_type == (int)eOSType.iOS)
 			header += "iOS\n";
 		else
 			header += "Android\n";

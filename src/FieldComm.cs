@@ -843,7 +843,7 @@ public static class FieldComm
             // Effect type 7 with the current time inside the start and end range marks a timed
             // area unlock; if several match, the last one's end time wins, and -1 means none.
             if ( effectInfo.target_id == area_mst_id &&
-                 effectInfo.effect_type == 7 &&
+                 effectInfo.effect_type == (int)eItemEffectType.AreaRelease &&
                  effectInfo.start_time <= TimeUtil.GetUnixtime( TimeUtil.Now ) && effectInfo.end_time >= TimeUtil.GetUnixtime( TimeUtil.Now )
             ) {
 

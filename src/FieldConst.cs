@@ -208,7 +208,7 @@ public class FieldConst : MonoBehaviour
                  m_ship_scale = new Vector3( 8.5f, 8.5f, 8.5f ),
                  m_stage_texture_color = new Color( 0.27f, 0.27f, 0.27f, 255f ),
                  m_stage_texture_scale = new Vector3( 1500f, 1548f, 0f ),
-                 m_stage_texture_pos = new Vector3( FieldConst.TopBannerLeftMoveDist, 20f, 0f ),
+                 m_stage_texture_pos = new Vector3( 340f, 20f, 0f ),
              },
              new AreaParts()
              {

@@ -195,8 +195,8 @@ public class FieldSpArea : MonoBehaviour {
 				// The refill sets the ticket count to 3 locally. It also records m_reset_time as
 				// the update time, so reloading the scene pushes the next reset to the following
 				// day.
-				m_update_ex_btn.UpdateExTicket(3);
-				DataManager.user.ex_ticket = 3;
+				m_update_ex_btn.UpdateExTicket(FieldConst.ExTicketMaxNum);
+				DataManager.user.ex_ticket = FieldConst.ExTicketMaxNum;
 				DataManager.user.ex_ticket_updated = m_reset_time;
 			}
 		}

@@ -341,12 +341,12 @@ public class FieldStage : MonoBehaviour
 		// It also waits for TicketTween to create m_treasure_ticket_info, which only happens for
 		// EX campaigns.
 		if (m_check_ticket_update && m_treasure_ticket_info != null &&  m_ts_now >= m_reset_time) {
-			m_treasure_ticket_info.UpdateExTicket(3);
+			m_treasure_ticket_info.UpdateExTicket(FieldConst.ExTicketMaxNum);
 			m_check_ticket_update = false;
 			// Writing the reset time back into ex_ticket_updated keeps the local user data in
 			// step, so reopening the screen computes tomorrow's reset instead of refiring straight
 			// away.
-			DataManager.user.ex_ticket = 3;
+			DataManager.user.ex_ticket = FieldConst.ExTicketMaxNum;
 			DataManager.user.ex_ticket_updated = m_reset_time;
 		}
 	}

@@ -123,7 +123,7 @@ class FieldTopBanner : MonoBehaviour
 			{
 				// Every 5 seconds the strip advances one banner, and after the last it returns to
 				// the first.
-				if( m_scene_time >= 5f) 	// バナー５秒  //
+				if( m_scene_time >= FieldConst.TopBannerChangeTime) 	// バナー５秒  //
 				{ 
 					m_scene_time = 0;
 					m_is_flick = true; 
@@ -141,7 +141,7 @@ class FieldTopBanner : MonoBehaviour
 				if (!IsFlickMask && !b_open_detail) {
 					// The flick is detected only inside this screen-fraction rectangle, with ±0.1
 					// thresholds.
-					eFlickState state = FlickController.CheckFlickState(0.098f,0.585f,0.194f,0.298f, 0.1f, -0.1f);
+					eFlickState state = FlickController.CheckFlickState(FieldConst.TopBannerFlickXBgn, FieldConst.TopBannerFlickXEnd, FieldConst.TopBannerFlickYBgn, FieldConst.TopBannerFlickYEnd, FieldConst.TopBannerFlickMoveRight, FieldConst.TopBannerFlickMoveLeft);
 					if (state == eFlickState.Right && !m_is_flick && !m_disable_flick_right)
 					{
 						m_is_flick = true;
@@ -214,8 +214,8 @@ class FieldTopBanner : MonoBehaviour
 
 		// Each step shifts the grid by 340: right moves it to −340 (the next banner), left to
 		// +340, and top-move to x=0.
-		float move = m_banner_grid.transform.localPosition.x + 340;
-		if(b_right) move = m_banner_grid.transform.localPosition.x + -340;
+		float move = m_banner_grid.transform.localPosition.x + FieldConst.TopBannerLeftMoveDist;
+		if(b_right) move = m_banner_grid.transform.localPosition.x + FieldConst.TopBannerRightMoveDist;
 
 		if(b_top_move) move = 0;
 

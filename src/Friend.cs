@@ -292,8 +292,8 @@ public class Friend : MonoBehaviour {
 					obj.SetCallback(delegate(int status, FriendInfo friend_info) {
 						// A status of 1 refreshes only the badge. A status of -1 refetches the
 						// whole friend list from the server.
-						if (1 == status) { UpdateListExclamationMark(); }
-						else if (-1 == status) {
+						if ((int)FriendPointRewardDialog.eStatus.GetReward == status) { UpdateListExclamationMark(); }
+						else if ((int)FriendPointRewardDialog.eStatus.Error == status) {
 							DestroyGridChild();
 							StartCoroutine(UpdateFriendList());
 						}

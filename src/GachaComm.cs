@@ -18,7 +18,7 @@ public static class GachaComm
                     AppInit.debugSendServerLog("GachaComm::GetGachaData " + response.result);
                     // Result -100 is handled as a connection error, and confirming it returns to
                     // the title screen.
-                    if (response.result == -100)
+                    if (response.result == (int)eWebAPIResultCode.DerivedConnectionFail)
                     {
                         WebAPIResultHandle.Handle(eWebAPIResultCode.WWWError, null, (result) =>
                         {
@@ -57,7 +57,7 @@ public static class GachaComm
                         AppEventDispatcher.GetInstance().GachaResponseSuccess();
                     }
                 }
-                else if (response.result == -100)
+                else if (response.result == (int)eWebAPIResultCode.DerivedConnectionFail)
                 {
                     // On failure, the callback runs only after the error message is confirmed.
                     WebAPIResultHandle.Handle(eWebAPIResultCode.WWWError, null, (result) =>
