@@ -401,10 +401,10 @@ public class BattleResult : MonoBehaviour {
 
 	public void ExitSummonersRaking()
 	{
-		BattleResultExRewardInfo exReward = FindObjectOfType<BattleResultExRewardInfo>() as BattleResultExRewardInfo;
+		BattleResultExRewardInfo exReward = FindObjectOfType<BattleResultExRewardInfo>();
 		if( exReward != null ) GameObject.Destroy(exReward.gameObject);
 
-		BattleResultSummonersRanking summonersRanking = FindObjectOfType<BattleResultSummonersRanking>() as BattleResultSummonersRanking;
+		BattleResultSummonersRanking summonersRanking = FindObjectOfType<BattleResultSummonersRanking>();
 		// No ranking popup exists when no points were earned, so the flow continues at once;
 		// otherwise it continues only after the popup's destroy callback.
 		if( summonersRanking == null )

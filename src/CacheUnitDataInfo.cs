@@ -95,7 +95,7 @@ public class CacheUnitDataInfo {
 			// mode によって例外として振り分けるルールができる
 			if( m_eMode == UnitHeroSelectController.Mode.Evo ){
 				m_ignoredList.RemoveAll(p => {
-					PlayerMstUnit unitMst = GetPlayerMstUnit((int)p.unit_player_mst_id);
+					PlayerMstUnit unitMst = GetPlayerMstUnit(p.unit_player_mst_id);
 
 					return unitMst.evol_unit_mst_id == 0;		// 進化先がないものは除外
 				});
@@ -105,12 +105,12 @@ public class CacheUnitDataInfo {
 			// ベースとなる要素を除いて, メモリストーン経験値Boxは選択できない. そのための処理.
 			if( m_eMode == UnitHeroSelectController.Mode.MergeItem ){
 				m_ignoredList.RemoveAll(p => {
-					PlayerMstUnit unitMst = GetPlayerMstUnit((int)p.unit_player_mst_id);
+					PlayerMstUnit unitMst = GetPlayerMstUnit(p.unit_player_mst_id);
 
 					// 基準となるベースユニット
 					UnitDataInfo unitInfoBase = DataManager.user.GetUnitDataByDataId(DataManager.mergeBaseUnitID);
 					// The base unit is looked up again for every candidate element.
-					PlayerMstUnit baseUnitMst = GetPlayerMstUnit((int)unitInfoBase.unit_player_mst_id);
+					PlayerMstUnit baseUnitMst = GetPlayerMstUnit(unitInfoBase.unit_player_mst_id);
 
 
 					return unitMst.type == 2 ||									// メモリーストーン経験値boxなら除外 (リストに出さない)
@@ -143,14 +143,14 @@ public class CacheUnitDataInfo {
 			m_eFilterHero = _eNewFilterHero;
 			if( m_eFilterHero == UnitSortController.FilterHero.Hero ){
 				m_filteredList.RemoveAll(p => {
-					PlayerMstUnit unitMst = GetPlayerMstUnit((int)p.unit_player_mst_id);
+					PlayerMstUnit unitMst = GetPlayerMstUnit(p.unit_player_mst_id);
 
 					return !(unitMst.type == 0);		// unit only
 				});
 			}
 			else if( m_eFilterHero == UnitSortController.FilterHero.Item ){
 				m_filteredList.RemoveAll(p => {
-					PlayerMstUnit unitMst = GetPlayerMstUnit((int)p.unit_player_mst_id);
+					PlayerMstUnit unitMst = GetPlayerMstUnit(p.unit_player_mst_id);
 
 					return unitMst.type == 0;		// unit なら除去
 				});
@@ -160,7 +160,7 @@ public class CacheUnitDataInfo {
 			// A mana value of 0 means no mana filter.
 			if( _iNewFilterMana != 0 ){
 				m_filteredList.RemoveAll(p => {
-					PlayerMstUnit unitMst = GetPlayerMstUnit((int)p.unit_player_mst_id);
+					PlayerMstUnit unitMst = GetPlayerMstUnit(p.unit_player_mst_id);
 
 					return !(unitMst.mana_cost==m_iFilterMana);		// mana のフィルター
 				});
@@ -216,7 +216,7 @@ public class CacheUnitDataInfo {
 					// Placeholders have a negative id, have no master, and are never removed by
 					// the job filter.
 					if( p.unit_player_mst_id >= 0 ){
-						PlayerMstUnit unitInfo = GetPlayerMstUnit ((int)p.unit_player_mst_id);
+						PlayerMstUnit unitInfo = GetPlayerMstUnit (p.unit_player_mst_id);
 						UnitMstInfo unitData = unitInfo.unit_info;
 
 						return unitData.job != job;
@@ -262,7 +262,7 @@ public class CacheUnitDataInfo {
 	{
 		unitList.RemoveAll( x =>
 		{
-		    PlayerMstUnit unitMst  = GetPlayerMstUnit ((int)x.unit_player_mst_id);
+		    PlayerMstUnit unitMst  = GetPlayerMstUnit (x.unit_player_mst_id);
 			bool isRemove = false;
 			switch(unitMst.type)
 			{

@@ -82,12 +82,12 @@ public class SystemDialog : MonoBehaviour
 		if( desc.m_type == eDialogType.Normal || desc.m_parent == null ) {
 			desc.m_parent = SceneManager.GetInstance().screen.m_dialog_parent;
 			GameObject res = Resources.Load( "2D/Prefab/SystemDialog" ) as GameObject;
-			GameObject obj = (GameObject)NGUITools.AddChild( desc.m_parent, res );
+			GameObject obj = NGUITools.AddChild( desc.m_parent, res );
 			dlg = obj.GetComponent<SystemDialog>();
 			dlg.Initialize( desc );
 		} else {
 			GameObject res = Resources.Load( "2D/Prefab/CommonDialog" ) as GameObject;
-			GameObject obj = (GameObject)NGUITools.AddChild( desc.m_parent, res );
+			GameObject obj = NGUITools.AddChild( desc.m_parent, res );
 			dlg = obj.GetComponent<CommonDialog>();
 			dlg.Initialize( desc );
 		}

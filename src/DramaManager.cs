@@ -92,7 +92,7 @@ public class DramaManager : MonoBehaviour
 			return s_instance;
 		}
 
-		GameObject psb = WidgetUtil.Res.Instantiate("2D/Prefab/Drama/DramaManager") as GameObject;
+		GameObject psb = WidgetUtil.Res.Instantiate("2D/Prefab/Drama/DramaManager");
 		DramaManager dm = psb.GetComponent<DramaManager>();
 
 		// s_instance is set by Awake during Instantiate, so it already points at dm before Init
@@ -492,8 +492,7 @@ public class DramaManager : MonoBehaviour
 	private void State_EventRun_Init()
 	{
 		// start
-		DramaCommand[] drawCmdArr = m_ReceivedDramaCmdArr;
-		m_DramaInterpreter.SetDramaCommand(drawCmdArr);
+		m_DramaInterpreter.SetDramaCommand(m_ReceivedDramaCmdArr);
 		m_DramaInterpreter.Play();
 	}
 

@@ -50,7 +50,7 @@ public class DramaTitleController : MonoBehaviour
 	/// 生成
 	public static DramaTitleController Create()
 	{
-		GameObject psb = WidgetUtil.Res.Instantiate("2D/Prefab/Drama/DramaTitle") as GameObject;
+		GameObject psb = WidgetUtil.Res.Instantiate("2D/Prefab/Drama/DramaTitle");
 		DramaTitleController dmc = psb.GetComponent<DramaTitleController>();
 
 		return dmc;

@@ -18,13 +18,13 @@ public class EvolEvent : MonoBehaviour {
 
         PlayerMstUnit eventGetUnit = DataManager.unit.GetPlayerUnit(DataManager.EventGetUnitMstID);
         // The rarity shown is that of the unit reached through evol_unit_mst_id.
-        PlayerMstUnit MaterialUnit = DataManager.unit.GetPlayerUnit((int)eventGetUnit.evol_unit_mst_id);
+        PlayerMstUnit MaterialUnit = DataManager.unit.GetPlayerUnit(eventGetUnit.evol_unit_mst_id);
         UnitRarity	after_rarity = (UnitRarity)MaterialUnit.rarity;
 
 		if(m_ChangeRarityText != null)
 		{
             // ChangeObjects is 1-based, so the rarity-text value must start at 1.
-            m_ChangeRarityText.objectNumber = (int)GachaSceneUtil.getGetEventRarityText(after_rarity);
+            m_ChangeRarityText.objectNumber = GachaSceneUtil.getGetEventRarityText(after_rarity);
 		}
         
         
@@ -49,7 +49,7 @@ public class EvolEvent : MonoBehaviour {
 	
 	void setUnitModel(int number) {
     	m_Model = Instantiate(DataManager.EventUnitModel.m_data) as GameObject;
-    	Transform t = m_Model.transform as Transform;
+    	Transform t = m_Model.transform;
     	t.parent = m_CharacterRoot[number];
     	// The model is scaled by 1000 to suit the UI-space parent's units.
     	t.localScale = new Vector3(1000, 1000, 1000);

@@ -137,8 +137,7 @@ public abstract class GachaUIContent : MonoBehaviour
 	{
 		Color col = ((!bEnable) ? Color.gray : Color.white);
 		UISprite[] componentsInChildren = obj.GetComponentsInChildren<UISprite>();
-		UISprite[] array = componentsInChildren;
-		foreach (UISprite uISprite in array)
+		foreach (UISprite uISprite in componentsInChildren)
 		{
 			uISprite.color = col;
 		}
@@ -164,8 +163,7 @@ public abstract class GachaUIContent : MonoBehaviour
 				string text = itemInfoName + "が足りません\n";
 				if (gachaCount == 1)
 				{
-					string text2 = text;
-					text = text2 + gachaCount + "回" + purchase_item.num * gachaCount + itemInfoExtName + "必要です";
+					text = text + gachaCount + "回" + purchase_item.num * gachaCount + itemInfoExtName + "必要です";
 				}
 				MessageHandle.ExHandle(eMessageCode.None, text);
 			}
