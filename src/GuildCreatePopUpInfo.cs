@@ -29,7 +29,7 @@ public class GuildCreatePopUpInfo : MonoBehaviour
 		info.m_guild_top_disp_info = guild_disp_info;
 		info.m_guild_top_disp_info.m_guild_top.m_create_pop = info;
 
-		FooterController.GetInstance().SetTextToMaquee(SceneDefine.GetSceneDesc("GuildTop", 2));
+		FooterController.GetInstance().SetTextToMaquee(SceneDefine.GetSceneDesc("GuildTop", GuildUtil.create_guild_maquee_id));
 		Singleton<SoundManager>.GetInstance().PlaySE(eSound.WINDOW_OPEN01);
 		return info;
 	}
@@ -91,9 +91,9 @@ public class GuildCreatePopUpInfo : MonoBehaviour
 			{
 				if(!b_disp)
 				{
-					// Puts the footer marquee back to the GuildTop description at index 0 after
-					// Create set index 2.
-					FooterController.GetInstance().SetTextToMaquee(SceneDefine.GetSceneDesc("GuildTop", 0));
+					// Puts the footer marquee back to the guild top's initial screen after the create
+					// screen set its own.
+					FooterController.GetInstance().SetTextToMaquee(SceneDefine.GetSceneDesc("GuildTop", GuildUtil.init_guild_top_maquee_id));
 					ApePlugin.ButtonInterface.SetBackBtnCallback(m_btn_callback);
 					Destroy(this.gameObject);
 				}

@@ -53,7 +53,7 @@ public class GuildEditInfo : MonoBehaviour
 
         script.Setting();
 
-        FooterController.GetInstance().SetTextToMaquee(SceneDefine.GetSceneDesc("GuildTop", 7));
+        FooterController.GetInstance().SetTextToMaquee(SceneDefine.GetSceneDesc("GuildTop", GuildUtil.guild_edit_maquee_id));
 
         Singleton<SoundManager>.GetInstance().PlaySE(eSound.WINDOW_OPEN01, null);
         return script;

@@ -38,7 +38,7 @@ public class GuildInitialMenuInfo : MonoBehaviour
         Singleton<SoundManager>.GetInstance().PlaySE(eSound.WINDOW_OPEN01);
 
         // 画面下部運営テキスト更新
-        FooterController.GetInstance().SetTextToMaquee(SceneDefine.GetSceneDesc("GuildTop", 0));
+        FooterController.GetInstance().SetTextToMaquee(SceneDefine.GetSceneDesc("GuildTop", GuildUtil.init_guild_top_maquee_id));
         return script;
     }
 
@@ -69,7 +69,7 @@ public class GuildInitialMenuInfo : MonoBehaviour
         if (b_in)
         {
             Singleton<SoundManager>.GetInstance().PlaySE(eSound.WINDOW_OPEN01);
-            FooterController.GetInstance().SetTextToMaquee(SceneDefine.GetSceneDesc("GuildTop", 0));
+            FooterController.GetInstance().SetTextToMaquee(SceneDefine.GetSceneDesc("GuildTop", GuildUtil.init_guild_top_maquee_id));
         }
         else
             Singleton<SoundManager>.GetInstance().PlaySE(eSound.WINDOW_CLOSE);

@@ -47,7 +47,7 @@ public class GuildJoinedEditPopUpInfo : MonoBehaviour
         script.StartCoroutine(script.ReloadSetting(eGuildTabType.Min));
         script.Setting();
 
-        FooterController.GetInstance().SetTextToMaquee(SceneDefine.GetSceneDesc("GuildTop", 6));
+        FooterController.GetInstance().SetTextToMaquee(SceneDefine.GetSceneDesc("GuildTop", GuildUtil.join_manage_maquee_id));
 
         Singleton<SoundManager>.GetInstance().PlaySE(eSound.WINDOW_OPEN01, null);
         return script;

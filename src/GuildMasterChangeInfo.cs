@@ -36,7 +36,7 @@ public class GuildMasterChangeInfo : MonoBehaviour
         script.m_guild_top_disp_info.m_guild_top.m_master_change = script;
 		
 		// フッター
-        FooterController.GetInstance().SetTextToMaquee(SceneDefine.GetSceneDesc("GuildTop" , 8));
+        FooterController.GetInstance().SetTextToMaquee(SceneDefine.GetSceneDesc("GuildTop" , GuildUtil.master_change_maquee_id));
 		
 		//オープンのSE
         Singleton<SoundManager>.GetInstance().PlaySE(eSound.WINDOW_OPEN01);
@@ -142,7 +142,7 @@ public class GuildMasterChangeInfo : MonoBehaviour
             {
                 if (b_disp == false)
                 {
-                    FooterController.GetInstance().SetTextToMaquee(SceneDefine.GetSceneDesc("GuildTop", 7));
+                    FooterController.GetInstance().SetTextToMaquee(SceneDefine.GetSceneDesc("GuildTop", GuildUtil.guild_edit_maquee_id));
                     ButtonInterface.SetBackBtnCallback(m_btn_callback);
                     GameObject.Destroy(this.gameObject);
                 }

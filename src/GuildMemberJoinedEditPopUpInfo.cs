@@ -58,7 +58,7 @@ public class GuildMemberJoinedEditPopUpInfo : MonoBehaviour
 
         //フッター
         // ギルド招待を受けています。
-        FooterController.GetInstance().SetTextToMaquee(SceneDefine.GetSceneDesc("GuildTop", 3));
+        FooterController.GetInstance().SetTextToMaquee(SceneDefine.GetSceneDesc("GuildTop", GuildUtil.join_invitation_maquee_id));
 
         //オープンのSE
         Singleton<SoundManager>.GetInstance().PlaySE(eSound.WINDOW_OPEN01);

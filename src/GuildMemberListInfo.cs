@@ -25,7 +25,7 @@ public class GuildMemberListInfo : MonoBehaviour
 
 
         //フッター
-        FooterController.GetInstance().SetTextToMaquee(SceneDefine.GetSceneDesc("GuildTop", 10));
+        FooterController.GetInstance().SetTextToMaquee(SceneDefine.GetSceneDesc("GuildTop", GuildUtil.member_list_maquee_id));
 
         //オープンのSE
         Singleton<SoundManager>.GetInstance().PlaySE(eSound.WINDOW_OPEN01);

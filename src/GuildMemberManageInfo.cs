@@ -32,7 +32,7 @@ public class GuildMemberManageInfo : MonoBehaviour
         script.m_guild_top_disp_info.m_guild_top.m_member_manage = script;
 
         //フッター
-        FooterController.GetInstance().SetTextToMaquee(SceneDefine.GetSceneDesc("GuildTop" , 9));
+        FooterController.GetInstance().SetTextToMaquee(SceneDefine.GetSceneDesc("GuildTop" , GuildUtil.member_manage_maquee_id));
 
         //オープンのSE
         Singleton<SoundManager>.GetInstance().PlaySE(eSound.WINDOW_OPEN01);
@@ -157,7 +157,7 @@ public class GuildMemberManageInfo : MonoBehaviour
             {
                 if (b_disp == false)
                 {
-                    FooterController.GetInstance().SetTextToMaquee(SceneDefine.GetSceneDesc("GuildTop", 7));
+                    FooterController.GetInstance().SetTextToMaquee(SceneDefine.GetSceneDesc("GuildTop", GuildUtil.guild_edit_maquee_id));
                     ButtonInterface.SetBackBtnCallback(m_btn_callback);
                     GameObject.Destroy(this.gameObject);
                 }

@@ -170,7 +170,7 @@ public class GuildProfileInfo : MonoBehaviour
 
         // Fills the labels at once from cached data; Start may refresh them afterwards.
         profile.Setting();
-        FooterController.GetInstance().SetTextToMaquee(SceneDefine.GetSceneDesc("GuildTop", 4));
+        FooterController.GetInstance().SetTextToMaquee(SceneDefine.GetSceneDesc("GuildTop", GuildUtil.guild_profile_maquee_id));
 
         // SEの再生
 		SoundManager sound_instance = Singleton<SoundManager>.GetInstance();
@@ -322,7 +322,7 @@ public class GuildProfileInfo : MonoBehaviour
             m_tw.onFinished = (UITweener result) => { 
                 if (b_disp) {
                     // フッター表示
-                    FooterController.GetInstance().SetTextToMaquee(SceneDefine.GetSceneDesc("GuildTop", 4));
+                    FooterController.GetInstance().SetTextToMaquee(SceneDefine.GetSceneDesc("GuildTop", GuildUtil.guild_profile_maquee_id));
                 }
             };
             

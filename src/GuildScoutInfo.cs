@@ -35,7 +35,7 @@ public class GuildScoutInfo : MonoBehaviour
         scout.m_guild_top_disp_info = guild_disp_info;
         scout.m_guild_top_disp_info.m_guild_top.m_scout = scout;
 
-        FooterController.GetInstance().SetTextToMaquee(SceneDefine.GetSceneDesc("GuildTop", 5));
+        FooterController.GetInstance().SetTextToMaquee(SceneDefine.GetSceneDesc("GuildTop", GuildUtil.member_search_maquee_id));
 
         // SEの再生
 		SoundManager sound_instance = Singleton<SoundManager>.GetInstance();

@@ -38,7 +38,7 @@ public class GuildSearchInfo : MonoBehaviour
         search.Setting();
         
 
-        FooterController.GetInstance().SetTextToMaquee(SceneDefine.GetSceneDesc("GuildTop", 1));
+        FooterController.GetInstance().SetTextToMaquee(SceneDefine.GetSceneDesc("GuildTop", GuildUtil.search_guild_maquee_id));
 
         // SEの再生
         SoundManager sound_instance = Singleton<SoundManager>.GetInstance();

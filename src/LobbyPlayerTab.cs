@@ -65,7 +65,7 @@ public class LobbyPlayerTab : MonoBehaviour
 	{
 		// Always builds three ticket slots and fills the first m_ex_ticket of them. The last
 		// filled slot is the ticket in use.
-		for (int i = 0; i < 3; i++)
+		for (int i = 0; i < FieldConst.ExTicketMaxNum; i++)
 		{
 			TreasureExTicketItemInfo item = TreasureExTicketItemInfo.Create(m_grid_ticket.gameObject);
 			item.transform.localScale = new Vector3(0.7f, 0.7f, 1f);

@@ -255,7 +255,7 @@ public class LoginManager : Singleton<LoginManager>
         login.pw_hwid = notification_mgr.GetPwHWID();
         // 99 stays only on platforms that are neither iOS nor Android; in ErrorLogger such a value
         // shows as Android.
-        login.os_type = 99;
+        login.os_type = (int)ePlatformType.INVALID;
         login.device_name = native_info.device_name;
         login.os_version = native_info.os_version;
         login.consumer_key = native_info.consumer_key;
@@ -333,11 +333,11 @@ public class LoginManager : Singleton<LoginManager>
 					m_login_status = eLoginStatus.Login;
 				}
 			}
-			else if (m_login_response.result == -4)
+			else if (m_login_response.result == (int)eWebAPIResultCode.Maintenance)
 			{
 				m_login_status = eLoginStatus.Maintenance;
 			}
-			else if (m_login_response.result == -5)
+			else if (m_login_response.result == (int)eWebAPIResultCode.ServiceClose)
 			{
 				m_login_status = eLoginStatus.ServiceClose;
 			}

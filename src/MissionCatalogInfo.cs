@@ -134,8 +134,8 @@ public class MissionCatalogInfo
 		m_sldProgress.sliderValue = progress;
 		m_lblProgress.text = info.GetProgressText();
 
-		// Type 3 is the normal mission, which has no time limit.
-		if(info.sMission_type_mst_id==3){
+		// The normal mission has no time limit.
+		if(info.sMission_type_mst_id == (int)daMission.eType.NormalMission){
 			// ノーマルミッションは時間を表示しない
 			m_objLimitTime.SetActive( false );
 		}else{

@@ -42,7 +42,7 @@ public class NotificationManager : Singleton< NotificationManager >
                 if( stamina_info.m_stamina < stamina_info.m_stamina_max )
                     SetLocalNotification( TimeUtil.Now.AddSeconds( stamina_info.m_remain_time_until_full ), full_stamina.message, 0 );
                 
-                if( DataManager.user.ex_ticket < 3 )
+                if( DataManager.user.ex_ticket < FieldConst.ExTicketMaxNum )
                 {
                     Message.MessageDesc full_exticket = Message.GetMessageDesc( eMessageCode.RecoveryExTicket );
                     DateTime now = TimeUtil.Now;
