@@ -84,7 +84,7 @@ public class GuildMemberJoinedEditPopUpInfo : MonoBehaviour
             UICheckbox cb = m_tab_list[i];
             if (cb.isChecked == true)
             {
-                tab_type = (eGuildMemberJoinedTabType)(eGuildMemberJoinedTabType.Min + i);
+                tab_type = eGuildMemberJoinedTabType.Min + i;
                 break;
             }
         }

@@ -396,10 +396,9 @@ public class HomeBannerUnit : MonoBehaviour
 	/// <param name="type"></param>
 	private void makeBannerUnit(BannerUnitInfo info, HomeController.eUnit type)
 	{
-		GameObject Colli = m_LeftUnitColli;
 		GameObject unit = HomeCharacterController.createInstance(
 			m_UnitInfo
-			, Colli
+			, m_LeftUnitColli
 			, info.unit_player_mst_id
 			, (int)type
 			, 0

@@ -66,8 +66,7 @@ public class LeadMultiDialog : MonoBehaviour
     {
         GameObject obj = NGUITools.AddChild(parent, Resources.Load("2D/Prefab/LeadMultiDialog") as GameObject);
         LeadMultiDialog script = obj.GetComponent<LeadMultiDialog>();
-        int layer = parent.layer;
-        WidgetUtil.Set.Layer(script.transform, layer);
+        WidgetUtil.Set.Layer(script.transform, parent.layer);
 
         script.Init(type, callback);
 

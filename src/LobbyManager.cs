@@ -452,8 +452,7 @@ public class LobbyManager : MonoBehaviour
 
                     WebAPIRequest.Request<WebAPIResponseBase>("battle/draw_eneset", param, (response) =>
                     {
-                        WebAPIResponseBase responseBase = response;
-                        if (!responseBase.IsOk())
+                        if (!response.IsOk())
                         {
                             WebAPIResultHandle.Handle(response, null);
                             mode = eMode.Exit;

@@ -47,7 +47,7 @@ public class MissionAnnounceInfo : MonoBehaviour
 		// Reward
 		m_lblReward.text = daMission.m_reward_text + ItemUtil.GetItemName(info.item_info, false);
 		// Progress
-		float progress = (float)((float)info.sProgress / (float)info.sClear_count);
+		float progress = (float)info.sProgress / (float)info.sClear_count;
 		m_sldProgress.sliderValue = progress;
 		m_lblProgress.text = info.GetProgressText();
 		// Limit

@@ -41,14 +41,13 @@ public class ModePopUpInfo : MonoBehaviour
     component.m_android_back_callback = ApePlugin.ButtonInterface.GetBackBtnCallback();
     ApePlugin.ButtonInterface.SetBackBtnCallback(new System.Action(component.OnClickClose));
     Singleton<SoundManager>.GetInstance().PlaySE(eSound.WINDOW_OPEN01, new Vector3?());
-    ModeBtnInfo modeBtnInfo = (ModeBtnInfo) null;
+    ModeBtnInfo modeBtnInfo = null;
     // Makes one button for each mode from 1 to 3, so enum values 1 to 3 must be Normal, Hard and
     // Hell.
     for (int index = 1; index <= 3; ++index)
     {
       eQuestDifficultMode changeMode = (eQuestDifficultMode) index;
-      GameObject gameObject2 = component.m_btn_grid;
-      ModeBtnInfo modeBtnInfo1 = ModeBtnInfo.Create(gameObject2);
+      ModeBtnInfo modeBtnInfo1 = ModeBtnInfo.Create(component.m_btn_grid);
       if (mode == changeMode)
         modeBtnInfo = modeBtnInfo1;
       bool openFlag = field_stage.CheckModeOpen(changeMode);
