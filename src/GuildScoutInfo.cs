@@ -107,15 +107,15 @@ public class GuildScoutInfo : MonoBehaviour
 
     void CheckText()
     {
-        bool m_check_flag = false;
+        bool b_ok = false;
 
         // The OK button is enabled only when the check passes. It is checked every frame.
         if (InputUtil.CheckTextCode(m_input_uid.text, 9, m_input_uid.maxChars) == eInputStatus.Ok)
         {
             //入力内容が適切であればボタン有効
-            m_check_flag = true;
+            b_ok = true;
         }
 
-		m_btn_ok.isEnabled = m_check_flag;
+		m_btn_ok.isEnabled = b_ok;
     }
 }

@@ -61,7 +61,7 @@ public static class GuildUtil
 	// 指定したギルド情報の代表者を返す.
 	public static FriendInfo GetMasterInfo(GuildInfo guild_info)
 	{
-		FriendInfo m_member = null;
+		FriendInfo master_info = null;
 		if(guild_info != null && guild_info.guild_member_list != null)
 		{
 			// Does not stop at the first match, so the last member that IsMaster accepts is
@@ -70,11 +70,11 @@ public static class GuildUtil
 			{
 				if(guild_info.IsMaster(member.uid))
 				{
-					m_member = member;
+					master_info = member;
 				}
 			}
 		}
-		return m_member;
+		return master_info;
 	}
 
 	// 自分がギルドマスターならtrue.

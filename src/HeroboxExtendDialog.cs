@@ -138,23 +138,23 @@ public class HeroboxExtendDialog
 					//満タンなら整理して削除しない限りは拡張させない時の文面	
 					shop_code = eMessageCode.HeroBoxExtendConfirm_3;
 				}
-				MessageExDesc m_param = new MessageExDesc();
+				MessageExDesc shop_param = new MessageExDesc();
 
 				//変化前クリスタル(表示用)
-				m_param.param_1 = DataManager.user.crystal;
+				shop_param.param_1 = DataManager.user.crystal;
 				//消費クリスタル数
-				m_param.param_2 = DataManager.user.crystal - 1;
+				shop_param.param_2 = DataManager.user.crystal - 1;
 				//変化前最大人数
-				m_param.param_3 = DataManager.user.max_unit_num;
+				shop_param.param_3 = DataManager.user.max_unit_num;
 				//変化後最大人数
-				m_param.param_4 = DataManager.user.max_unit_num + SMVarHeroBoxExtend.increase_hero_num;
+				shop_param.param_4 = DataManager.user.max_unit_num + SMVarHeroBoxExtend.increase_hero_num;
 				//最大数を超えた場合、最大数を超えない値にする
-				if (m_param.param_4 > DataManager.config.unit_conf.unit_max_limit_num)
+				if (shop_param.param_4 > DataManager.config.unit_conf.unit_max_limit_num)
 				{
-					m_param.param_4 = DataManager.config.unit_conf.unit_max_limit_num;
+					shop_param.param_4 = DataManager.config.unit_conf.unit_max_limit_num;
 				}
 				//タイプ 英雄
-				m_param.param_5 = 1;
+				shop_param.param_5 = 1;
 
 				//確認ダイアログ開く
 				MessageHandle.Handle(shop_code, (bool result) =>
@@ -189,7 +189,7 @@ public class HeroboxExtendDialog
 							m_close_callback(eHeroboxExtendStatus.Cancel);
 						}
 					}
-				}, m_param, m_parent);
+				}, shop_param, m_parent);
 				break;
 		}
 	}

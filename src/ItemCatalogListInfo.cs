@@ -102,23 +102,23 @@ public class ItemCatalogListInfo : MonoBehaviour
     /// Builds the confirmation text; for effects of the same type a stronger active effect blocks
     /// use, and a weaker one gets a warning that it will be replaced.
     /// </summary>
-    private void useItem(ItemMstInfo itemInfo)
+    private void useItem(ItemMstInfo itemMst)
     {
         MessageExDesc desc = new MessageExDesc();
         bool isUse = true;
         // Pass and stamina items show the current count against the maximum instead of checking
         // active effects.
-        if (itemInfo.effect_type == (int)eItemEffectType.SPECIAL_PASS)
+        if (itemMst.effect_type == (int)eItemEffectType.SPECIAL_PASS)
         {
-            desc.param_7 = string.Format("{0}を使用しますか？<br><br>(現在の所持許可証数  {1}/{2})", itemInfo.name, DataManager.user.GetExTicketInfo().m_ex_ticket, DataManager.user.GetExTicketInfo().ExTicketMax);
+            desc.param_7 = string.Format("{0}を使用しますか？<br><br>(現在の所持許可証数  {1}/{2})", itemMst.name, DataManager.user.GetExTicketInfo().m_ex_ticket, DataManager.user.GetExTicketInfo().ExTicketMax);
         }
-        else if (itemInfo.effect_type == (int)eItemEffectType.STAMINA)
+        else if (itemMst.effect_type == (int)eItemEffectType.STAMINA)
         {
-            desc.param_7 = string.Format("{0}を使用しますか？<br><br>(現在のスタミナ  {1}/{2})", itemInfo.name, DataManager.user.GetStaminaInfo().m_stamina, DataManager.user.GetStaminaInfo().m_stamina_max);
+            desc.param_7 = string.Format("{0}を使用しますか？<br><br>(現在のスタミナ  {1}/{2})", itemMst.name, DataManager.user.GetStaminaInfo().m_stamina, DataManager.user.GetStaminaInfo().m_stamina_max);
         }
         else
         {
-            desc.param_7 = string.Format("{0}\nを使用しますか？<br>", itemInfo.name);
+            desc.param_7 = string.Format("{0}\nを使用しますか？<br>", itemMst.name);
 
             // 他に有効のアイテムがある。
             if (DataManager.user.used_item_effect_info != null)
@@ -130,19 +130,19 @@ public class ItemCatalogListInfo : MonoBehaviour
                         continue;
                     }
                     // An active effect with an equal value adds neither a warning nor a block.
-                    if (effect_info.effect_type == itemInfo.effect_type)
+                    if (effect_info.effect_type == itemMst.effect_type)
                     {
-                        if (itemInfo.effect_value > effect_info.effect_value)
+                        if (itemMst.effect_value > effect_info.effect_value)
                         {
-                            string itemEffectTypeName = daItem.getItemEffectTypeName((eItemEffectType)itemInfo.effect_type);
+                            string itemEffectTypeName = daItem.getItemEffectTypeName((eItemEffectType)itemMst.effect_type);
                             if (!string.IsNullOrEmpty(itemEffectTypeName))
                             {
                                 desc.param_7 = string.Format("現在使用している、\n{0}の効果\nは消えてしまいますが、それでも\n", itemEffectTypeName) + desc.param_7;
                             }
                         }
-                        else if (itemInfo.effect_value < effect_info.effect_value)
+                        else if (itemMst.effect_value < effect_info.effect_value)
                         {
-                            string itemEffectTypeName = daItem.getItemEffectTypeName((eItemEffectType)itemInfo.effect_type);
+                            string itemEffectTypeName = daItem.getItemEffectTypeName((eItemEffectType)itemMst.effect_type);
                             if (!string.IsNullOrEmpty(itemEffectTypeName))
                             {
                                 desc.param_7 = string.Format("効果の高いアイテムを使用中のため\nこのアイテムは使用できません", itemEffectTypeName);

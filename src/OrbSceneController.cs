@@ -147,11 +147,11 @@ public class OrbSceneController : MonoBehaviour
 		}
 		ResultOrbInfo resultOrbInfo = m_ResultOrbInfo[m_PlayList];
 		m_UnitIconList[m_PlayList].gameObject.SetActive(true);
-		GameObject gameObject = UnityEngine.Object.Instantiate(Resources.Load("Effect/Prefabs/OrbSmoke")) as GameObject;
-		gameObject.transform.parent = m_UnitIconList[m_PlayList].transform;
-		gameObject.transform.localPosition = new Vector3(0f, -10f, -10f);
-		gameObject.transform.localScale = new Vector3(0.5f, 0.7f, 1f);
-		WidgetUtil.Set.Layer(gameObject.transform, "Front2D");
+		GameObject smoke = UnityEngine.Object.Instantiate(Resources.Load("Effect/Prefabs/OrbSmoke")) as GameObject;
+		smoke.transform.parent = m_UnitIconList[m_PlayList].transform;
+		smoke.transform.localPosition = new Vector3(0f, -10f, -10f);
+		smoke.transform.localScale = new Vector3(0.5f, 0.7f, 1f);
+		WidgetUtil.Set.Layer(smoke.transform, "Front2D");
 		if (!resultOrbInfo.is_new)
 		{
 			m_PlayList++;
