@@ -483,7 +483,7 @@ public class PlayerManager : MonoBehaviour {
 				slot.SetStatus( PanelSlotInfo.eStatus.InField );
 			}
 
-			// ボイス再生	マイユニットだけ	FUNCTION-2707
+			// ボイス再生	マイユニットだけ
 			Singleton<SoundManager>.GetInstance().PlaySE( eSound.POITTO_VOICE );
 		} else {
 			// リモートプレイヤー

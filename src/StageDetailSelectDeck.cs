@@ -251,7 +251,7 @@ public class StageDetailSelectDeck : MonoBehaviour
 		m_friend_info = null;										//フレンド情報リセット
 		m_change_deck_unit_data_id = -1;
 		m_share_select_id = -1;
-		int no = m_current_deck_no;
+		int prev_no = m_current_deck_no;
 		if (b_right)
 		{
 			++m_current_deck_no;
@@ -286,13 +286,11 @@ public class StageDetailSelectDeck : MonoBehaviour
 			m_parent.m_field_stage.ChangeDiffColor();
 		}
 
-		// The second argument is the new deck number although the parameter is named prev_no; only
-		// m_current_deck_no is read inside.
-		StartCoroutine(RotateProcess(no, m_current_deck_no, b_right));
+		StartCoroutine(RotateProcess(prev_no, m_current_deck_no, b_right));
 		return true;
 	}
 
-	private IEnumerator RotateProcess(int no, int prev_no, bool b_right)
+	private IEnumerator RotateProcess(int prev_no, int next_no, bool b_right)
 	{
 		m_is_playing = true;
 

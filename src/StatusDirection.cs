@@ -79,16 +79,14 @@ public class StatusDirection : MonoBehaviour {
   /// 位置を更新
   /// </summary>
   public void UpdatePosition(Vector3 localpos, bool bAlwaysShow = false) {
-    // Despite its name, bInside is true when the point lies outside the area rectangle and false
-    // when it is inside.
-    bool    bInside = false;
+    bool    bOutside = false;
 
     //エリア判定
     if(localpos.x < areaMin.x || areaMax.x < localpos.x || localpos.y < areaMin.y || areaMax.y < localpos.y) {
-      bInside = true;
+      bOutside = true;
     }
 
-		if(bInside == false) {
+		if(bOutside == false) {
 			// Inside the area the marker is drawn at 80% of its initial scale; outside it keeps
 			// the full scale taken in Initialize.
 			myTransform.localScale = m_vScaleInit * m_fSHRINKRATE;
@@ -112,8 +110,8 @@ public class StatusDirection : MonoBehaviour {
     // (0,-1) points along the direction.
     float  angle  = 57.29578f * Mathf.Atan2(dist_y, dist_x) + 90f;
 
-    if(bInside == false) {
-      // Outside the area the arrow angle is taken from the area centre (0, 110), not from the
+    if(bOutside == false) {
+      // Inside the area the arrow angle is taken from the area centre (0, 110), not from the
       // clamped point.
       Vector3 centpos = new Vector3( 0.5f * (areaMin.x + areaMax.x), 0.5f*(areaMin.y + areaMax.y), 0 );
       dist_x  = localpos.x - centpos.x;
@@ -144,7 +142,7 @@ public class StatusDirection : MonoBehaviour {
     bool bDispDirFlag = false;
     // The marker is shown only when the point is outside the area and bAlwaysShow is set; inside
     // the area it is always hidden.
-    if(bInside == true) {
+    if(bOutside == true) {
       if(bAlwaysShow == true) {
         bDispDirFlag = true;
       } else {
