@@ -256,13 +256,13 @@ public class StageDetailSelectDeck : MonoBehaviour
 		{
 			++m_current_deck_no;
 			// Wraps 0 to 4 and back; the deck count of five is fixed here and in the left branch.
-			if (m_current_deck_no == 5)
+			if (m_current_deck_no == UnitDefine.UnitDeckNum)
 			{
 				m_current_deck_no = 0;
 			}
-			else if (m_current_deck_no > 5)
+			else if (m_current_deck_no > UnitDefine.UnitDeckNum)
 			{
-				m_current_deck_no = m_current_deck_no % 5;
+				m_current_deck_no = m_current_deck_no % UnitDefine.UnitDeckNum;
 			}
 		}
 		else

@@ -203,7 +203,7 @@ public class StatusGauge : MonoBehaviour {
       } else {
         warningCounter = warningCounter + Time.deltaTime;
         // Alpha swings between 0 and 1 with a period of 0.4 s (sin(5πt)).
-        float alpha = 0.5f + 0.5f * Mathf.Sin(3.1415927f * warningCounter * 5f);
+        float alpha = 0.5f + 0.5f * Mathf.Sin(Mathf.PI * warningCounter * 5f);
         sprWarning.color = Color.red * alpha;
         objWarning.SetActive(true);
       }

@@ -79,7 +79,7 @@ public class TimeScorePopUpInfo : MonoBehaviour
 	private IEnumerator Start()
 	{
 		// Twenty rows per page.
-		m_Pager._RowMax = 20;
+		m_Pager._RowMax = Pager.ROW_MAX;
 
 		yield break;
 	}

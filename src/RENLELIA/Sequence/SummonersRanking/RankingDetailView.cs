@@ -101,7 +101,7 @@ namespace RENLELIA.Sequence.SummonersRanking
         this.setLoadingNotification();
 
         // Page size for the user list; set on every call, before setupPager reads it.
-        this.pager._RowMax = 20;
+        this.pager._RowMax = Pager.ROW_MAX;
 
         this.masterId = masterId;
         this.tabType = type;
