@@ -139,7 +139,7 @@ public class PanelBattleInfo : MonoBehaviour {
 				if(flg){
 					// Offsets the start of each Set or Skill loop by 0.2 seconds per index so the
 					// icons pulse in a wave.
-					animManaList[i][name].time = (float)0.2f * (float)i;
+					animManaList[i][name].time = 0.2f * (float)i;
 				}
 			}
 		}

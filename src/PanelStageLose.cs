@@ -611,7 +611,7 @@ public class PanelStageLose : MonoBehaviour
 	//サーバからバトル開始通達がパケットで来たとき（マルチではOKボタン押しただけでは開始しない）
 	public void ReceiveContinueConfirm(ContinueConfirmRetPacket packet)
 	{
-		if( (int)packet.result != 0 ){
+		if( packet.result != 0 ){
 			//コンティニュー失敗
 			ProcessClickNG();
 			return;
@@ -629,7 +629,7 @@ public class PanelStageLose : MonoBehaviour
 		bool isSocketOpen = isSocket && Singleton<NetworkManager>.GetInstance().IsOpenSocket();
 		string userName = string.Empty;
 
-		if((int)packet.result != 0){
+		if(packet.result != 0){
 			ProcessClickNG();
 			return;
 		}

@@ -229,7 +229,7 @@ public class StageDetailSelectDeck : MonoBehaviour
 		}
 
 		//各ラベルを設定
-		m_party_no.text = ((int)(deck_no + 1)).ToString();									//デッキ番号設定
+		m_party_no.text = (deck_no + 1).ToString();									//デッキ番号設定
 		// Pager dot moves 25 per deck: deck 0 sits at -50, deck 4 at 50.
 		float x = -50f + ((float)deck_no * 25);
 		m_pager_btn.transform.localPosition = new Vector3(x, 0f, 0f);

@@ -780,7 +780,7 @@ public class StageManager : MonoBehaviour
 				wkDurtion = Mathf.Max( fTime, wkDurtion);
 			}
 			
-			GameObject.Destroy( (GameObject)fieldEffect.gameObject, wkDurtion );
+			GameObject.Destroy( fieldEffect.gameObject, wkDurtion );
 			fieldEffect = null;
 		}
 	}

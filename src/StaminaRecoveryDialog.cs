@@ -38,7 +38,7 @@ public class StaminaRecoveryDialog : MonoBehaviour
             item_info.value = (int)eTreasureType.LIFE_RECOVERY;
             desc.param_1 = item_num;
             // Message shows the count before and after using one, e.g. 3 becomes 2.
-            desc.param_2 = (int)item_num - desc.param_3;
+            desc.param_2 = item_num - desc.param_3;
         }
         else if ( DataManager.user.crystal > 0 ) {
             message_code = eMessageCode.StaminaRecoveryConfirm_2;

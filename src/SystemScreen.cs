@@ -73,7 +73,7 @@ public class SystemScreen : MonoBehaviour
 				// z = -1 puts the effect in front of the 2D layer.
 				position.z = -1f;
 				GameObject effect_res = (GameObject)Resources.Load( "Effect/Prefabs/CmnEff2d_touch" );
-				GameObject effect_obj = (GameObject)NGUITools.AddChild( m_effect_parent.gameObject, effect_res );
+				GameObject effect_obj = NGUITools.AddChild( m_effect_parent.gameObject, effect_res );
 				m_touch_effect = effect_obj.transform;
 				m_touch_effect.position = position;
 				GameObject.Destroy( effect_obj, 1f );
