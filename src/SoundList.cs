@@ -400,8 +400,7 @@ public static class SoundList
     {
         // A name not in the table maps to None, which is not in the local list, so it is treated
         // as a download.
-        eSound eSound = GetSoundType(file_name);
-        return IsLocalFile(eSound);
+        return IsLocalFile(GetSoundType(file_name));
     }
     public static bool IsLocalFile(eSound type)
     {

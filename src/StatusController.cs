@@ -106,8 +106,7 @@ public class StatusController : MonoBehaviour
 		m_DispStamina = DataManager.user.GetStaminaInfo().m_stamina;
 
 		// Saves the current back-button handler so it can be restored on close.
-		Action backAction = ApePlugin.ButtonInterface.GetBackBtnCallback();
-		m_android_back_callback = backAction;
+		m_android_back_callback = ApePlugin.ButtonInterface.GetBackBtnCallback();
 		ApePlugin.ButtonInterface.SetBackBtnCallback(OnClickClose);
 
 		m_WindowAnime.setOnFinished( gameObject, string.Empty );

@@ -39,14 +39,12 @@ public class TreasureBoxEvent : MonoBehaviour
 	{
 		ResourceManager instance = Singleton<ResourceManager>.GetInstance();
 		ResourceData resourceData = instance.LoadAssetbundle(CommonUtil.GetBgTextureName(eBgType.EventTreasureBox), null, eResourceTag.None, true);
-		EventBackGround[] array = m_bg;
-		foreach (EventBackGround eventBackGround in array)
+		foreach (EventBackGround eventBackGround in m_bg)
 		{
 			eventBackGround.SetEventBackGround();
 		}
-		GachaDataClass[] array2 = gachaData;
 		// Always a fresh one-slot array; if boxOpenData is null the slot stays null.
-		array2 = new GachaDataClass[1];
+		GachaDataClass[] openedGachaData = new GachaDataClass[1];
 		DataManager.stateBoxOpen = eStateBoxOpen.isPlaying;
 		if (DataManager.boxOpenData != null)
 		{
@@ -67,9 +65,9 @@ public class TreasureBoxEvent : MonoBehaviour
 			gachaDataClass.isFever = false;
 			// Any non-zero unit type counts as a material.
 			gachaDataClass.isMaterial = playerUnit.type != 0;
-			array2[0] = gachaDataClass;
+			openedGachaData[0] = gachaDataClass;
 		}
-		GlobalGachaData.gachaData = array2;
+		GlobalGachaData.gachaData = openedGachaData;
 		GlobalGachaData.GachaIndex = 0;
 		GlobalGachaData.isUp = true;
 		animator = GetComponent<Animator>();
