@@ -1333,7 +1333,6 @@ public partial class UnitController : MonoBehaviour
 					// kill goal.
 					PlayerManager.Get().GoalAttacked();
 
-					// 4415
 					parameter.deadManaBonus = 0;
 				}
 			}
@@ -1395,7 +1394,6 @@ public partial class UnitController : MonoBehaviour
 				if (isOwner)
 				{
 					BattleManager.Get().IteratePenaltyTime_Unit();
-					//4415内容追加
 					BattleManager.Get().m_sAllDeadNum++;
 					InterfaceManager.Get().setDeadCount(BattleManager.Get().m_sAllDeadNum);
 				}
