@@ -205,7 +205,7 @@ public class UnitCatalogBonusController : MonoBehaviour
 		m_PresentStripScrollList.gameObject.SetActive( true );
 		CreateBonusScrollList();
 
-		UnitSceneUtil.RefreshFooterMaquee( 1 );
+		UnitSceneUtil.RefreshFooterMaquee( UnitCatalogSceneController.MAQUEE_BONUS );
 		if( m_BonusList.Count >= 1 ) {
 			m_labelNoLog.cachedGameObject.SetActive( false );
 		}
@@ -252,7 +252,7 @@ public class UnitCatalogBonusController : MonoBehaviour
 		CreateLogScrollList();
 
 
-		UnitSceneUtil.RefreshFooterMaquee( 2 );
+		UnitSceneUtil.RefreshFooterMaquee( UnitCatalogSceneController.MAQUEE_LOG );
 		if( m_LogList.Count >= 1 ) {
 			m_labelNoLog.cachedGameObject.SetActive( false );
 		}

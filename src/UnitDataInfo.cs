@@ -37,20 +37,20 @@ public class UnitDataInfo {
 			if( DataManager.unit.GetPlayerUnit( unit_player_mst_id ).is_ex == 1 ) {
 				// For ex units each plus point adds 0.33% of the stat, rounded down, so attack
 				// 1000 with plus 10 gives 33.
-				return (int)Mathf.Floor( attack * ( 0.0033f * plus_attack ) );
+				return (int)Mathf.Floor( attack * ( UnitDefine.UnitExMulRate * plus_attack ) );
 			}
 			// For other units each plus point adds 1%, rounded up, so attack 1000 with plus 10
 			// gives 100.
-			return (int)Mathf.Ceil( attack * ( 0.01f * plus_attack ) );
+			return (int)Mathf.Ceil( attack * ( UnitDefine.UnitPlusRate * plus_attack ) );
 		}
 	}
 	
 	public int plus_hp_value {
 		get {
 			if( DataManager.unit.GetPlayerUnit( unit_player_mst_id ).is_ex == 1  ) {
-				return (int)Mathf.Floor( hp * ( 0.0033f * plus_hp ) );
+				return (int)Mathf.Floor( hp * ( UnitDefine.UnitExMulRate * plus_hp ) );
 			}
-			return (int)Mathf.Ceil( hp * ( 0.01f * plus_hp ) );
+			return (int)Mathf.Ceil( hp * ( UnitDefine.UnitPlusRate * plus_hp ) );
 		}
 	}
 	

@@ -66,9 +66,9 @@ public class UnitDeckInfo : MonoBehaviour
 
 		// The party size is fixed at five; RefreshDeckInfo indexes these icons by slot, so a party
 		// list longer than five goes out of range.
-		m_TweenPosArr = new TweenPosition[5];
+		m_TweenPosArr = new TweenPosition[UnitDefine.HeroNumInDeck];
 
-		for(int i = 0; i < 5 ; ++i){
+		for(int i = 0; i < UnitDefine.HeroNumInDeck ; ++i){
 
 
 			GameObject goTween = new GameObject(string.Format("null_{0}", i));

@@ -148,7 +148,7 @@ public class UnitDeckSceneController : MonoBehaviour
 		heroCtr.SetStripScrollView(heroScrollList);
 		HeroScrollList heroScrollList2 = HeroScrollListFactory.Create(HeroScrollListFactory.Type.Deck, HeroScrollListFactory.ElemType.MiniIcon);
 		heroCtr.SetMiniIconScrollView(heroScrollList2);
-		heroCtr._HeightBg = 660;
+		heroCtr._HeightBg = UnitSceneUtil.SCROLL_HEIGHT_DECK;
 		heroCtr._TabScrollListY = DECKSCENE_TABSCROLLLIST_Y;
 		m_pHeroScrollListArr = new HeroScrollList[2];
 		m_pHeroScrollListArr[0] = heroScrollList;
@@ -248,7 +248,7 @@ public class UnitDeckSceneController : MonoBehaviour
 		m_CurDeckHappiness = m_UnitParty._deckHappinessValue;
 		m_CurrentDeckCtr.Refresh(m_CurDeckIdx, m_CurDeckHappiness);
 		m_UnitHeaderCtr.PlayAndChangeName(SceneDefine.GetSceneTitle("UnitDeck"));
-		UnitSceneUtil.RefreshFooterMaquee(0);
+		UnitSceneUtil.RefreshFooterMaquee(MAQUEE_PARTY);
 		m_CurrentDeckCtr.Open();
 		// The party panel slides back only when returning from hero select, which is the only
 		// state that slides it out.
@@ -334,7 +334,7 @@ public class UnitDeckSceneController : MonoBehaviour
 	private void State_ChangeDeck_Enter()
 	{
 		m_CurrentDeckCtr.SetActiveButton(false);
-		UnitSceneUtil.RefreshFooterMaquee(1);
+		UnitSceneUtil.RefreshFooterMaquee(MAQUEE_DECK);
 		m_DeckSelectCtr = UnitDeckSelectController.Create();
 		GameObject parent = GameObject.Find("null_SelectDeck");
 		WidgetUtil.Set.Parent(m_DeckSelectCtr.gameObject, parent);
@@ -435,7 +435,7 @@ public class UnitDeckSceneController : MonoBehaviour
 		}
 		m_UnitHeroSelectCtr.RefreshScrollView();
 		m_UnitHeaderCtr.PlayAndChangeName(SceneDefine.GetSceneTitle("UnitDeck", 1));
-		UnitSceneUtil.RefreshFooterMaquee(2);
+		UnitSceneUtil.RefreshFooterMaquee(MAQUEE_SELECT);
 		if (m_StateFuncs.GetOldStateName() == "party")
 		{
 			m_UnitDeckMover.PlayForward(m_CurHeroDeckPosition);
@@ -454,7 +454,7 @@ public class UnitDeckSceneController : MonoBehaviour
 			m_goTutorialObj = unitDeckIconController.gameObject;
 			// The tutorial shows unit_info[4] as the hero to place; this index matches slot 4
 			// written in State_TutWaitHttp_Init.
-			UnitDataInfo unitDataInfo = DataManager.user.unit_info[4];
+			UnitDataInfo unitDataInfo = DataManager.user.unit_info[TUTORIAL_ITEM_IDX];
 			m_BeforeHeroStripCtr.Refresh();
 			PlayerMstUnit playerUnit = DataManager.unit.GetPlayerUnit(unitDataInfo.unit_player_mst_id);
 			unitDeckIconController.RefreshByMstInfo(playerUnit, 1, false);
@@ -510,7 +510,7 @@ public class UnitDeckSceneController : MonoBehaviour
 			{
 				if (m_bOnClickHero)
 				{
-					UnitDataInfo unitDataInfo = DataManager.user.unit_info[4];
+					UnitDataInfo unitDataInfo = DataManager.user.unit_info[TUTORIAL_ITEM_IDX];
 					m_ChangeUnitID = unitDataInfo.unit_player_data_id;
 					changeDeckUnit(m_ChangeUnitID);
 					m_StateFuncs.SetState("tutWaitHttp");
@@ -560,7 +560,7 @@ public class UnitDeckSceneController : MonoBehaviour
 		HttpUpdateDeckReq httpUpdateDeckReq = new HttpUpdateDeckReq();
 		// The tutorial always writes deck number 0, slot 4, and makes that deck the last used one.
 		DeckDataInfo deckDataByDeckNo = DataManager.user.GetDeckDataByDeckNo(0);
-		UnitDataInfo unitDataInfo = DataManager.user.unit_info[4];
+		UnitDataInfo unitDataInfo = DataManager.user.unit_info[TUTORIAL_ITEM_IDX];
 		deckDataByDeckNo.deck_unit_list[4].unit_player_data_id = unitDataInfo.unit_player_data_id;
 		httpUpdateDeckReq.deck_info = DataManager.user.deck_info;
 		httpUpdateDeckReq.last_deck_data_id = deckDataByDeckNo.deck_data_id;

@@ -182,11 +182,11 @@ public class UnitDetailWindowController : MonoBehaviour
 	private void Awake()
 	{
 		// この画面の縮尺を設定
-		if (!Mathf.Approximately(transform.localScale.x, 0.001760563f))
+		if (!Mathf.Approximately(transform.localScale.x, UnitSceneUtil.UI_LOCAL_SCALE))
 		{
 			// Any other scale is overwritten on every Awake; the exact factor is compared
 			// approximately to avoid float drift.
-			transform.localScale = Vector3.one * 0.001760563f;
+			transform.localScale = Vector3.one * UnitSceneUtil.UI_LOCAL_SCALE;
 		}
 
 		m_HeroResCtr = GetComponent<HeroResourceController>();

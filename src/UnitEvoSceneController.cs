@@ -116,7 +116,7 @@ public class UnitEvoSceneController : MonoBehaviour {
 			);
 			ctr.SetMiniIconScrollView( miniIconScrollList );
 
-			ctr._HeightBg	= 810;
+			ctr._HeightBg	= UnitSceneUtil.SCROLL_HEIGHT_LONG;
 			
 			m_UnitHeroSelectCtr	= ctr;
 			ctr.gameObject.SetActive( false );
@@ -317,7 +317,7 @@ public class UnitEvoSceneController : MonoBehaviour {
 
 		HeroConfirm	heroConfirm	= HeroConfirm.Create();
 		// z of -90 places the confirm window in front of the evo panel.
-		WidgetUtil.Set.Parent( heroConfirm.gameObject, m_goConfirmRoot, new Vector3( 0, 0, -90.0f ) );
+		WidgetUtil.Set.Parent( heroConfirm.gameObject, m_goConfirmRoot, new Vector3( 0, 0, UnitSceneUtil.Z_CONFIRM ) );
 		m_UnitEvoConfirmWindow			= heroConfirm.gameObject;
 		heroConfirm._Mode	= HeroConfirm.Mode.Evo;
 		UnitDataInfo dataInfo = DataManager.user.GetUnitDataByDataId( m_BaseHeroID );

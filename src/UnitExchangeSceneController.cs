@@ -85,7 +85,7 @@ public partial class UnitExchangeSceneController : MonoBehaviour
 			HeroScrollList miniIconScrollList = HeroScrollListFactory.Create(HeroScrollListFactory.Type.SellOrMergeBase, HeroScrollListFactory.ElemType.MiniIcon);
 			ctr.SetMiniIconScrollView(miniIconScrollList);
 
-			ctr._HeightBg = 680;
+			ctr._HeightBg = UnitSceneUtil.SCROLL_HEIGHT_SMALL;
 			m_UnitHeroSelectCtr = ctr;
 
 			// Applies the button state for the empty initial selection before the list is first
@@ -222,7 +222,7 @@ public partial class UnitExchangeSceneController : MonoBehaviour
 		m_ConfirmSellWindow = comfirm.gameObject;
 		WidgetUtil.Set.Parent(comfirm.gameObject,
 								  m_DetailWindowRoot.gameObject,
-								  new Vector3(0, 0, -90));
+								  new Vector3(0, 0, UnitSceneUtil.Z_CONFIRM));
 		comfirm._Mode = HeroConfirm.Mode.Exchange;
 
 		comfirm._ItemUnitIDArr = baseID;

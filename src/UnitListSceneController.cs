@@ -74,7 +74,7 @@ public class UnitListSceneController : MonoBehaviour
 			ctr.SetMiniIconScrollView( miniIconScrollList );
 
 			// Background height for the list area in this scene's layout.
-			ctr._HeightBg = 810;
+			ctr._HeightBg = UnitSceneUtil.SCROLL_HEIGHT_LONG;
 
 			m_UnitHeroSelectCtr = ctr;
 			// Hidden until the select state init refreshes the list and shows it.

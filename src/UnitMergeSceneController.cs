@@ -169,7 +169,7 @@ public class UnitMergeSceneController : MonoBehaviour
 
                 // Panel heights differ because the base list and the material list are laid out in
                 // different areas.
-                ctr._HeightBg = 810;
+                ctr._HeightBg = UnitSceneUtil.SCROLL_HEIGHT_LONG;
                 m_UnitHeroSelectCtrBase = ctr;
             }
         }
@@ -211,7 +211,7 @@ public class UnitMergeSceneController : MonoBehaviour
                     ctr.SetMiniIconScrollView( miniIconScrollList );
                 }
 
-                ctr._HeightBg = 680;
+                ctr._HeightBg = UnitSceneUtil.SCROLL_HEIGHT_SMALL;
                 m_UnitHeroSelectCtrItem = ctr;
             }
         }
@@ -713,7 +713,7 @@ public class UnitMergeSceneController : MonoBehaviour
         ResetFlg();
 
         var confirm = HeroConfirm.Create();
-        WidgetUtil.Set.Parent( confirm.gameObject, m_DetailWindowRoot.gameObject, new Vector3( 0, 0, -90 ) );
+        WidgetUtil.Set.Parent( confirm.gameObject, m_DetailWindowRoot.gameObject, new Vector3( 0, 0, UnitSceneUtil.Z_CONFIRM ) );
         m_MergeConfirmWindow = confirm.gameObject;
 
         confirm._Mode = HeroConfirm.Mode.Merge;

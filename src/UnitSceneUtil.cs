@@ -695,22 +695,22 @@ public class UnitSceneUtil{
 		int usemoney = 0;
 		switch (rarity) {
 		case UnitRarity.N:
-			usemoney = 2400;
+			usemoney = UnitDefine.EvolCost_N;
 			break;
 		case UnitRarity.HN:
-			usemoney = 4800;
+			usemoney = UnitDefine.EvolCost_HN;
 			break;
 		case UnitRarity.R:
-			usemoney = 9600;
+			usemoney = UnitDefine.EvolCost_R;
 			break;
 		case UnitRarity.HR:
-			usemoney = 19200;
+			usemoney = UnitDefine.EvolCost_HR;
 			break;
 		case UnitRarity.SR:
-			usemoney = 19200;
+			usemoney = UnitDefine.EvolCost_SR;
 			break;
 		case UnitRarity.SSR:
-			usemoney = 38400;
+			usemoney = UnitDefine.EvolCost_SSR;
 			break;
 		case UnitRarity.GOD:
 			usemoney = 76800;

@@ -96,7 +96,7 @@ public class UnitSellSceneController : MonoBehaviour
 			ctr.SetMiniIconScrollView( miniIconScrollList );
 
 			// スクロールリストのビュイポートのサイズを調整
-			ctr._HeightBg = 680;  // 810 - 130
+			ctr._HeightBg = UnitSceneUtil.SCROLL_HEIGHT_SMALL;  // 810 - 130
 
 			m_UnitHeroSelectCtr = ctr;
 
@@ -228,7 +228,7 @@ public class UnitSellSceneController : MonoBehaviour
 		HeroConfirm ctr = HeroConfirm.Create();
 		m_ConfirmSellWindow = ctr.gameObject;
 		// A z of -90 places the dialog in front of the list.
-		WidgetUtil.Set.Parent( ctr.gameObject, m_DetailWindowRoot.gameObject, new Vector3( 0.0f, 0.0f, - 90.0f ) );
+		WidgetUtil.Set.Parent( ctr.gameObject, m_DetailWindowRoot.gameObject, new Vector3( 0.0f, 0.0f, UnitSceneUtil.Z_CONFIRM ) );
 		{
 			ctr._Mode = HeroConfirm.Mode.Sell;
 			ctr._ItemUnitIDArr = selectIDArr;

@@ -91,7 +91,7 @@ public class UnitShareSceneController : MonoBehaviour
 			ctr.SetMiniIconScrollView( miniIconScrollList );
 
 			// スクロールリストのビュイポートのサイズを調整
-			ctr._HeightBg = 810;
+			ctr._HeightBg = UnitSceneUtil.SCROLL_HEIGHT_LONG;
 
 			m_UnitHeroSelectCtr = ctr;
 
@@ -195,7 +195,7 @@ public class UnitShareSceneController : MonoBehaviour
 		// 確認ダイアログ
 		HeroConfirm ctr = HeroConfirm.Create();
 		m_goConfirmDialog = ctr.gameObject;
-		WidgetUtil.Set.Parent( ctr.gameObject, m_NullConfirm, new Vector3( 0.0f, 0.0f, - 90.0f ) );
+		WidgetUtil.Set.Parent( ctr.gameObject, m_NullConfirm, new Vector3( 0.0f, 0.0f, UnitSceneUtil.Z_CONFIRM ) );
 		{
 			ctr._Mode = HeroConfirm.Mode.Share;
 			ctr._BeforeUnitID = m_OldHeroID;
