@@ -102,7 +102,7 @@ public partial class UnitController : MonoBehaviour
 		StayTime = 0f;
 
 		//キャラクター: ゲージ
-		var gp = (GameObject)NGUITools.AddChild(InterfaceManager.Get().panelIndicator, Resources.Load("2D/Battle/Prefab/BattleStatusGauge") as GameObject);
+		var gp = NGUITools.AddChild(InterfaceManager.Get().panelIndicator, Resources.Load("2D/Battle/Prefab/BattleStatusGauge") as GameObject);
 		this.gauge = gp.GetComponent<StatusGauge>();
 		this.gauge.Initialize(parameter, this.model.GetBoundSize(), false);
 		UpdateGauge();
@@ -110,7 +110,7 @@ public partial class UnitController : MonoBehaviour
 		//スロット情報: ゲージ
 		if (PlayerManager.Get().IsOwn(userid))
 		{
-			var gp2 = (GameObject)NGUITools.AddChild(InterfaceManager.Get().panelUnitBase, Resources.Load("2D/Battle/Prefab/BattleStatusSlotGauge") as GameObject);
+			var gp2 = NGUITools.AddChild(InterfaceManager.Get().panelUnitBase, Resources.Load("2D/Battle/Prefab/BattleStatusSlotGauge") as GameObject);
 			this.gaugeSlot = gp2.GetComponent<StatusGauge>();
 			this.gaugeSlot.Initialize(parameter, this.model.GetBoundSize(), true);
 			UpdateGauge();

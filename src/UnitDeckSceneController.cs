@@ -410,8 +410,7 @@ public class UnitDeckSceneController : MonoBehaviour
 		ResetFlg();
 		m_UnitHeroSelectCtr.SetIgnoreHeroID(m_BaseUnitID);
 		m_UnitHeroSelectCtr.SwitchStateToWait();
-		HeroScrollList[] pHeroScrollListArr = m_pHeroScrollListArr;
-		foreach (HeroScrollList heroScrollList in pHeroScrollListArr)
+		foreach (HeroScrollList heroScrollList in m_pHeroScrollListArr)
 		{
 			UnitDeckScrollList unitDeckScrollList = (UnitDeckScrollList)heroScrollList;
 			unitDeckScrollList._iCurrentDeckNo = m_CurDeckIdx;
@@ -475,8 +474,7 @@ public class UnitDeckSceneController : MonoBehaviour
 	{
 		DeckDataInfo deckDataInfo = DataManager.user.deck_info[m_CurDeckIdx];
 		int num = 0;
-		DeckUnitInfo[] deck_unit_list = deckDataInfo.deck_unit_list;
-		foreach (DeckUnitInfo deckUnitInfo in deck_unit_list)
+		foreach (DeckUnitInfo deckUnitInfo in deckDataInfo.deck_unit_list)
 		{
 			if (deckUnitInfo.unit_player_data_id > 0)
 			{

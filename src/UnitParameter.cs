@@ -245,7 +245,7 @@ public class UnitParameter
 		if( DataManager.room!=null && DataManager.worldInfo!=null )
 		{
 			BattleWorldInfo world_info = DataManager.worldInfo;
-			QuestInfo quest = world_info.GetQuestInfo( (int)DataManager.room.quest_mst_id );
+			QuestInfo quest = world_info.GetQuestInfo( DataManager.room.quest_mst_id );
 			if( quest!=null && quest.is_multi==true )
 			{
 				// In a multiplayer quest the room id replaces the local random base. Every client
@@ -2150,7 +2150,7 @@ public class UnitParameter
 			} else if (skill.type == (int)eUnitPsvSkill.JobKiller ) {
 				// 対象ジョブによって値が変化する計算
 				if( target != null ) {
-					switch( (eUnitJob)target.parameter.job ) {
+					switch( target.parameter.job ) {
 						// Job killers keep one rate per job in separate fields: f1, f2, f3, atk,
 						// def.
 						case eUnitJob.Warrior:	skillAtkRate += skill.param_f1 - 1.0f; break;
@@ -2339,7 +2339,7 @@ public class UnitParameter
 				// 対象ジョブによって値が変化する計算
 				if( target != null ) {
 					float addDefRate = 1.0f;
-					switch( (eUnitJob)target.parameter.job ) {
+					switch( target.parameter.job ) {
 					case eUnitJob.Warrior:	addDefRate = skill.param_f1; break;
 					case eUnitJob.Knight:	addDefRate = skill.param_f2; break;
 					case eUnitJob.Archer:	addDefRate = skill.param_f3; break;

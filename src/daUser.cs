@@ -692,7 +692,7 @@ public class daUser : WebAPIResponseBase
         // The player data id is truncated to int for the deck unit id and kept as long for the
         // unit reference.
         deckUnitInfo.deck_unit_data_id = info != null ? (int)info.unit_player_data_id : 0 ;
-        deckUnitInfo.unit_player_data_id = info != null ? (long)info.unit_player_data_id : 0 ;
+        deckUnitInfo.unit_player_data_id = info != null ? info.unit_player_data_id : 0 ;
 	}
 
 	/// <summary>
