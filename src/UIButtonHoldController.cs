@@ -3,7 +3,7 @@ using System;
 
 public class UIButtonHoldController : MonoBehaviour
 {
-	float DEBUG_CRITERIA = 0.3f;
+	float HOLD_TIME = 0.3f;
 	Vector2 m_vLastPos = Vector2.zero;
 
 	float m_fProcessTime = 0.0f;
@@ -30,7 +30,7 @@ public class UIButtonHoldController : MonoBehaviour
 		if( m_bHolding )
 		{
 			m_fProcessTime += Time.deltaTime;
-			if( m_fProcessTime >= DEBUG_CRITERIA )
+			if( m_fProcessTime >= HOLD_TIME )
 			{
 				if ( m_Callback != null )
 				{

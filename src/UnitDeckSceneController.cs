@@ -154,8 +154,8 @@ public class UnitDeckSceneController : MonoBehaviour
 		m_pHeroScrollListArr[0] = heroScrollList;
 		m_pHeroScrollListArr[1] = heroScrollList2;
 		m_UnitHeroSelectCtr = heroCtr;
-		GameObject a = WidgetUtil.FindChild.GameObject("null_UnitHeader", base.gameObject);
-		TitleBarHeroController titleBarHeroController = TitleBarHeroController.Create(a);
+		GameObject headerRoot = WidgetUtil.FindChild.GameObject("null_UnitHeader", base.gameObject);
+		TitleBarHeroController titleBarHeroController = TitleBarHeroController.Create(headerRoot);
 		titleBarHeroController.Init(string.Empty, delegate
 		{
 			m_bOnClickReturn = true;
