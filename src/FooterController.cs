@@ -78,12 +78,7 @@ public class FooterController : MonoBehaviour
 		DebugUtils.Assert(DataManager.friend != null, "DataManager.friend is null why?");
 		if (DataManager.friend != null)
 		{
-			// The friend badge shows for an incoming request or for a friend whose point count has
-			// reached its maximum. It shares its sprite with the guild badge, so the guild
-			// conditions are included here as well.
-			bool show = DataManager.friend.IsCommingFriendRequest() || DataManager.friend.IsExistFriendPointMaxFriend()
-				|| (DataManager.user != null && (DataManager.user.IsCommingGuildJoinRequest() || DataManager.user.IsCommingGuildInvitationRequest()));
-			m_spriteBadgeFriend.cachedGameObject.SetActive(show);
+			RefreshBadgeFriendAndGuild();
 		}
 	}
 
@@ -92,12 +87,17 @@ public class FooterController : MonoBehaviour
 		DebugUtils.Assert(DataManager.user != null, "DataManager.user is null why?");
 		if (DataManager.user != null)
 		{
-			// This writes to the same sprite as the friend badge, so the friend conditions are
-			// included here as well.
-			bool show = DataManager.user.IsCommingGuildJoinRequest() || DataManager.user.IsCommingGuildInvitationRequest()
-				|| (DataManager.friend != null && (DataManager.friend.IsCommingFriendRequest() || DataManager.friend.IsExistFriendPointMaxFriend()));
-			m_spriteBadgeFriend.cachedGameObject.SetActive(show);
+			RefreshBadgeFriendAndGuild();
 		}
+	}
+
+	// The friend and guild badges are one sprite: it shows for an incoming friend request, a
+	// friend whose point count has reached its maximum, or a guild join request or invitation.
+	private void RefreshBadgeFriendAndGuild()
+	{
+		bool show = (DataManager.friend != null && (DataManager.friend.IsCommingFriendRequest() || DataManager.friend.IsExistFriendPointMaxFriend()))
+			|| (DataManager.user != null && (DataManager.user.IsCommingGuildJoinRequest() || DataManager.user.IsCommingGuildInvitationRequest()));
+		m_spriteBadgeFriend.cachedGameObject.SetActive(show);
 	}
 
 	public void UpdateFooterIconTw(string nextSceneName)
