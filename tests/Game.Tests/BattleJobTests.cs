@@ -126,12 +126,7 @@ public class BattleJobTests
 		];
 		string[] toQuest =
 		[
-			"click FooterController/FieldTop OnClickFooter",
-			"frames 300",
-			"click InMenuObject OnClickSpecialArea",
-			"frames 100",
-			"click InMenuObject/PanelPopup/BattleModePopupInfo(Clone)/Solo OnClickBattleMode",
-			"frames 300",
+			.. SpecialAreaJobTests.ToSoloAreas,
 			"click AreaBannerInfo(Clone) AreaBannerCallback",
 			"frames 300",
 			.. lose,

@@ -128,12 +128,7 @@ public class FieldJobTests
 	{
 		using var server = StandInServer.Start();
 		string output = PlayerRun.Run(server, [.. QuestsJobTests.ToHome,
-			"click FooterController/FieldTop OnClickFooter",
-			"frames 300",
-			"click InMenuObject OnClickSpecialArea",
-			"frames 100",
-			"click InMenuObject/PanelPopup/BattleModePopupInfo(Clone)/Solo OnClickBattleMode",
-			"frames 300",
+			.. SpecialAreaJobTests.ToSoloAreas,
 			"click AreaBannerInfo(Clone) AreaBannerCallback",
 			"frames 300",
 			"click m_scroll_grid/QuestBattleInfo_new(Clone)",

@@ -120,9 +120,7 @@ public class HeroItemsJobTests
 		// 試練の塔 王の間: its boss キングスライム (Data/battle.json boss_type 1) takes its special のしかかり 3 s after it
 		// comes (Data/reaction.json, its reaction set), after 5 s of warning
 		string output = PlayerRun.Run(server, [.. QuestsJobTests.ToHome,
-			"click FooterController/FieldTop OnClickFooter", "frames 300",
-			"click InMenuObject OnClickSpecialArea", "frames 100",
-			"click InMenuObject/PanelPopup/BattleModePopupInfo(Clone)/Solo OnClickBattleMode", "frames 300",
+			.. SpecialAreaJobTests.ToSoloAreas,
 			"click AreaBannerInfo(Clone) AreaBannerCallback", "frames 300",
 			"click m_scroll_grid/QuestBattleInfo_new(Clone)#2", "frames 200",
 			"screen",

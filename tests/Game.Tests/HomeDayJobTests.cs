@@ -61,12 +61,7 @@ public class HomeDayJobTests
 			"click AppealDialog(Clone) OnClickAppeal",
 			"frames 300",
 			"screen",
-			"click FooterController/FieldTop OnClickFooter",
-			"frames 300",
-			"click InMenuObject OnClickSpecialArea",
-			"frames 100",
-			"click InMenuObject/PanelPopup/BattleModePopupInfo(Clone)/Solo OnClickBattleMode",
-			"frames 300",
+			.. SpecialAreaJobTests.ToSoloAreas,
 			"screen"]).Replace("\r", "");
 		string[] screens = output.Split("scene Menu\n");
 		Assert.DoesNotContain("CampaignDialog(Clone)", screens[1]);

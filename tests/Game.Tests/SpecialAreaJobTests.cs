@@ -4,6 +4,17 @@ using Xunit;
 /// data set's special world (FieldDefine.SPWorldId) and its event area, that area's stage list and a quest's detail.</summary>
 public class SpecialAreaJobTests
 {
+	// from Home: the field top, its special areas and the battle-mode popup's Solo button
+	internal static readonly string[] ToSoloAreas =
+	[
+		"click FooterController/FieldTop OnClickFooter",
+		"frames 300",
+		"click InMenuObject OnClickSpecialArea",
+		"frames 100",
+		"click InMenuObject/PanelPopup/BattleModePopupInfo(Clone)/Solo OnClickBattleMode",
+		"frames 300",
+	];
+
 	[Fact]
 	public void TheSoloSpecialAreaListsItsStages()
 	{
