@@ -540,9 +540,9 @@ public class HomeCharacterController:MonoBehaviour
 	
 	public void DisplayOut()
 	{
-		RelocationPosition();
 		if( m_StateMachine != null )
 		{
+			RelocationPosition();
 			m_StateMachine.ChangeState( new HomeWaitRoop( m_StateMachine ) );
 		}
 	}

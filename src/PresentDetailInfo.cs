@@ -156,8 +156,8 @@ public class PresentDetailInfo : MonoBehaviour
     }
 
 	/// <summary>
-	/// The window animation check blocks claims while the box is opening or closing. m_uid stays -1
-	/// (the box's callback claims its own present's id); m_ItemType is the row's present's type
+	/// The window animation check blocks claims while the box is opening or closing. The callback gets
+	/// the row's present's id (_PresentID); m_ItemType is the row's present's type
 	/// (SetPresentDetailInfo), so a hero into a full hero box shows the box's limit dialog.
 	/// </summary>
 	void PresentSelectCallback()
@@ -169,7 +169,7 @@ public class PresentDetailInfo : MonoBehaviour
 
 		if (m_callback != null && CheckUnitNum())
 		{
-			m_callback(m_uid);
+			m_callback(_PresentID);
 		}
 		else
 		{

@@ -188,6 +188,9 @@ public ResourceData LoadAssetbundle(string path, string object_name = null, eRes
 
     // ロード途中状態でキャッシュに登録
     CacheToMemory(new_data);
+    // An entry already under the key (cache use off) took the placeholder's state; that entry is
+    // the one the load fills, so it is the one returned.
+    new_data = GetMemoryCache(GetCacheKey(path, object_name));
 
     // 読み込みプロセスを実行
     LoadAssetbundleProcess(path, object_name, resource_tag, null, b_use_cache);
@@ -446,6 +449,7 @@ public ResourceData OMNI_Load_Assetbundle_Async(string path, string object_name 
 
     // ロード途中状態でキャッシュに登録
     CacheToMemory(new_data);
+    new_data = GetMemoryCache(GetCacheKey(path, object_name));
 
     // 読み込みプロセスを実行
     _OMNI_LoadProcess(path, object_name, res_tag, null, b_use_cache, true);
@@ -642,10 +646,9 @@ public ResourceData LoadBinaryData(string path, bool per_platform = false, bool 
     // キャッシュ済みかどうかをチェック
     if (b_use_cache == true)
     {
-        // An empty object name gives a key ending in "_", while the callback overload, the loader
-        // and the binary loader use GetFileName; "data/x.bin" gives "data/x.bin_" here but
-        // "data/x.bin_x" there, so this lookup and the placeholder key never meet.
-        string cache_key = GetCacheKey(path, string.Empty);
+        // The same key as the placeholder below, the callback overload and the loader:
+        // "data/x.bin" gives "data/x.bin_x".
+        string cache_key = GetCacheKey(path, null);
         ResourceData data = GetMemoryCache(cache_key);
         if (data != null)
         {
@@ -727,7 +730,7 @@ private void LoadBinaryProcess(string path, LoadResourceCallback callback, bool 
             if (data != null)
             {
                 ((IResourceDataAccess)new_data).SetFileName(path);
-                ((IResourceDataAccess)new_data).SetObjName(string.Empty);
+                ((IResourceDataAccess)new_data).SetObjName(GetFileName(path));
                 ((IResourceDataAccess)new_data).SetBinary(data as byte[]);
                 ((IResourceDataAccess)new_data).SetLoadFlag(true);
 
@@ -736,9 +739,8 @@ private void LoadBinaryProcess(string path, LoadResourceCallback callback, bool 
             }
             else
             {
-                // The path itself is passed, which differs from the "path_name" keys used by the
-                // cache.
-                DeleteCache(path);
+                // The placeholder's key goes, so a later request loads again.
+                DeleteCache(GetCacheKey(path, null));
             }
 
             if (callback != null)
@@ -795,9 +797,8 @@ public void DownloadTextData(string path, LoadResourceCallback callback, bool pe
         ResourceData data = GetMemoryCache(GetCacheKey(path, null));
         if (data != null)
         {
-            // There is no return after a cache hit, so the callback also fires a second time when
-            // the fresh load finishes.
             if (callback != null) callback(data);
+            return;
         }
     }
 
@@ -833,7 +834,7 @@ private void LoadTextProcess(string path, LoadResourceCallback callback, bool pe
             // キャッシュ登録
             ResourceData new_data = new ResourceData();
             ((IResourceDataAccess)new_data).SetFileName(path);
-            ((IResourceDataAccess)new_data).SetObjName(string.Empty);
+            ((IResourceDataAccess)new_data).SetObjName(GetFileName(path));
             ((IResourceDataAccess)new_data).SetText(text);
             ((IResourceDataAccess)new_data).SetLoadFlag(true);
 

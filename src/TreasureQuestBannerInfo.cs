@@ -46,7 +46,7 @@ public class TreasureQuestBannerInfo : MonoBehaviour
         StartCoroutine(LoadResourceData(player_mst_unit));
         HeroName.text = player_mst_unit.unit_info.name;
         Job.spriteName = UnitSceneUtil.GetUnitJobIconName((eUnitJob)player_mst_unit.unit_info.job);
-        string rarerity_string = "unit_reaicon_" + Rarerity.ToString();
+        string rarerity_string = "unit_reaicon_" + ((UnitRarity)player_mst_unit.rarity).ToString();
         Rarerity.spriteName = rarerity_string;
         Rarerity.MakePixelPerfect();
     }

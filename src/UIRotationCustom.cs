@@ -34,11 +34,9 @@ public class UIRotationCustom : UITweener
 	/// Start the tweening operation.
 	/// </summary>
 
-	static public TweenRotation Begin (GameObject go, float duration, Quaternion rot)
+	static public UIRotationCustom Begin (GameObject go, float duration, Quaternion rot)
 	{
-		// This returns and configures a TweenRotation rather than this type, so Begin never adds a
-		// UIRotationCustom.
-		TweenRotation comp = UITweener.Begin<TweenRotation>(go, duration);
+		UIRotationCustom comp = UITweener.Begin<UIRotationCustom>(go, duration);
 		comp.from = comp.rotation.eulerAngles;
 		comp.to = rot.eulerAngles;
 

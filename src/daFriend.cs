@@ -93,7 +93,7 @@ public class daFriend : WebAPIResponseBase
 	/// // フレンドポイント最大値フレンドが存在するかを返す
 	public bool IsExistFriendPointMaxFriend()
 	{
-		// True when some friend sits exactly at a reward threshold of its current lap.
+		// True when some friend has reached the reward of its current lap, wrapped into the campaign's rewards.
 		if (this.friend_list == null || 0 >= this.friend_list.Length)
 		{
 			return false;
@@ -117,7 +117,7 @@ public class daFriend : WebAPIResponseBase
 			}
 			foreach (FriendPointRewardInfo rewardInfo in campaign.reward)
 			{
-				if (rewardInfo.repeat_count == info.repeat_count && info.friend_point >= rewardInfo.required_point)
+				if (rewardInfo.repeat_count == DataManager.friendPointCampaign.ClampRepeatCount(info.friend_point_campaign_mst_id, info.repeat_count) && info.friend_point >= rewardInfo.required_point)
 				{
 					return true;
 				}

@@ -133,6 +133,8 @@ namespace MsgPack
 				}
 				return;
 			}
+
+			throw new NotSupportedException();
 		}
 		#endregion
 

@@ -32,7 +32,7 @@ public partial class GameApi
 			}
 			foreach (Dictionary<string, object> point in (List<object>)data["friend_points"])
 			{
-				m_friend_points[(Convert.ToInt32(point["uid"]), Convert.ToInt32(point["friend_uid"]))] = (Convert.ToInt32(point["friend_point"]), 1);
+				m_friend_points[(Convert.ToInt32(point["uid"]), Convert.ToInt32(point["friend_uid"]))] = (Convert.ToInt32(point["friend_point"]), Convert.ToInt32(point["repeat_count"]));
 			}
 		}
 		return m_friendships;

@@ -22,6 +22,7 @@ public class UserMenuJobTests
 	{
 		using var server = StandInServer.Start();
 		string output = PlayerRun.Run(server, [.. ToHome,
+			"press FooterController/m_spriteBadgeFriend 0",
 			.. ToFriends,
 			"screen",
 			// the friend's points have reached the campaign's first reward: received into the present box
@@ -42,6 +43,8 @@ public class UserMenuJobTests
 		Assert.Contains("label InMenuObject/m_friendNum: 1/20", output);
 		Assert.Contains("FriendListInfo(Clone)/m_name: チュートリアル中", output);
 		Assert.Contains("FriendListInfo(Clone)/m_level: 2", output);
+		// on its third lap, past the campaign's two rewards, it has reached the first again: the footer's badge is up
+		Assert.DoesNotContain("no active object FooterController/m_spriteBadgeFriend", output);
 		Assert.Contains("FriendPointRewardDialog(Clone)/m_CurrentRewardLabel: [15B008]クリスタル×5", output);
 		Assert.Contains("SystemDialog(Clone)/labelMessage: " + Message.GetMessageDesc(eMessageCode.GetFriendPointBonus).message, output);
 		// the friend points' reward in the present box, after the data set's four and the day's login bonus and its campaign's
