@@ -115,9 +115,10 @@ public class daFriend : WebAPIResponseBase
 			{
 				continue;
 			}
+			int repeat_count = DataManager.friendPointCampaign.ClampRepeatCount(info.friend_point_campaign_mst_id, info.repeat_count);
 			foreach (FriendPointRewardInfo rewardInfo in campaign.reward)
 			{
-				if (rewardInfo.repeat_count == DataManager.friendPointCampaign.ClampRepeatCount(info.friend_point_campaign_mst_id, info.repeat_count) && info.friend_point >= rewardInfo.required_point)
+				if (rewardInfo.repeat_count == repeat_count && info.friend_point >= rewardInfo.required_point)
 				{
 					return true;
 				}
